@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PoolCommonChatObj : UIPool<CommonChatObj> {
+	
+	void Start()
+	{
+		SetCount(150);
+	}
+}

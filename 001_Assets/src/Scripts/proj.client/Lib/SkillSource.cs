@@ -1,0 +1,6 @@
+public enum SkillSource : byte
+{
+    None = 0,
+    Job = 1,
+    Equip = 2,
+}

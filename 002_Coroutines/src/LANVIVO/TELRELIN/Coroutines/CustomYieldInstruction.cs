@@ -1,0 +1,7 @@
+namespace TELRELIN.Coroutines
+{
+	public abstract class CustomYieldInstruction
+	{
+		internal abstract bool KeepWaiting { get; }
+	}
+}

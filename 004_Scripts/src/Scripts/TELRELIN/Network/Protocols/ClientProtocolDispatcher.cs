@@ -1,0 +1,763 @@
+using UnityEngine;
+
+namespace TELRELIN.Network.Protocols
+{
+    public class ClientProtocolDispatcher : MonoBehaviour
+    {
+#pragma warning disable 0162
+
+        /// <summary>
+        /// 针对协议进行分派，调用与协议ID对应的处理函数。
+        /// </summary>
+        /// <param name="protocol">协议对象。</param>
+        public void Dispatch(ProtocolBase protocol)
+        {
+            switch (protocol.ID)
+            {
+                case ProtocolID.MULTIPLE_PROTOCOL:
+                    HandleMultipleProtocol((MultipleProtocol)protocol);
+                    break;
+                case ProtocolID.M2C_ACCOUNT_LOCK:
+                    HandleM2C_AccountLock((M2C_AccountLock)protocol);
+                    break;
+                case ProtocolID.M2C_ADD_BLACK_LIST:
+                    HandleM2C_AddBlackList((M2C_AddBlackList)protocol);
+                    break;
+                case ProtocolID.M2C_ADD_FRIEND_APPLY:
+                    HandleM2C_AddFriendApply((M2C_AddFriendApply)protocol);
+                    break;
+                case ProtocolID.M2C_ADD_QUEST_By_PLAYER:
+                    HandleM2C_AddQuestByPlayer((M2C_AddQuestByPlayer)protocol);
+                    break;
+                case ProtocolID.M2C_ADD_QUEST:
+                    HandleM2C_AddQuest((M2C_AddQuest)protocol);
+                    break;
+                case ProtocolID.M2C_ADD_WORLDBOSSTIMES:
+                    HandleM2C_AddWorldBossTimes((M2C_AddWorldBossTimes)protocol);
+                    break;
+                case ProtocolID.M2C_APPLY_GROUP:
+                    HandleM2C_ApplyGroup((M2C_ApplyGroup)protocol);
+                    break;
+                case ProtocolID.M2C_ASK_FOR_RATE:
+                    HandleM2C_AskForRate((M2C_AskForRate)protocol);
+                    break;
+                case ProtocolID.M2C_ASK_TEST_FLAG:
+                    HandleM2C_AskTestFlag((M2C_AskTestFlag)protocol);
+                    break;
+                case ProtocolID.M2C_AWARD_RECORD:
+                    HandleM2C_AwardReocrd((M2C_AwardReocrd)protocol);
+                    break;
+                case ProtocolID.M2C_BALLOT_ITEM:
+                    HandleM2C_BallotItem((M2C_BallotItem)protocol);
+                    break;
+                case ProtocolID.M2C_BUY_NPCSHOP_ITEM:
+                    HandleM2C_BuyNPCShopItem((M2C_BuyNPCShopItem)protocol);
+                    break;
+                case ProtocolID.M2C_BUY_SHOP_ITEM:
+                    HandleM2C_BuyShopItem((M2C_BuyShopItem)protocol);
+                    break;
+                case ProtocolID.M2C_CAN_CATCH_QUEST:
+                    HandleM2C_CanCatchQuest((M2C_CanCatchQuest)protocol);
+                    break;
+                case ProtocolID.M2C_CAST:
+                    HandleM2C_Cast((M2C_Cast)protocol);
+                    break;
+                case ProtocolID.M2C_CAST_TARGET_GUILD:
+                    HandleM2C_CastTargetGuild((M2C_CastTargetGuild)protocol);
+                    break;
+                case ProtocolID.M2C_CHANGE_JOB:
+                    HandleM2C_ChangeJob((M2C_ChangeJob)protocol);
+                    break;
+                case ProtocolID.M2C_CHANGEPLAYERICON:
+                    HandleM2C_ChangePlayerIcon((M2C_ChangePlayerIcon)protocol);
+                    break;
+                case ProtocolID.M2C_CHARGE:
+                    HandleM2C_Charge((M2C_Charge)protocol);
+                    break;
+                case ProtocolID.M2C_CHAR:
+                    HandleM2C_Char((M2C_Char)protocol);
+                    break;
+                case ProtocolID.M2C_CHATROOMSEARCH:
+                    HandleM2C_ChatRoomSearch((M2C_ChatRoomSearch)protocol);
+                    break;
+                case ProtocolID.A2C_CHECK_CONTINUE_CODE:
+                    HandleA2C_CheckContinueCode((A2C_CheckContinueCode)protocol);
+                    break;
+                case ProtocolID.M2C_CLEAR_POOL_DRAW_RECORD:
+                    HandleM2C_ClearPoolDrawRecord((M2C_ClearPoolDrawRecord)protocol);
+                    break;
+                case ProtocolID.M2C_COLLECT_AWARD:
+                    HandleM2C_CollectAward((M2C_CollectAward)protocol);
+                    break;
+                case ProtocolID.M2C_COLLIDER:
+                    HandleM2C_Collider((M2C_Collider)protocol);
+                    break;
+                case ProtocolID.A2C_CREATE_CHARACTER:
+                    HandleA2C_CreateCharacter((A2C_CreateCharacter)protocol);
+                    break;
+                case ProtocolID.M2C_DATAERROR:
+                    HandleM2C_DataError((M2C_DataError)protocol);
+                    break;
+                case ProtocolID.M2C_DAY_BALLOTINFO:
+                    HandleM2C_DayBallotInfo((M2C_DayBallotInfo)protocol);
+                    break;
+                case ProtocolID.M2C_DEL_MAIL:
+                    HandleM2C_DelMail((M2C_DelMail)protocol);
+                    break;
+                case ProtocolID.M2C_DIALOG:
+                    HandleM2C_Dialog((M2C_Dialog)protocol);
+                    break;
+                case ProtocolID.M2C_DISCONNECT_CLIENT:
+                    HandleM2C_DisconnectClient((M2C_DisconnectClient)protocol);
+                    break;
+                case ProtocolID.M2C_ECHO:
+                    HandleM2C_Echo((M2C_Echo)protocol);
+                    break;
+                case ProtocolID.M2C_EDIT_PLAYER_MESSAGE:
+                    HandleM2C_EditPlayerMessage((M2C_EditPlayerMessage)protocol);
+                    break;
+                case ProtocolID.M2C_EFFECT:
+                    HandleM2C_Effect((M2C_Effect)protocol);
+                    break;
+                case ProtocolID.M2C_EMOTION:
+                    HandleM2C_Emotion((M2C_Emotion)protocol);
+                    break;
+                case ProtocolID.A2C_ENTRY_WORLD:
+                    HandleA2C_EntryWorld((A2C_EntryWorld)protocol);
+                    break;
+                case ProtocolID.M2C_ENTRY_WORLD:
+                    HandleM2C_EntryWorld((M2C_EntryWorld)protocol);
+                    break;
+                case ProtocolID.M2C_EQPSET_LOAD:
+                    HandleM2C_EqpsetLoad((M2C_EqpsetLoad)protocol);
+                    break;
+                case ProtocolID.M2C_EQPSET_SAVE:
+                    HandleM2C_EqpsetSave((M2C_EqpsetSave)protocol);
+                    break;
+                case ProtocolID.M2C_ERROR_QUEST_REPORT:
+                    HandleM2C_ErrorQuestReport((M2C_ErrorQuestReport)protocol);
+                    break;
+                case ProtocolID.M2C_EXCHANGE_SHOP:
+                    HandleM2C_ExchangeShop((M2C_ExchangeShop)protocol);
+                    break;
+                case ProtocolID.M2C_FEAT_COUNTER_UPDATE:
+                    HandleM2C_FeatCounterUpdate((M2C_FeatCounterUpdate)protocol);
+                    break;
+                case ProtocolID.M2C_FEAT_LOAD:
+                    HandleM2C_FeatLoad((M2C_FeatLoad)protocol);
+                    break;
+                case ProtocolID.M2C_FEAT_REFRESH:
+                    HandleM2C_FeatRefresh((M2C_FeatRefresh)protocol);
+                    break;
+                case ProtocolID.M2C_FINISH_TUTORIAL:
+                    HandleM2C_FinishTutorial((M2C_FinishTutorial)protocol);
+                    break;
+                case ProtocolID.M2C_FRIEND_EXPAND:
+                    HandleM2C_FriendExpand((M2C_FriendExpand)protocol);
+                    break;
+                case ProtocolID.M2C_FRIENDIDSEARCH:
+                    HandleM2C_FriendIDSearch((M2C_FriendIDSearch)protocol);
+                    break;
+                case ProtocolID.M2C_FRIENDNAMESEARCH:
+                    HandleM2C_FriendNameSearch((M2C_FriendNameSearch)protocol);
+                    break;
+                case ProtocolID.M2C_GET_ACTIVITY:
+                    HandleM2C_GetActivity((M2C_GetActivity)protocol);
+                    break;
+                case ProtocolID.M2C_GET_AWARD:
+                    HandleM2C_GetAward((M2C_GetAward)protocol);
+                    break;
+                case ProtocolID.M2C_GET_CHECK_FRIEND:
+                    HandleM2C_GetCheckFriend((M2C_GetCheckFriend)protocol);
+                    break;
+                case ProtocolID.M2C_GET_FRIEND:
+                    HandleM2C_GetFriend((M2C_GetFriend)protocol);
+                    break;
+                case ProtocolID.M2C_GET_GIFT:
+                    HandleM2C_GetGift((M2C_GetGift)protocol);
+                    break;
+                case ProtocolID.M2C_GET_NOTIFYDATA:
+                    HandleM2C_GetNotifyData((M2C_GetNotifyData)protocol);
+                    break;
+                case ProtocolID.M2C_GET_WORLDBOSSAWARD:
+                    HandleM2C_GetWorldBossAward((M2C_GetWorldBossAward)protocol);
+                    break;
+                case ProtocolID.M2C_GET_WORLDBOSSRANK:
+                    HandleM2C_GetWorldBossRank((M2C_GetWorldBossRank)protocol);
+                    break;
+                case ProtocolID.M2C_GOVERNMENT:
+                    HandleM2C_Government((M2C_Government)protocol);
+                    break;
+                case ProtocolID.M2C_GROUP_DISBAND:
+                    HandleM2C_GroupDisband((M2C_GroupDisband)protocol);
+                    break;
+                case ProtocolID.M2C_GUILDAPPLICANT_DATA:
+                    HandleM2C_GUILDAPPLICANT_DATA((M2C_GUILDAPPLICANT_DATA)protocol);
+                    break;
+                case ProtocolID.M2C_GUILD_APPLICANT_ADD:
+                    HandleM2C_GuildApplicantAdd((M2C_GuildApplicantAdd)protocol);
+                    break;
+                case ProtocolID.M2C_GUILD_APPLICANT_GET:
+                    HandleM2C_GuildApplicantGet((M2C_GuildApplicantGet)protocol);
+                    break;
+                case ProtocolID.M2C_GUILD_APPLY_ACCEPT:
+                    HandleM2C_GuildApplyAccept((M2C_GuildApplyAccept)protocol);
+                    break;
+                case ProtocolID.M2C_GUILD_APPLY_DENY:
+                    HandleM2C_GuildApplyDeny((M2C_GuildApplyDeny)protocol);
+                    break;
+                case ProtocolID.M2C_GUILD_APPLY:
+                    HandleM2C_GuildApply((M2C_GuildApply)protocol);
+                    break;
+                case ProtocolID.M2C_GUILD_CONTRIBUTION:
+                    HandleM2C_GuildContribution((M2C_GuildContribution)protocol);
+                    break;
+                case ProtocolID.M2C_GUILD_CREATE:
+                    HandleM2C_GuildCreate((M2C_GuildCreate)protocol);
+                    break;
+                case ProtocolID.M2C_GUILD_DELETE:
+                    HandleM2C_GuildDelete((M2C_GuildDelete)protocol);
+                    break;
+                case ProtocolID.M2C_GUILD_EXPUPDATE:
+                    HandleM2C_GuildExpUpdate((M2C_GuildExpUpdate)protocol);
+                    break;
+                case ProtocolID.M2C_GUILD_GET:
+                    HandleM2C_GuildGet((M2C_GuildGet)protocol);
+                    break;
+                case ProtocolID.M2C_GUILD_LEVELUP:
+                    HandleM2C_GuildLevelUp((M2C_GuildLevelUp)protocol);
+                    break;
+                case ProtocolID.M2C_GUILD_LOG_GET:
+                    HandleM2C_GuildLogGet((M2C_GuildLogGet)protocol);
+                    break;
+                case ProtocolID.M2C_GUILDMASTERCHANGE:
+                    HandleM2C_GuildMasterChange((M2C_GuildMasterChange)protocol);
+                    break;
+                case ProtocolID.M2C_GUILD_MEMBER_DELETE:
+                    HandleM2C_GuildMemberDelete((M2C_GuildMemberDelete)protocol);
+                    break;
+                case ProtocolID.M2C_GUILD_MEMBER_GET:
+                    HandleM2C_GuildMemberGet((M2C_GuildMemberGet)protocol);
+                    break;
+                case ProtocolID.M2C_GUILD_QUIT:
+                    HandleM2C_GuildQuit((M2C_GuildQuit)protocol);
+                    break;
+                case ProtocolID.M2C_GUILDSEARCH:
+                    HandleM2C_GuildSearch((M2C_GuildSearch)protocol);
+                    break;
+                case ProtocolID.M2C_GUILD_UPDATE:
+                    HandleM2C_GuildUpdate((M2C_GuildUpdate)protocol);
+                    break;
+                case ProtocolID.M2C_INAPPBILLING:
+                    HandleM2C_InAppBilling((M2C_InAppBilling)protocol);
+                    break;
+                case ProtocolID.A2C_INPUT_CONTINUE_CODE:
+                    HandleA2C_InputContinueCode((A2C_InputContinueCode)protocol);
+                    break;
+                case ProtocolID.M2C_INVITEALLAUTOGROUPMEMBER:
+                    HandleM2C_InviteAllAutoGroupMember((M2C_InviteAllAutoGroupMember)protocol);
+                    break;
+                case ProtocolID.M2C_INVITECHATROOMMEMBER:
+                    HandleM2C_InviteChatRoomMember((M2C_InviteChatRoomMember)protocol);
+                    break;
+                case ProtocolID.M2C_ITEM_EXPAND:
+                    HandleM2C_ItemExpand((M2C_ItemExpand)protocol);
+                    break;
+                case ProtocolID.M2C_ITEM_MERGE:
+                    HandleM2C_ItemMerge((M2C_ItemMerge)protocol);
+                    break;
+                case ProtocolID.M2C_ITEM_REFINE:
+                    HandleM2C_ItemRefine((M2C_ItemRefine)protocol);
+                    break;
+                case ProtocolID.M2C_ITEMS:
+                    HandleM2C_Items((M2C_Items)protocol);
+                    break;
+                case ProtocolID.M2C_ITEMS_REMOVE_UPDATE:
+                    HandleM2C_ItemsRemoveUpdate((M2C_ItemsRemoveUpdate)protocol);
+                    break;
+                case ProtocolID.M2C_JUMPHP:
+                    HandleM2C_JumpHP((M2C_JumpHP)protocol);
+                    break;
+                case ProtocolID.M2C_JUMPMP:
+                    HandleM2C_JumpMP((M2C_JumpMP)protocol);
+                    break;
+                case ProtocolID.M2C_JUMP_MULTI:
+                    HandleM2C_JumpMulti((M2C_JumpMulti)protocol);
+                    break;
+                case ProtocolID.M2C_JUMPOCP:
+                    HandleM2C_JumpOCP((M2C_JumpOCP)protocol);
+                    break;
+                case ProtocolID.M2C_KEEP_LOGIN:
+                    HandleM2C_KeepLogin((M2C_KeepLogin)protocol);
+                    break;
+                case ProtocolID.M2C_KILLMOB_MONEY:
+                    HandleM2C_KillMobMoney((M2C_KillMobMoney)protocol);
+                    break;
+                case ProtocolID.A2C_LINKAUTHID:
+                    HandleA2C_LinkAuthId((A2C_LinkAuthId)protocol);
+                    break;
+                case ProtocolID.M2C_LINK_PURCHASE_BUY_END:
+                    HandleM2C_LinkPurchaseBuyEnd((M2C_LinkPurchaseBuyEnd)protocol);
+                    break;
+                case ProtocolID.M2C_LINK_PURCHASE_BUY_START:
+                    HandleM2C_LinkPurchaseBuyStart((M2C_LinkPurchaseBuyStart)protocol);
+                    break;
+                case ProtocolID.M2C_LOAD_UPGRADE:
+                    HandleM2C_LoadMagicUpgrades((M2C_LoadMagicUpgrades)protocol);
+                    break;
+                case ProtocolID.M2C_LOCK_FRIEND:
+                    HandleM2C_LockFriend((M2C_LockFriend)protocol);
+                    break;
+                case ProtocolID.M2C_LOCKMAIL:
+                    HandleM2C_LockMail((M2C_LockMail)protocol);
+                    break;
+                case ProtocolID.M2C_LOGIN_GETITEM:
+                    HandleM2C_LoginGetItem((M2C_LoginGetItem)protocol);
+                    break;
+                case ProtocolID.M2C_MAGICCOOLDOWN:
+                    HandleM2C_MagicCoolDown((M2C_MagicCoolDown)protocol);
+                    break;
+                case ProtocolID.M2C_MAINTAIN_SERVER:
+                    HandleM2C_MaintainServer((M2C_MaintainServer)protocol);
+                    break;
+                case ProtocolID.M2C_MAP_LOGIN:
+                    HandleM2C_MapLogin((M2C_MapLogin)protocol);
+                    break;
+                case ProtocolID.M2C_MISS:
+                    HandleM2C_Miss((M2C_Miss)protocol);
+                    break;
+                case ProtocolID.M2C_MOBILITY_ACC:
+                    HandleM2C_MobilityAcc((M2C_MobilityAcc)protocol);
+                    break;
+                case ProtocolID.M2C_MOBILITY:
+                    HandleM2C_Mobility((M2C_Mobility)protocol);
+                    break;
+                case ProtocolID.M2C_MODIFY_CHARACTER_FLAG:
+                    HandleM2C_ModifyCharacterFlag((M2C_ModifyCharacterFlag)protocol);
+                    break;
+                case ProtocolID.M2C_MONSTER:
+                    HandleM2C_Monster((M2C_Monster)protocol);
+                    break;
+                case ProtocolID.M2C_MOVE_SEGMENT:
+                    HandleM2C_MoveSegment((M2C_MoveSegment)protocol);
+                    break;
+                case ProtocolID.A2C_NO_ACCOUNT:
+                    HandleA2C_NoAccount((A2C_NoAccount)protocol);
+                    break;
+                case ProtocolID.M2C_NOMALATK:
+                    HandleM2C_NormalAttack((M2C_NormalAttack)protocol);
+                    break;
+                case ProtocolID.A2C_NOTE:
+                    HandleA2C_Note((A2C_Note)protocol);
+                    break;
+                case ProtocolID.M2C_NOTE:
+                    HandleM2C_Note((M2C_Note)protocol);
+                    break;
+                case ProtocolID.M2C_OPEN_UI:
+                    HandleM2C_OpenUI((M2C_OpenUI)protocol);
+                    break;
+                case ProtocolID.M2C_OUTLOOK:
+                    HandleM2C_Outlook((M2C_Outlook)protocol);
+                    break;
+                case ProtocolID.M2C_PETAI:
+                    HandleM2C_PetAI((M2C_PetAI)protocol);
+                    break;
+                case ProtocolID.M2C_PETATTRIB:
+                    HandleM2C_PetAttrib((M2C_PetAttrib)protocol);
+                    break;
+                case ProtocolID.M2C_PET:
+                    HandleM2C_Pet((M2C_Pet)protocol);
+                    break;
+                case ProtocolID.M2C_PLAYER:
+                    HandleM2C_Player((M2C_Player)protocol);
+                    break;
+                case ProtocolID.M2C_PLAYERMAIL:
+                    HandleM2C_PlayerMail((M2C_PlayerMail)protocol);
+                    break;
+                case ProtocolID.M2C_PLAYER_NAMING:
+                    HandleM2C_PlayerNaming((M2C_PlayerNaming)protocol);
+                    break;
+                case ProtocolID.M2C_POINT_RECORD:
+                    HandleM2C_PointRecord((M2C_PointRecord)protocol);
+                    break;
+                case ProtocolID.M2C_POINT_UPDATE:
+                    HandleM2C_PointUpdate((M2C_PointUpdate)protocol);
+                    break;
+                case ProtocolID.M2C_POOL_DRAW:
+                    HandleM2C_PoolDraw((M2C_PoolDraw)protocol);
+                    break;
+                case ProtocolID.M2C_QUEST_FAIL:
+                    HandleM2C_QuestFail((M2C_QuestFail)protocol);
+                    break;
+                case ProtocolID.M2C_QUEST_REPORTED:
+                    HandleM2C_QuestReported((M2C_QuestReported)protocol);
+                    break;
+                case ProtocolID.M2C_RANKING_PLAYER:
+                    HandleM2C_RankingPlayer((M2C_RankingPlayer)protocol);
+                    break;
+                case ProtocolID.M2C_RANKING_PLAYERS:
+                    HandleM2C_RankingPlayers((M2C_RankingPlayers)protocol);
+                    break;
+                case ProtocolID.M2C_READMAIL:
+                    HandleM2C_ReadMail((M2C_ReadMail)protocol);
+                    break;
+                case ProtocolID.M2C_RECEIVE_REWARD:
+                    HandleM2C_ReceiveReward((M2C_ReceiveReward)protocol);
+                    break;
+                case ProtocolID.M2C_RECONNECT:
+                    HandleM2C_Reconnect((M2C_Reconnect)protocol);
+                    break;
+                case ProtocolID.M2C_RELOAD_SETTING:
+                    HandleM2C_ReloadSetting((M2C_ReloadSetting)protocol);
+                    break;
+                case ProtocolID.M2C_REMOVE_BUFF:
+                    HandleM2C_RemoveBuff((M2C_RemoveBuff)protocol);
+                    break;
+                case ProtocolID.M2C_REMOVE_CHATROOM_MEMBER:
+                    HandleM2C_RemoveChatRoomMember((M2C_RemoveChatRoomMember)protocol);
+                    break;
+                case ProtocolID.M2C_REMOVE_QUEST:
+                    HandleM2C_RemoveQuest((M2C_RemoveQuest)protocol);
+                    break;
+                case ProtocolID.M2C_REQUEST_CHARACTER_COVER:
+                    HandleM2C_RequestCharacterCover((M2C_RequestCharacterCover)protocol);
+                    break;
+                case ProtocolID.M2C_REQUEST_CHAT_GUY_DATA:
+                    HandleM2C_RequestChatGuyData((M2C_RequestChatGuyData)protocol);
+                    break;
+                case ProtocolID.M2C_REQUEST_CHATROOM_CONTENT:
+                    HandleM2C_RequestChatRoomContent((M2C_RequestChatRoomContent)protocol);
+                    break;
+                case ProtocolID.M2C_REQUEST_CHAT_ROOM_DATA:
+                    HandleM2C_RequestChatRoomData((M2C_RequestChatRoomData)protocol);
+                    break;
+                case ProtocolID.M2C_REQUEST_FRIEND:
+                    HandleM2C_RequestFriend((M2C_RequestFriend)protocol);
+                    break;
+                case ProtocolID.M2C_REQUEST_LOTTERY_INFO:
+                    HandleM2C_RequestLotteryInfo((M2C_RequestLotteryInfo)protocol);
+                    break;
+                case ProtocolID.M2C_REQUEST_MAP_LIST:
+                    HandleM2C_RequestMapList((M2C_RequestMapList)protocol);
+                    break;
+                case ProtocolID.M2C_REQUESTMATE:
+                    HandleM2C_RequestMate((M2C_RequestMate)protocol);
+                    break;
+                case ProtocolID.M2C_REQUEST_POOL_DRAW_SETTING:
+                    HandleM2C_RequestPoolDrawSetting((M2C_RequestPoolDrawSetting)protocol);
+                    break;
+                case ProtocolID.M2C_REQUESTTEAMCHAT:
+                    HandleM2C_RequestTeamChat((M2C_RequestTeamChat)protocol);
+                    break;
+                case ProtocolID.M2C_RESOURCES:
+                    HandleM2C_Resources((M2C_Resources)protocol);
+                    break;
+                case ProtocolID.M2C_SELF_DATA:
+                    HandleM2C_SelfData((M2C_SelfData)protocol);
+                    break;
+                case ProtocolID.M2C_SELLITEM:
+                    HandleM2C_SellItem((M2C_SellItem)protocol);
+                    break;
+                case ProtocolID.M2C_SENDMAIL:
+                    HandleM2C_SendMail((M2C_SendMail)protocol);
+                    break;
+                case ProtocolID.M2C_SETHOTKEY:
+                    HandleM2C_SetHotkey((M2C_SetHotkey)protocol);
+                    break;
+                case ProtocolID.M2C_SHOPRECOMEND:
+                    HandleM2C_ShopRecommend((M2C_ShopRecommend)protocol);
+                    break;
+                case ProtocolID.M2C_SHOW_DROP:
+                    HandleM2C_ShowDrop((M2C_ShowDrop)protocol);
+                    break;
+                case ProtocolID.M2C_SKILLCOOLDOWNGET:
+                    HandleM2C_SkillCoolDownGet((M2C_SkillCoolDownGet)protocol);
+                    break;
+                case ProtocolID.M2C_STAGE_CHAR_EFFECT:
+                    HandleM2C_StageCharEffect((M2C_StageCharEffect)protocol);
+                    break;
+                case ProtocolID.M2C_STAGE_DATA:
+                    HandleM2C_StageData((M2C_StageData)protocol);
+                    break;
+                case ProtocolID.M2C_START_TUTORIAL:
+                    HandleM2C_StartTutorial((M2C_StartTutorial)protocol);
+                    break;
+                case ProtocolID.M2C_STOP:
+                    HandleM2C_Stop((M2C_Stop)protocol);
+                    break;
+                case ProtocolID.M2C_STOP_TRACK_FRIEND:
+                    HandleM2C_StopTrackFriend((M2C_StopTrackFriend)protocol);
+                    break;
+                case ProtocolID.M2C_STUN:
+                    HandleM2C_Stun((M2C_Stun)protocol);
+                    break;
+                case ProtocolID.M2C_TALKABLE:
+                    HandleM2C_Talkable((M2C_Talkable)protocol);
+                    break;
+                case ProtocolID.M2C_TRACK_FRIEND:
+                    HandleM2C_TrackFriend((M2C_TrackFriend)protocol);
+                    break;
+                case ProtocolID.M2C_TRIGGER_MAGIC_FIRST_HIT_VOICE:
+                    HandleM2C_TriggerMagicFirstHitVoice((M2C_TriggerMagicFirstHitVoice)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATE_ACTIVE_MARQUEE:
+                    HandleM2C_UpdateActiveMarquee((M2C_UpdateActiveMarquee)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATE_BUFFS:
+                    HandleM2C_UpdateBuffs((M2C_UpdateBuffs)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATE_CHATROOM:
+                    HandleM2C_UpdateChatRoom((M2C_UpdateChatRoom)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATE_CLIENT_DATA:
+                    HandleM2C_UpdateClientData((M2C_UpdateClientData)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATE_EQUIP:
+                    HandleM2C_UpdateEquip((M2C_UpdateEquip)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATE_EXP:
+                    HandleM2C_UpdateEXP((M2C_UpdateEXP)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATE_FRIEND_NUMBER:
+                    HandleM2C_UpdateFriendNumber((M2C_UpdateFriendNumber)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATE_GROUP_DATA:
+                    HandleM2C_UpdateGroupData((M2C_UpdateGroupData)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATEHP:
+                    HandleM2C_UpdateHP((M2C_UpdateHP)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATE_JOB:
+                    HandleM2C_UpdateJob((M2C_UpdateJob)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATE_MOB_RECORD:
+                    HandleM2C_UpdateMobRecord((M2C_UpdateMobRecord)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATEMP:
+                    HandleM2C_UpdateMP((M2C_UpdateMP)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATE_OCP:
+                    HandleM2C_UpdateOCP((M2C_UpdateOCP)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATE_OUTLOOK:
+                    HandleM2C_UpdateOutlook((M2C_UpdateOutlook)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATE_PRIVATECHAT_CLIENT:
+                    HandleM2C_UpdatePrivateChatClient((M2C_UpdatePrivateChatClient)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATE_PRIVATE_CHAT:
+                    HandleM2C_UpdatePrivateChat((M2C_UpdatePrivateChat)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATE_QUEST_DEMAND:
+                    HandleM2C_UpdateQuestDemand((M2C_UpdateQuestDemand)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATE_QUEST_DEMANDS:
+                    HandleM2C_UpdateQuestDemands((M2C_UpdateQuestDemands)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATE_QUESTS:
+                    HandleM2C_UpdateQuests((M2C_UpdateQuests)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATE_STAGE_VISITED:
+                    HandleM2C_UpdateStageVisited((M2C_UpdateStageVisited)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATE_STATE:
+                    HandleM2C_UpdateState((M2C_UpdateState)protocol);
+                    break;
+                case ProtocolID.M2C_UPDATE_WORLD_BOSS:
+                    HandleM2C_UpdateWorldBoss((M2C_UpdateWorldBoss)protocol);
+                    break;
+            }
+        }
+
+        //---------------------------------------------
+        // Protocol handling.
+        //---------------------------------------------
+
+        protected virtual void HandleMultipleProtocol(MultipleProtocol protocol) { }
+        protected virtual void HandleM2C_AccountLock(M2C_AccountLock protocol) { }
+        protected virtual void HandleM2C_AddBlackList(M2C_AddBlackList protocol) { }
+        protected virtual void HandleM2C_AddFriendApply(M2C_AddFriendApply protocol) { }
+        protected virtual void HandleM2C_AddQuestByPlayer(M2C_AddQuestByPlayer protocol) { }
+        protected virtual void HandleM2C_AddQuest(M2C_AddQuest protocol) { }
+        protected virtual void HandleM2C_AddWorldBossTimes(M2C_AddWorldBossTimes protocol) { }
+        protected virtual void HandleM2C_ApplyGroup(M2C_ApplyGroup protocol) { }
+        protected virtual void HandleM2C_AskForRate(M2C_AskForRate protocol) { }
+        protected virtual void HandleM2C_AskTestFlag(M2C_AskTestFlag protocol) { }
+        protected virtual void HandleM2C_AwardReocrd(M2C_AwardReocrd protocol) { }
+        protected virtual void HandleM2C_BallotItem(M2C_BallotItem protocol) { }
+        protected virtual void HandleM2C_BuyNPCShopItem(M2C_BuyNPCShopItem protocol) { }
+        protected virtual void HandleM2C_BuyShopItem(M2C_BuyShopItem protocol) { }
+        protected virtual void HandleM2C_CanCatchQuest(M2C_CanCatchQuest protocol) { }
+        protected virtual void HandleM2C_Cast(M2C_Cast protocol) { }
+        protected virtual void HandleM2C_CastTargetGuild(M2C_CastTargetGuild protocol) { }
+        protected virtual void HandleM2C_ChangeJob(M2C_ChangeJob protocol) { }
+        protected virtual void HandleM2C_ChangePlayerIcon(M2C_ChangePlayerIcon protocol) { }
+        protected virtual void HandleM2C_Charge(M2C_Charge protocol) { }
+        protected virtual void HandleM2C_Char(M2C_Char protocol) { }
+        protected virtual void HandleM2C_ChatRoomSearch(M2C_ChatRoomSearch protocol) { }
+        protected virtual void HandleA2C_CheckContinueCode(A2C_CheckContinueCode protocol) { }
+        protected virtual void HandleM2C_ClearPoolDrawRecord(M2C_ClearPoolDrawRecord protocol) { }
+        protected virtual void HandleM2C_CollectAward(M2C_CollectAward protocol) { }
+        protected virtual void HandleM2C_Collider(M2C_Collider protocol) { }
+        protected virtual void HandleA2C_CreateCharacter(A2C_CreateCharacter protocol) { }
+        protected virtual void HandleM2C_DataError(M2C_DataError protocol) { }
+        protected virtual void HandleM2C_DayBallotInfo(M2C_DayBallotInfo protocol) { }
+        protected virtual void HandleM2C_DelMail(M2C_DelMail protocol) { }
+        protected virtual void HandleM2C_Dialog(M2C_Dialog protocol) { }
+        protected virtual void HandleM2C_DisconnectClient(M2C_DisconnectClient protocol) { }
+        protected virtual void HandleM2C_Echo(M2C_Echo protocol) { }
+        protected virtual void HandleM2C_EditPlayerMessage(M2C_EditPlayerMessage protocol) { }
+        protected virtual void HandleM2C_Effect(M2C_Effect protocol) { }
+        protected virtual void HandleM2C_Emotion(M2C_Emotion protocol) { }
+        protected virtual void HandleA2C_EntryWorld(A2C_EntryWorld protocol) { }
+        protected virtual void HandleM2C_EntryWorld(M2C_EntryWorld protocol) { }
+        protected virtual void HandleM2C_EqpsetLoad(M2C_EqpsetLoad protocol) { }
+        protected virtual void HandleM2C_EqpsetSave(M2C_EqpsetSave protocol) { }
+        protected virtual void HandleM2C_ErrorQuestReport(M2C_ErrorQuestReport protocol) { }
+        protected virtual void HandleM2C_ExchangeShop(M2C_ExchangeShop protocol) { }
+        protected virtual void HandleM2C_FeatCounterUpdate(M2C_FeatCounterUpdate protocol) { }
+        protected virtual void HandleM2C_FeatLoad(M2C_FeatLoad protocol) { }
+        protected virtual void HandleM2C_FeatRefresh(M2C_FeatRefresh protocol) { }
+        protected virtual void HandleM2C_FinishTutorial(M2C_FinishTutorial protocol) { }
+        protected virtual void HandleM2C_FriendExpand(M2C_FriendExpand protocol) { }
+        protected virtual void HandleM2C_FriendIDSearch(M2C_FriendIDSearch protocol) { }
+        protected virtual void HandleM2C_FriendNameSearch(M2C_FriendNameSearch protocol) { }
+        protected virtual void HandleM2C_GetActivity(M2C_GetActivity protocol) { }
+        protected virtual void HandleM2C_GetAward(M2C_GetAward protocol) { }
+        protected virtual void HandleM2C_GetCheckFriend(M2C_GetCheckFriend protocol) { }
+        protected virtual void HandleM2C_GetFriend(M2C_GetFriend protocol) { }
+        protected virtual void HandleM2C_GetGift(M2C_GetGift protocol) { }
+        protected virtual void HandleM2C_GetNotifyData(M2C_GetNotifyData protocol) { }
+        protected virtual void HandleM2C_GetWorldBossAward(M2C_GetWorldBossAward protocol) { }
+        protected virtual void HandleM2C_GetWorldBossRank(M2C_GetWorldBossRank protocol) { }
+        protected virtual void HandleM2C_Government(M2C_Government protocol) { }
+        protected virtual void HandleM2C_GroupDisband(M2C_GroupDisband protocol) { }
+        protected virtual void HandleM2C_GUILDAPPLICANT_DATA(M2C_GUILDAPPLICANT_DATA protocol) { }
+        protected virtual void HandleM2C_GuildApplicantAdd(M2C_GuildApplicantAdd protocol) { }
+        protected virtual void HandleM2C_GuildApplicantGet(M2C_GuildApplicantGet protocol) { }
+        protected virtual void HandleM2C_GuildApplyAccept(M2C_GuildApplyAccept protocol) { }
+        protected virtual void HandleM2C_GuildApplyDeny(M2C_GuildApplyDeny protocol) { }
+        protected virtual void HandleM2C_GuildApply(M2C_GuildApply protocol) { }
+        protected virtual void HandleM2C_GuildContribution(M2C_GuildContribution protocol) { }
+        protected virtual void HandleM2C_GuildCreate(M2C_GuildCreate protocol) { }
+        protected virtual void HandleM2C_GuildDelete(M2C_GuildDelete protocol) { }
+        protected virtual void HandleM2C_GuildExpUpdate(M2C_GuildExpUpdate protocol) { }
+        protected virtual void HandleM2C_GuildGet(M2C_GuildGet protocol) { }
+        protected virtual void HandleM2C_GuildLevelUp(M2C_GuildLevelUp protocol) { }
+        protected virtual void HandleM2C_GuildLogGet(M2C_GuildLogGet protocol) { }
+        protected virtual void HandleM2C_GuildMasterChange(M2C_GuildMasterChange protocol) { }
+        protected virtual void HandleM2C_GuildMemberDelete(M2C_GuildMemberDelete protocol) { }
+        protected virtual void HandleM2C_GuildMemberGet(M2C_GuildMemberGet protocol) { }
+        protected virtual void HandleM2C_GuildQuit(M2C_GuildQuit protocol) { }
+        protected virtual void HandleM2C_GuildSearch(M2C_GuildSearch protocol) { }
+        protected virtual void HandleM2C_GuildUpdate(M2C_GuildUpdate protocol) { }
+        protected virtual void HandleM2C_InAppBilling(M2C_InAppBilling protocol) { }
+        protected virtual void HandleA2C_InputContinueCode(A2C_InputContinueCode protocol) { }
+        protected virtual void HandleM2C_InviteAllAutoGroupMember(M2C_InviteAllAutoGroupMember protocol) { }
+        protected virtual void HandleM2C_InviteChatRoomMember(M2C_InviteChatRoomMember protocol) { }
+        protected virtual void HandleM2C_ItemExpand(M2C_ItemExpand protocol) { }
+        protected virtual void HandleM2C_ItemMerge(M2C_ItemMerge protocol) { }
+        protected virtual void HandleM2C_ItemRefine(M2C_ItemRefine protocol) { }
+        protected virtual void HandleM2C_Items(M2C_Items protocol) { }
+        protected virtual void HandleM2C_ItemsRemoveUpdate(M2C_ItemsRemoveUpdate protocol) { }
+        protected virtual void HandleM2C_JumpHP(M2C_JumpHP protocol) { }
+        protected virtual void HandleM2C_JumpMP(M2C_JumpMP protocol) { }
+        protected virtual void HandleM2C_JumpMulti(M2C_JumpMulti protocol) { }
+        protected virtual void HandleM2C_JumpOCP(M2C_JumpOCP protocol) { }
+        protected virtual void HandleM2C_KeepLogin(M2C_KeepLogin protocol) { }
+        protected virtual void HandleM2C_KillMobMoney(M2C_KillMobMoney protocol) { }
+        protected virtual void HandleA2C_LinkAuthId(A2C_LinkAuthId protocol) { }
+        protected virtual void HandleM2C_LinkPurchaseBuyEnd(M2C_LinkPurchaseBuyEnd protocol) { }
+        protected virtual void HandleM2C_LinkPurchaseBuyStart(M2C_LinkPurchaseBuyStart protocol) { }
+        protected virtual void HandleM2C_LoadMagicUpgrades(M2C_LoadMagicUpgrades protocol) { }
+        protected virtual void HandleM2C_LockFriend(M2C_LockFriend protocol) { }
+        protected virtual void HandleM2C_LockMail(M2C_LockMail protocol) { }
+        protected virtual void HandleM2C_LoginGetItem(M2C_LoginGetItem protocol) { }
+        protected virtual void HandleM2C_MagicCoolDown(M2C_MagicCoolDown protocol) { }
+        protected virtual void HandleM2C_MaintainServer(M2C_MaintainServer protocol) { }
+        protected virtual void HandleM2C_MapLogin(M2C_MapLogin protocol) { }
+        protected virtual void HandleM2C_Miss(M2C_Miss protocol) { }
+        protected virtual void HandleM2C_MobilityAcc(M2C_MobilityAcc protocol) { }
+        protected virtual void HandleM2C_Mobility(M2C_Mobility protocol) { }
+        protected virtual void HandleM2C_ModifyCharacterFlag(M2C_ModifyCharacterFlag protocol) { }
+        protected virtual void HandleM2C_Monster(M2C_Monster protocol) { }
+        protected virtual void HandleM2C_MoveSegment(M2C_MoveSegment protocol) { }
+        protected virtual void HandleA2C_NoAccount(A2C_NoAccount protocol) { }
+        protected virtual void HandleM2C_NormalAttack(M2C_NormalAttack protocol) { }
+        protected virtual void HandleA2C_Note(A2C_Note protocol) { }
+        protected virtual void HandleM2C_Note(M2C_Note protocol) { }
+        protected virtual void HandleM2C_OpenUI(M2C_OpenUI protocol) { }
+        protected virtual void HandleM2C_Outlook(M2C_Outlook protocol) { }
+        protected virtual void HandleM2C_PetAI(M2C_PetAI protocol) { }
+        protected virtual void HandleM2C_PetAttrib(M2C_PetAttrib protocol) { }
+        protected virtual void HandleM2C_Pet(M2C_Pet protocol) { }
+        protected virtual void HandleM2C_Player(M2C_Player protocol) { }
+        protected virtual void HandleM2C_PlayerMail(M2C_PlayerMail protocol) { }
+        protected virtual void HandleM2C_PlayerNaming(M2C_PlayerNaming protocol) { }
+        protected virtual void HandleM2C_PointRecord(M2C_PointRecord protocol) { }
+        protected virtual void HandleM2C_PointUpdate(M2C_PointUpdate protocol) { }
+        protected virtual void HandleM2C_PoolDraw(M2C_PoolDraw protocol) { }
+        protected virtual void HandleM2C_QuestFail(M2C_QuestFail protocol) { }
+        protected virtual void HandleM2C_QuestReported(M2C_QuestReported protocol) { }
+        protected virtual void HandleM2C_RankingPlayer(M2C_RankingPlayer protocol) { }
+        protected virtual void HandleM2C_RankingPlayers(M2C_RankingPlayers protocol) { }
+        protected virtual void HandleM2C_ReadMail(M2C_ReadMail protocol) { }
+        protected virtual void HandleM2C_ReceiveReward(M2C_ReceiveReward protocol) { }
+        protected virtual void HandleM2C_Reconnect(M2C_Reconnect protocol) { }
+        protected virtual void HandleM2C_ReloadSetting(M2C_ReloadSetting protocol) { }
+        protected virtual void HandleM2C_RemoveBuff(M2C_RemoveBuff protocol) { }
+        protected virtual void HandleM2C_RemoveChatRoomMember(M2C_RemoveChatRoomMember protocol) { }
+        protected virtual void HandleM2C_RemoveQuest(M2C_RemoveQuest protocol) { }
+        protected virtual void HandleM2C_RequestCharacterCover(M2C_RequestCharacterCover protocol) { }
+        protected virtual void HandleM2C_RequestChatGuyData(M2C_RequestChatGuyData protocol) { }
+        protected virtual void HandleM2C_RequestChatRoomContent(M2C_RequestChatRoomContent protocol) { }
+        protected virtual void HandleM2C_RequestChatRoomData(M2C_RequestChatRoomData protocol) { }
+        protected virtual void HandleM2C_RequestFriend(M2C_RequestFriend protocol) { }
+        protected virtual void HandleM2C_RequestLotteryInfo(M2C_RequestLotteryInfo protocol) { }
+        protected virtual void HandleM2C_RequestMapList(M2C_RequestMapList protocol) { }
+        protected virtual void HandleM2C_RequestMate(M2C_RequestMate protocol) { }
+        protected virtual void HandleM2C_RequestPoolDrawSetting(M2C_RequestPoolDrawSetting protocol) { }
+        protected virtual void HandleM2C_RequestTeamChat(M2C_RequestTeamChat protocol) { }
+        protected virtual void HandleM2C_Resources(M2C_Resources protocol) { }
+        protected virtual void HandleM2C_SelfData(M2C_SelfData protocol) { }
+        protected virtual void HandleM2C_SellItem(M2C_SellItem protocol) { }
+        protected virtual void HandleM2C_SendMail(M2C_SendMail protocol) { }
+        protected virtual void HandleM2C_SetHotkey(M2C_SetHotkey protocol) { }
+        protected virtual void HandleM2C_ShopRecommend(M2C_ShopRecommend protocol) { }
+        protected virtual void HandleM2C_ShowDrop(M2C_ShowDrop protocol) { }
+        protected virtual void HandleM2C_SkillCoolDownGet(M2C_SkillCoolDownGet protocol) { }
+        protected virtual void HandleM2C_StageCharEffect(M2C_StageCharEffect protocol) { }
+        protected virtual void HandleM2C_StageData(M2C_StageData protocol) { }
+        protected virtual void HandleM2C_StartTutorial(M2C_StartTutorial protocol) { }
+        protected virtual void HandleM2C_Stop(M2C_Stop protocol) { }
+        protected virtual void HandleM2C_StopTrackFriend(M2C_StopTrackFriend protocol) { }
+        protected virtual void HandleM2C_Stun(M2C_Stun protocol) { }
+        protected virtual void HandleM2C_Talkable(M2C_Talkable protocol) { }
+        protected virtual void HandleM2C_TrackFriend(M2C_TrackFriend protocol) { }
+        protected virtual void HandleM2C_TriggerMagicFirstHitVoice(M2C_TriggerMagicFirstHitVoice protocol) { }
+        protected virtual void HandleM2C_UpdateActiveMarquee(M2C_UpdateActiveMarquee protocol) { }
+        protected virtual void HandleM2C_UpdateBuffs(M2C_UpdateBuffs protocol) { }
+        protected virtual void HandleM2C_UpdateChatRoom(M2C_UpdateChatRoom protocol) { }
+        protected virtual void HandleM2C_UpdateClientData(M2C_UpdateClientData protocol) { }
+        protected virtual void HandleM2C_UpdateEquip(M2C_UpdateEquip protocol) { }
+        protected virtual void HandleM2C_UpdateEXP(M2C_UpdateEXP protocol) { }
+        protected virtual void HandleM2C_UpdateFriendNumber(M2C_UpdateFriendNumber protocol) { }
+        protected virtual void HandleM2C_UpdateGroupData(M2C_UpdateGroupData protocol) { }
+        protected virtual void HandleM2C_UpdateHP(M2C_UpdateHP protocol) { }
+        protected virtual void HandleM2C_UpdateJob(M2C_UpdateJob protocol) { }
+        protected virtual void HandleM2C_UpdateMobRecord(M2C_UpdateMobRecord protocol) { }
+        protected virtual void HandleM2C_UpdateMP(M2C_UpdateMP protocol) { }
+        protected virtual void HandleM2C_UpdateOCP(M2C_UpdateOCP protocol) { }
+        protected virtual void HandleM2C_UpdateOutlook(M2C_UpdateOutlook protocol) { }
+        protected virtual void HandleM2C_UpdatePrivateChatClient(M2C_UpdatePrivateChatClient protocol) { }
+        protected virtual void HandleM2C_UpdatePrivateChat(M2C_UpdatePrivateChat protocol) { }
+        protected virtual void HandleM2C_UpdateQuestDemand(M2C_UpdateQuestDemand protocol) { }
+        protected virtual void HandleM2C_UpdateQuestDemands(M2C_UpdateQuestDemands protocol) { }
+        protected virtual void HandleM2C_UpdateQuests(M2C_UpdateQuests protocol) { }
+        protected virtual void HandleM2C_UpdateStageVisited(M2C_UpdateStageVisited protocol) { }
+        protected virtual void HandleM2C_UpdateState(M2C_UpdateState protocol) { }
+        protected virtual void HandleM2C_UpdateWorldBoss(M2C_UpdateWorldBoss protocol) { }
+
+        //---------------------------------------------
+    }
+}

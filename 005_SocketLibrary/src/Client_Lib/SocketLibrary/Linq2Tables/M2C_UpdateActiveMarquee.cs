@@ -1,0 +1,92 @@
+#pragma warning disable 109
+// Type: TELRELIN.Network.Protocols.M2C_UpdateActiveMarquee
+using System;
+
+namespace TELRELIN.Network.Protocols
+{
+    public class M2C_UpdateActiveMarquee : ProtocolBase
+    {
+        public String[] CompressedStrings = new String[1];
+
+        public M2C_UpdateActiveMarquee()
+        {
+            ID = ProtocolID.M2C_UpdateActiveMarquee;
+        }
+
+        public static M2C_UpdateActiveMarquee Load(byte[] d)
+        {
+            var p = new M2C_UpdateActiveMarquee();
+            p.Unpack(d);
+            return p;
+        }
+
+        public static M2C_UpdateActiveMarquee Load(String s)
+        {
+            var p = new M2C_UpdateActiveMarquee();
+            p.Parse(s);
+            return p;
+        }
+
+        public override byte[] DefaultPack(bool packID)
+        {
+            var packer = new BinaryPacker();
+            if (packID)
+                packer.PackU32((uint)ID);
+            PackMembers(ref packer);
+            return packer.GetBuffer();
+        }
+
+        public override void PackMembers(ref BinaryPacker p)
+        {
+            base.PackMembers(ref p);
+            p.PackArray(CompressedStrings);
+        }
+
+        public override int DefaultUnpack(byte[] d, bool unpackID)
+        {
+            var unpacker = new BinaryUnpacker(d);
+            if (unpackID)
+                ID = (ProtocolID)unpacker.GetU32();
+            UnpackMembers(ref unpacker);
+            return unpacker.Index;
+        }
+
+        public override void UnpackMembers(ref BinaryUnpacker u)
+        {
+            base.UnpackMembers(ref u);
+            CompressedStrings = u.GetArray_string();
+        }
+
+        public override string DefaultToString()
+        {
+            var sb = ProtocolStringBuilderCache.Acquire(128);
+            sb.Append(base.DefaultToString());
+            if (sb.Length > 0)
+            {
+                sb.Insert(0, '{');
+                sb.Append("},");
+            }
+            sb.Append(ArrayToString(CompressedStrings)).Append(',');
+            return ProtocolStringBuilderCache.GetStringAndRelease(sb);
+        }
+
+        public override bool DefaultParse(ref String p)
+        {
+            if (String.IsNullOrEmpty(p)) return true;
+            if (p[0] == '{')
+            {
+                var next = p.Substring(1);
+                if (base.DefaultParse(ref next))
+                {
+                    var p_end = next.IndexOf("},", StringComparison.Ordinal);
+                    if (p_end >= 0)
+                        p = next.Substring(p_end + 2);
+                }
+            }
+            if (!ParseArray(ref p, out CompressedStrings))
+                return false;
+            return true;
+        }
+
+    }
+}

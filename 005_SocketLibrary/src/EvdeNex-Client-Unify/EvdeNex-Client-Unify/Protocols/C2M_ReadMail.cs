@@ -1,0 +1,122 @@
+using System.Text;
+
+namespace TELRELIN.Network.Protocols
+{
+    /// <summary>
+    /// 告訴 worlds 玩家閱讀某個郵件
+    /// </summary>
+    public class C2M_ReadMail : ProtocolBase
+    {
+
+
+        /// <summary>
+        /// 唯一編號
+        /// </summary>
+        public long UniqID;
+
+
+        /// <summary>
+        /// 協議初始化
+        /// </summary>
+        public C2M_ReadMail()
+        {
+            ID = ProtocolID.C2M_ReadMail;
+		}
+
+
+		#region Network functions
+
+		/// <summary>
+		/// 解析 Default Packing 的封包
+		/// </summary>
+		/// <param name="d">封包內容</param>
+		/// <returns>封包類別</returns>
+        public static C2M_ReadMail Load(byte[] d) { C2M_ReadMail p = new C2M_ReadMail(); p.Unpack(d); return p; }
+
+		/// <summary>
+		/// 解析 Default String 的封包
+		/// </summary>
+		/// <param name="s">字串內容</param>
+		/// <returns>封包類別</returns>
+        public static C2M_ReadMail Load(string s) { C2M_ReadMail p = new C2M_ReadMail(); p.Parse(s); return p; }
+
+		/// <summary>
+		/// 預設封裝
+		/// </summary>
+		/// <param name="packID">是否要寫入 protocol ID</param>
+		/// <returns>封包內容</returns>
+		public override byte[] DefaultPack(bool packID)
+		{
+			BinaryPacker p = new BinaryPacker();
+			if (packID) p.PackU32((uint)ID);
+			PackMembers(ref p);
+			return p.GetBuffer();
+		}
+
+		/// <summary>
+		/// 預設封裝 成員變數
+		/// </summary>
+		/// <param name="p">Binary 封包</param>
+		public override void PackMembers(ref BinaryPacker p)
+		{
+			base.PackMembers(ref p);
+            p.Pack_int64(UniqID);
+        }
+
+		/// <summary>
+		/// 預設解封
+		/// </summary>
+		/// <param name="d">封包內容</param>
+		/// <param name="unpackID">是否要讀取 protocol ID</param>
+		/// <returns>讀取長度</returns>
+		public override int DefaultUnpack(byte[] d, bool unpackID)
+		{
+			BinaryUnpacker p = new BinaryUnpacker(d);
+			if (unpackID) ID = (ProtocolID)p.GetU32();
+			UnpackMembers(ref p);
+			return p.Index;
+		}
+
+		/// <summary>
+		/// 預設解封 成員變數
+		/// </summary>
+		/// <param name="u">Binary 封包</param>
+		public override void UnpackMembers(ref BinaryUnpacker u)
+		{
+			base.UnpackMembers(ref u);
+            UniqID = u.Get_int64();
+        }
+
+		/// <summary>
+		/// 預設字串化
+		/// </summary>
+		/// <returns>封包內容</returns>
+		public override string DefaultToString()
+		{
+			StringBuilder s = ProtocolStringBuilderCache.Acquire().Append(base.DefaultToString());
+			if (s.Length > 0) s.Insert(0, '{').Append("},");
+			s.AppendFormat("{0:x}", UniqID).Append(',');
+			return ProtocolStringBuilderCache.GetStringAndRelease(s);
+		}
+
+		/// <summary>
+		/// 預設字串解析
+		/// </summary>
+		/// <param name="p">欲解析字串</param>
+		public override bool DefaultParse(ref string p)
+		{
+			if (string.IsNullOrEmpty(p)) return true;
+			if (p[0] == '{') {
+				string header = p.Substring(1);
+				if (base.DefaultParse(ref header)) {
+					int headerEndIdx = header.IndexOf("},", System.StringComparison.Ordinal);
+					if (headerEndIdx >= 0) { p = header.Substring(headerEndIdx + 2); }
+				}
+			}
+            if(!ParseLong(ref p, ref UniqID)) return false;
+            return true;
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace TELRELIN.GameData
+{
+    [Serializable]
+    public enum SexCond : byte
+    {
+        None,
+        FemaleOnly,
+        MaleOnly
+    };
+}

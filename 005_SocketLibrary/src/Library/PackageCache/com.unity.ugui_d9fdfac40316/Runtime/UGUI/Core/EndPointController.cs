@@ -1,0 +1,12 @@
+namespace TELRELIN.Network
+{
+    public enum NetworkError {
+        Success = 0,
+        InvalidArguments,
+        InvalidStatus,
+        APIExcepted,
+        Overflow,
+        NotFound,
+        SocketError,
+    };
+}

@@ -1,0 +1,117 @@
+using System;
+using System.Text;
+
+namespace TELRELIN.Network.Protocols
+{
+    public class C2M_GuildGet : ProtocolBase
+    {
+    	// Members
+	public long lGuildID;
+
+
+        // Constructor
+        #region Constructor
+		
+		public C2M_GuildGet()
+        {
+			ID = ProtocolID.C2M_GuildGet;
+        }
+		
+		#endregion
+
+        // Load & Save base functions
+        #region Static Load Functions
+        public static C2M_GuildGet Load(byte[] d)
+        {
+			C2M_GuildGet ret = new C2M_GuildGet();
+            ret.Unpack(d);
+            return ret;
+        }
+
+        public static C2M_GuildGet Load(string s)
+        {
+			C2M_GuildGet ret = new C2M_GuildGet();
+            ret.Parse(s);
+            return ret;
+        }
+        #endregion
+        #region Pack Functions
+		public override byte[] DefaultPack(bool packID)
+		{   
+			BinaryPacker packer = new BinaryPacker();
+			if (packID)
+			{
+				packer.PackU32((uint)ID);
+			}
+
+			PackMembers(ref packer);
+			return packer.GetBuffer();
+		}
+		
+        public override void PackMembers(ref BinaryPacker p)
+        {
+			base.PackMembers(ref p);
+			
+			p.Pack_int64(lGuildID);
+        }
+		#endregion
+        #region Unpack Function
+
+        public override int DefaultUnpack(byte[] d, bool unpackID)
+        {
+            BinaryUnpacker unpacker = new BinaryUnpacker(d);
+			if (unpackID)
+			{
+				ID = (ProtocolID)unpacker.GetU32();
+			}
+            UnpackMembers(ref unpacker);
+            return unpacker.Index;
+        }
+
+        public override void UnpackMembers(ref BinaryUnpacker u)
+        {
+			base.UnpackMembers(ref u);
+			
+			lGuildID = u.Get_int64();
+        }
+		#endregion
+        #region ToString Functions
+        public override string DefaultToString()
+        {
+			StringBuilder sb = ProtocolStringBuilderCache.Acquire(128).Append(base.DefaultToString());
+			if (sb.Length > 0) { sb.Insert(0, '{').Append("},"); }
+			
+			sb.AppendFormat("{0:x}", lGuildID).Append(',');
+
+			return ProtocolStringBuilderCache.GetStringAndRelease(sb);
+        }
+		#endregion
+        #region Parse Functions
+
+        public override bool DefaultParse(ref string p)
+        {
+			if (String.IsNullOrEmpty(p))
+			{
+				return true;
+			}
+
+			if (p[0] == '{')
+            {
+                string inner = p.Substring(1);
+				if (base.DefaultParse(ref inner))
+				{
+					int endpos = inner.IndexOf("},", StringComparison.Ordinal);
+					if (endpos >= 0)
+					{
+						p = inner.Substring(endpos + 2);
+					}
+				}
+			}
+			
+			if (!ParseLong(ref p, ref lGuildID)) { return false; }
+				
+			return true;
+        }
+		#endregion
+    }
+}

@@ -1,0 +1,101 @@
+using System;
+using System.Text;
+using TELRELIN.Foundation;
+using TELRELIN.Network.Protocols.Structure;
+namespace TELRELIN.Network.Protocols
+{
+    public class C2M_UseItem : ProtocolBase,UIProtocol
+    {
+        
+        public long item;
+        public long Target;
+
+        public C2M_UseItem()
+        {
+            ID = ProtocolID.C2M_UseItem;
+        }
+
+        public static C2M_UseItem Load(byte[] d)
+        {
+            C2M_UseItem p = new C2M_UseItem();
+            p.Unpack(d);
+            return p;
+        }
+
+        public static C2M_UseItem Load(string s)
+        {
+            C2M_UseItem p = new C2M_UseItem();
+            p.Parse(s);
+            return p;
+        }
+
+        #region Protocol implementation
+
+        public override byte[] DefaultPack(bool packID)
+        {
+            BinaryPacker p = new BinaryPacker();
+            if (packID)
+                p.PackU32((uint)ID);
+            PackMembers(ref p);
+            return p.GetBuffer();
+        }
+
+        public override void PackMembers(ref BinaryPacker p)
+        {
+            base.PackMembers(ref p);
+            p.Pack_int64(item);
+            p.Pack_int64(Target);
+        }
+
+        public override int DefaultUnpack(byte[] d, bool unpackID)
+        {
+            BinaryUnpacker u = new BinaryUnpacker(d);
+            if (unpackID)
+                ID = (ProtocolID)u.GetU32();
+            UnpackMembers(ref u);
+            return u.Index;
+        }
+
+        public override void UnpackMembers(ref BinaryUnpacker u)
+        {
+            base.UnpackMembers(ref u);
+            item = u.Get_int64();
+            Target = u.Get_int64();
+        }
+
+        public override string DefaultToString()
+        {
+            StringBuilder sb = ProtocolStringBuilderCache.Acquire();
+            sb.Append(base.DefaultToString());
+            if (sb.Length > 0)
+                sb.Insert(0, '{').Append("},");
+            sb.AppendFormat("{0:x}", item).Append(',');
+            sb.AppendFormat("{0:x}", Target).Append(',');
+            return ProtocolStringBuilderCache.GetStringAndRelease(sb);
+        }
+
+        public override bool DefaultParse(ref string p)
+        {
+            if (string.IsNullOrEmpty(p))
+                return true;
+            if (p[0] == '{')
+            {
+                string ps = p.Substring(1);
+                if (base.DefaultParse(ref ps))
+                {
+                    int i = ps.IndexOf("},", StringComparison.Ordinal);
+                    if (i >= 0)
+                        p = ps.Substring(i + 2);
+                }
+            }
+            if (!ParseLong(ref p, ref item))
+                return false;
+            if (!ParseLong(ref p, ref Target))
+                return false;
+            return true;
+        }
+
+        #endregion
+
+    }
+}

@@ -1,0 +1,100 @@
+using System;
+using System.Text;
+using TELRELIN.Foundation;
+using TELRELIN.Network.Protocols.Structure;
+namespace TELRELIN.Network.Protocols
+{
+    public class M2A_UpdateWorldBoss : ProtocolBase
+    {
+        public long LoginID;
+
+        public string InviteID = string.Empty;
+
+        public M2A_UpdateWorldBoss()
+        {
+            ID = ProtocolID.M2A_UpdateWorldBoss;
+        }
+
+        public static M2A_UpdateWorldBoss Load(byte[] d)
+        {
+            M2A_UpdateWorldBoss p = new M2A_UpdateWorldBoss();
+            p.Unpack(d);
+            return p;
+        }
+
+        public static M2A_UpdateWorldBoss Load(string s)
+        {
+            M2A_UpdateWorldBoss p = new M2A_UpdateWorldBoss();
+            p.Parse(s);
+            return p;
+        }
+
+        #region Protocol implementation
+
+        public override byte[] DefaultPack(bool packID)
+        {
+            BinaryPacker p = new BinaryPacker();
+            if (packID)
+                p.PackU32((uint)ID);
+            PackMembers(ref p);
+            return p.GetBuffer();
+        }
+
+        public override void PackMembers(ref BinaryPacker p)
+        {
+            base.PackMembers(ref p);
+            p.Pack_int64(LoginID);
+            p.Pack_string(InviteID);
+        }
+
+        public override int DefaultUnpack(byte[] d, bool unpackID)
+        {
+            BinaryUnpacker u = new BinaryUnpacker(d);
+            if (unpackID)
+                ID = (ProtocolID)u.GetU32();
+            UnpackMembers(ref u);
+            return u.Index;
+        }
+
+        public override void UnpackMembers(ref BinaryUnpacker u)
+        {
+            base.UnpackMembers(ref u);
+            LoginID = u.Get_int64();
+            InviteID = u.Get_string();
+        }
+
+        public override string DefaultToString()
+        {
+            StringBuilder sb = ProtocolStringBuilderCache.Acquire();
+            sb.Append(base.DefaultToString());
+            if (sb.Length > 0)
+                sb.Insert(0, '{').Append("},");
+            sb.AppendFormat("{0:x}", LoginID).Append(',');
+            sb.Append(InviteID).Append(',');
+            return ProtocolStringBuilderCache.GetStringAndRelease(sb);
+        }
+
+        public override bool DefaultParse(ref string p)
+        {
+            if (string.IsNullOrEmpty(p))
+                return true;
+            if (p[0] == '{')
+            {
+                string ps = p.Substring(1);
+                if (base.DefaultParse(ref ps))
+                {
+                    int i = ps.IndexOf("},", StringComparison.Ordinal);
+                    if (i >= 0)
+                        p = ps.Substring(i + 2);
+                }
+            }
+            if (!ParseLong(ref p, ref LoginID))
+                return false;
+            if (!ParseString(ref p, ref InviteID))
+                return false;
+            return true;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,86 @@
+using System;
+using TELRELIN.Network.Protocols.Structure;
+
+namespace TELRELIN.Network.Protocols {
+    //D2A_SearchPlayerByInviteId
+    //auto create by cs_code_c# protocol.xml: 1
+    public class D2A_SearchPlayerByInviteId : ProtocolBase {
+        public PlayerDBData[] playerDBData = new PlayerDBData[0];
+
+        public D2A_SearchPlayerByInviteId() {
+            ID = ProtocolID.D2A_SearchPlayerByInviteId;
+        }
+
+        public static D2A_SearchPlayerByInviteId Load(byte[] d) {
+            var p = new D2A_SearchPlayerByInviteId();
+            p.Unpack(d);
+            return p;
+        }
+        
+        public static D2A_SearchPlayerByInviteId Load(string s) {
+            var p = new D2A_SearchPlayerByInviteId();
+            p.Parse(s);
+            return p;
+        }
+        
+        //pack
+        public override byte[] DefaultPack(bool packID) {
+            var p = new BinaryPacker();
+            if (packID) p.PackU32((UInt32)ID);
+            PackMembers(ref p);
+            return p.GetBuffer();
+        }
+        
+        //pack protocol members
+        public override void PackMembers(ref BinaryPacker p) {
+            base.PackMembers(ref p);
+            p.PackArray(playerDBData);
+        }
+
+        //unpack
+        public override int DefaultUnpack(byte[] d, bool unpackID) {
+            var u = new BinaryUnpacker(d);
+            if (unpackID) ID = (ProtocolID)u.GetU32();
+            
+            UnpackMembers(ref u);
+            
+            return u.Index;
+        }
+        
+        //unpack protocol members
+        public override void UnpackMembers(ref BinaryUnpacker u) {
+            base.UnpackMembers(ref u);
+            playerDBData = u.GetArray_ProtocolBase<PlayerDBData>();
+        }
+        
+        //to string
+        public override string DefaultToString() {
+            var s = ProtocolStringBuilderCache.Acquire(128).Append(base.DefaultToString());
+            if (s.Length > 0) s.Insert(0, '{').Append("},"); //if base type has some member, add prefix and postfix
+            s.Append(ArrayToString(playerDBData)).Append(',');
+            
+            return ProtocolStringBuilderCache.GetStringAndRelease(s);
+        }
+        
+        //parse
+        public override bool DefaultParse(ref string p) {
+            if (String.IsNullOrEmpty(p)) return true;
+            if (p[0] == '{') {
+                var l = p.Substring(1);
+                if (base.DefaultParse(ref l)) { //parse base
+                    var i = l.IndexOf("},", StringComparison.Ordinal);
+                    if (i >= 0) p = l.Substring(i + 2);
+                }
+            }
+
+            #pragma warning disable
+            
+            if (!ParseArray<PlayerDBData>(ref p, out playerDBData)) return false;
+
+            #pragma warning restore
+            return true;
+        }
+
+    }
+
+}

@@ -1,0 +1,159 @@
+using System.Text;
+using TELRELIN.ExtendMethod;
+using TELRELIN.Network.Protocols.Structure;
+
+namespace TELRELIN.Network.Protocols
+{
+    /// <summary>
+    /// 길드 생성 요청 전달 (M → A).
+    /// </summary>
+    public class M2A_GuildCreate : ProtocolBase
+    {
+        public long                  login_id      ;
+        public string                pName         = string.Empty;
+        public uint                  uPic          ;
+        public byte                  cPlayTime     ;
+        public byte                  cPlayStyle    ;
+        public byte                  cPlayManner   ;
+        public byte                  cJoinRule     ;
+
+        ///////////////////////////////////////////////////////////
+        public M2A_GuildCreate()
+        {
+            ID = ProtocolID.M2A_GuildCreate;
+        }
+        
+        /// <summary>
+        /// 바이트 배열에서 읽어 온다.
+        /// </summary>
+        /// <param name="d">포장 데이터.</param>
+        public static M2A_GuildCreate Load(byte[] d)
+        {
+            M2A_GuildCreate proto = new M2A_GuildCreate();
+            proto.Unpack(d);
+            return proto;
+        }
+        
+        /// <summary>
+        /// 문자열에서 읽어 온다.
+        /// </summary>
+        /// <param name="s">분석할 문자열.</param>
+        public static M2A_GuildCreate Load(string s)
+        {
+            M2A_GuildCreate proto = new M2A_GuildCreate();
+            proto.Parse(s);
+            return proto;
+        }
+        
+        /// <summary>
+        /// 프로토콜을 포장한다.
+        /// </summary>
+        /// <param name="packID">ID 포함 여부.</param>
+        public override byte[] DefaultPack(bool packID)
+        {
+            BinaryPacker p = new BinaryPacker();
+            if (packID) p.PackU32((uint)ID);
+            PackMembers(ref p);
+            return p.GetBuffer();
+        }
+        
+        /// <summary>
+        /// 회원을 나열하여 팩한다.
+        /// </summary>
+        /// <param name="p">팩커.</param>
+        public override void PackMembers(ref BinaryPacker p)
+        {
+            base.PackMembers(ref p);
+            p.Pack_int64( login_id );
+            p.Pack_string( pName );
+            p.Pack_uint32( uPic );
+            p.Pack_byte( cPlayTime );
+            p.Pack_byte( cPlayStyle );
+            p.Pack_byte( cPlayManner );
+            p.Pack_byte( cJoinRule );
+        }
+
+        /// <summary>
+        /// 프로토콜의 포장을 해제한다.
+        /// </summary>
+        /// <param name="d">포장 데이터.</param>
+        /// <param name="unpackID">ID 포함 여부.</param>
+        public override int DefaultUnpack(byte[] d, bool unpackID)
+        {
+            BinaryUnpacker u = new BinaryUnpacker(d);
+            if (unpackID) ID = (ProtocolID)u.GetU32();
+            UnpackMembers(ref u);
+            return u.Index;
+        }
+        
+        /// <summary>
+        /// 회원을 나열하여 포장을 제거한다.
+        /// </summary>
+        /// <param name="u">풀 패커.</param>
+        public override void UnpackMembers(ref BinaryUnpacker u)
+        {
+            base.UnpackMembers(ref u);
+            login_id = u.Get_int64();
+            pName = u.Get_string();
+            uPic = u.Get_uint32();
+            cPlayTime = u.Get_byte();
+            cPlayStyle = u.Get_byte();
+            cPlayManner = u.Get_byte();
+            cJoinRule = u.Get_byte();
+        }
+        
+        /// <summary>
+        /// 문자열로 변환한다.
+        /// </summary>
+        public override string DefaultToString()
+        {
+            StringBuilder sb = ProtocolStringBuilderCache.Acquire( 128 );
+			sb.Append( base.DefaultToString() );
+			if( sb.Length > 0 )
+			{
+				sb.Insert( 0, '{' );
+				sb.Append( "}," );
+			}
+            
+            sb.AppendFormat( "{0:x}", login_id ).Append( ',' );
+            sb.Append( pName ).Append( ',' );
+            sb.AppendFormat( "{0:x}", (int)uPic ).Append( ',' );
+            sb.AppendFormat( "{0:x}", (int)cPlayTime ).Append( ',' );
+            sb.AppendFormat( "{0:x}", (int)cPlayStyle ).Append( ',' );
+            sb.AppendFormat( "{0:x}", (int)cPlayManner ).Append( ',' );
+            sb.AppendFormat( "{0:x}", (int)cJoinRule ).Append( ',' );
+
+            return ProtocolStringBuilderCache.GetStringAndRelease( sb );
+        }
+        
+        /// <summary>
+        /// 문자열을 분석한다.
+        /// </summary>
+        /// <param name="p">분석할 문자열.</param>
+        public override bool DefaultParse(ref string p)
+        {
+            if( string.IsNullOrEmpty( p ) ) return true;
+            
+			//{ base }, , 
+			if( p[0] == '{' )
+			{
+                string baseString = p.Substring( 1 );
+                if( base.DefaultParse( ref baseString ) )
+                {
+                    int baseEnd = baseString.IndexOf( "}," ,System.StringComparison.Ordinal);
+					if( baseEnd >= 0 ) p = baseString.Substring( baseEnd + 2 );
+				}
+			}
+            
+            if( !ParseLong( ref p, ref login_id ) ) return false;
+            if( !ParseString( ref p, ref pName ) ) return false;
+            if( !ParseUInt( ref p, ref uPic ) ) return false;
+            if( !ParseByte( ref p, ref cPlayTime ) ) return false;
+            if( !ParseByte( ref p, ref cPlayStyle ) ) return false;
+            if( !ParseByte( ref p, ref cPlayManner ) ) return false;
+            if( !ParseByte( ref p, ref cJoinRule ) ) return false;
+
+            return true;
+        }
+    }
+}

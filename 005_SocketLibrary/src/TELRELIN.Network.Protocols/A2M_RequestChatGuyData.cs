@@ -1,0 +1,108 @@
+using System;
+using System.Linq;
+using TELRELIN.Network.Protocols;
+using TELRELIN.Network.Protocols.Structure;
+
+namespace TELRELIN.Network.Protocols{
+	/// <summary>
+	/// 账号到服务器：服务器为账号发送牛人数据
+	/// </summary>
+	public class A2M_RequestChatGuyData : ProtocolToClient
+	{
+		/// <summary>
+		/// 牛人的数据
+		/// </summary>
+		public M2C_RequestChatGuyData	chatGuyData = new M2C_RequestChatGuyData();
+		/// <summary>
+		/// 构造函数
+		/// </summary>
+		public A2M_RequestChatGuyData()
+		{
+			ID = ProtocolID.A2M_RequestChatGuyData;
+		}
+		/// <summary>
+		/// 从字节数组中加载协议
+		/// </summary>
+		/// <param name="d">字节数组</param>
+		/// <returns>协议对象的新实例</returns>
+		public static new A2M_RequestChatGuyData	Load(byte[] d) { var p = new A2M_RequestChatGuyData(); p.Unpack(d); return p; }
+		/// <summary>
+		/// 从字符串中加载协议
+		/// </summary>
+		/// <param name="s">字符串</param>
+		/// <returns>协议对象的新实例</returns>
+		public static new A2M_RequestChatGuyData	Load(string s) { var p = new A2M_RequestChatGuyData(); p.Parse(s); return p; }
+		/// <summary>
+		/// 将协议序列化为字节数组
+		/// </summary>
+		/// <param name="packID">是否包含ID</param>
+		/// <returns>字节数组</returns>
+		public override byte[] DefaultPack(bool packID)
+		{
+			var p = new BinaryPacker();
+			if(packID)	p.PackU32((uint)ID);
+			PackMembers(ref p); return p.GetBuffer();
+		}
+		/// <summary>
+		/// 将协议成员序列化到二进制打包器中
+		/// </summary>
+		/// <param name="p">打包器</param>
+		public override void PackMembers(ref BinaryPacker p)
+		{
+			base.PackMembers(ref p);
+			p.PackProtocolBase(chatGuyData, false);
+		}
+		/// <summary>
+		/// 从字节数组反序列化协议
+		/// </summary>
+		/// <param name="d">字节数组</param>
+		/// <param name="unpackID">是否包含ID</param>
+		/// <returns>解包的字节数</returns>
+		public override int DefaultUnpack(byte[] d, bool unpackID)
+		{
+			var u = new BinaryUnpacker(d);
+			if(unpackID)	ID = (ProtocolID)u.GetU32();
+			UnpackMembers(ref u); return u.Index;
+		}
+		/// <summary>
+		/// 从解包器中反序列化成员
+		/// </summary>
+		/// <param name="u">解包器</param>
+		public override void UnpackMembers(ref BinaryUnpacker u)
+		{
+			base.UnpackMembers(ref u);
+			chatGuyData	= u.GetProtocolBase<M2C_RequestChatGuyData>(false);
+		}
+		/// <summary>
+		/// 将协议转化为字符串形式
+		/// </summary>
+		/// <returns>协议的字符串形式</returns>
+		public override string DefaultToString()
+		{
+			var psb = ProtocolStringBuilderCache.Acquire(128).Append(base.DefaultToString());
+			if(psb.Length > 0)	psb.Insert(0, '{').Append("},");
+			psb.Append('{').Append(chatGuyData).Append("},");
+			return ProtocolStringBuilderCache.GetStringAndRelease(psb);
+		}
+		/// <summary>
+		/// 从字符串中解析协议
+		/// </summary>
+		/// <param name="p">字符串，传入时为要解析的字符串，返回时为解析后剩余的字符串</param>
+		/// <returns>如果解析成功返回true，否则返回false</returns>
+		public override bool DefaultParse(ref string p)
+		{
+			if(string.IsNullOrEmpty(p)) return true;
+			if(p[0] == '{')
+			{
+				string s = p.Substring(1);
+				if(base.DefaultParse(ref s))
+				{
+					int i = s.IndexOf("},", StringComparison.Ordinal);
+					if(i >= 0) p = s.Substring(i+2);
+				}
+			}
+			if(!ProtocolBase.ParseProtocol<M2C_RequestChatGuyData>(ref p, out chatGuyData)) return false;
+			return true;
+		}
+	}
+}

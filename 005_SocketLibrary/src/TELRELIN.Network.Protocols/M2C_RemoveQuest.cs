@@ -1,0 +1,116 @@
+using System;
+using System.Linq;
+using TELRELIN.Network.Protocols;
+using TELRELIN.Network.Protocols.Structure;
+
+namespace TELRELIN.Network.Protocols{
+	/// <summary>
+	/// 服务器到客户端：服务器通知客户端将玩家的一个任务删除
+	/// </summary>
+	public class M2C_RemoveQuest : ProtocolBase
+	{
+		/// <summary>
+		/// 任务ID
+		/// </summary>
+		public UInt32	QuestId;
+		/// <summary>
+		/// 玩家数据
+		/// </summary>
+		public M2C_UpdateState	Player;
+		/// <summary>
+		/// 构造函数
+		/// </summary>
+		public M2C_RemoveQuest()
+		{
+			ID = ProtocolID.M2C_RemoveQuest;
+		}
+		/// <summary>
+		/// 从字节数组中加载协议
+		/// </summary>
+		/// <param name="d">字节数组</param>
+		/// <returns>协议对象的新实例</returns>
+		public static new M2C_RemoveQuest	Load(byte[] d) { var p = new M2C_RemoveQuest(); p.Unpack(d); return p; }
+		/// <summary>
+		/// 从字符串中加载协议
+		/// </summary>
+		/// <param name="s">字符串</param>
+		/// <returns>协议对象的新实例</returns>
+		public static new M2C_RemoveQuest	Load(string s) { var p = new M2C_RemoveQuest(); p.Parse(s); return p; }
+		/// <summary>
+		/// 将协议序列化为字节数组
+		/// </summary>
+		/// <param name="packID">是否包含ID</param>
+		/// <returns>字节数组</returns>
+		public override byte[] DefaultPack(bool packID)
+		{
+			var p = new BinaryPacker();
+			if(packID)	p.PackU32((uint)ID);
+			PackMembers(ref p); return p.GetBuffer();
+		}
+		/// <summary>
+		/// 将协议成员序列化到二进制打包器中
+		/// </summary>
+		/// <param name="p">打包器</param>
+		public override void PackMembers(ref BinaryPacker p)
+		{
+			base.PackMembers(ref p);
+			p.Pack_uint32(QuestId);
+			p.PackProtocolBase(Player, false);
+		}
+		/// <summary>
+		/// 从字节数组反序列化协议
+		/// </summary>
+		/// <param name="d">字节数组</param>
+		/// <param name="unpackID">是否包含ID</param>
+		/// <returns>解包的字节数</returns>
+		public override int DefaultUnpack(byte[] d, bool unpackID)
+		{
+			var u = new BinaryUnpacker(d);
+			if(unpackID)	ID = (ProtocolID)u.GetU32();
+			UnpackMembers(ref u); return u.Index;
+		}
+		/// <summary>
+		/// 从解包器中反序列化成员
+		/// </summary>
+		/// <param name="u">解包器</param>
+		public override void UnpackMembers(ref BinaryUnpacker u)
+		{
+			base.UnpackMembers(ref u);
+			QuestId	= u.Get_uint32();
+			Player	= u.GetProtocolBase<M2C_UpdateState>(false);
+		}
+		/// <summary>
+		/// 将协议转化为字符串形式
+		/// </summary>
+		/// <returns>协议的字符串形式</returns>
+		public override string DefaultToString()
+		{
+			var psb = ProtocolStringBuilderCache.Acquire(128).Append(base.DefaultToString());
+			if(psb.Length > 0)	psb.Insert(0, '{').Append("},");
+			psb.AppendFormat("{0:x}",QuestId).Append(',');
+			psb.Append('{').Append(Player).Append("},");
+			return ProtocolStringBuilderCache.GetStringAndRelease(psb);
+		}
+		/// <summary>
+		/// 从字符串中解析协议
+		/// </summary>
+		/// <param name="p">字符串，传入时为要解析的字符串，返回时为解析后剩余的字符串</param>
+		/// <returns>如果解析成功返回true，否则返回false</returns>
+		public override bool DefaultParse(ref string p)
+		{
+			if(string.IsNullOrEmpty(p)) return true;
+			if(p[0] == '{')
+			{
+				string s = p.Substring(1);
+				if(base.DefaultParse(ref s))
+				{
+					int i = s.IndexOf("},", StringComparison.Ordinal);
+					if(i >= 0) p = s.Substring(i+2);
+				}
+			}
+			if(!ProtocolBase.ParseUInt(ref p, ref QuestId)) return false;
+			if(!ProtocolBase.ParseProtocol<M2C_UpdateState>(ref p, out Player)) return false;
+			return true;
+		}
+	}
+}

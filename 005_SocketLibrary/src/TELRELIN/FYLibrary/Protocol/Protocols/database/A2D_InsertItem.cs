@@ -1,0 +1,85 @@
+using System;
+using TELRELIN.Network.Protocols;
+using TELRELIN.Network.Protocols.Structure;
+
+namespace TELRELIN.Network.Protocols
+{
+    public class A2D_InsertItem : ProtocolBase
+    {
+        public DB_ITEM_DATA[] items = new DB_ITEM_DATA[0];
+
+        public A2D_InsertItem()
+        {
+            ID = ProtocolID.A2D_InsertItem;
+        }
+
+        public static A2D_InsertItem Load(byte[] d)
+        {
+            var p = new A2D_InsertItem();
+            p.Unpack(d);
+            return p;
+        }
+
+        public static A2D_InsertItem Load(string s)
+        {
+            var p = new A2D_InsertItem();
+            p.Parse(s);
+            return p;
+        }
+
+        public override byte[] DefaultPack(bool packID)
+        {
+            var p = new BinaryPacker();
+            if (packID) { p.PackU32((uint)ID); }
+            PackMembers(ref p);
+            return p.GetBuffer();
+        }
+
+        public override void PackMembers(ref BinaryPacker p)
+        {
+            base.PackMembers(ref p);
+            p.PackArray(items);
+        }
+
+        public override int DefaultUnpack(byte[] d, bool unpackID)
+        {
+            var u = new BinaryUnpacker(d);
+            if (unpackID) { ID = (ProtocolID)u.GetU32(); }
+            UnpackMembers(ref u);
+            return u.Index;
+        }
+
+        public override void UnpackMembers(ref BinaryUnpacker u)
+        {
+            base.UnpackMembers(ref u);
+            items = u.GetArray_ProtocolBase<DB_ITEM_DATA>();
+        }
+
+        public override string DefaultToString()
+        {
+            var sb = ProtocolStringBuilderCache.Acquire(128).Append(base.DefaultToString());
+            if (sb.Length > 0) { sb.Insert(0, '{').Append("},"); }
+            sb.Append(ArrayToString(items)).Append(',');
+            return ProtocolStringBuilderCache.GetStringAndRelease(sb);
+        }
+
+        public override bool DefaultParse(ref string p)
+        {
+            if (string.IsNullOrEmpty(p)) { return true; }
+            if (p[0] == '{')
+            {
+                string temp = p.Substring(1);
+                if (base.DefaultParse(ref temp))
+                {
+                    int index = temp.IndexOf("},", StringComparison.Ordinal);
+                    if (index >= 0)
+                    {
+                        p = temp.Substring(index + 2);
+                    }
+                }
+            }
+            if (!ParseArray<DB_ITEM_DATA>(ref p, out items)) { return false; }
+            return true;
+        }
+    }
+}

@@ -1,0 +1,69 @@
+using TELRELIN.Network.Protocols.Structure;
+using System;
+
+namespace TELRELIN.Network.Protocols
+{
+    public class C2M_Government : ProtocolBase
+    {
+
+        public C2M_Government() { ID = ProtocolID.C2M_Government; }
+
+        public static C2M_Government Load(byte[] d) { C2M_Government ret = new global::TELRELIN.Network.Protocols.C2M_Government(); ret.Unpack(d); return ret; }
+
+        public static C2M_Government Load(string s) { C2M_Government ret = new global::TELRELIN.Network.Protocols.C2M_Government(); ret.Parse(s); return ret; }
+
+        public override byte[] DefaultPack(bool packID)
+        {
+            BinaryPacker p = new BinaryPacker();
+            if (packID) { p.PackU32((uint)ID); }
+
+            PackMembers(ref p);
+            return p.GetBuffer();
+        }
+
+        public override void PackMembers(ref BinaryPacker p)
+        {
+            base.PackMembers(ref p);
+        }
+
+        public override int DefaultUnpack(byte[] d, bool unpackID)
+        {
+            BinaryUnpacker u = new BinaryUnpacker(d);
+            if (unpackID) { ID = (ProtocolID)u.GetU32(); }
+
+            UnpackMembers(ref u);
+            return u.Index;
+        }
+
+        public override void UnpackMembers(ref BinaryUnpacker u)
+        {
+            base.UnpackMembers(ref u);
+        }
+
+        public override string DefaultToString()
+        {
+            var s = ProtocolStringBuilderCache.Acquire(128).Append(base.DefaultToString());
+            if (s.Length > 0) { s.Insert(0, '{').Append("},"); }
+
+            return ProtocolStringBuilderCache.GetStringAndRelease(s);
+        }
+
+        public override bool DefaultParse(ref string p)
+        {
+            if (string.IsNullOrEmpty(p)) { return true; }
+            if (p[0] == '{')
+            {
+                string t = p.Substring(1);
+                if (base.DefaultParse(ref t))
+                {
+                    var end = t.IndexOf("},", StringComparison.Ordinal);
+                    if (end >= 0) { p = t.Substring(end + 2); }
+                }
+            }
+
+            return true;
+        }
+    }
+
+
+}
