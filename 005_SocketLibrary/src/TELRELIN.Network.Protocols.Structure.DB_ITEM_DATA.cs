@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TELRELIN.Network;
-using TELRELIN.Tools;
 using TELRELIN.GameData;
 
 namespace TELRELIN.Network.Protocols.Structure
@@ -14,7 +13,7 @@ namespace TELRELIN.Network.Protocols.Structure
             _ITEM_ setting = data.ItemData;
             if (setting == null)
             {
-                agi.Logger.Instance.Warning(
+                Logger.Instance.Warning(
                                             "GetAllInRankBaseBuffs item#{0} setting#{1} not found.",
                                             data.UniqID,
                                             data.ItemID);

@@ -6,6 +6,8 @@ namespace TELRELIN.Network
         InvalidStatus,
         APIExcepted,
         Overflow,
+        NotConnected,
+        BufferFull,
     }
 
     public enum ProtocolID : uint

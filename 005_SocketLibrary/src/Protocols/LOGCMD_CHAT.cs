@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using TELRELIN.Network.Serialization;
 
 namespace TELRELIN.Network.Protocols
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TELRELIN.Network.Serialization;
 
 namespace TELRELIN.Network.Protocols
 {

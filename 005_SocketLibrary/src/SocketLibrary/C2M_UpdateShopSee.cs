@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using TELRELIN.Foundation;
 using TELRELIN.Network.Protocols.Structure;
 namespace TELRELIN.Network.Protocols
 {

@@ -184,7 +184,7 @@ namespace TELRELIN.Network
                                 Thread.Sleep(1);
                             }
                         }
-                        bytesRead = stream.Read(this.ReadBuffer, 0, payloadSize - payloadFilling);
+                        bytesRead = stream.Read(this.ReadBuffer, 0, Math.Min(payloadSize - payloadFilling, this.ReadBuffer.Length));
                         if (bytesRead < 1)
                         {
                             throw new EndPointStreamReadException("Read payload fail");
@@ -324,6 +324,11 @@ namespace TELRELIN.Network
         /// <returns></returns>
         public SendResult Send(ProtocolBase protocol)
         {
+            if (this.TcpClient == null || !this.TcpClient.Connected)
+            {
+                return SendResult.NotConnected;
+            }
+
             try
             {
                 var data = protocol.Pack();
@@ -359,6 +364,12 @@ namespace TELRELIN.Network
                     stream.Write(data, 0, data.Length);
                 }
                 return SendResult.Success;
+            }
+            catch (System.IO.IOException e) when ((e.InnerException as SocketException)?.SocketErrorCode == SocketError.TimedOut)
+            {
+                // 전송 버퍼가 가득 차서 WriteTimeout 안에 쓰지 못함
+                Logger.Instance.Error(e);
+                return SendResult.BufferFull;
             }
             catch (Exception e)
             {

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Xml.XPath;
 using Ionic.Zip;
-using TELRELIN.Library;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
 #pragma warning disable 0168 // variable declared but not used.

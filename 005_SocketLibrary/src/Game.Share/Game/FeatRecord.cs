@@ -224,7 +224,7 @@ namespace TELRELIN.Game
             var updated = new List<A_FEAT_COUNTER>();
             foreach (var counter in GetFeatCounters())
             {
-                if (counter.Counter.TypeIdx == TELRELIN.Game.FEAT.CounterKey(TELRELIN.GameData._FEAT_STEP_.TYPE.UPDATE_LOGIN_DAYS))
+                if (counter.Counter.TypeIdx == TELRELIN.Game.FEAT.CounterKey(TELRELIN.GameData._FEAT_STEP_.TYPE.LOGIN_SUM))
                 {
                     long cD = (long)(DateTime.Now - StartTime).TotalDays;
 
@@ -262,7 +262,7 @@ namespace TELRELIN.Game
             var updated = new List<A_FEAT_COUNTER>();
             foreach (var counter in GetFeatCounters())
             {
-                if (counter.Counter.TypeIdx == TELRELIN.Game.FEAT.CounterKey(TELRELIN.GameData._FEAT_STEP_.TYPE.UPDATE_LOGIN_TIME_DAY))
+                if (counter.Counter.TypeIdx == TELRELIN.Game.FEAT.CounterKey(TELRELIN.GameData._FEAT_STEP_.TYPE.LOGIN_TIME))
                 {
                     long min = 0;
 

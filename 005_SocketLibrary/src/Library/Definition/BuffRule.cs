@@ -1,4 +1,3 @@
-using FYD;
 using System;
 using System.Xml.Serialization;
 

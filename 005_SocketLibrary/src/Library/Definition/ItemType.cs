@@ -51,6 +51,7 @@ namespace TELRELIN.Game.ItemSystem
         [XmlEnum("其他")] Others,
         [XmlEnum("寵物飼料")] PetFood,            
         [XmlEnum("任務道具")] Quest,
-        [XmlEnum("經驗值")] Exp
+        [XmlEnum("經驗值")] Exp,
+        Gold,
     };
 }

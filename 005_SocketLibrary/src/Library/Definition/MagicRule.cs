@@ -22,5 +22,6 @@ namespace TELRELIN.GameData
         Toggle = 12,                    // 持續型 (撿劍)
         FixedDamage = 13,               // 固定魔攻
         NUM = 14,
+        ForceHit,                       // 必中
     };
 }

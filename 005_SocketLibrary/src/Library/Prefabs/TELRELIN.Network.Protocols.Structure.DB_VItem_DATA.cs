@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using TELRELIN.Network;
-using TELRELIN.Tools;
 namespace TELRELIN.Network.Protocols.Structure
 {
     public class DB_VItem_DATA : ProtocolBase

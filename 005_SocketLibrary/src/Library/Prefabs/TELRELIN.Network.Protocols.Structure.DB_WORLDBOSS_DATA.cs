@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using TELRELIN.Network;
-using TELRELIN.Tools;
 using TELRELIN.GameData;
 namespace TELRELIN.Network.Protocols.Structure
 {

@@ -336,11 +336,11 @@ namespace TELRELIN.Game
             AddEquipAttr(getEquipItem(EquipSlot.RING), false);
             AddEquipAttr(getEquipItem(EquipSlot.FACE), false);
             AddEquipAttr(getEquipItem(EquipSlot.SUIT), false);
-            AddEquipAttr(getEquipItem(EquipSlot.TITLE), true);
-            AddEquipAttr(getEquipItem(EquipSlot.SUB_TITLE1), true);
-            AddEquipAttr(getEquipItem(EquipSlot.SUB_TITLE2), true);
-            AddEquipAttr(getEquipItem(EquipSlot.SUB_TITLE3), true);
-            AddEquipAttr(getEquipItem(EquipSlot.SUB_TITLE4), true);
+            AddEquipAttr(getEquipItem(EquipSlot.SUPP1), true);
+            AddEquipAttr(getEquipItem(EquipSlot.SUPP2), true);
+            AddEquipAttr(getEquipItem(EquipSlot.SUPP3), true);
+            AddEquipAttr(getEquipItem(EquipSlot.SUPP4), true);
+            AddEquipAttr(getEquipItem(EquipSlot.SUPP5), true);
             
             if (includeSupport)
             {

@@ -80,7 +80,7 @@ namespace TELRELIN.Game
                     break;
                 case _FEAT_STEP_.TYPE.QST_REPORT_TAB:
                     val |= (ushort)_FEAT_STEP_.TYPE.QST_REPORT_TAB;
-                    val <<= 8; val |= param.QuestTab & 0xff;
+                    val <<= 8; val |= (ulong)param.QuestTab & 0xff;
                     break;
                 case _FEAT_STEP_.TYPE.FEAT_CLAIM_GROUP:
                     val |= (ushort)_FEAT_STEP_.TYPE.FEAT_CLAIM_GROUP;
@@ -88,38 +88,38 @@ namespace TELRELIN.Game
                     break;
                 case _FEAT_STEP_.TYPE.FEAT_CLAIM_TAB:
                     val |= (ushort)_FEAT_STEP_.TYPE.FEAT_CLAIM_TAB;
-                    val <<= 8; val |= param.FeatTab & 0xff;
+                    val <<= 8; val |= (ulong)param.FeatTab & 0xff;
                     break;
                 case _FEAT_STEP_.TYPE.EQP_MERGE_ELEMENT:
                     val |= (ushort)_FEAT_STEP_.TYPE.EQP_MERGE_ELEMENT;
                     val <<= 8;
-                    val |= param.MergeElement & 0xff;
+                    val |= (ulong)param.MergeElement & 0xff;
                     val <<= 8;
-                    val |= param.EquipRank & 0xff;
+                    val |= (ulong)param.EquipRank & 0xff;
                     val <<= 8;
-                    val |= param.EquipType & 0xff;
+                    val |= (ulong)param.EquipType & 0xff;
                     val <<= 8;
                     val |= (ulong)param.EquipLV & 0xff;
                     break;
                 case _FEAT_STEP_.TYPE.EQP_MERGE_ELEMENT_MAX:
                     val |= (ushort)_FEAT_STEP_.TYPE.EQP_MERGE_ELEMENT_MAX;
                     val <<= 8;
-                    val |= param.MergeElement & 0xff;
+                    val |= (ulong)param.MergeElement & 0xff;
                     val <<= 8;
-                    val |= param.EquipRank & 0xff;
+                    val |= (ulong)param.EquipRank & 0xff;
                     val <<= 8;
-                    val |= param.EquipType & 0xff;
+                    val |= (ulong)param.EquipType & 0xff;
                     break;
                 case _FEAT_STEP_.TYPE.EQP_BREAK_ELEMENT:
                     val |= (ushort)_FEAT_STEP_.TYPE.EQP_BREAK_ELEMENT;
                     val <<= 8;
-                    val |= param.MergeElement & 0xff;
+                    val |= (ulong)param.MergeElement & 0xff;
                     val <<= 8;
-                    val |= param.EquipRank & 0xff;
+                    val |= (ulong)param.EquipRank & 0xff;
                     val <<= 8;
-                    val |= param.EquipType & 0xff;
+                    val |= (ulong)param.EquipType & 0xff;
                     val <<= 8;
-                    val |= param.BreakThru & 0xff;
+                    val |= (ulong)param.BreakThru & 0xff;
                     break;
                 //============================ 專門收集事件數
                 //=== 事件

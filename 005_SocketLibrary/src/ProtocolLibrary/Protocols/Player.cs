@@ -2,7 +2,6 @@
 using System;
 using TELRELIN.Network.Protocols.Structure;
 using TELRELIN.Network;
-using TELRELIN.Library.Globalization.Constants;
 
 namespace TELRELIN.Network.Protocols
 {

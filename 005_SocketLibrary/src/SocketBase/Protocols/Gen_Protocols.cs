@@ -57,7 +57,7 @@ public class D2A_LoadPlayerByInviteID : ProtocolBase
         var up = new BinaryUnpacker(d);
         if(unpackID)
         {
-            ID = (TELRELIN.Network.Protocols.ProtocolID)up.GetU32();
+            ID = (TELRELIN.Network.ProtocolID)up.GetU32();
         }
 
         UnpackMembers(ref up);
@@ -167,7 +167,7 @@ public class A2D_LoadPlayerByName : ProtocolBase
         var up = new BinaryUnpacker(d);
         if(unpackID)
         {
-            ID = (TELRELIN.Network.Protocols.ProtocolID)up.GetU32();
+            ID = (TELRELIN.Network.ProtocolID)up.GetU32();
         }
 
         UnpackMembers(ref up);
@@ -280,7 +280,7 @@ public class D2A_LoadPlayerByName : ProtocolBase
         var up = new BinaryUnpacker(d);
         if(unpackID)
         {
-            ID = (TELRELIN.Network.Protocols.ProtocolID)up.GetU32();
+            ID = (TELRELIN.Network.ProtocolID)up.GetU32();
         }
 
         UnpackMembers(ref up);
@@ -400,7 +400,7 @@ public class D2A_LoadPlayer : ProtocolBase
         var up = new BinaryUnpacker(d);
         if(unpackID)
         {
-            ID = (TELRELIN.Network.Protocols.ProtocolID)up.GetU32();
+            ID = (TELRELIN.Network.ProtocolID)up.GetU32();
         }
 
         UnpackMembers(ref up);
@@ -510,7 +510,7 @@ public class A2D_LoadPlayers : ProtocolBase
         var up = new BinaryUnpacker(d);
         if(unpackID)
         {
-            ID = (TELRELIN.Network.Protocols.ProtocolID)up.GetU32();
+            ID = (TELRELIN.Network.ProtocolID)up.GetU32();
         }
 
         UnpackMembers(ref up);
@@ -623,7 +623,7 @@ public class D2A_LoadPlayers : ProtocolBase
         var up = new BinaryUnpacker(d);
         if(unpackID)
         {
-            ID = (TELRELIN.Network.Protocols.ProtocolID)up.GetU32();
+            ID = (TELRELIN.Network.ProtocolID)up.GetU32();
         }
 
         UnpackMembers(ref up);
@@ -733,7 +733,7 @@ public class A2D_LoadWorldBoss : ProtocolBase
         var up = new BinaryUnpacker(d);
         if(unpackID)
         {
-            ID = (TELRELIN.Network.Protocols.ProtocolID)up.GetU32();
+            ID = (TELRELIN.Network.ProtocolID)up.GetU32();
         }
 
         UnpackMembers(ref up);
@@ -843,7 +843,7 @@ public class D2A_LoadWorldBoss : ProtocolBase
         var up = new BinaryUnpacker(d);
         if(unpackID)
         {
-            ID = (TELRELIN.Network.Protocols.ProtocolID)up.GetU32();
+            ID = (TELRELIN.Network.ProtocolID)up.GetU32();
         }
 
         UnpackMembers(ref up);
@@ -960,7 +960,7 @@ public class C2M_LockFriend : ProtocolBase
         var up = new BinaryUnpacker(d);
         if(unpackID)
         {
-            ID = (TELRELIN.Network.Protocols.ProtocolID)up.GetU32();
+            ID = (TELRELIN.Network.ProtocolID)up.GetU32();
         }
 
         UnpackMembers(ref up);
@@ -1082,7 +1082,7 @@ public class M2C_LockFriend : ProtocolBase
         var up = new BinaryUnpacker(d);
         if(unpackID)
         {
-            ID = (TELRELIN.Network.Protocols.ProtocolID)up.GetU32();
+            ID = (TELRELIN.Network.ProtocolID)up.GetU32();
         }
 
         UnpackMembers(ref up);
@@ -1202,7 +1202,7 @@ public class C2M_LockItem : ProtocolBase
         var up = new BinaryUnpacker(d);
         if(unpackID)
         {
-            ID = (TELRELIN.Network.Protocols.ProtocolID)up.GetU32();
+            ID = (TELRELIN.Network.ProtocolID)up.GetU32();
         }
 
         UnpackMembers(ref up);
@@ -1318,7 +1318,7 @@ public class A2D_LockMail : ProtocolBase
         var up = new BinaryUnpacker(d);
         if(unpackID)
         {
-            ID = (TELRELIN.Network.Protocols.ProtocolID)up.GetU32();
+            ID = (TELRELIN.Network.ProtocolID)up.GetU32();
         }
 
         UnpackMembers(ref up);
@@ -1442,7 +1442,7 @@ public class C2M_LockMail : ProtocolBase
         var up = new BinaryUnpacker(d);
         if(unpackID)
         {
-            ID = (TELRELIN.Network.Protocols.ProtocolID)up.GetU32();
+            ID = (TELRELIN.Network.ProtocolID)up.GetU32();
         }
 
         UnpackMembers(ref up);

@@ -1,4 +1,5 @@
 using System;
+using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.Structure;
 
 namespace TELRELIN.Game

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading;
-using TELRELIN.Library;
 using TELRELIN.Game.ItemSystem;
 
 namespace TELRELIN.GameData
@@ -186,7 +185,7 @@ namespace TELRELIN.GameData
 			}
 			Logger.Instance.Debug("End SpinWait _JOB_BUFF_ load by _EQUIP_SKILL_REPLACE_.ValidateItemId");
 			var originals = _GAME_SETTING_<uint, _JOB_BUFF_>.GetDataList()
-				.Where(s => s.RuleArgs.Rules.Contains(global::BuffRuleArguments.Rule.UnlockMagicGroup))
+				.Where(s => s.RuleArgs.Rules.Contains(BuffRuleArguments.Rule.UnlockMagicGroup))
 				.SelectMany(s => s.RuleArgs.UnlockMagicGroupIDs)
 				.ToArray();
 			foreach(var original in _EQUIP_SKILL_REPLACE_.m_datas.Values.Select(s => s.OriginalMagicGroup)) {
@@ -205,7 +204,7 @@ namespace TELRELIN.GameData
 			}
 			Logger.Instance.Debug("End SpinWait _BUFF_ load by _EQUIP_SKILL_REPLACE_.ValidateItemId");
 			var values = _GAME_SETTING_<uint, _BUFF_>.GetDataList()
-				.Where(s => s.RuleArgs.Rules.Contains(global::BuffRuleArguments.Rule.UnlockMagicGroup))
+				.Where(s => s.RuleArgs.Rules.Contains(BuffRuleArguments.Rule.UnlockMagicGroup))
 				.SelectMany(s => s.RuleArgs.UnlockMagicGroupIDs)
 				.ToArray();
 			foreach(var target in targets) {

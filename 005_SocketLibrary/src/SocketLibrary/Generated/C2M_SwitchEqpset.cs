@@ -1,5 +1,4 @@
 using System.Text;
-using TELRELIN.GameFramework;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
 using System.Linq;

@@ -1,5 +1,4 @@
 using System.Text;
-using TELRELIN.ExtendMethod;
 using TELRELIN.Network.Protocols.Structure;
 
 namespace TELRELIN.Network.Protocols

@@ -1,7 +1,6 @@
 using System;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
-using TELRELIN.Math;
 
 namespace TELRELIN.Network.Protocols
 {

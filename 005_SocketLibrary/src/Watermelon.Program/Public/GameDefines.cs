@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.Structure;
 using TELRELIN.Settings;
-using agi;
 
 namespace TELRELIN.Game.AchieveSystem
 {

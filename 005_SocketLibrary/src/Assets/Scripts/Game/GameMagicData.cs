@@ -14,7 +14,7 @@ namespace TELRELIN.GameData
         #region 靜態
 
         public static readonly IEnumerable<MagicRule> AllRules = (from r in Enum.GetValues(typeof(MagicRule)).OfType<MagicRule>()
-                                                                  where r != MagicRule.Null && r != MagicRule.ForceHit
+                                                                  where r != MagicRule.NONE && r != MagicRule.ForceHit
                                                                   select r).ToArray();
 
         public const uint MAX_JOB_MAGIC_GROUP = 1000;
@@ -200,7 +200,7 @@ namespace TELRELIN.GameData
         public bool CheckLimitWeaponMatch(DB_ITEM_DATA weapon, DB_ITEM_DATA shield, out string missTypeName)
         {
             missTypeName = "";
-            if (WeaponLimit != ItemType.NULL)
+            if (WeaponLimit != ItemType.None)
             {
                 switch (WeaponLimit)
                 {

@@ -100,17 +100,17 @@ namespace TELRELIN.GameData
             {
                 if (m_OldFreePts != 0)
                 {
-                    ItemRankData id = new ItemRankData(1500, ItemRank.Common);
+                    ItemRankData id = new ItemRankData(1500, ItemRank.N);
                     items.Add(id, (int)m_OldFreePts);
                 }
                 if (m_OldSlotWP != 0)
                 {
-                    ItemRankData id = new ItemRankData(1501, ItemRank.Common);
+                    ItemRankData id = new ItemRankData(1501, ItemRank.N);
                     items.Add(id, (int)m_OldSlotWP);
                 }
                 if (m_OldSlotSH != 0)
                 {
-                    ItemRankData id = new ItemRankData(1502, ItemRank.Common);
+                    ItemRankData id = new ItemRankData(1502, ItemRank.N);
                     items.Add(id, (int)m_OldSlotSH);
                 }
             }

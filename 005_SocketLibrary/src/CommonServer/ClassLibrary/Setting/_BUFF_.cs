@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TELRELIN.Game.ItemSystem;
+using TELRELIN.Game.BuffSystem;
 
 namespace TELRELIN.GameData
 {

@@ -223,7 +223,7 @@ namespace TELRELIN.GameData
         public static _EXP_ g_GuildMemberNumber;
         public static _EXP_ g_EquipReinforceEXPRate;
         public static _EXP_ g_ReinforceStoneReinforceEXPRate;
-        public static IDictionary<ItemSystem.ItemRank, int> EquipStateRankupGainRate100;
+        public static IDictionary<Game.ItemSystem.ItemRank, int> EquipStateRankupGainRate100;
 
         private Int64[]     qExp;
 
@@ -304,7 +304,7 @@ namespace TELRELIN.GameData
             g_GuildMemberNumber             = pOldExp[12];
             g_EquipReinforceEXPRate         = pOldExp[19];
             g_ReinforceStoneReinforceEXPRate= pOldExp[20];
-            var rateDict = new Dictionary<ItemSystem.ItemRank, int>();
+            var rateDict = new Dictionary<Game.ItemSystem.ItemRank, int>();
             EquipStateRankupGainRate100 = rateDict;
 
             foreach (var rate in _ITEM_.Ranks)

@@ -1,4 +1,3 @@
-using TELRELIN.Library;
 using TELRELIN.Network.Protocols.Structure;
 using System;
 using System.Text;

@@ -130,7 +130,7 @@ namespace TELRELIN.GameData
 
 		public static void SetupGuildMaid(_OBJECT_ maid)
 		{
-			if (StageSyatem.ObjectType.TALKABLE == maid.cType && maid.nParam1 != 0)
+			if (Game.StageSyatem.ObjectType.TALKABLE == maid.cType && maid.nParam1 != 0)
 			{
 				_GUILD_FACILITY_ gf = new _GUILD_FACILITY_();
 				gf.cGLV = (byte)maid.nParam1;

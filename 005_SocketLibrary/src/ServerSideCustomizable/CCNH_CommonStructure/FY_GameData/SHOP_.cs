@@ -62,7 +62,7 @@ namespace TELRELIN.GameData
 
 		public uint EffectValue { get { return (uint)EffectParam[0]; } }
 
-		public ItemSystem.ItemRank EffectItemRank { get { return (ItemSystem.ItemRank)(byte)EffectParam[1]; } }
+		public Game.ItemSystem.ItemRank EffectItemRank { get { return (Game.ItemSystem.ItemRank)(byte)EffectParam[1]; } }
 
 		public new string pName = GetString("name");
 		public new string pAtlas = GetString("atlas");
@@ -110,7 +110,7 @@ namespace TELRELIN.GameData
 		public uint GetPrice(bool inDiscount)
 		{
 			var price = (uint)PaidParam[1];
-			if (!inDiscount || Discount == ShopDiscount.NormalPrice) {
+			if (!inDiscount || Discount == ShopDiscount.None) {
 				return price;
 			}
 

@@ -153,7 +153,7 @@ namespace TELRELIN.Network.Protocols.Structure
                 return;
             }
 
-            if (_QUEST_.ResetReportCount.No == this.QuestData.resetReportCount)
+            if (_QUEST_.ResetReportCount.Never == this.QuestData.resetReportCount)
             {
                 return;
             }

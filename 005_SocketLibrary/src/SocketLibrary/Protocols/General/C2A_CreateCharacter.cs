@@ -1,6 +1,5 @@
 using System;
 using TELRELIN.GameData;
-using TELRELIN.Network.Protocols.GameData;
 using TELRELIN.Network.Protocols.Structure;
 
 namespace TELRELIN.Network.Protocols

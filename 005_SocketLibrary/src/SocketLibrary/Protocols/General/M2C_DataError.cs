@@ -1,6 +1,5 @@
 using System;
 using TELRELIN.GameData;
-using TELRELIN.Network.Protocols.GameData;
 
 namespace TELRELIN.Network.Protocols
 {

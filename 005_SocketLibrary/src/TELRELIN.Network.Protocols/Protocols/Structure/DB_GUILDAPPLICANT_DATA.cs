@@ -1,5 +1,4 @@
 using System.Text;
-using TELRELIN.Network.Protocols.Utility;
 
 namespace TELRELIN.Network.Protocols.Structure
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using TELRELIN.Network.Protocols.Utility;
 
 namespace TELRELIN.Network.Protocols.Structure
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
-using TELRELIN.GameData._EXP_;
-using TELRELIN.Network.Protocols.Utility;
+using static TELRELIN.GameData._EXP_;
 
 namespace TELRELIN.Network.Protocols.Structure
 {

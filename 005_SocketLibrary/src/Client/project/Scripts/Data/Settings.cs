@@ -371,6 +371,49 @@ namespace TELRELIN.Game
 			NpcshopSetting.ReadXmlDirectory
 		};
 
+		/// <summary>
+		/// 各設定的 xml 檔與其載入過程
+		/// </summary>
+		public static IEnumerable<XmlFileLoadProcess> AllXmlFileLoad = new XmlFileLoadProcess[]
+		{
+			XmlFileLoadProcess.Create<StringSetting>(SettingIO.ReadXml<StringSetting>, String.Load),
+			XmlFileLoadProcess.Create<ReservedSetting>(SettingIO.ReadXml<ReservedSetting>, Reserved.Load),
+			XmlFileLoadProcess.Create<FilterSetting>(SettingIO.ReadXml<FilterSetting>, Filter.Load),
+			XmlFileLoadProcess.Create<TimeLimitSetting>(SettingIO.ReadXml<TimeLimitSetting>, TimeLimit.Load),
+			XmlFileLoadProcess.Create<UrlSetting>(SettingIO.ReadXml<UrlSetting>, Url.Load),
+			XmlFileLoadProcess.Create<ExpSetting>(SettingIO.ReadXml<ExpSetting>, Exp.Load),
+			XmlFileLoadProcess.Create<AttribSetting>(SettingIO.ReadXml<AttribSetting>, Attrib.Load),
+			XmlFileLoadProcess.Create<BuffSetting>(SettingIO.ReadXml<BuffSetting>, Buff.Load),
+			XmlFileLoadProcess.Create<MonthSetting>(SettingIO.ReadXml<MonthSetting>, Month.Load),
+			XmlFileLoadProcess.Create<DrawcardSetting>(SettingIO.ReadXml<DrawcardSetting>, Drawcard.Load),
+			XmlFileLoadProcess.Create<EventSetting>(SettingIO.ReadXml<EventSetting>, Event.Load),
+			XmlFileLoadProcess.Create<FeatSetting>(SettingIO.ReadXml<FeatSetting>, Feat.Load),
+			XmlFileLoadProcess.Create<FeatstepSetting>(SettingIO.ReadXml<FeatstepSetting>, Featstep.Load),
+			XmlFileLoadProcess.Create<JobSetting>(SettingIO.ReadXml<JobSetting>, Job.Load),
+			XmlFileLoadProcess.Create<JobBuffSetting>(SettingIO.ReadXml<JobBuffSetting>, JobBuff.Load),
+			XmlFileLoadProcess.Create<PetSetting>(SettingIO.ReadXml<PetSetting>, Pet.Load),
+			XmlFileLoadProcess.Create<AwardSetting>(SettingIO.ReadXml<AwardSetting>, Award.Load),
+			XmlFileLoadProcess.Create<TutorialSetting>(SettingIO.ReadXml<TutorialSetting>, Tutorial.Load),
+			XmlFileLoadProcess.Create<IabSetting>(SettingIO.ReadXml<IabSetting>, Iab.Load),
+			XmlFileLoadProcess.Create<StageSetting>(SettingIO.ReadXml<StageSetting>, Stage.Load),
+			XmlFileLoadProcess.Create<ObjectSetting>(SettingIO.ReadXml<ObjectSetting>, Object.Load),
+			XmlFileLoadProcess.Create<MagicSetting>(SettingIO.ReadXml<MagicSetting>, Magic.Load),
+			XmlFileLoadProcess.Create<MagicupgradecostSetting>(SettingIO.ReadXml<MagicupgradecostSetting>, Magicupgradecost.Load),
+			XmlFileLoadProcess.Create<EffectSetting>(SettingIO.ReadXml<EffectSetting>, Effect.Load),
+			XmlFileLoadProcess.Create<EquipSkillReplaceSetting>(SettingIO.ReadXml<EquipSkillReplaceSetting>, EquipSkillReplace.Load),
+			XmlFileLoadProcess.Create<QuestSetting>(SettingIO.ReadXml<QuestSetting>, Quest.Load),
+			XmlFileLoadProcess.Create<QuestexSetting>(SettingIO.ReadXml<QuestexSetting>, Questex.Load),
+			XmlFileLoadProcess.Create<QuestrwdSetting>(SettingIO.ReadXml<QuestrwdSetting>, Questrwd.Load),
+			XmlFileLoadProcess.Create<QuestBuffSetting>(SettingIO.ReadXml<QuestBuffSetting>, QuestBuff.Load),
+			XmlFileLoadProcess.Create<AiSetting>(SettingIO.ReadXml<AiSetting>, Ai.Load),
+			XmlFileLoadProcess.Create<MonsterSetting>(SettingIO.ReadXml<MonsterSetting>, Monster.Load),
+			XmlFileLoadProcess.Create<ExchangeSetting>(SettingIO.ReadXml<ExchangeSetting>, Exchange.Load),
+			XmlFileLoadProcess.Create<ShopSetting>(SettingIO.ReadXml<ShopSetting>, Shop.Load),
+			XmlFileLoadProcess.Create<ItemSetting>(SettingIO.ReadXml<ItemSetting>, Item.Load),
+			XmlFileLoadProcess.Create<DropSetting>(SettingIO.ReadXml<DropSetting>, Drop.Load),
+			XmlFileLoadProcess.Create<NpcshopSetting>(SettingIO.ReadXml<NpcshopSetting>, Npcshop.Load)
+		};
+
 		public static IEnumerable<Action<Stream>> AllSerializationSettingWriter = new Action<Stream>[]
 		{
 			BinarySerializer.Write<StringSetting>,

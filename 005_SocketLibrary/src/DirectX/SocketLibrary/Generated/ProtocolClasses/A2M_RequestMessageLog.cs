@@ -9,7 +9,7 @@ namespace TELRELIN.Network.Protocols
         /// <summary>
         /// 世界信息
         /// </summary>
-        public TELRELIN.Network.Protocols.Structure.ChatLog[] WorldMessageLog;
+        public TELRELIN.Network.Protocols.ChatLog[] WorldMessageLog;
 
         public A2M_RequestMessageLog()
         {
@@ -59,7 +59,7 @@ namespace TELRELIN.Network.Protocols
         {
             base.UnpackMembers(ref u);
             lLoginID = u.Get_int64();
-            WorldMessageLog = u.GetArray_ProtocolBase<TELRELIN.Network.Protocols.Structure.ChatLog>();
+            WorldMessageLog = u.GetArray_ProtocolBase<TELRELIN.Network.Protocols.ChatLog>();
         }
 
         public override string DefaultToString()
@@ -89,7 +89,7 @@ namespace TELRELIN.Network.Protocols
             }
             if (!ParseLong(ref p, ref lLoginID))
                 return false;
-            if (!ParseArray<TELRELIN.Network.Protocols.Structure.ChatLog>(ref p, out WorldMessageLog))
+            if (!ParseArray<TELRELIN.Network.Protocols.ChatLog>(ref p, out WorldMessageLog))
                 return false;
             return true;
         }

@@ -8,11 +8,11 @@ namespace TELRELIN.Network.Protocols
         /// <summary>
         /// 世界信息
         /// </summary>
-        public TELRELIN.Network.Protocols.Structure.ChatLog[] WorldMessageLog;
+        public TELRELIN.Network.Protocols.ChatLog[] WorldMessageLog;
         /// <summary>
         /// 区服信息
         /// </summary>
-        public TELRELIN.Network.Protocols.Structure.ChatLog[] RegionMessageLog;
+        public TELRELIN.Network.Protocols.ChatLog[] RegionMessageLog;
 
         public M2C_RequestMessageLog()
         {
@@ -61,8 +61,8 @@ namespace TELRELIN.Network.Protocols
         public override void UnpackMembers(ref BinaryUnpacker u)
         {
             base.UnpackMembers(ref u);
-            WorldMessageLog = u.GetArray_ProtocolBase<TELRELIN.Network.Protocols.Structure.ChatLog>();
-            RegionMessageLog = u.GetArray_ProtocolBase<TELRELIN.Network.Protocols.Structure.ChatLog>();
+            WorldMessageLog = u.GetArray_ProtocolBase<TELRELIN.Network.Protocols.ChatLog>();
+            RegionMessageLog = u.GetArray_ProtocolBase<TELRELIN.Network.Protocols.ChatLog>();
         }
 
         public override string DefaultToString()
@@ -90,9 +90,9 @@ namespace TELRELIN.Network.Protocols
                         p = s.Substring(classEnd + 2);
                 }
             }
-            if (!ParseArray<TELRELIN.Network.Protocols.Structure.ChatLog>(ref p, out WorldMessageLog))
+            if (!ParseArray<TELRELIN.Network.Protocols.ChatLog>(ref p, out WorldMessageLog))
                 return false;
-            if (!ParseArray<TELRELIN.Network.Protocols.Structure.ChatLog>(ref p, out RegionMessageLog))
+            if (!ParseArray<TELRELIN.Network.Protocols.ChatLog>(ref p, out RegionMessageLog))
                 return false;
             return true;
         }

@@ -36,7 +36,7 @@ namespace TELRELIN.Network.Protocols
         #region DefaultHandle
         public override byte[] DefaultPack(bool packID)
         {
-            var p = new TELRELIN.Network.Protocols.BinaryPacker();
+            var p = new TELRELIN.Network.BinaryPacker();
             if(packID) p.PackU32((uint)this.ID);
             PackMembers(ref p);
             return p.GetBuffer();
@@ -50,7 +50,7 @@ namespace TELRELIN.Network.Protocols
 
         public override int DefaultUnpack(byte[] d, bool unpackID)
         {
-            var bp = new TELRELIN.Network.Protocols.BinaryUnpacker(d);
+            var bp = new TELRELIN.Network.BinaryUnpacker(d);
 			if (unpackID) this.ID = (ProtocolID)bp.GetU32();
 			UnpackMembers(ref bp);
 			return bp.Index;
@@ -131,7 +131,7 @@ namespace TELRELIN.Network.Protocols
         #region DefaultHandle
         public override byte[] DefaultPack(bool packID)
         {
-            var p = new TELRELIN.Network.Protocols.BinaryPacker();
+            var p = new TELRELIN.Network.BinaryPacker();
             if(packID) p.PackU32((uint)this.ID);
             PackMembers(ref p);
             return p.GetBuffer();
@@ -146,7 +146,7 @@ namespace TELRELIN.Network.Protocols
 
         public override int DefaultUnpack(byte[] d, bool unpackID)
         {
-            var bp = new TELRELIN.Network.Protocols.BinaryUnpacker(d);
+            var bp = new TELRELIN.Network.BinaryUnpacker(d);
 			if (unpackID) this.ID = (ProtocolID)bp.GetU32();
 			UnpackMembers(ref bp);
 			return bp.Index;
@@ -231,7 +231,7 @@ namespace TELRELIN.Network.Protocols
         #region DefaultHandle
         public override byte[] DefaultPack(bool packID)
         {
-            var p = new TELRELIN.Network.Protocols.BinaryPacker();
+            var p = new TELRELIN.Network.BinaryPacker();
             if(packID) p.PackU32((uint)this.ID);
             PackMembers(ref p);
             return p.GetBuffer();
@@ -248,7 +248,7 @@ namespace TELRELIN.Network.Protocols
 
         public override int DefaultUnpack(byte[] d, bool unpackID)
         {
-            var bp = new TELRELIN.Network.Protocols.BinaryUnpacker(d);
+            var bp = new TELRELIN.Network.BinaryUnpacker(d);
 			if (unpackID) this.ID = (ProtocolID)bp.GetU32();
 			UnpackMembers(ref bp);
 			return bp.Index;
@@ -342,7 +342,7 @@ namespace TELRELIN.Network.Protocols
         #region DefaultHandle
         public override byte[] DefaultPack(bool packID)
         {
-            var p = new TELRELIN.Network.Protocols.BinaryPacker();
+            var p = new TELRELIN.Network.BinaryPacker();
             if(packID) p.PackU32((uint)this.ID);
             PackMembers(ref p);
             return p.GetBuffer();
@@ -362,7 +362,7 @@ namespace TELRELIN.Network.Protocols
 
         public override int DefaultUnpack(byte[] d, bool unpackID)
         {
-            var bp = new TELRELIN.Network.Protocols.BinaryUnpacker(d);
+            var bp = new TELRELIN.Network.BinaryUnpacker(d);
 			if (unpackID) this.ID = (ProtocolID)bp.GetU32();
 			UnpackMembers(ref bp);
 			return bp.Index;
@@ -459,7 +459,7 @@ namespace TELRELIN.Network.Protocols
         #region DefaultHandle
         public override byte[] DefaultPack(bool packID)
         {
-            var p = new TELRELIN.Network.Protocols.BinaryPacker();
+            var p = new TELRELIN.Network.BinaryPacker();
             if(packID) p.PackU32((uint)this.ID);
             PackMembers(ref p);
             return p.GetBuffer();
@@ -473,7 +473,7 @@ namespace TELRELIN.Network.Protocols
 
         public override int DefaultUnpack(byte[] d, bool unpackID)
         {
-            var bp = new TELRELIN.Network.Protocols.BinaryUnpacker(d);
+            var bp = new TELRELIN.Network.BinaryUnpacker(d);
 			if (unpackID) this.ID = (ProtocolID)bp.GetU32();
 			UnpackMembers(ref bp);
 			return bp.Index;
@@ -552,7 +552,7 @@ namespace TELRELIN.Network.Protocols
         #region DefaultHandle
         public override byte[] DefaultPack(bool packID)
         {
-            var p = new TELRELIN.Network.Protocols.BinaryPacker();
+            var p = new TELRELIN.Network.BinaryPacker();
             if(packID) p.PackU32((uint)this.ID);
             PackMembers(ref p);
             return p.GetBuffer();
@@ -566,7 +566,7 @@ namespace TELRELIN.Network.Protocols
 
         public override int DefaultUnpack(byte[] d, bool unpackID)
         {
-            var bp = new TELRELIN.Network.Protocols.BinaryUnpacker(d);
+            var bp = new TELRELIN.Network.BinaryUnpacker(d);
 			if (unpackID) this.ID = (ProtocolID)bp.GetU32();
 			UnpackMembers(ref bp);
 			return bp.Index;
@@ -645,7 +645,7 @@ namespace TELRELIN.Network.Protocols
         #region DefaultHandle
         public override byte[] DefaultPack(bool packID)
         {
-            var p = new TELRELIN.Network.Protocols.BinaryPacker();
+            var p = new TELRELIN.Network.BinaryPacker();
             if(packID) p.PackU32((uint)this.ID);
             PackMembers(ref p);
             return p.GetBuffer();
@@ -659,7 +659,7 @@ namespace TELRELIN.Network.Protocols
 
         public override int DefaultUnpack(byte[] d, bool unpackID)
         {
-            var bp = new TELRELIN.Network.Protocols.BinaryUnpacker(d);
+            var bp = new TELRELIN.Network.BinaryUnpacker(d);
 			if (unpackID) this.ID = (ProtocolID)bp.GetU32();
 			UnpackMembers(ref bp);
 			return bp.Index;
@@ -736,7 +736,7 @@ namespace TELRELIN.Network.Protocols
         #region DefaultHandle
         public override byte[] DefaultPack(bool packID)
         {
-            var p = new TELRELIN.Network.Protocols.BinaryPacker();
+            var p = new TELRELIN.Network.BinaryPacker();
             if(packID) p.PackU32((uint)this.ID);
             PackMembers(ref p);
             return p.GetBuffer();
@@ -750,7 +750,7 @@ namespace TELRELIN.Network.Protocols
 
         public override int DefaultUnpack(byte[] d, bool unpackID)
         {
-            var bp = new TELRELIN.Network.Protocols.BinaryUnpacker(d);
+            var bp = new TELRELIN.Network.BinaryUnpacker(d);
 			if (unpackID) this.ID = (ProtocolID)bp.GetU32();
 			UnpackMembers(ref bp);
 			return bp.Index;

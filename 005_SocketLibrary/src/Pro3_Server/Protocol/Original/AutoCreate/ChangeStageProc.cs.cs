@@ -38,7 +38,7 @@ namespace TELRELIN.Network.Protocols
         #region DefaultHandle
         public override byte[] DefaultPack(bool packID)
         {
-            var p = new TELRELIN.Network.Protocols.BinaryPacker();
+            var p = new TELRELIN.Network.BinaryPacker();
             if(packID) p.PackU32((uint)this.ID);
             PackMembers(ref p);
             return p.GetBuffer();
@@ -54,7 +54,7 @@ namespace TELRELIN.Network.Protocols
 
         public override int DefaultUnpack(byte[] d, bool unpackID)
         {
-            var bp = new TELRELIN.Network.Protocols.BinaryUnpacker(d);
+            var bp = new TELRELIN.Network.BinaryUnpacker(d);
 			if (unpackID) this.ID = (ProtocolID)bp.GetU32();
 			UnpackMembers(ref bp);
 			return bp.Index;

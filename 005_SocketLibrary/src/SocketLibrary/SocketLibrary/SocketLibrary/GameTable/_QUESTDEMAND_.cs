@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TELRELIN.Game;
-using TELRELIN.Game.QUEST;
+using static TELRELIN.Game.QUEST;
 using TELRELIN.Network.Protocols.Structure;
 
 namespace TELRELIN.GameData

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TELRELIN.Game;
-using TELRELIN.Game.QUEST;
+using static TELRELIN.Game.QUEST;
 
 namespace TELRELIN.GameData
 {

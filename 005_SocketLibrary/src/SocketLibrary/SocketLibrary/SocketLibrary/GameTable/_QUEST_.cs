@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using TELRELIN.Game.QUEST;
+using static TELRELIN.Game.QUEST;
 using TELRELIN.Game.RewardSystem;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;

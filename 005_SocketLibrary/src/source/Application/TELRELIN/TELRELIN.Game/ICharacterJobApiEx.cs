@@ -55,10 +55,10 @@ namespace TELRELIN.Game
                     }
 
                     string errorText; //这个参数没有地方接收啊
-                    if(magic.CheckLimitWeaponMatch(weapon1, shield1, out errorText) || magic.WeaponLimit == WeaponLimitType.NONE)
+                    if(magic.CheckLimitWeaponMatch(weapon1, shield1, out errorText) || magic.WeaponLimit == ItemSystem.ItemType.None)
                         groupSkill1.Add(magic.uGroup);
 
-                    if (magic.CheckLimitWeaponMatch(weapon2, shield2, out errorText) || magic.WeaponLimit == WeaponLimitType.NONE)
+                    if (magic.CheckLimitWeaponMatch(weapon2, shield2, out errorText) || magic.WeaponLimit == ItemSystem.ItemType.None)
                         groupSkill2.Add(magic.uGroup);
                 }
             }

@@ -218,11 +218,11 @@ namespace TELRELIN.Network.Protocols.Structure
                 }
             }
 
-            if (!ProtocolBase.ParseArray<Int32>(ref p, out Indexs))
+            if (!ProtocolBase.ParseArray(ref p, out Indexs))
             {
                 return false;
             }
-            if (!ProtocolBase.ParseArray<Int32>(ref p, out Values))
+            if (!ProtocolBase.ParseArray(ref p, out Values))
             {
                 return false;
             }
@@ -349,7 +349,7 @@ namespace TELRELIN.Network.Protocols.Structure
             {
                 return false;
             }
-            if (!ProtocolBase.ParseArray<Byte>(ref p, out RawImage))
+            if (!ProtocolBase.ParseArray(ref p, out RawImage))
             {
                 return false;
             }
@@ -563,7 +563,7 @@ namespace TELRELIN.Network.Protocols.Structure
                 }
             }
 
-            if (!ProtocolBase.ParseArray<Int64>(ref p, out flags))
+            if (!ProtocolBase.ParseArray(ref p, out flags))
             {
                 return false;
             }

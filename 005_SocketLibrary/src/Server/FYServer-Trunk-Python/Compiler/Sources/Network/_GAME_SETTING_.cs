@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using System.Linq;
-using TELRELIN.Library;
 using TELRELIN.Utilities;
 
 namespace TELRELIN.GameData
@@ -293,9 +292,9 @@ namespace TELRELIN.GameData
 	public static class Verification
 	{
 		public static bool Available<K, V>(this _GAME_SETTING_<K, V> setting)
-            where V : class, new()
+            where V : class
         {
-			return setting != null && !setting.Valid;
+			return setting != null && setting.Valid;
 		} // end Available
 
 		public static V EnsureAvailable<K, V>(this V setting, K id, ref V target)

@@ -4,8 +4,6 @@ using System.Linq;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
-using TELRELIN.Log;
-using TELRELIN.GameData._enum;
 
 namespace TELRELIN.Game
 {

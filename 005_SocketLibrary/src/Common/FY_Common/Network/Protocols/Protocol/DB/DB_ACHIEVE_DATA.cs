@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using TELRELIN.Game.Achieve;
 
 namespace TELRELIN.Network.Protocols.Structure
 {

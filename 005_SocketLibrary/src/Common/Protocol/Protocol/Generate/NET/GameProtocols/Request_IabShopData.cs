@@ -42,7 +42,7 @@ namespace TELRELIN.Network.Protocols
 		public override void PackMembers(ref BinaryPacker p)
 		{
 			base.PackMembers(ref p);
-			p.PackArray((Network.Protocols.ProtocolBase[])Datas);
+			p.PackArray((Network.ProtocolBase[])Datas);
 		}
 
 		public override int DefaultUnpack(byte[] d, bool unpackID)
@@ -71,7 +71,7 @@ namespace TELRELIN.Network.Protocols
 			{
 				sb.Insert(0, '{').Append("},");
 			}
-			sb.Append(ArrayToString((Network.Protocols.ProtocolBase[])Datas)).Append(',');
+			sb.Append(ArrayToString((Network.ProtocolBase[])Datas)).Append(',');
 			return ProtocolStringBuilderCache.GetStringAndRelease(sb);
 		}
 

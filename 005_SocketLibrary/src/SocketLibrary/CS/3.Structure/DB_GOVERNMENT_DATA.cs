@@ -1,0 +1,176 @@
+using System;
+
+namespace TELRELIN.Network.Protocols.Structure
+{
+    /// <summary>
+    /// One news entry (government) of the game
+    /// </summary>
+    public class DB_GOVERNMENT_DATA
+        : ProtocolBase
+    {
+        public long id;
+        public string title = string.Empty;
+        public string content = string.Empty;
+        public string content_short = string.Empty;
+        public string pUrl = string.Empty;
+        public string pPicUrl = string.Empty;
+        public uint uPic;
+        public byte uBubbleTag;
+        public uint order;
+        public DateTime lStartTime;
+        public DateTime lEndTime;
+        public int[] DeawOption = new int[0];
+        public DB_NEWS_TAG_DATA[] NewsTags = new DB_NEWS_TAG_DATA[0];
+
+        public DB_GOVERNMENT_DATA()
+        {
+            ID = ProtocolID.DB_GOVERNMENT_DATA;
+        }
+
+        public static DB_GOVERNMENT_DATA Load(byte[] d)
+        {
+            var v = new DB_GOVERNMENT_DATA();
+            v.Unpack(d);
+            return v;
+        }
+
+        public static DB_GOVERNMENT_DATA Load(string s)
+        {
+            var v = new DB_GOVERNMENT_DATA();
+            v.Parse(s);
+            return v;
+        }
+
+        public override byte[] DefaultPack(bool packID)
+        {
+            var p = new BinaryPacker();
+            if (packID)
+            {
+                p.PackU32((UInt32)ID);
+            }
+            this.PackMembers(ref p);
+            return p.GetBuffer();
+        }
+
+        public override void PackMembers(ref BinaryPacker p)
+        {
+            base.PackMembers(ref p);
+            p.Pack_int64(this.id);
+            p.Pack_string(this.title);
+            p.Pack_string(this.content);
+            p.Pack_string(this.content_short);
+            p.Pack_string(this.pUrl);
+            p.Pack_string(this.pPicUrl);
+            p.Pack_uint32(this.uPic);
+            p.Pack_byte(this.uBubbleTag);
+            p.Pack_uint32(this.order);
+            p.Pack_datetime(this.lStartTime);
+            p.Pack_datetime(this.lEndTime);
+            p.PackArray(this.DeawOption);
+            p.PackArray(this.NewsTags);
+        }
+
+        public override int DefaultUnpack(byte[] d, bool unpackID)
+        {
+            BinaryUnpacker u = new BinaryUnpacker(d);
+            if (unpackID)
+            {
+                this.ID = (ProtocolID)u.GetU32();
+            }
+            this.UnpackMembers(ref u);
+            return u.Index;
+        }
+
+        public override void UnpackMembers(ref BinaryUnpacker u)
+        {
+            base.UnpackMembers(ref u);
+            this.id = u.Get_int64();
+            this.title = u.Get_string();
+            this.content = u.Get_string();
+            this.content_short = u.Get_string();
+            this.pUrl = u.Get_string();
+            this.pPicUrl = u.Get_string();
+            this.uPic = u.Get_uint32();
+            this.uBubbleTag = u.Get_byte();
+            this.order = u.Get_uint32();
+            this.lStartTime = u.Get_datetime();
+            this.lEndTime = u.Get_datetime();
+            this.DeawOption = u.GetArray_int();
+            this.NewsTags = u.GetArray_ProtocolBase<DB_NEWS_TAG_DATA>();
+        }
+
+        public override string DefaultToString()
+        {
+            var sb = ProtocolStringBuilderCache.Acquire(128);
+            sb.Append(base.DefaultToString());
+            if (sb.Length > 0)
+            {
+                sb.Insert(0, '{');
+                sb.Append("},");
+            }
+            sb.AppendFormat("{0:x}", this.id).Append(',');
+            sb.Append(this.title).Append(',');
+            sb.Append(this.content).Append(',');
+            sb.Append(this.content_short).Append(',');
+            sb.Append(this.pUrl).Append(',');
+            sb.Append(this.pPicUrl).Append(',');
+            sb.AppendFormat("{0:x}", this.uPic).Append(',');
+            sb.AppendFormat("{0:x}", this.uBubbleTag).Append(',');
+            sb.AppendFormat("{0:x}", this.order).Append(',');
+            sb.AppendFormat("{0:yyyy/MM/dd HH:mm:ss}", this.lStartTime).Append(',');
+            sb.AppendFormat("{0:yyyy/MM/dd HH:mm:ss}", this.lEndTime).Append(',');
+            sb.Append(ProtocolBase.ArrayToString(this.DeawOption)).Append(',');
+            sb.Append(ProtocolBase.ArrayToString(this.NewsTags)).Append(',');
+            return ProtocolStringBuilderCache.GetStringAndRelease(sb);
+        }
+
+        public override bool DefaultParse(ref string p)
+        {
+            if (string.IsNullOrEmpty(p))
+            {
+                return true;
+            }
+            if (p[0] == '{')
+            {
+                var subP = p.Substring(1);
+                if (base.DefaultParse(ref subP))
+                {
+                    var index = subP.IndexOf("},", StringComparison.Ordinal);
+                    if (index >= 0)
+                    {
+                        p = subP.Substring(index + 2);
+                    }
+                }
+            }
+            if (!ProtocolBase.ParseLong(ref p, ref this.id)) { return false; }
+            if (!ProtocolBase.ParseString(ref p, ref this.title)) { return false; }
+            if (!ProtocolBase.ParseString(ref p, ref this.content)) { return false; }
+            if (!ProtocolBase.ParseString(ref p, ref this.content_short)) { return false; }
+            if (!ProtocolBase.ParseString(ref p, ref this.pUrl)) { return false; }
+            if (!ProtocolBase.ParseString(ref p, ref this.pPicUrl)) { return false; }
+            if (!ProtocolBase.ParseUInt(ref p, ref this.uPic)) { return false; }
+            if (!ProtocolBase.ParseByte(ref p, ref this.uBubbleTag)) { return false; }
+            if (!ProtocolBase.ParseUInt(ref p, ref this.order)) { return false; }
+            if (!ProtocolBase.ParseTime(ref p, ref this.lStartTime)) { return false; }
+            if (!ProtocolBase.ParseTime(ref p, ref this.lEndTime)) { return false; }
+            if (!ProtocolBase.ParseArray(ref p, out this.DeawOption)) { return false; }
+            if (!ProtocolBase.ParseArray(ref p, out this.NewsTags)) { return false; }
+            return true;
+        }
+
+        public string[] PicUrls()
+        {
+            return this.pPicUrl.Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        public bool IsInTime(DateTime now)
+        {
+            return this.lStartTime <= now && now < this.lEndTime;
+        }
+
+        public bool IsOutOfDate(DateTime now)
+        {
+            return this.lEndTime < now;
+        }
+    }
+}
