@@ -1,0 +1,27 @@
+// Stand-in for the Unity engine (not rebuilt): a seedable random source like UnityEngine.Random.
+namespace UnityEngine
+{
+	public static class Random
+	{
+		static System.Random s_Random = new System.Random();
+
+		public static void InitState(int seed) { s_Random = new System.Random(seed); }
+		public static int seed { set { InitState(value); } }
+
+		public static float value { get { return (float)s_Random.NextDouble(); } }
+		/// <summary>Float range: min and max inclusive.</summary>
+		public static float Range(float min, float max) { return min + (float)s_Random.NextDouble() * (max - min); }
+		/// <summary>Int range: min inclusive, max exclusive (min when max &lt;= min).</summary>
+		public static int Range(int min, int max) { return max <= min ? min : s_Random.Next(min, max); }
+		public static Vector2 insideUnitCircle
+		{
+			get { float a = Range(0f, 2f * Mathf.PI), r = Mathf.Sqrt(value); return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r); }
+		}
+		public static Vector3 onUnitSphere
+		{
+			get { float z = Range(-1f, 1f), a = Range(0f, 2f * Mathf.PI), r = Mathf.Sqrt(1f - z * z); return new Vector3(r * Mathf.Cos(a), r * Mathf.Sin(a), z); }
+		}
+		public static Vector3 insideUnitSphere { get { return onUnitSphere * Mathf.Pow(value, 1f / 3f); } }
+		public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
+	}
+}
