@@ -75,11 +75,43 @@ namespace UnityEngine
 			bool engineType = source.GetType().Assembly == typeof(Component).Assembly;
 			for (Type t = source.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(Fields))
-					if (engineType ? !f.IsInitOnly : IsSerialized(f))
-					{
-						object value = f.GetValue(source);
-						f.SetValue(target, !engineType || value is IList ? CloneValue(value, f.FieldType, map, 0) : Remap(value, map));
-					}
+				{
+					if (engineType) f.SetValue(target, CopyEngineValue(f.GetValue(source), map, 0));
+					else if (IsSerialized(f)) f.SetValue(target, CloneValue(f.GetValue(source), f.FieldType, map, 0));
+				}
+		}
+
+		/// <summary>The stand-in's own components: every field is copied, its collections and helper objects deeply.</summary>
+		static object CopyEngineValue(object value, Dictionary<Object, Object> map, int depth)
+		{
+			if (value == null || value is string || value is Delegate || depth > 10) return value;
+			if (value is Object) return Remap(value, map);
+			Type t = value.GetType();
+			if (t.IsValueType) return value;
+			if (value is Array array)
+			{
+				Array copy = Array.CreateInstance(t.GetElementType(), array.Length);
+				for (int i = 0; i < array.Length; i++) copy.SetValue(CopyEngineValue(array.GetValue(i), map, depth + 1), i);
+				return copy;
+			}
+			if (value is IDictionary dict)
+			{
+				IDictionary copy = (IDictionary)Activator.CreateInstance(t);
+				foreach (DictionaryEntry e in dict) copy[e.Key] = CopyEngineValue(e.Value, map, depth + 1);
+				return copy;
+			}
+			if (value is IList list)
+			{
+				IList copy = (IList)Activator.CreateInstance(t);
+				foreach (object item in list) copy.Add(CopyEngineValue(item, map, depth + 1));
+				return copy;
+			}
+			if (t.Assembly != typeof(Object).Assembly) return value;
+			object obj = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+			for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
+				foreach (FieldInfo f in bt.GetFields(Fields))
+					f.SetValue(obj, CopyEngineValue(f.GetValue(value), map, depth + 1));
+			return obj;
 		}
 
 		/// <summary>Whether Unity would serialize (and so copy) this field of a script.</summary>

@@ -80,6 +80,7 @@ namespace UnityEngine
 			PlayerPrefs.Reset();
 			Application.Reset();
 			Input.Reset();
+			Screen.Reset();
 		}
 
 		// Objects

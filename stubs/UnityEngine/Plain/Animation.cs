@@ -1,0 +1,136 @@
+// Stand-in for the Unity engine (not rebuilt): animation is plain here. Clips, states and their play state are kept
+// (a played state runs for its clip's length in game time); no object is moved by them.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
+	public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1 }
+
+	public sealed class AnimationEvent
+	{
+		public float time { get; set; }
+		public string functionName { get; set; }
+		public string stringParameter { get; set; }
+		public float floatParameter { get; set; }
+		public int intParameter { get; set; }
+		public Object objectReferenceParameter { get; set; }
+		public SendMessageOptions messageOptions { get; set; }
+	}
+
+	public sealed class AnimationClip : Object
+	{
+		readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
+		public float length { get; set; } = 1f;
+		public float frameRate { get; set; } = 30f;
+		public WrapMode wrapMode { get; set; }
+		public bool legacy { get; set; } = true;
+		public AnimationEvent[] events { get { return m_Events.ToArray(); } set { m_Events.Clear(); m_Events.AddRange(value); } }
+		public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); }
+	}
+
+	public sealed class AnimationState
+	{
+		internal Animation m_Owner;
+		internal float m_StartedAt = -1f;
+
+		public string name { get; set; }
+		public AnimationClip clip { get; internal set; }
+		public bool enabled { get; set; }
+		public float weight { get; set; }
+		public WrapMode wrapMode { get; set; }
+		public float speed { get; set; } = 1f;
+		public int layer { get; set; }
+		public AnimationBlendMode blendMode { get; set; }
+		public float length { get { return clip != null ? clip.length : 0f; } }
+		public float time
+		{
+			get { return m_StartedAt < 0f ? 0f : (Time.time - m_StartedAt) * speed; }
+			set { m_StartedAt = Time.time - (speed != 0f ? value / speed : 0f); }
+		}
+		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
+		internal bool Playing
+		{
+			get
+			{
+				if (!enabled) return false;
+				WrapMode mode = wrapMode != WrapMode.Default ? wrapMode : m_Owner.wrapMode;
+				return mode == WrapMode.Loop || mode == WrapMode.PingPong || mode == WrapMode.ClampForever || time < length;
+			}
+		}
+	}
+
+	public class Animation : Behaviour, IEnumerable
+	{
+		readonly List<AnimationState> m_States = new List<AnimationState>();
+
+		public AnimationClip clip { get; set; }
+		public bool playAutomatically { get; set; } = true;
+		public WrapMode wrapMode { get; set; }
+		public bool animatePhysics { get; set; }
+		public AnimationCullingType cullingType { get; set; }
+		public AnimationState this[string name] { get { return m_States.Find(s => s.name == name); } }
+		public bool isPlaying { get { return m_States.Exists(s => s.Playing); } }
+		public int GetClipCount() { return m_States.Count; }
+		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			RemoveClip(newName);
+			m_States.Add(new AnimationState { m_Owner = this, name = newName, clip = clip, wrapMode = clip != null ? clip.wrapMode : WrapMode.Default });
+		}
+		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) { AddClip(clip, newName); }
+		public void RemoveClip(string clipName) { m_States.RemoveAll(s => s.name == clipName); }
+		public void RemoveClip(AnimationClip clip) { m_States.RemoveAll(s => s.clip == clip); }
+		public AnimationClip GetClip(string name) { return this[name]?.clip; }
+
+		public bool Play() { return clip != null ? Play(clip.name) : m_States.Count > 0 && Play(m_States[0].name); }
+		public bool Play(PlayMode mode) { return Play(); }
+		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
+		public bool Play(string animation, PlayMode mode)
+		{
+			AnimationState state = this[animation];
+			if (state == null) return false;
+			foreach (AnimationState s in m_States) if (s != state && (mode == PlayMode.StopAll || s.layer == state.layer)) s.enabled = false;
+			state.enabled = true;
+			state.weight = 1f;
+			state.time = 0f;
+			return true;
+		}
+		public void CrossFade(string animation) { Play(animation); }
+		public void CrossFade(string animation, float fadeLength) { Play(animation); }
+		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
+		public AnimationState PlayQueued(string animation) { Play(animation); return this[animation]; }
+		public AnimationState PlayQueued(string animation, QueueMode queue) { Play(animation); return this[animation]; }
+		public AnimationState CrossFadeQueued(string animation) { Play(animation); return this[animation]; }
+		public void Blend(string animation) { Play(animation); }
+		public void Blend(string animation, float targetWeight) { Play(animation); }
+		public void Stop() { foreach (AnimationState s in m_States) { s.enabled = false; s.m_StartedAt = -1f; } }
+		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.m_StartedAt = -1f; } }
+		public void Rewind() { foreach (AnimationState s in m_States) if (s.enabled) s.time = 0f; }
+		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
+		public void Sample() { }
+		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.Playing; }
+	}
+
+	public class Animator : Behaviour
+	{
+		readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
+		public float speed { get; set; } = 1f;
+		public void Play(string stateName) { }
+		public void Play(string stateName, int layer) { }
+		public void Play(string stateName, int layer, float normalizedTime) { }
+		public void SetTrigger(string name) { m_Parameters[name] = true; }
+		public void ResetTrigger(string name) { m_Parameters.Remove(name); }
+		public void SetBool(string name, bool value) { m_Parameters[name] = value; }
+		public bool GetBool(string name) { return m_Parameters.TryGetValue(name, out object v) && v is bool b && b; }
+		public void SetInteger(string name, int value) { m_Parameters[name] = value; }
+		public int GetInteger(string name) { return m_Parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
+		public void SetFloat(string name, float value) { m_Parameters[name] = value; }
+		public float GetFloat(string name) { return m_Parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
+	}
+}
