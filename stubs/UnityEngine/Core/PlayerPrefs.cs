@@ -23,7 +23,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				string file = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+				string file = Path.Combine(Application.PersistentDataFolder, "PlayerPrefs.json");
 				if (s_Store == null || s_File != file)
 				{
 					s_File = file;
@@ -55,6 +55,7 @@ namespace UnityEngine
 			lock (s_Lock)
 			{
 				Store store = Current;
+				Directory.CreateDirectory(Path.GetDirectoryName(s_File));
 				File.WriteAllText(s_File, JsonSerializer.Serialize(store));
 			}
 		}
