@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (not rebuilt): builds a prefab template from the plain JSON form that replaces
 // Unity's prefab files here:
 //   { "name": "Wnd", "active": true, "components": { "Type": { "field": value, ... } }, "children": [ ... ] }
-// A field (public or private, else a settable property) of a GameObject/Component type, or an array/List of them,
+// A serialized field (public or [SerializeField], the fields Instantiate copies; else a settable property) of a GameObject/Component type, or an array/List of them,
 // takes a path below the prefab root ("" is the root) or "@path" of another prefab; any other field its literal value
 // (objects set members by name, arrays fill arrays/Lists or a vector's fields in order).
 using System;
@@ -72,7 +72,10 @@ namespace UnityEngine
 				FieldInfo f = t.GetField(name, Members);
 				if (f != null && !f.IsStatic)
 				{
-					f.SetValue(target, Convert(value, f.FieldType, root, file));
+					if (target is Component && t.Assembly != typeof(Component).Assembly && !Cloner.IsSerialized(f))
+						Debug.LogError(file + ": " + t.Name + "." + name + " is not a serialized field (public or [SerializeField]); Instantiate would not copy it");
+					else
+						f.SetValue(target, Convert(value, f.FieldType, root, file));
 					return;
 				}
 				PropertyInfo p = t.GetProperty(name, Members);
