@@ -120,7 +120,7 @@ public class CommonAskWnd : MonoBehaviour
     // prefabPath - file path for the prefab ask window
     // if not given, use the default popup
     public static CommonAskWnd CreateCommonAskWnd(string title, string content, 
-        System.Func<bool> ok, System.Func<bool> cancel, string prefabPath = "CalraRio/Common/CommonAskWnd")
+        System.Func<bool> ok = null, System.Func<bool> cancel = null, string prefabPath = "CalraRio/Common/CommonAskWnd")
     {
         var original = DataLoadManager.Instance.LoadGameObject(prefabPath);
         if (original == null) 
@@ -137,7 +137,7 @@ public class CommonAskWnd : MonoBehaviour
         return CreateCommonAskWnd(title, content, ok, cancel, newAsk);
     }
 
-    public static CommonAskWnd CreateCommonYesNoWnd(string title, string content, System.Func<bool> ok, System.Func<bool> cancel)
+    public static CommonAskWnd CreateCommonYesNoWnd(string title, string content, System.Func<bool> ok = null, System.Func<bool> cancel = null)
     {
         var original = DataLoadManager.Instance.LoadGameObject("CalraRio/Common/CommonYesNoWnd");
         if (original == null) 

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using TELRELIN.Utilities;
 using UnityEngine;
-using Logger = FY.Logger;
+using Logger = TELRELIN.Logger;
 
 public class DataLoadManager : MonoBehaviour
 {

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using TELRELIN;
 using TELRELIN.Utilities;
 using UnityEngine;
-using Logger = FY.Logger;
+using Logger = TELRELIN.Logger;
 
 public class DebugMessage : MonoBehaviour
 {

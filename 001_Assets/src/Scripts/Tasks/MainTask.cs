@@ -30,7 +30,7 @@ namespace TELRELIN.Tasks {
         /// </summary>
         /// <param name="priority"></param>
         public MainTask(int priority)
-            : base(TaskType.MainThread, priority)
+            : base(TaskType.MAIN, priority)
         {
         }
 

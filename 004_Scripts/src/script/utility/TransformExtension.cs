@@ -2,16 +2,6 @@ public static class TransformExtension {
 	public static void InitializeTransform(this UnityEngine.Component self, UnityEngine.Component parent, UnityEngine.Vector3? localPosition = null, UnityEngine.Vector3? localRotation = null, UnityEngine.Vector3? localScale = null) {
 		self.transform.InitializeTransform(parent.transform, localPosition, localRotation, localScale);
 	}
-	public static void InitializeTransform(this UnityEngine.GameObject self, UnityEngine.GameObject parent, UnityEngine.Vector3? localPosition = null, UnityEngine.Vector3? localRotation = null, UnityEngine.Vector3? localScale = null) {
-		self.transform.InitializeTransform(parent.transform, localPosition, localRotation, localScale);
-	}
-	public static void InitializeTransform(this UnityEngine.Transform self, UnityEngine.Transform parent, UnityEngine.Vector3? localPosition = null, UnityEngine.Vector3? localRotation = null, UnityEngine.Vector3? localScale = null) {
-		if (self.GetComponent<UIPanel>() == null) NGUITools.SetLayer(self.gameObject, parent.gameObject.layer);
-		self.parent = parent;
-		self.localPosition = localPosition != null ? localPosition.Value : UnityEngine.Vector3.zero;
-		self.localRotation = UnityEngine.Quaternion.Euler(localRotation != null ? localRotation.Value : UnityEngine.Vector3.zero);
-		if (localScale != null) self.localScale = localScale.Value;
-	}
 	public static void AdjustLocalScale(this UnityEngine.Transform t, float? x = null, float? y = null, float? z = null) {
 		var s = t.localScale;
 		t.localScale = new UnityEngine.Vector3(

@@ -13,7 +13,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Logger = FY.Logger;
+using Logger = TELRELIN.Logger;
 
 /// <summary>
 /// Game main object.

@@ -10,7 +10,7 @@ using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
 using TELRELIN.Game.ItemSystem;
 using Plugins;
-using Logger = FY.Logger;
+using Logger = TELRELIN.Logger;
 
 public class StagePlayer : StageChar
 {

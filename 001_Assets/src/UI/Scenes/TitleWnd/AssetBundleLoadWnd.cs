@@ -5,7 +5,7 @@ using System;
 using System.Collections;
 using System.Linq;
 using UnityEngine;
-using Logger = FY.Logger;
+using Logger = TELRELIN.Logger;
 
 /// <summary>
 /// 启动时主画面的最上层会覆盖通知消息，该窗口有最高的优先级。

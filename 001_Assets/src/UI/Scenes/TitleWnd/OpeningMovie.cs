@@ -1,6 +1,6 @@
 using TELRELIN;
 using UnityEngine;
-using Logger = FY.Logger;
+using Logger = TELRELIN.Logger;
 
 /// <summary>
 /// 占据主画面区域播放OP影片

@@ -393,7 +393,7 @@ public class FriendListObj : MonoBehaviour
     public static bool PrivateChatCore(DB_CLIENT_DATA clt)
     { 
         ChatManager.PrivateTargetIs isNot = PlayerParams.Instance.Chats.CheckPrivateTarget(clt);
-        if (isNot != ChatManager.PrivateTargetIs.Yes)
+        if (isNot != ChatManager.PrivateTargetIs.OK)
         {
             CommonAskWnd.Alert(PlayerParams.Instance.Chats.ErrorStringID(isNot));
             return false;

@@ -2,7 +2,7 @@ using TELRELIN;
 using TELRELIN.Game;
 using UnityEngine;
 using Component = UnityEngine.Component;
-using Logger = FY.Logger;
+using Logger = TELRELIN.Logger;
 
 public class VoiceManager : MonoBehaviour
 {

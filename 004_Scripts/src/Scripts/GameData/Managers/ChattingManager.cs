@@ -26,12 +26,12 @@ namespace TELRELIN.Game.Client
 
         public HashSet<long> m_ChatTarget = new HashSet<long>();
         public CHAT.TYPE ChatTypeNow;
-        public long m_NowChatRoomCommon // 興趣公會還有不能編輯的聊天室都用這個
+        public long NowChatRoomCommonId // 興趣公會還有不能編輯的聊天室都用這個
         {
             get { return NowChatRoomCommon == null ? 0 : NowChatRoomCommon.lUniqueID; }
         }
 
-        public long m_NowChatRoom
+        public long NowChatRoomId
         {
             get { return NowChatRoom == null ? 0 : NowChatRoom.lUniqueID; }
         }
@@ -99,10 +99,10 @@ namespace TELRELIN.Game.Client
                     default:
                         m_MyChatRoomList.TryGetValue(m_NowRoomIdCommon, out result);
                         break;
-                    case CHAT.TYPE.PARTY:
+                    case CHAT.TYPE.TEAM:
                         m_MyChatRoomList.TryGetValue(m_NowRoomIdParty, out result);
                         break;
-                    case CHAT.TYPE.GUILD:
+                    case CHAT.TYPE.UNION:
                         if (m_NowRoomIdGuild == 0)
                         {
                             foreach (var room in m_MyChatRoomList)
@@ -155,7 +155,7 @@ namespace TELRELIN.Game.Client
             get
             {
                 Queue<ChatUnit> result;
-                m_MyChatRoomContent.TryGetValue(m_NowChatRoom, out result);
+                m_MyChatRoomContent.TryGetValue(NowChatRoomId, out result);
                 return result;
             }
         }

@@ -12,7 +12,7 @@ using TELRELIN.Utilities;
 using TELRELIN.Network.Protocols;
 using TELRELIN.NetworkTasks;
 using TELRELIN.Data;
-using Logger = FY.Logger;
+using Logger = TELRELIN.Logger;
 
 public class StageWnd : MonoBehaviour
 {

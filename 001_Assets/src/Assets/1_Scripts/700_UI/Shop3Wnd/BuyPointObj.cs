@@ -4,7 +4,7 @@ using TELRELIN.Data;
 using TELRELIN.Game;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.Structure;
-using Logger = FY.Logger;
+using Logger = TELRELIN.Logger;
 
 public class BuyPointObj : MonoBehaviour
 {

@@ -6,7 +6,7 @@ using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Game.Client;
 using Proto = TELRELIN.Network.Protocols;
-using Logger = FY.Logger;
+using Logger = TELRELIN.Logger;
 
 public class BuyPointWnd : BaseWnd
 {

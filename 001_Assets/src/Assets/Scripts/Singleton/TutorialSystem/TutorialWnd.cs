@@ -10,7 +10,7 @@ using UnityEngine;
 using TELRELIN.Data;
 using TELRELIN.Game;
 using TELRELIN.Network.Protocols.Structure;
-using Logger = FY.Logger;
+using Logger = TELRELIN.Logger;
 
 public class TutorialWnd : MonoBehaviour
 {

@@ -17,9 +17,10 @@ namespace TELRELIN.Game.Client
 		{
 			m_PlayerParams = character;
 			FeatListUI = new Dictionary<_FEAT_.UI_TAB, FeatList>();
-			FeatListUI.Add(_FEAT_.UI_TAB.NORMAL, new FeatList(m_PlayerParams));
+			FeatListUI.Add(_FEAT_.UI_TAB.FIXED, new FeatList(m_PlayerParams));
 			FeatListUI.Add(_FEAT_.UI_TAB.DAILY, new FeatList(m_PlayerParams));
-			FeatListUI.Add(_FEAT_.UI_TAB.ACHIVMENT, new FeatList(m_PlayerParams));
+			FeatListUI.Add(_FEAT_.UI_TAB.EVENT, new FeatList(m_PlayerParams));
+			FeatListUI.Add(_FEAT_.UI_TAB.LOGINTIME, new FeatList(m_PlayerParams));
 		}
 
 		public override void FeatLoad(DB_FEAT_RECORD[] records)
@@ -120,7 +121,7 @@ namespace TELRELIN.Game.Client
 					continue;
 				}
 
-				if (unit.Step.type == _FEAT_STEP_.TYPE.NULL)
+				if (unit.Step.type == _FEAT_STEP_.TYPE.NONE)
 				{
 					continue;
 				}
@@ -185,7 +186,7 @@ namespace TELRELIN.Game.Client
 						continue;
 					}
 
-					if (unit.Step.type == _FEAT_STEP_.TYPE.NULL)
+					if (unit.Step.type == _FEAT_STEP_.TYPE.NONE)
 					{
 						continue;
 					}

@@ -1226,6 +1226,24 @@ public class Switching : MonoBehaviour
 /// </summary>
 public class UIDepot<T> : MonoBehaviour, TELRELIN.Game.Client.IUnitDepot<T> where T : Component
 {
+    public T Pop()
+    {
+        while (depot.Count > 0)
+        {
+            T unit = depot[depot.Count - 1];
+            depot.RemoveAt(depot.Count - 1);
+            if (unit != null)
+                return unit;
+        }
+        return null;
+    }
+
+    public void Push(T unit)
+    {
+        if (unit != null && !depot.Contains(unit))
+            depot.Add(unit);
+    }
+
     public void SetCount(int i)
     {
         depot.Capacity = i;

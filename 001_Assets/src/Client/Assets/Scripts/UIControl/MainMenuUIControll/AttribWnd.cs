@@ -11,7 +11,7 @@ using TELRELIN.NetworkTasks;
 using TELRELIN.GameData;
 using TELRELIN.Game;
 using TELRELIN.Game.AttribSystem;
-using Logger = FY.Logger;
+using Logger = TELRELIN.Logger;
 
 // <summary>
 // AttribWnd

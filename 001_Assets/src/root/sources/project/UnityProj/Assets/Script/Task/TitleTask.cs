@@ -76,7 +76,7 @@ namespace TELRELIN.Tasks
             {
                 System.Func<bool> exitCreate = delegate()
                 {
-                    TELRELIN.GameMainObject.Instance.ResetToTitle(false);
+                    GameMainObject.Instance.ResetToTitle(false);
                     return true;
                 };
 
@@ -101,7 +101,7 @@ namespace TELRELIN.Tasks
 
                 PlayerPrefs.Save();
                 GameMainObject.g_pAccount = protocol.pAccount;
-                TELRELIN.GameMainObject.Instance.StartCoroutine(C2A_Login());
+                GameMainObject.Instance.StartCoroutine(C2A_Login());
             }
         }
 
@@ -154,7 +154,7 @@ namespace TELRELIN.Tasks
             GameMainObject.g_pAccount = "amg_" + protocol.sLinkAuthId;
             GameMainObject.g_LinkAuthID = protocol.sLinkAuthId;
 
-            TELRELIN.GameMainObject.Instance.StartCoroutine(AppsFlyerSetCustomerID(protocol.sLinkAuthId));
+            GameMainObject.Instance.StartCoroutine(AppsFlyerSetCustomerID(protocol.sLinkAuthId));
             TitleClick();
         }
 
@@ -351,7 +351,7 @@ namespace TELRELIN.Tasks
 
         public void SendContinueCode(string ContinueCodeID, string ContinueCodePassword)
         {
-            TELRELIN.GameMainObject.Instance.StartCoroutine(ContinueCode(ContinueCodeID, ContinueCodePassword));
+            GameMainObject.Instance.StartCoroutine(ContinueCode(ContinueCodeID, ContinueCodePassword));
         }
 
         private IEnumerator ContinueCode(string continueCodeID, string continueCodePassword)
@@ -462,11 +462,11 @@ namespace TELRELIN.Tasks
             else if ("ftest" == ContinueCodePassword)
             {
                 Logger.Instance.Notice(" == ForTestLinkSDK ");
-                var comp = TELRELIN.GameMainObject.Instance.gameObject.GetComponent<ForTestLinkSDK>();
+                var comp = GameMainObject.Instance.gameObject.GetComponent<ForTestLinkSDK>();
                 if (comp != null)
-                    TELRELIN.GameMainObject.Instance.gameObject.DestroyComponentIfGot<ForTestLinkSDK>();
+                    GameMainObject.Instance.gameObject.DestroyComponentIfGot<ForTestLinkSDK>();
                 else
-                    TELRELIN.GameMainObject.Instance.gameObject.AddComponent<ForTestLinkSDK>();
+                    GameMainObject.Instance.gameObject.AddComponent<ForTestLinkSDK>();
             }
             /// "lci"  ForceConsume 
             else if ("lci" == ContinueCodePassword)
@@ -594,7 +594,7 @@ namespace TELRELIN.Tasks
                 {
                     msg_lAT.sLinkAuthToken = input;
                 }
-                TELRELIN.GameMainObject.Instance.StartCoroutine(
+                GameMainObject.Instance.StartCoroutine(
                     TELRELIN.NetworkTasks.NetworkTask.Instance.SendPacketC2A(msg_lAT));
 
                 UnityEngine.Object.Destroy(inputWnd.gameObject);
@@ -626,7 +626,7 @@ namespace TELRELIN.Tasks
                     {
                         C2A_LinkAuthToken msg_lAT = new C2A_LinkAuthToken();
                         msg_lAT.sLinkAuthToken = token;
-                        TELRELIN.GameMainObject.Instance.StartCoroutine(TELRELIN.NetworkTasks.NetworkTask.Instance.SendPacketC2A(msg_lAT));
+                        GameMainObject.Instance.StartCoroutine(TELRELIN.NetworkTasks.NetworkTask.Instance.SendPacketC2A(msg_lAT));
                     }
                 }
                 else
@@ -648,13 +648,13 @@ namespace TELRELIN.Tasks
                     no.SetMaxTime(8f);
                 }
 
-                TELRELIN.GameMainObject.Instance.StartCoroutine(A2C_EntryWorld(_lastEntryWorld));
+                GameMainObject.Instance.StartCoroutine(A2C_EntryWorld(_lastEntryWorld));
             }
             else
             {
                 Logger.Instance.Notice(" TitleClick C2A_Login ");
 
-                TELRELIN.GameMainObject.Instance.StartCoroutine(C2A_Login());
+                GameMainObject.Instance.StartCoroutine(C2A_Login());
             }
         }
 
@@ -669,7 +669,7 @@ namespace TELRELIN.Tasks
                 m_TitleControll = null;
             }
 
-            TELRELIN.GameMainObject.Instance.StartCoroutine(WaitOpeningThenCreateCharacter());
+            GameMainObject.Instance.StartCoroutine(WaitOpeningThenCreateCharacter());
         }
 
         private IEnumerator WaitOpeningThenCreateCharacter()
