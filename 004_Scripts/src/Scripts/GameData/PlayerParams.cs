@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TELRELIN.Game;
 using TELRELIN.Game.Client;
+using TELRELIN.Game.ItemSystem;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
@@ -229,14 +230,14 @@ namespace TELRELIN.Data
         }
 
         /// <summary>
-        /// The gacha news among the servers' news, in the order of their ids.
+        /// The gacha news among the servers' news (those that carry draw options), in the order of their ids.
         /// </summary>
         public void LoadGachaListFromGovernment()
         {
             m_GachaList = new SortedList<int, DB_GOVERNMENT_DATA>();
             foreach (DB_GOVERNMENT_DATA gov in m_GovernmentList.Values)
             {
-                if (gov.IsGacha)
+                if (gov.DeawOption.Length > 0)
                     m_GachaList.Add(m_GachaList.Count, gov);
             }
         }

@@ -41,9 +41,6 @@ namespace TELRELIN.Network.Protocols
                 case ProtocolID.M2C_AskForRate:
                     HandleM2C_AskForRate((M2C_AskForRate)protocol);
                     break;
-                case ProtocolID.M2C_ASK_TEST_FLAG:
-                    HandleM2C_AskTestFlag((M2C_AskTestFlag)protocol);
-                    break;
                 case ProtocolID.M2C_AwardReocrd:
                     HandleM2C_AwardReocrd((M2C_AwardReocrd)protocol);
                     break;
@@ -247,9 +244,6 @@ namespace TELRELIN.Network.Protocols
                     break;
                 case ProtocolID.M2C_GuildUpdate:
                     HandleM2C_GuildUpdate((M2C_GuildUpdate)protocol);
-                    break;
-                case ProtocolID.M2C_INAPPBILLING:
-                    HandleM2C_InAppBilling((M2C_InAppBilling)protocol);
                     break;
                 case ProtocolID.A2C_InputContinueCode:
                     HandleA2C_InputContinueCode((A2C_InputContinueCode)protocol);
@@ -455,9 +449,6 @@ namespace TELRELIN.Network.Protocols
                 case ProtocolID.M2C_RequestMessageLog:
                     HandleM2C_RequestMessageLog((M2C_RequestMessageLog)protocol);
                     break;
-                case ProtocolID.M2C_REQUEST_POOL_DRAW_SETTING:
-                    HandleM2C_RequestPoolDrawSetting((M2C_RequestPoolDrawSetting)protocol);
-                    break;
                 case ProtocolID.M2C_RequestTeamChat:
                     HandleM2C_RequestTeamChat((M2C_RequestTeamChat)protocol);
                     break;
@@ -597,7 +588,6 @@ namespace TELRELIN.Network.Protocols
         protected virtual void HandleM2C_AddWorldBossTimes(M2C_AddWorldBossTimes protocol) { }
         protected virtual void HandleM2C_ApplyGroup(M2C_ApplyGroup protocol) { }
         protected virtual void HandleM2C_AskForRate(M2C_AskForRate protocol) { }
-        protected virtual void HandleM2C_AskTestFlag(M2C_AskTestFlag protocol) { }
         protected virtual void HandleM2C_AwardReocrd(M2C_AwardReocrd protocol) { }
         protected virtual void HandleM2C_BallotItem(M2C_BallotItem protocol) { }
         protected virtual void HandleM2C_BuyNPCShopItem(M2C_BuyNPCShopItem protocol) { }
@@ -666,7 +656,6 @@ namespace TELRELIN.Network.Protocols
         protected virtual void HandleM2C_GuildQuit(M2C_GuildQuit protocol) { }
         protected virtual void HandleM2C_GuildSearch(M2C_GuildSearch protocol) { }
         protected virtual void HandleM2C_GuildUpdate(M2C_GuildUpdate protocol) { }
-        protected virtual void HandleM2C_InAppBilling(M2C_InAppBilling protocol) { }
         protected virtual void HandleA2C_InputContinueCode(A2C_InputContinueCode protocol) { }
         protected virtual void HandleM2C_InviteAllAutoGroupMember(M2C_InviteAllAutoGroupMember protocol) { }
         protected virtual void HandleM2C_InviteChatRoomMember(M2C_InviteChatRoomMember protocol) { }
@@ -735,7 +724,6 @@ namespace TELRELIN.Network.Protocols
         protected virtual void HandleM2C_RequestMate(M2C_RequestMate protocol) { }
         protected virtual void HandleM2C_RequestPoolDrawData(M2C_RequestPoolDrawData protocol) { }
         protected virtual void HandleM2C_RequestMessageLog(M2C_RequestMessageLog protocol) { }
-        protected virtual void HandleM2C_RequestPoolDrawSetting(M2C_RequestPoolDrawSetting protocol) { }
         protected virtual void HandleM2C_RequestTeamChat(M2C_RequestTeamChat protocol) { }
         protected virtual void HandleM2C_Resources(M2C_Resources protocol) { }
         protected virtual void HandleM2C_SelfData(M2C_SelfData protocol) { }

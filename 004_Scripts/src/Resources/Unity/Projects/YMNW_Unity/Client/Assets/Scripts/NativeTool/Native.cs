@@ -55,7 +55,7 @@ namespace TELRELIN.Client
                 info.ClientPlatform = Application.platform == RuntimePlatform.IPhonePlayer ? ClientPlatform.iOS
                     : Application.platform == RuntimePlatform.Android ? ClientPlatform.Android
                     : ClientPlatform.None;
-                info.PlatformVersion = SystemInfo.operatingSystem;
+                info.PlatformVersion = Environment.OSVersion.VersionString;
                 info.DeviceInfo = DeviceTypeName;
                 return info;
             }

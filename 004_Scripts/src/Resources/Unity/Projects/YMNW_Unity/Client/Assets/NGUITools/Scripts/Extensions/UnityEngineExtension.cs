@@ -59,11 +59,6 @@ public static class UnityEngineExtension
             self.localScale = localScale.Value;
     }
 
-    public static Vector3 Multiply(this Vector3 v, float? x = null, float? y = null, float? z = null)
-    {
-        return new Vector3(v.x * (x ?? 1f), v.y * (y ?? 1f), v.z * (z ?? 1f));
-    }
-
     public static void SetActive(this Component c, bool active)
     {
         c.gameObject.SetActive(active);

@@ -1,0 +1,25 @@
+namespace TELRELIN
+{
+    /// <summary>
+    /// Writes the Logger's records to Unity's console.
+    /// </summary>
+    public class LogTargetUnityClient : ILogTarget
+    {
+        public void Log(LogRecord log)
+        {
+            switch (log.Level)
+            {
+                case LogLevel.Warning:
+                    UnityEngine.Debug.LogWarning(log);
+                    break;
+                case LogLevel.Severe:
+                case LogLevel.Error:
+                    UnityEngine.Debug.LogError(log);
+                    break;
+                default:
+                    UnityEngine.Debug.Log(log);
+                    break;
+            }
+        }
+    }
+}
