@@ -68,6 +68,27 @@ namespace TELRELIN.Game
         }
 
         /// <summary>
+        /// 計數器更新: 寫入各記錄的counter, 新增的counter放入newAdded
+        /// </summary>
+        /// <param name="updates"></param>
+        /// <param name="newAdded"></param>
+        public virtual void FeatCounterUpdate(A_FEAT_COUNTER[] updates, List<A_FEAT_COUNTER> newAdded = null)
+        {
+            foreach (var update in updates)
+            {
+                var record = this.FindRecord(update.lEndTime, update.uGroup);
+                if (record == null)
+                {
+                    Logger.Instance.Warning("FeatCounterUpdate record grp={0} end={1} not found", update.uGroup, update.lEndTime);
+                    continue;
+                }
+                if (record.UpdateValue(update.Counter.TypeIdx, update.Counter.Value, false) == null)
+                {
+                    record.SetValue(update.uGroup, update.Counter.TypeIdx, update.Counter.Value, newAdded);
+                }
+            }
+        }
+        /// <summary>
         /// 找指定grp的最後一筆
         /// </summary>
         /// <param name="group"></param>

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace TELRELIN.Network.Protocols.Structure
 {
@@ -9,11 +11,13 @@ namespace TELRELIN.Network.Protocols.Structure
         : ProtocolBase
     {
         public long id;
+        public byte type;
         public string title = string.Empty;
         public string content = string.Empty;
         public string content_short = string.Empty;
         public string pUrl = string.Empty;
         public string pPicUrl = string.Empty;
+        public string pActButton = string.Empty;
         public uint uPic;
         public byte uBubbleTag;
         public uint order;
@@ -56,11 +60,13 @@ namespace TELRELIN.Network.Protocols.Structure
         {
             base.PackMembers(ref p);
             p.Pack_int64(this.id);
+            p.Pack_byte(this.type);
             p.Pack_string(this.title);
             p.Pack_string(this.content);
             p.Pack_string(this.content_short);
             p.Pack_string(this.pUrl);
             p.Pack_string(this.pPicUrl);
+            p.Pack_string(this.pActButton);
             p.Pack_uint32(this.uPic);
             p.Pack_byte(this.uBubbleTag);
             p.Pack_uint32(this.order);
@@ -85,11 +91,13 @@ namespace TELRELIN.Network.Protocols.Structure
         {
             base.UnpackMembers(ref u);
             this.id = u.Get_int64();
+            this.type = u.Get_byte();
             this.title = u.Get_string();
             this.content = u.Get_string();
             this.content_short = u.Get_string();
             this.pUrl = u.Get_string();
             this.pPicUrl = u.Get_string();
+            this.pActButton = u.Get_string();
             this.uPic = u.Get_uint32();
             this.uBubbleTag = u.Get_byte();
             this.order = u.Get_uint32();
@@ -109,11 +117,13 @@ namespace TELRELIN.Network.Protocols.Structure
                 sb.Append("},");
             }
             sb.AppendFormat("{0:x}", this.id).Append(',');
+            sb.AppendFormat("{0:x}", this.type).Append(',');
             sb.Append(this.title).Append(',');
             sb.Append(this.content).Append(',');
             sb.Append(this.content_short).Append(',');
             sb.Append(this.pUrl).Append(',');
             sb.Append(this.pPicUrl).Append(',');
+            sb.Append(this.pActButton).Append(',');
             sb.AppendFormat("{0:x}", this.uPic).Append(',');
             sb.AppendFormat("{0:x}", this.uBubbleTag).Append(',');
             sb.AppendFormat("{0:x}", this.order).Append(',');
@@ -143,11 +153,13 @@ namespace TELRELIN.Network.Protocols.Structure
                 }
             }
             if (!ProtocolBase.ParseLong(ref p, ref this.id)) { return false; }
+            if (!ProtocolBase.ParseByte(ref p, ref this.type)) { return false; }
             if (!ProtocolBase.ParseString(ref p, ref this.title)) { return false; }
             if (!ProtocolBase.ParseString(ref p, ref this.content)) { return false; }
             if (!ProtocolBase.ParseString(ref p, ref this.content_short)) { return false; }
             if (!ProtocolBase.ParseString(ref p, ref this.pUrl)) { return false; }
             if (!ProtocolBase.ParseString(ref p, ref this.pPicUrl)) { return false; }
+            if (!ProtocolBase.ParseString(ref p, ref this.pActButton)) { return false; }
             if (!ProtocolBase.ParseUInt(ref p, ref this.uPic)) { return false; }
             if (!ProtocolBase.ParseByte(ref p, ref this.uBubbleTag)) { return false; }
             if (!ProtocolBase.ParseUInt(ref p, ref this.order)) { return false; }
@@ -158,9 +170,42 @@ namespace TELRELIN.Network.Protocols.Structure
             return true;
         }
 
+        /// <summary>
+        /// What the entry is shown as
+        /// </summary>
+        public enum TYPE : byte
+        {
+            NEWS = 0,
+            POP,
+            GACHA,
+            POOL_DRAW,
+            ROLLING_BANNER,
+        }
+
+        /// <summary>
+        /// Ids below this are kept for entries the client looks up by id (the marquee is #1)
+        /// </summary>
+        public const long RESERVED_ID_MAX = 100;
+
+        /// <summary>
+        /// The tag of the entry that lists the order of the news list (0xfd for the pop-up list)
+        /// </summary>
+        public const byte ORDER_TAG = 0xfe;
+
+        public bool IsReservedId { get { return this.id < RESERVED_ID_MAX; } }
+        public bool IsPOP { get { return this.type == (byte)TYPE.POP; } }
+        public bool IsGacha { get { return this.type == (byte)TYPE.GACHA || this.IsPoolDraw; } }
+        public bool IsPoolDraw { get { return this.type == (byte)TYPE.POOL_DRAW; } }
+        public bool IsRollingBanner { get { return this.type == (byte)TYPE.ROLLING_BANNER; } }
+
         public string[] PicUrls()
         {
             return this.pPicUrl.Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        public string GetActButtonName()
+        {
+            return this.pActButton;
         }
 
         public bool IsInTime(DateTime now)
@@ -171,6 +216,45 @@ namespace TELRELIN.Network.Protocols.Structure
         public bool IsOutOfDate(DateTime now)
         {
             return this.lEndTime < now;
+        }
+
+        /// <summary>
+        /// If this entry is the order list tagged orderTag, reads its content_short (news ids separated by ',')
+        /// into orders (id to place) and returns true
+        /// </summary>
+        public bool ParseOrder(ref SortedList<long, uint> orders, byte orderTag = ORDER_TAG)
+        {
+            if (!this.NewsTags.Any(t => t.id == orderTag))
+            {
+                return false;
+            }
+            uint place = 0;
+            foreach (var text in this.content_short.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                long newsId;
+                if (long.TryParse(text.Trim(), out newsId))
+                {
+                    orders[newsId] = place++;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The place of this entry: the one the order list gives, else its own order, moved past the places already taken
+        /// </summary>
+        public uint CalculateOrder(SortedList<long, uint> orders, IEnumerable<uint> taken)
+        {
+            uint place;
+            if (!orders.TryGetValue(this.id, out place))
+            {
+                place = (uint)orders.Count + this.order;
+            }
+            while (taken.Contains(place))
+            {
+                place++;
+            }
+            return place;
         }
     }
 }
