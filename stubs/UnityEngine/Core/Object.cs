@@ -115,7 +115,7 @@ namespace UnityEngine
 				if (!go.activeInHierarchy) continue;
 				if (type.IsInstanceOfType(go)) result.Add(go);
 				foreach (Component c in go.m_Components)
-					if (type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) result.Add(c);
+					if (!c.m_Destroyed && type.IsInstanceOfType(c)) result.Add(c);
 			}
 			return result.ToArray();
 		}
