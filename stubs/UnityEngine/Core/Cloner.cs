@@ -19,6 +19,10 @@ namespace UnityEngine
 			if (source == null)
 			{
 				Object copy = original.ShallowClone();
+				if (original.GetType().Assembly == typeof(Object).Assembly)
+					for (Type t = original.GetType(); t != typeof(Object); t = t.BaseType)
+						foreach (FieldInfo f in t.GetFields(Fields))
+							f.SetValue(copy, CopyEngineValue(f.GetValue(original), new Dictionary<Object, Object>(), 0));
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}

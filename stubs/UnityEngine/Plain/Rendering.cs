@@ -28,7 +28,7 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, object> m_Properties = new Dictionary<string, object>();
-		readonly HashSet<string> m_Keywords = new HashSet<string>();
+		readonly List<string> m_Keywords = new List<string>();
 
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source)
@@ -37,7 +37,7 @@ namespace UnityEngine
 			name = source.name;
 			renderQueue = source.renderQueue;
 			foreach (KeyValuePair<string, object> p in source.m_Properties) m_Properties[p.Key] = p.Value;
-			m_Keywords.UnionWith(source.m_Keywords);
+			m_Keywords.AddRange(source.m_Keywords);
 		}
 		public Material(string contents) { shader = new Shader(); }
 		internal Material() { shader = new Shader(); }
@@ -48,7 +48,7 @@ namespace UnityEngine
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get; set; }
 		public Vector2 mainTextureScale { get; set; } = Vector2.one;
-		public string[] shaderKeywords { get { return new List<string>(m_Keywords).ToArray(); } set { m_Keywords.Clear(); m_Keywords.UnionWith(value); } }
+		public string[] shaderKeywords { get { return m_Keywords.ToArray(); } set { m_Keywords.Clear(); m_Keywords.AddRange(value); } }
 
 		T Get<T>(string name, T fallback) { return m_Properties.TryGetValue(name, out object v) && v is T t ? t : fallback; }
 		public bool HasProperty(string name) { return m_Properties.ContainsKey(name); }
@@ -65,7 +65,7 @@ namespace UnityEngine
 		public void SetTextureOffset(string name, Vector2 value) { m_Properties[name + "_ST_offset"] = value; }
 		public void SetTextureScale(string name, Vector2 value) { m_Properties[name + "_ST_scale"] = value; }
 		public void SetMatrix(string name, Matrix4x4 value) { m_Properties[name] = value; }
-		public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
+		public void EnableKeyword(string keyword) { if (!m_Keywords.Contains(keyword)) m_Keywords.Add(keyword); }
 		public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
 		public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
 		public void CopyPropertiesFromMaterial(Material mat) { foreach (KeyValuePair<string, object> p in mat.m_Properties) m_Properties[p.Key] = p.Value; }
