@@ -11,10 +11,6 @@ namespace UnityEngine
 		LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
 	}
 
-	public enum SystemLanguage { Chinese = 6, English = 10, Japanese = 22, Korean = 23, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
-
-	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-
 	public static class Application
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -38,8 +34,6 @@ namespace UnityEngine
 		public static string productName { get { return "Game"; } }
 		public static string companyName { get { return "DefaultCompany"; } }
 		public static string identifier { get { return "com.DefaultCompany.Game"; } }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }

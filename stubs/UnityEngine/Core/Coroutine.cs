@@ -62,14 +62,6 @@ namespace UnityEngine
 		public override bool keepWaiting { get { return m_Predicate(); } }
 	}
 
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		float m_WaitUntil;
-		public WaitForSecondsRealtime(float time) { waitTime = time; m_WaitUntil = Time.realtimeSinceStartup + time; }
-		public float waitTime { get; set; }
-		public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_WaitUntil; } }
-	}
-
 	/// <summary>An asynchronous load; the stand-in's loads finish at once, so a yield resumes next frame.</summary>
 	public class AsyncOperation : YieldInstruction
 	{

@@ -6,14 +6,9 @@ namespace UnityEngine
 {
 	public delegate void AndroidJavaRunnable();
 
-	public sealed class AndroidJavaException : Exception
-	{
-		public AndroidJavaException(string message) : base(message) { }
-	}
-
 	public class AndroidJavaObject : IDisposable
 	{
-		internal static Exception NoJava(string type) { return new AndroidJavaException(type + " is only supported on Android (no Java VM in this player)."); }
+		internal static Exception NoJava(string type) { return new NotSupportedException(type + " is only supported on Android (no Java VM in this player)."); }
 
 		public AndroidJavaObject(string className, params object[] args) { throw NoJava("AndroidJavaObject"); }
 		internal AndroidJavaObject() { }

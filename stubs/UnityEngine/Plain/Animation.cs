@@ -6,10 +6,6 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
-	public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1 }
 
 	public sealed class AnimationEvent
 	{
@@ -45,7 +41,6 @@ namespace UnityEngine
 		public WrapMode wrapMode { get; set; }
 		public float speed { get; set; } = 1f;
 		public int layer { get; set; }
-		public AnimationBlendMode blendMode { get; set; }
 		public float length { get { return clip != null ? clip.length : 0f; } }
 		public float time
 		{
@@ -72,7 +67,6 @@ namespace UnityEngine
 		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 		public bool animatePhysics { get; set; }
-		public AnimationCullingType cullingType { get; set; }
 		public AnimationState this[string name] { get { return m_States.Find(s => s.name == name); } }
 		public bool isPlaying { get { return m_States.Exists(s => s.Playing); } }
 		public int GetClipCount() { return m_States.Count; }
@@ -89,13 +83,11 @@ namespace UnityEngine
 		public AnimationClip GetClip(string name) { return this[name]?.clip; }
 
 		public bool Play() { return clip != null ? Play(clip.name) : m_States.Count > 0 && Play(m_States[0].name); }
-		public bool Play(PlayMode mode) { return Play(); }
-		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
-		public bool Play(string animation, PlayMode mode)
+		public bool Play(string animation)
 		{
 			AnimationState state = this[animation];
 			if (state == null) return false;
-			foreach (AnimationState s in m_States) if (s != state && (mode == PlayMode.StopAll || s.layer == state.layer)) s.enabled = false;
+			foreach (AnimationState s in m_States) if (s != state && s.layer == state.layer) s.enabled = false;
 			state.enabled = true;
 			state.weight = 1f;
 			state.time = 0f;
@@ -103,10 +95,6 @@ namespace UnityEngine
 		}
 		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
-		public AnimationState PlayQueued(string animation) { Play(animation); return this[animation]; }
-		public AnimationState PlayQueued(string animation, QueueMode queue) { Play(animation); return this[animation]; }
-		public AnimationState CrossFadeQueued(string animation) { Play(animation); return this[animation]; }
 		public void Blend(string animation) { Play(animation); }
 		public void Blend(string animation, float targetWeight) { Play(animation); }
 		public void Stop() { foreach (AnimationState s in m_States) { s.enabled = false; s.m_StartedAt = -1f; } }
@@ -115,22 +103,5 @@ namespace UnityEngine
 		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
 		public void Sample() { }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.Playing; }
-	}
-
-	public class Animator : Behaviour
-	{
-		readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
-		public float speed { get; set; } = 1f;
-		public void Play(string stateName) { }
-		public void Play(string stateName, int layer) { }
-		public void Play(string stateName, int layer, float normalizedTime) { }
-		public void SetTrigger(string name) { m_Parameters[name] = true; }
-		public void ResetTrigger(string name) { m_Parameters.Remove(name); }
-		public void SetBool(string name, bool value) { m_Parameters[name] = value; }
-		public bool GetBool(string name) { return m_Parameters.TryGetValue(name, out object v) && v is bool b && b; }
-		public void SetInteger(string name, int value) { m_Parameters[name] = value; }
-		public int GetInteger(string name) { return m_Parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
-		public void SetFloat(string name, float value) { m_Parameters[name] = value; }
-		public float GetFloat(string name) { return m_Parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
 	}
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		public bool isStreamedSceneAssetBundle { get { return false; } }
 		public static AssetBundle LoadFromFile(string path) { return File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null; }
-		public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return new AssetBundleCreateRequest { m_AssetBundle = LoadFromFile(path) }; }
 		public static AssetBundle LoadFromMemory(byte[] binary) { return binary != null ? new AssetBundle() : null; }
 		public bool Contains(string name) { return false; }
 		public string[] GetAllAssetNames() { return new string[0]; }
@@ -21,12 +20,6 @@ namespace UnityEngine
 		public AssetBundleRequest LoadAssetAsync<T>(string name) { return new AssetBundleRequest(); }
 		public Object[] LoadAllAssets() { return new Object[0]; }
 		public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; }
-	}
-
-	public class AssetBundleCreateRequest : AsyncOperation
-	{
-		internal AssetBundle m_AssetBundle;
-		public AssetBundle assetBundle { get { return m_AssetBundle; } }
 	}
 
 	public class AssetBundleManifest : Object

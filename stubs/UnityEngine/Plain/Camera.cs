@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	public class Camera : Behaviour
 	{
 		static readonly List<Camera> s_Cameras = new List<Camera>();
@@ -47,7 +45,6 @@ namespace UnityEngine
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public int eventMask { get; set; } = -1;
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture { get; set; }
@@ -141,7 +138,6 @@ namespace UnityEngine
 			farClipPlane = other.farClipPlane;
 			depth = other.depth;
 			cullingMask = other.cullingMask;
-			clearFlags = other.clearFlags;
 			backgroundColor = other.backgroundColor;
 			rect = other.rect;
 			targetTexture = other.targetTexture;

@@ -37,9 +37,6 @@ namespace UnityEngine
 	{
 		public GUIStyle label { get; set; } = new GUIStyle();
 		public GUIStyle button { get; set; } = new GUIStyle();
-		public GUIStyle box { get; set; } = new GUIStyle();
-		public GUIStyle textArea { get; set; } = new GUIStyle();
-		public GUIStyle textField { get; set; } = new GUIStyle();
 	}
 
 	public static class GUI

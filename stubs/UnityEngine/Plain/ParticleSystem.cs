@@ -3,7 +3,6 @@
 namespace UnityEngine
 {
 	public enum ParticleSystemScalingMode { Hierarchy = 0, Local = 1, Shape = 2 }
-	public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
 
 	public class ParticleSystem : Component
 	{

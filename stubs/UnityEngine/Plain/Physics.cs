@@ -9,14 +9,6 @@ namespace UnityEngine
 		public float distance { get; set; }
 		public Collider collider { get; set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.GetComponent<Rigidbody>() : null; } }
-	}
-
-	public class Rigidbody : Component
-	{
-		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
-		public Vector3 velocity { get; set; }
 	}
 
 	public class Collider : Component
@@ -51,7 +43,7 @@ namespace UnityEngine
 			hitInfo = new RaycastHit();
 			if (!enabled || !gameObject.activeInHierarchy) return false;
 			Vector3 o = transform.InverseTransformPoint(ray.origin) - center;
-			Vector3 d = transform.InverseTransformDirection(ray.direction);
+			Vector3 d = Quaternion.Inverse(transform.rotation) * ray.direction;
 			Vector3 s = transform.lossyScale;
 			d = new Vector3(s.x != 0f ? d.x / s.x : d.x, s.y != 0f ? d.y / s.y : d.y, s.z != 0f ? d.z / s.z : d.z);
 			Vector3 e = size * 0.5f;
@@ -75,12 +67,6 @@ namespace UnityEngine
 			hitInfo = new RaycastHit { point = point, distance = distance, collider = this, normal = -ray.direction };
 			return true;
 		}
-	}
-
-	public class SphereCollider : Collider
-	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
 	}
 
 	public class MeshCollider : Collider

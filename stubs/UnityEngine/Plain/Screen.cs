@@ -9,8 +9,6 @@ namespace UnityEngine
 		public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
 	}
 
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
-
 	public static class SleepTimeout
 	{
 		public const int NeverSleep = -1;
@@ -24,7 +22,6 @@ namespace UnityEngine
 		public static float dpi { get { return 96f; } }
 		public static bool fullScreen { get; set; }
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 		public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
 		public static void SetResolution(int width, int height, bool fullscreen) { SetResolution(width, height, fullscreen, 0); }
@@ -42,15 +39,12 @@ namespace UnityEngine
 		}
 	}
 
-	public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
-
 	public static class SystemInfo
 	{
 		public static string operatingSystem { get { return System.Runtime.InteropServices.RuntimeInformation.OSDescription; } }
 		public static string deviceModel { get { return "PC"; } }
 		public static string deviceName { get { return System.Environment.MachineName; } }
 		public static string deviceUniqueIdentifier { get { return System.Environment.MachineName.GetHashCode().ToString("x8"); } }
-		public static DeviceType deviceType { get { return DeviceType.Desktop; } }
 		public static int systemMemorySize { get { return (int)(System.GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
 		public static int graphicsMemorySize { get { return 0; } }
 		public static string graphicsDeviceName { get { return "Null Device"; } }
