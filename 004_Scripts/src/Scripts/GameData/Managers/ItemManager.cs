@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using TELRELIN.Game.ItemSystem;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
@@ -33,6 +36,16 @@ namespace TELRELIN.Game.Client
 			BREAK_MAT = 112,
 			EQP_CH_WND = 120, 
 			SHOP_LOTTERY = 130,
+		}
+
+		/// <summary>
+		/// The sprite of the border that shows an item's rank (and its break-through level).
+		/// </summary>
+		public static string GetItemRankFrame(byte rank, byte breakThru = 0)
+		{
+			return breakThru > 0
+				? string.Format("ItemRankFrame{0}_{1}", rank, breakThru)
+				: "ItemRankFrame" + rank;
 		}
 	}
 
@@ -128,6 +141,38 @@ namespace TELRELIN.Game.Client
 			{
 				m_Items.Remove(itemID);
 			}
+		}
+
+		/// <summary>
+		/// The bag count the player has seen follows the bag down when items leave it,
+		/// so that only new items light the bag's tip.
+		/// </summary>
+		public void UpDataTipItemCount()
+		{
+			int count = BagItems.Count();
+			if (count < UnityEngine.PlayerPrefs.GetInt(ITEM.NEW_BAGITEM_COUNT))
+				UnityEngine.PlayerPrefs.SetInt(ITEM.NEW_BAGITEM_COUNT, count);
+		}
+
+		/// <summary>
+		/// The potion the player chose for the heal hotkey, if the bag holds it.
+		/// </summary>
+		public DB_ITEM_DATA GetPlayerSetPotionItem()
+		{
+			uint itemId = GamePrefs.SetHotPotionItemID;
+			return itemId == 0 ? null : BagItems.FirstOrDefault(i => i.ItemID == itemId && i.nCount > 0);
+		}
+
+		/// <summary>
+		/// The potion that heals the most, counting no more than maxHealth; the smaller of equals.
+		/// </summary>
+		public DB_ITEM_DATA FindMaxHealItem(int maxHealth)
+		{
+			return BagItems
+				.Where(i => i.nCount > 0 && i.ItemData != null && i.ItemData.type == ItemType.Water)
+				.OrderByDescending(i => Math.Min(i.ItemData.uParam[0], maxHealth))
+				.ThenBy(i => i.ItemData.uParam[0])
+				.FirstOrDefault();
 		}
 
 		public void Receive(M2C_BuyShopItem protocol)

@@ -36,6 +36,12 @@ namespace TELRELIN.Game.Client
                 Records.Add(data.GroupId, data);
         }
 
+        public void Handle(M2C_RequestPoolDrawData protocol)
+        {
+            LoadSetting(protocol.Settings);
+            LoadRecord(protocol.Records);
+        }
+
         public void UpdateRecord(DB_POOL_DRAW_RECORD data)
         {
             Records[data.GroupId] = data;

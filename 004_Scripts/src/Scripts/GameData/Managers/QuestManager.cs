@@ -1,6 +1,7 @@
 using System.Linq;
 using TELRELIN.Data;
 using TELRELIN.GameData;
+using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
 
 namespace TELRELIN.Game.Client
@@ -64,6 +65,34 @@ namespace TELRELIN.Game.Client
 		public _QUESTDEMAND_ CurrentQuestDemand()
 		{
 			return CurrentMainQuest == null ? null : CurrentMainQuest.QuestData.GetDemand(QuestDemandIndex);
+		}
+
+		/// <summary>
+		/// Whether the player may accept the quest; the quest activity that opens it, if any, comes out.
+		/// </summary>
+		public M2C_CanCatchQuest CanCatchQuestResult(_QUEST_ qd, out DB_ACTIVITY_DATA activity)
+		{
+			activity = qd.FindActivity(((PlayerParams)m_Character).Activitys.m_Activities.ToArray(), PlayerParams.ServerTime);
+#pragma warning disable 0612
+			M2C_CanCatchQuest result = GetCanCatchQuest(qd);
+#pragma warning restore 0612
+			if (result.cResult == M2C_CanCatchQuest.RESULT_SUCCESS_CANCATCH
+				&& qd.IsHiddenByActivity(activity, PlayerParams.ServerTime))
+			{
+				result.cResult = M2C_CanCatchQuest.RESULT_FAIL_ACTIVITY;
+				result.nParam = activity.id;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Counts again the bag items a hunt or collect demand asks for; true when the count changed.
+		/// </summary>
+		public bool IsItemCountUpdated(DB_QUEST_DATA dqd, _QUESTDEMAND_ qdm, out bool isFinished)
+		{
+			int before = dqd.param[qdm.paramIdx];
+			isFinished = IsFinished(qdm.paramIdx, dqd);
+			return dqd.param[qdm.paramIdx] != before;
 		}
 
 		public bool CanReportQuest(DB_QUEST_DATA dqd)

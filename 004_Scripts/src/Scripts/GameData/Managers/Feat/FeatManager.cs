@@ -203,6 +203,15 @@ namespace TELRELIN.Game.Client
 			FeatListUI[_FEAT_.GetSymbol(fd.uGroup).UI_tab].PanelAdd(fu);
 		}
 
+		/// <summary>
+		/// The feats of the tab that are done and wait to be claimed.
+		/// </summary>
+		public List<FeatUnit> GetFeatFinishList(_FEAT_.UI_TAB tab)
+		{
+			FeatList list = GetFeatList(tab);
+			return list == null ? new List<FeatUnit>() : list.All.Where(unit => IsFinished(unit)).ToList();
+		}
+
 		public FeatList GetFeatList(_FEAT_.UI_TAB tab)
 		{
 			if (FeatListUI.ContainsKey(tab))

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using TELRELIN.Network.Protocols.Structure;
 
 namespace TELRELIN.Game.Client
@@ -35,6 +37,18 @@ namespace TELRELIN.Game.Client
                         temp.cScore = data.cScore;
                 }
             }
+        }
+
+        /// <summary>
+        /// The words of the quest activity running now (the quest board shows them), or empty.
+        /// </summary>
+        public string GetArgs(DateTime now)
+        {
+            DB_ACTIVITY_DATA activity = m_Activities
+                .Where(a => a.type == DB_ACTIVITY_DATA.QUEST && a.IsActive(now))
+                .OrderBy(a => a.sort)
+                .FirstOrDefault();
+            return activity == null ? string.Empty : activity.args ?? string.Empty;
         }
 
         public void LoadActivityAward(DB_ACTIVITYAWARD_DATA[] data)

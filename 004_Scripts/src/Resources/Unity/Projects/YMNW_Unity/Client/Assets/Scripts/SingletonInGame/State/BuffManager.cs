@@ -19,6 +19,14 @@ namespace TELRELIN.Game.Client
 
         public IEnumerable<DB_BUFF_DATA> Datas { get { return BuffID2Data.Values; } }
 
+        /// <summary>
+        /// Whether the player holds the buff a skill costs.
+        /// </summary>
+        public bool CanCost(uint buffID)
+        {
+            return BuffID2Data.ContainsKey(buffID);
+        }
+
         public void Load(DB_BUFF_DATA[] buffs)
         {
             BuffID2Data.Clear();
