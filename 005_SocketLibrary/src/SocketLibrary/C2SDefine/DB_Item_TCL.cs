@@ -222,43 +222,43 @@ namespace TELRELIN.Network.Protocols.Structure
         public long GetReinforceExpGain()
         {
             byte b = (byte)(this.cRank + 1);
-            if (_ITEM_EquipExpansion.IsEquipment(this.itemdata))
+            if (_ITEM_EquipExpansion.IsEquipment(this.ItemData))
             {
                 DB_EQUIP_ITEM_DATA equip = DB_EQUIP_ITEM_DATA.Load(this);
                 if (equip == null)
                 {
                     return 0L;
                 }
-                return _EXP_.g_EquipReinforceEXPRate.GetExp(b) * this.itemdata.MergeEXPBase + equip.reinforce * 10;
+                return _EXP_.g_EquipReinforceEXPRate.GetExp(b) * this.ItemData.MergeEXPBase + equip.reinforce * 10;
             }
             if (this.ItemData.type == ItemType.Reinforce)
             {
-                return _EXP_.g_ReinforceStoneReinforceEXPRate.GetExp(b) * this.itemdata.MergeEXPBase;
+                return _EXP_.g_ReinforceStoneReinforceEXPRate.GetExp(b) * this.ItemData.MergeEXPBase;
             }
             return 0L;
         }
 
         public long GetReinforceMoneyCost()
         {
-            if (_ITEM_EquipExpansion.IsEquipment(this.itemdata))
+            if (_ITEM_EquipExpansion.IsEquipment(this.ItemData))
             {
                 DB_EQUIP_ITEM_DATA equip = DB_EQUIP_ITEM_DATA.Load(this);
                 if (equip == null)
                 {
                     return 0L;
                 }
-                return (this.cRank + 1) * this.itemdata.MergeCostBase + equip.reinforce * 10;
+                return (this.cRank + 1) * this.ItemData.MergeCostBase + equip.reinforce * 10;
             }
             if (this.ItemData.type == ItemType.Reinforce)
             {
-                return this.itemdata.MergeCostBase;
+                return this.ItemData.MergeCostBase;
             }
             return 0L;
         }
 
         public long GetBreakMoneyCost()
         {
-            return (long)((int)((float)_EXP_.EquipStateRankupGainRate100[(ItemRank)this.cRank] / 100f * (float)this.itemdata.BreakCostBase));
+            return (long)((int)((float)_EXP_.EquipStateRankupGainRate100[(ItemRank)this.cRank] / 100f * (float)this.ItemData.BreakCostBase));
         }
 
         public static DB_ITEM_DATA CreateItem(uint item, long loginID, ItemRank rank = ItemRank.N)
