@@ -12,19 +12,6 @@ namespace Tests.GameLogic
 	[Collection("GameSettings")]
 	public class JobAndMagicTests
 	{
-		class Items : ItemManagerBase
-		{
-			public DB_ITEM_DATA Add(long uid, uint itemId)
-			{
-				return m_Items[uid] = new DB_ITEM_DATA { UniqID = uid, ItemID = itemId, nCount = 1 };
-			}
-		}
-
-		class Jobs : JobManagerBase
-		{
-			public Jobs(EquipManager equips) : base(equips) { }
-		}
-
 		class Magics : MagicManagerBase
 		{
 		}
@@ -48,10 +35,9 @@ namespace Tests.GameLogic
 					JobBuff(2, 1, ItemType.None, false, 504) +  // not the current job
 					JobBuff(2, 1, ItemType.None, true, 505) +   // shared by every job
 					"</job_buff>"));
-			var items = new Items();
-			var equips = new EquipManager(items);
-			equips.SetEquip(DB_EQPSET_DATA.ACTUAL_EQPSET, EquipSlot.WEAPON, items.Add(7, 1));
-			var jobs = new Jobs(equips);
+			var player = new TestPlayer();
+			player.Equips.SetEquip(DB_EQPSET_DATA.ACTUAL_EQPSET, EquipSlot.WEAPON, player.Bag.Add(7, 1));
+			var jobs = player.JobList;
 			jobs.LoadData(true, new DB_JOB_DATA { uType = 1, cLevel = 3 }, new DB_JOB_DATA { uType = 2, cLevel = 3 });
 			jobs.CurrentType = 1;
 

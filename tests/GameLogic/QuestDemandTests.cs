@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using TELRELIN.Game;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.Structure;
@@ -10,52 +9,9 @@ namespace Tests.GameLogic
 	[Collection("GameSettings")]
 	public class QuestDemandTests
 	{
-		class Items : ItemManagerBase
-		{
-			public DB_ITEM_DATA Add(long uid, uint itemId, int count)
-			{
-				return m_Items[uid] = new DB_ITEM_DATA { UniqID = uid, ItemID = itemId, nCount = count };
-			}
-		}
-
-		class Jobs : JobManagerBase
-		{
-			public Jobs(EquipManager equips) : base(equips) { }
-		}
-
 		class Quests : QuestManagerBase
 		{
 			public Quests(ICharacter character) : base(character) { }
-		}
-
-		/// <summary>The player as the quest rules see it: bag, equipment and jobs</summary>
-		class Player : ICharacter
-		{
-			public readonly Items Bag = new Items();
-			public readonly EquipManager Equips;
-			public readonly Jobs JobList;
-
-			public Player()
-			{
-				Equips = new EquipManager(Bag);
-				JobList = new Jobs(Equips);
-			}
-
-			public byte Align { get { return 0; } }
-			public long LoginID { get { return 1; } }
-			public uint StageID { get { return 0; } }
-			public long GroupID { get { return 0; } }
-			public long GuildID { get { return 0; } }
-			public _ATTRIB_ Attribute { get { return new _ATTRIB_(); } }
-			public CharacterFlag CharacterFlag { get; set; }
-			public EquipManager EquipManager { get { return Equips; } }
-			public ItemManagerBase ItemsBase { get { return Bag; } }
-			public MagicManagerBase MagicsBase { get { return null; } }
-			public JobManagerBase JobsBase { get { return JobList; } }
-			public FriendManagerBase FriendsBase { get { return null; } }
-			public QuestManagerBase QuestBase { get { return null; } }
-			public DB_GUILD_DATA GetGuildQuickRef() { return null; }
-			public HashSet<uint> StageVisited { get { return new HashSet<uint>(); } }
 		}
 
 		[Fact]
@@ -64,7 +20,7 @@ namespace Tests.GameLogic
 			SettingXml.Load(("quest", string.Format(
 				"<quest><quest id=\"1\" type1=\"{0}\" param1_3=\"3\" type2=\"{1}\" param2_3=\"5\" param2_4=\"4\" type3=\"{2}\" param3_1=\"2\" param3_2=\"10\"/></quest>",
 				(int)QUEST.DemandType.Kill, (int)QUEST.DemandType.Collect, (int)QUEST.DemandType.Job)));
-			var player = new Player();
+			var player = new TestPlayer();
 			var quests = new Quests(player);
 			var quest = new DB_QUEST_DATA { questId = 1, param = new[] { 2, 0, 0 } };
 			player.Bag.Add(1, 5, 3);
