@@ -1,5 +1,3 @@
-using System;
-
 namespace TELRELIN
 {
     /// <summary>
@@ -9,18 +7,11 @@ namespace TELRELIN
     {
         public readonly LogLevel Level;
         public readonly string Message;
-        public readonly DateTime Time;
 
         public LogRecord(LogLevel level, string message)
         {
             Level = level;
             Message = message;
-            Time = DateTime.Now;
-        }
-
-        public override string ToString()
-        {
-            return string.Format("{0:yyyy/MM/dd HH:mm:ss} [{1}] {2}", Time, Level, Message);
         }
     }
 }

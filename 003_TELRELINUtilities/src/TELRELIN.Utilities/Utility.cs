@@ -112,7 +112,7 @@ namespace TELRELIN.Utilities
 
         public static DateTime BigToDate(long bigTime)
         {
-            return new DateTime(Math.Min(Math.Max(bigTime, DateTime.MinValue.Ticks), DateTime.MaxValue.Ticks));
+            return new DateTime(bigTime);
         }
 
         #endregion
