@@ -8,7 +8,6 @@ namespace UnityEngine
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14 }
 	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7 }
 	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
 	public class Shader : Object
 	{
@@ -28,7 +27,7 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, object> m_Properties = new Dictionary<string, object>();
-		readonly HashSet<string> m_Keywords = new HashSet<string>();
+		readonly List<string> m_Keywords = new List<string>();
 
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source)
@@ -37,7 +36,7 @@ namespace UnityEngine
 			name = source.name;
 			renderQueue = source.renderQueue;
 			foreach (KeyValuePair<string, object> p in source.m_Properties) m_Properties[p.Key] = p.Value;
-			m_Keywords.UnionWith(source.m_Keywords);
+			m_Keywords.AddRange(source.m_Keywords);
 		}
 		public Material(string contents) { shader = new Shader(); }
 		internal Material() { shader = new Shader(); }
@@ -48,7 +47,7 @@ namespace UnityEngine
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get; set; }
 		public Vector2 mainTextureScale { get; set; } = Vector2.one;
-		public string[] shaderKeywords { get { return new List<string>(m_Keywords).ToArray(); } set { m_Keywords.Clear(); m_Keywords.UnionWith(value); } }
+		public string[] shaderKeywords { get { return m_Keywords.ToArray(); } set { m_Keywords.Clear(); m_Keywords.AddRange(value); } }
 
 		T Get<T>(string name, T fallback) { return m_Properties.TryGetValue(name, out object v) && v is T t ? t : fallback; }
 		public bool HasProperty(string name) { return m_Properties.ContainsKey(name); }
@@ -65,7 +64,7 @@ namespace UnityEngine
 		public void SetTextureOffset(string name, Vector2 value) { m_Properties[name + "_ST_offset"] = value; }
 		public void SetTextureScale(string name, Vector2 value) { m_Properties[name + "_ST_scale"] = value; }
 		public void SetMatrix(string name, Matrix4x4 value) { m_Properties[name] = value; }
-		public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
+		public void EnableKeyword(string keyword) { if (!m_Keywords.Contains(keyword)) m_Keywords.Add(keyword); }
 		public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
 		public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
 		public void CopyPropertiesFromMaterial(Material mat) { foreach (KeyValuePair<string, object> p in mat.m_Properties) m_Properties[p.Key] = p.Value; }
@@ -76,7 +75,6 @@ namespace UnityEngine
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
 		public int anisoLevel { get; set; } = 1;
 	}
 
