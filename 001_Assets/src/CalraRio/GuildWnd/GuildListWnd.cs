@@ -393,22 +393,22 @@ public class GuildListWnd : BaseWnd
 			case STATE.MAIN_ACHIEVE_NOVICE:
 				UpdateDisplayMain(2, 0);
 				m_AreaDailyAchieve.SetActive(true);
-				UpdateDailyAchieveList(_QUEST_.Difficulty.NOVICE);
+				UpdateDailyAchieveList(_QUEST_.Difficulty.Novice);
 				break;
 			case STATE.MAIN_ACHIEVE_EASY:
 				UpdateDisplayMain(2, 1);
 				m_AreaDailyAchieve.SetActive(true);
-				UpdateDailyAchieveList(_QUEST_.Difficulty.EASY);
+				UpdateDailyAchieveList(_QUEST_.Difficulty.Easy);
 				break;
 			case STATE.MAIN_ACHIEVE_NOR:
 				UpdateDisplayMain(2, 2);
 				m_AreaDailyAchieve.SetActive(true);
-				UpdateDailyAchieveList(_QUEST_.Difficulty.NOR);
+				UpdateDailyAchieveList(_QUEST_.Difficulty.Normal);
 				break;
 			case STATE.MAIN_ACHIEVE_HARD:
 				UpdateDisplayMain(2, 3);
 				m_AreaDailyAchieve.SetActive(true);
-				UpdateDailyAchieveList(_QUEST_.Difficulty.HARD);
+				UpdateDailyAchieveList(_QUEST_.Difficulty.Hard);
 				break;
 			case STATE.MAIN_ETC:
 				UpdateDisplayMain(3, 0);
@@ -600,7 +600,7 @@ public class GuildListWnd : BaseWnd
 		{
 			case STATE.CREATION_SEEK:
 				C2M_GuildSearch temp = new C2M_GuildSearch { pName = comp.text, cPlayTime = m_GuildSeek.cPlayTime, cPlayStyle = m_GuildSeek.cPlayStyle, cPlayManner = m_GuildSeek.cPlayManner, cJoinType = m_GuildSeek.cJoinRule };
-				NetworkTask.PostPacketCached(temp, ProtocolID.GUILD_NAME_SEARCH);
+				NetworkTask.PostPacketCached(temp, ProtocolID.M2C_GuildSearch);
 				g_NowState = STATE.CREATION_SEEKLIST;
 				break;
 			case STATE.CREATION_MAKE:

@@ -1,10 +1,8 @@
-using EUIEvent;
 using TELRELIN;
 using TELRELIN.Data;
 using TELRELIN.Game;
 using TELRELIN.Game.Client;
 using TELRELIN.GameData;
-using FY.Local;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
@@ -105,7 +103,7 @@ public class MainChat : MonoBehaviour
             PetInfo.g_Instance.m_OpenPageButton.transform.localPosition = Menu.m_PotionArea.localPosition;
         }
 
-        if(ChatTypeNow == CHAT.TYPE.REGION || ChatTypeNow == CHAT.TYPE.PERSON)
+        if(ChatTypeNow == CHAT.TYPE.REGION || ChatTypeNow == CHAT.TYPE.PRIVATE)
         {
             if(m_DragDialogTotalDelta > -40f)
             {
@@ -168,6 +166,13 @@ public class MainChat : MonoBehaviour
     void Start()
     {
         _GUILD_INFO_.Setup();
+
+        foreach (var tab in ChatChannelTabs)
+        {
+            RegisterChannelTab(tab);
+            if (!ChatQueue.ContainsKey(tab.ChatChannel))
+                ChatQueue[tab.ChatChannel] = new Queue<ChatUnit>();
+        }
 
         m_TimerUpdateChatArea = UIEventTimer.Create(
             gameObject, CallBackUpdateChatContent,
@@ -263,7 +268,7 @@ public class MainChat : MonoBehaviour
         }
         ChatTypeNow = tab.ChatChannel;
 
-        if (ChatTypeNow == CHAT.TYPE.GUILD && PlayerParams.Instance.Guilds.HaveGuild() && PlayerParams.Instance.Chats.m_MyChatRoomList.Count == 0)
+        if (ChatTypeNow == CHAT.TYPE.UNION && PlayerParams.Instance.Guilds.HaveGuild() && PlayerParams.Instance.Chats.m_MyChatRoomList.Count == 0)
         {
             StartCoroutine(OnClickChannelGuild());
             return;
@@ -319,7 +324,7 @@ public class MainChat : MonoBehaviour
                 return;
             }            
         } 
-        else if (ChatTypeNow == CHAT.TYPE.GUILD)
+        else if (ChatTypeNow == CHAT.TYPE.UNION)
         {
             p.extraID = PlayerChats.NowChatRoomId;
 
@@ -332,7 +337,7 @@ public class MainChat : MonoBehaviour
                 return;            
             }
         }
-        else if (ChatTypeNow == CHAT.TYPE.PERSON)
+        else if (ChatTypeNow == CHAT.TYPE.PRIVATE)
         {
             if (NowPrivateTarget == null)
             {
@@ -455,11 +460,11 @@ public class MainChat : MonoBehaviour
         if (type != ChatTypeNow)
             showTabTip = true;
 
-        if (CharacterFlagHelper.HasFlag(PlayerParams.Instance, CharacterFlag.togglePieHard) && icon == 255)
+        if (CharacterFlagHelper.HasFlag(PlayerParams.Instance, CharacterFlag.HideGetJobExpMessage) && icon == 255)
         {
             showTabTip = false;
         }
-        if (CharacterFlagHelper.HasFlag(PlayerParams.Instance, CharacterFlag.togglePlayerHard) && icon == 254)
+        if (CharacterFlagHelper.HasFlag(PlayerParams.Instance, CharacterFlag.HideGetItemMessage) && icon == 254)
         {
             showTabTip = false;
         }
@@ -554,7 +559,7 @@ public class MainChat : MonoBehaviour
 
             m_ChatInfoIcon.SetActive(true);
         }
-        else if (ChatTypeNow == CHAT.TYPE.PERSON)
+        else if (ChatTypeNow == CHAT.TYPE.PRIVATE)
         {
             var privateTarget = PlayerParams.Instance.Chats.NowPrivateTarget;
             if (privateTarget != null)
@@ -587,7 +592,7 @@ public class MainChat : MonoBehaviour
 
     public void ReloadPrivateChat()
     {
-        ChatQueue[CHAT.TYPE.PERSON].Clear();
+        ChatQueue[CHAT.TYPE.PRIVATE].Clear();
 
         //clear for selected record
 
@@ -605,7 +610,7 @@ public class MainChat : MonoBehaviour
                     chat.TalkerName + ":" + chat.Content,
                     999);
                 foreach (string msg in msgs)
-                    ChatQueue[CHAT.TYPE.PERSON].Enqueue(
+                    ChatQueue[CHAT.TYPE.PRIVATE].Enqueue(
                         new ChatUnit(
                             chat.lSenderID,
                             msg,
@@ -614,7 +619,7 @@ public class MainChat : MonoBehaviour
             }
         }
 
-        if (ChatTypeNow == CHAT.TYPE.PERSON)
+        if (ChatTypeNow == CHAT.TYPE.PRIVATE)
         {
             if (!ChatQueue.ContainsKey(ChatTypeNow))
             {
@@ -634,7 +639,7 @@ public class MainChat : MonoBehaviour
             //clickChatTargetbutton
             SelectChatRoomWnd.Create("SwitchChatRoom");
         }
-        else if (ChatTypeNow == CHAT.TYPE.PERSON)
+        else if (ChatTypeNow == CHAT.TYPE.PRIVATE)
         {
             //clickChatTargetbutton
             SelectPrivateChatWnd.Create();
@@ -676,7 +681,7 @@ public class MainChat : MonoBehaviour
     {
         this.AddChatQueue(
             _STRING_.GetString(1067) + ":" + s,
-            CHAT.TYPE.SYSTEM,
+            CHAT.TYPE.WORLD,
             false, 0, 253);
     }
 
@@ -689,7 +694,7 @@ public class MainChat : MonoBehaviour
             var _val = protocol.AddExp;
             AddChatQueue(_STRING_.GetString(1067) + ":" +
                 _STRING_.Format(393, _val),
-                CHAT.TYPE.SYSTEM,
+                CHAT.TYPE.WORLD,
                 false, 0, 255);
         }
     }
@@ -737,7 +742,7 @@ public class MainChat : MonoBehaviour
             AddChatQueue(
                 _STRING_.GetString(1067) + ":" + 
                 _item.pName + _key.Rank + "x" + _count,
-                CHAT.TYPE.SYSTEM,
+                CHAT.TYPE.WORLD,
                 false, 0, 254);
         }
     }
@@ -745,12 +750,12 @@ public class MainChat : MonoBehaviour
     bool IsHide(ChatUnit c)
     {
         if (c.icon == 255 &&
-            CharacterFlagHelper.HasFlag(PlayerParams.Instance, CharacterFlag.togglePieHard))
+            CharacterFlagHelper.HasFlag(PlayerParams.Instance, CharacterFlag.HideGetJobExpMessage))
         {
             return true;
         }
         else if (c.icon == 254 &&
-            CharacterFlagHelper.HasFlag(PlayerParams.Instance, CharacterFlag.togglePlayerHard))
+            CharacterFlagHelper.HasFlag(PlayerParams.Instance, CharacterFlag.HideGetItemMessage))
         {
             return true;
         }
@@ -871,7 +876,7 @@ public class MainChat : MonoBehaviour
         m_ChatInfoTitle.gameObject.SetActive(false);
         m_ChatSelectButtonText.gameObject.SetActive(false);
 
-        if (ChatTypeNow == CHAT.TYPE.REGION || ChatTypeNow == CHAT.TYPE.PERSON)
+        if (ChatTypeNow == CHAT.TYPE.REGION || ChatTypeNow == CHAT.TYPE.PRIVATE)
         {
             if (bChatDisplayShrink == false)
             {
@@ -894,7 +899,7 @@ public class MainChat : MonoBehaviour
                 return true;
             }
         }
-        else if (ChatTypeNow == CHAT.TYPE.GUILD)
+        else if (ChatTypeNow == CHAT.TYPE.UNION)
         {
             UpdateChatInfoHideBottom();
             ReloadChatRoomBoard();

@@ -50,6 +50,9 @@ namespace TELRELIN.Game
       // white list
       OK_BACK_PARTY_RAID = 254,
       OK = 255,
+
+      // the player is in my party (ChatGuyDetail.WarpTo offers to leave it)
+      NPC_IN_ME = 9,
     }
     
     public static uint ToStringID(this CheckAllowWarpResult res)

@@ -62,7 +62,7 @@ public class ChatRoomWnd : BaseWnd
                 if (roommemberdata == null)
                     continue;
 
-                if (roommemberdata.cState == (byte)DB_ChatRoom_Member.STATE.APPLY)
+                if (roommemberdata.cState == DB_ChatRoom_Member.STATE_APPLIER)
                 {
                     ApplierList.Add(member);
                 }
@@ -98,7 +98,7 @@ public class ChatRoomWnd : BaseWnd
                 if (MemberInfo.lRoomID != room.lUniqueID)
                     continue;
 
-                if (MemberInfo.cState == (byte)DB_ChatRoom_Member.STATE.APPLY)
+                if (MemberInfo.cState == DB_ChatRoom_Member.STATE_APPLIER)
                     break;
 
                 ChatRoomMemberObj obj = m_ChatRoomMemberProto.gameObject.Duplicate(false).GetComponent<ChatRoomMemberObj>();

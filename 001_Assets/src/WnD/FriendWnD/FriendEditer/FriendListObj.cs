@@ -9,8 +9,6 @@ using TELRELIN.GameData;
 
 using TELRELIN.Game.Client;
 using UnityEngine;
-using TELRELIN.Game.Client.UI;
-using FY.AGENT.DATA;
 
 public class FriendListObj : MonoBehaviour
 {

@@ -96,7 +96,7 @@ public class GuildQuestRewardIcon : MonoBehaviour
     private void IconAsItem(int amount, string ats, string spt)
     {
         //先用0类型
-        m_ItemDB = DB_ITEM_DATA.CreateItem(131, 0, 0);
+        m_ItemDB = DB_ITEM_DATA.CreateItem(131, 0, (byte)0);
         m_ItemDB.nCount = amount;
 
         SetIcon(ats, spt);

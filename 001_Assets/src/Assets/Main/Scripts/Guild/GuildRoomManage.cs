@@ -73,12 +73,12 @@ public class GuildRoomManage : MonoBehaviour
 
         for (int i = 0; i < m_BtnRooms.Length; ++i)
         {
-            m_BtnRooms[i].SetData(roomL[i], roomM);
+            m_BtnRooms[i].SetData(roomL[i], roomM, _GUILD_FACILITY_.TYPE.GUILD_ROOM);
         }
 
         for (int i = 0; i < m_BtnMaids.Length; ++i)
         {
-            m_BtnMaids[i].SetData(maidL[i], maidM, _GUILD_FACILITY_.TYPE.TYPE_MAID);
+            m_BtnMaids[i].SetData(maidL[i], maidM, _GUILD_FACILITY_.TYPE.GUILD_MAID);
         }
     }
 

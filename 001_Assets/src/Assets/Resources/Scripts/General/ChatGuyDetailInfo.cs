@@ -47,7 +47,7 @@ public class ChatGuyDetailInfo : MonoBehaviour
 
         // 武器
         NodeItemInitParams tNodeWP = new NodeItemInitParams();
-        tNodeWP.m_eqpItem = DB_ITEM_DATA.CreateItem(aGuy.uItemWeapon, 0, (ItemSystem.ItemRank)aGuy.cRankWeapon);
+        tNodeWP.m_eqpItem = DB_ITEM_DATA.CreateItem(aGuy.uItemWeapon, 0, (TELRELIN.Game.ItemSystem.ItemRank)aGuy.cRankWeapon);
         tNodeWP.m_Anchor = m_SlotWP;
         tNodeWP.DisParam.m_size = 80;
         tNodeWP.DisParam.showItemEquipped = false;
@@ -55,7 +55,7 @@ public class ChatGuyDetailInfo : MonoBehaviour
         NodeItem.Refresh(tNodeWP);
         // 防具
         tNodeWP.m_NodeItem = null;
-        tNodeWP.m_eqpItem = DB_ITEM_DATA.CreateItem(aGuy.uItemSuit, 0, (ItemSystem.ItemRank)aGuy.cRankSuit);
+        tNodeWP.m_eqpItem = DB_ITEM_DATA.CreateItem(aGuy.uItemSuit, 0, (TELRELIN.Game.ItemSystem.ItemRank)aGuy.cRankSuit);
         tNodeWP.m_Anchor = m_SlotDEF;
         tNodeWP.DisParam.m_size = 80;
         tNodeWP.DisParam.showItemEquipped = false;

@@ -1,4 +1,3 @@
-using FY.GameClient;
 using TELRELIN.GameData;
 using UnityEngine;
 using System.Collections;

@@ -28,11 +28,11 @@ public class DataGuildQuestList : DataAnyList {
     {
     }
 
-    static public _QUEST_.Difficulty g_Style = _QUEST_.Difficulty.MAX;
+    static public _QUEST_.Difficulty g_Style = _QUEST_.Difficulty.None;
 
-    public void SetGuildQuestList(_QUEST_.Difficulty style = _QUEST_.Difficulty.NONE )
+    public void SetGuildQuestList(_QUEST_.Difficulty style = _QUEST_.Difficulty.None )
     {
-        if (style != _QUEST_.Difficulty.NONE)
+        if (style != _QUEST_.Difficulty.None)
         {
             g_Style = style;
         }

@@ -19,7 +19,7 @@ public class GuildBtnMaidSelect : MonoBehaviour {
     public UISprite m_SpriteLock;
     uint m_id;
 
-    public _GUILD_FACILITY_.TYPE m_Style = _GUILD_FACILITY_.TYPE.MAID;
+    public _GUILD_FACILITY_.TYPE m_Style = _GUILD_FACILITY_.TYPE.GUILD_MAID;
 
     SortedList<string, Color> m_widgetColor = new SortedList<string, Color>();
 
@@ -37,11 +37,11 @@ public class GuildBtnMaidSelect : MonoBehaviour {
 
         switch (m_Style)
         {
-            case _GUILD_FACILITY_.TYPE.MAID:
+            case _GUILD_FACILITY_.TYPE.GUILD_MAID:
                 SetDataMaid((byte)fid, guildFacilities);
                 break;
 
-            case _GUILD_FACILITY_.TYPE.ROOM:
+            case _GUILD_FACILITY_.TYPE.GUILD_ROOM:
                 SetDataRoom(fid, guildFacilities);
                 break;
 
@@ -118,11 +118,11 @@ public class GuildBtnMaidSelect : MonoBehaviour {
         m_SpriteMaidIcon.spriteName = spt;
         switch (m_Style)
         {
-            case _GUILD_FACILITY_.TYPE.MAID:
+            case _GUILD_FACILITY_.TYPE.GUILD_MAID:
                 m_SpriteMaidIcon.gameObject.transform.localScale = new Vector3(130, 330, 1);
                 break;
 
-            case _GUILD_FACILITY_.TYPE.ROOM:
+            case _GUILD_FACILITY_.TYPE.GUILD_ROOM:
                 m_SpriteMaidIcon.gameObject.transform.localScale = new Vector3(166, 330, 1);
                 break;
 
@@ -138,7 +138,7 @@ public class GuildBtnMaidSelect : MonoBehaviour {
 
         switch (m_Style)
         {
-            case _GUILD_FACILITY_.TYPE.MAID:
+            case _GUILD_FACILITY_.TYPE.GUILD_MAID:
                 if (this == GuildRoomManage.g_MaidNow)
                 {
                     return;
@@ -152,7 +152,7 @@ public class GuildBtnMaidSelect : MonoBehaviour {
                 GuildRoomManage.g_MaidNow = this;
                 break;
 
-            case _GUILD_FACILITY_.TYPE.ROOM:
+            case _GUILD_FACILITY_.TYPE.GUILD_ROOM:
                 if (this == GuildRoomManage.g_RoomNow)
                 {
                     return;

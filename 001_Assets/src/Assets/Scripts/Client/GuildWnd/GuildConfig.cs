@@ -7,6 +7,7 @@ using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
 using TELRELIN.NetworkTasks;
 using TELRELIN.Data;
+using Logger = TELRELIN.Logger;
 
 
 public class GuildConfig : MonoBehaviour {

@@ -542,7 +542,7 @@ public class GroupInfo : MonoBehaviour
         {
             if (StageWnd.Instance.m_StageData.IsRaid)
             {
-                if (StageWnd.Instance.m_StageData.Type == StageType.STAGE_TYPE_RAID)
+                if (StageWnd.Instance.m_StageData.Type == TELRELIN.Game.StageSyatem.StageType.PERSONAL_STAGE)
                 {
                     CommonAskWnd.CreateCommonAskWnd(_STRING_.GetString(1011), _STRING_.GetString(3167), null, null);
                     return;
@@ -553,12 +553,12 @@ public class GroupInfo : MonoBehaviour
                     return;
                 }
             }
-            else if (nextStage.Type == StageType.STAGE_TYPE_RAID)
+            else if (nextStage.Type == TELRELIN.Game.StageSyatem.StageType.PERSONAL_STAGE)
             {
                 CommonAskWnd.CreateCommonAskWnd(_STRING_.GetString(1011), _STRING_.GetString(3168), null, null);
                 return;
             }
-            else if (nextStage.Type == StageType.STAGE_TYPE_PERSIST)
+            else if (nextStage.Type == TELRELIN.Game.StageSyatem.StageType.GUILD_STAGE)
             {
                 if (p.Guilds.m_Guild.lUniqueID != leaderClient.guildId)
                 {

@@ -9,8 +9,6 @@ using System.Collections;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using TELRELIN.NetworkTasks.PacketHandlers.Base;
-using TELRELIN.NetworkTasks.PacketHandlers;
 using TELRELIN.GameData;
 
 public class ChatRoomInviteWnd : BaseWnd

@@ -3,7 +3,6 @@ using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
 using TELRELIN.NetworkTasks;
-using TELRELIN.NetworkTasks.PacketHandlers.Base;
 using System;
 using System.Text;
 using UnityEngine;
@@ -50,7 +49,7 @@ public class ChatRoomListObj : MonoBehaviour
 		{
 			foreach( var r in member.ChatRoomMemberData )
 			{
-				if( r.cState == (byte)EChatRoomNumOp.VIEW_JOIN ) {
+				if( r.cState == DB_ChatRoom_Member.STATE_NORMAL ) {
 					availableMemberCount += 1;
 					break;
 				}

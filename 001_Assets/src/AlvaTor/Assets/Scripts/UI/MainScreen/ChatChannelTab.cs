@@ -66,13 +66,13 @@ public class ChatChannelTab : UnityEngine.MonoBehaviour
                 return "chat_channel_world_";
             case TELRELIN.Game.CHAT.TYPE.REGION:
                 return "chat_channel_area_";
-            case TELRELIN.Game.CHAT.TYPE.SCOPE:
+            case TELRELIN.Game.CHAT.TYPE.CHATROOM:
                 return "chat_channel_group_";
             case TELRELIN.Game.CHAT.TYPE.TEAM:
                 return "chat_channel_party_";
-            case TELRELIN.Game.CHAT.TYPE.GUILD:
+            case TELRELIN.Game.CHAT.TYPE.UNION:
                 return "chat_channel_guild_";
-            case TELRELIN.Game.CHAT.TYPE.PERSONAL:
+            case TELRELIN.Game.CHAT.TYPE.PRIVATE:
                 return "chat_channel_pair_";
             default:
                 throw new ArgumentOutOfRangeException("channel", "Sprite of channel " + channel + " not found.");

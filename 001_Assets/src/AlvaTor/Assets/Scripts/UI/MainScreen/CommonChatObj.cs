@@ -122,16 +122,16 @@ public class CommonChatObj : IBaseUI<CommonChatObj>
 			case CHAT.TYPE.REGION:
 				m_ChatBubble.color = new Color (0.5f, 1, 1);
 				break;
-			case CHAT.TYPE.SCOPE:
+			case CHAT.TYPE.CHATROOM:
 				m_ChatBubble.color = new Color (1, 1, 0.5f);
 				break;
 			case CHAT.TYPE.TEAM:
 				m_ChatBubble.color = new Color (0.5f, 1, 0.5f);
 				break;
-			case CHAT.TYPE.GUILD:
+			case CHAT.TYPE.UNION:
 				m_ChatBubble.color = new Color (1, 0.5f, 0);
 				break;
-			case CHAT.TYPE.PERSONAL:
+			case CHAT.TYPE.PRIVATE:
 				m_ChatBubble.color = new Color (1, 0.5f, 1);
 				break;
 		default:

@@ -54,14 +54,14 @@ public class GuildDetailTip : MonoBehaviour
         m_SpriteIcon.spriteName = "Icon0031";
         m_TextTitle.text = _STRING_.GetString(5106);
 
-        var stage = _GAME_SETTING_<uint, GameData._STAGE_>.GetData(Manager.m_Guild.uRoom);
+        var stage = _GAME_SETTING_<uint, TELRELIN.GameData._STAGE_>.GetData(Manager.m_Guild.uRoom);
         string stageTex = stage == null
             ? string.Empty
             : _STRING_.Format(5101, stage.pName);
         m_TextNow.text = _STRING_.Format(4967, gLv, stageTex);
 
         byte nextGLv;
-        var nextGF = GameData._GUILD_INFO_.GetNextGuildFacilityAndGLV(Manager.m_Guild.cLevel, out nextGLv);
+        var nextGF = TELRELIN.GameData._GUILD_INFO_.GetNextGuildFacilityAndGLV(Manager.m_Guild.cLevel, out nextGLv);
         if (nextGF == null)
         {
             m_TextNext.text = _STRING_.Format(4968, nextGLv, string.Empty);
@@ -70,11 +70,11 @@ public class GuildDetailTip : MonoBehaviour
         {
             switch ((_GUILD_FACILITY_.TYPE)nextGF.cType)
             {
-                case _GUILD_FACILITY_.TYPE.CHAPTER:
+                case _GUILD_FACILITY_.TYPE.GUILD_ROOM:
                     var stage_data = _GAME_SETTING_<uint, _STAGE_>.GetData(nextGF.uId);
                     m_TextNext.text = _STRING_.Format(4968, nextGLv, _STRING_.Format(5103, stage_data.pName));
                     break;
-                case _GUILD_FACILITY_.TYPE.OBJECT:
+                case _GUILD_FACILITY_.TYPE.GUILD_MAID:
                     var objObj = Manager.m_Guild.uRoom == 0
                         ? 61
                         : Manager.m_Guild.uRoom;
@@ -92,8 +92,8 @@ public class GuildDetailTip : MonoBehaviour
     {
         byte gLv = Manager.m_Guild.cLevel;
         byte nextGLv;
-        var mCount = GameData._EXP_.g_GuildMemberNumber.GetExp(gLv);
-        var nextMCount = GameData._GUILD_INFO_.GetNextMemberCountAndGLV(gLv, out nextGLv);
+        var mCount = TELRELIN.GameData._EXP_.g_GuildMemberNumber.GetExp(gLv);
+        var nextMCount = TELRELIN.GameData._GUILD_INFO_.GetNextMemberCountAndGLV(gLv, out nextGLv);
 
         m_SpriteIcon.spriteName = "Icon0032";
         m_TextTitle.text = _STRING_.GetString(5107);
@@ -106,8 +106,8 @@ public class GuildDetailTip : MonoBehaviour
     {
         byte gLv = Manager.m_Guild.cLevel;
         byte nextGLv;
-        var sCount = GameData._EXP_.g_GuildSkillNumber.GetExp(gLv);
-        var nextSCount = GameData._GUILD_INFO_.GetNextSkillCountAndGLV(gLv, out nextGLv);
+        var sCount = TELRELIN.GameData._EXP_.g_GuildSkillNumber.GetExp(gLv);
+        var nextSCount = TELRELIN.GameData._GUILD_INFO_.GetNextSkillCountAndGLV(gLv, out nextGLv);
 
         m_SpriteIcon.spriteName = "Icon0033";
         m_TextTitle.text = _STRING_.GetString(5108);

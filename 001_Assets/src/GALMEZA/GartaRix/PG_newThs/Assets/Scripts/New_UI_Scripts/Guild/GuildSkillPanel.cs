@@ -119,13 +119,13 @@ public class GuildSkillPanel : MonoBehaviour
         }
 
         _MAGIC_ myMagic = _MAGIC_.GetMagicGroupLevel(myGroup, myLv);
-        if (myMagic == null || (MagicSystem.MagicTarget)(myMagic.target) == MagicSystem.MagicTarget.MT_INVALID)
+        if (myMagic == null || (TELRELIN.Game.MagicSystem.MagicTarget)(myMagic.target) == TELRELIN.Game.MagicSystem.MagicTarget.PASSIVE)
         {
             return;
         }
 
-        if ((MagicSystem.MagicTarget)(myMagic.target) == MagicSystem.MagicTarget.MT_SELF ||
-            (MagicSystem.MagicTarget)(myMagic.target) == MagicSystem.MagicTarget.MT_LOCK )
+        if ((TELRELIN.Game.MagicSystem.MagicTarget)(myMagic.target) == TELRELIN.Game.MagicSystem.MagicTarget.SELF ||
+            (TELRELIN.Game.MagicSystem.MagicTarget)(myMagic.target) == TELRELIN.Game.MagicSystem.MagicTarget.PARTNER )
         {
             TELRELIN.Network.Protocols.C2M_CastTarget castInfo = new TELRELIN.Network.Protocols.C2M_CastTarget();
             castInfo.magic = myMagic.id;
