@@ -97,9 +97,9 @@ public class CommonAskWnd : MonoBehaviour
         {
             switch (shop.Paid)
             {
-                case ShopPaid.Card: return _STRING_.GetString(394);
-                case ShopPaid.Coin:
-                case ShopPaid.Gold: return _STRING_.GetString(310);
+                case ShopPaid.ShopPoint: return _STRING_.GetString(394);
+                case ShopPaid.InGameMoney:
+                case ShopPaid.ShopPointNotFreeOnly: return _STRING_.GetString(310);
                 default: return string.Empty;
             }
         })).Invoke(shop.Paid);

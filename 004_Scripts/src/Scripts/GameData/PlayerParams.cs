@@ -294,9 +294,9 @@ namespace TELRELIN.Data
             return Magics.GetCurrentMagicLevelSetting(group);
         }
 
-        public long SumShopDiscountsPrice(_SHOP_ shop, int count = 1)
+        public long SumShopDiscountsPrice(_SHOP_ shop, uint count = 1)
         {
-            return CharacterShopEx.SumShopDiscountsPrice(this, ServerTime, shop, (uint)count);
+            return CharacterShopEx.SumShopDiscountsPrice(this, ServerTime, shop, count);
         }
 
         /// <summary>

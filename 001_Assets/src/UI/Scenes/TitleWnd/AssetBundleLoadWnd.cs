@@ -1,4 +1,5 @@
 using TELRELIN;
+using GameData = TELRELIN.GameData;
 using TELRELIN.Client;
 using TELRELIN.Game;
 using System;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using TELRELIN;
+using GameData = TELRELIN.GameData;
 
 /// <summary>
 /// 加载进度条

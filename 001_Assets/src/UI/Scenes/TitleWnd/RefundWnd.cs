@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 using TELRELIN;
+using GameData = TELRELIN.GameData;
 using TELRELIN.Client;
 
 /// <summary>

@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using System.Collections.Generic;
 using TELRELIN;
+using TELRELIN.Data;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;

@@ -10,6 +10,7 @@ using Spine;
 using TELRELIN.NetworkTasks;
 using TELRELIN.Network.Protocols;
 using TELRELIN;
+using GameData = TELRELIN.GameData;
 using TELRELIN.GameData;
 using TELRELIN.GameData.FX.UserGuide;
 using UnityEngine;
