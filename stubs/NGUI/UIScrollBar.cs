@@ -10,7 +10,7 @@ public class UIScrollBar : MonoBehaviour
 	public OnScrollBarChange onChange;
 	public OnDragFinished onDragFinished;
 
-	float mScroll = 0f;
+	[SerializeField] float mScroll = 0f;
 
 	public float scrollValue
 	{

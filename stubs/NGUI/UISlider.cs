@@ -7,7 +7,7 @@ public class UISlider : MonoBehaviour
 	public GameObject eventReceiver;
 	public string functionName = "OnSliderChange";
 
-	float mValue = 1f;
+	[SerializeField] float mValue = 1f;
 
 	public float sliderValue
 	{

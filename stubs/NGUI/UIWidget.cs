@@ -7,8 +7,9 @@ public class UIWidget : MonoBehaviour
 {
 	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
 
-	protected Color mColor = Color.white;
-	protected Pivot mPivot = Pivot.Center;
+	[SerializeField] protected Color mColor = Color.white;
+	[SerializeField] protected Pivot mPivot = Pivot.Center;
+	[SerializeField] protected Material mMat;
 	public int depth;
 
 	public Color color { get { return mColor; } set { mColor = value; } }
@@ -16,7 +17,7 @@ public class UIWidget : MonoBehaviour
 	public Pivot pivot { get { return mPivot; } set { mPivot = value; } }
 	public Transform cachedTransform { get { return transform; } }
 
-	public virtual Material material { get; set; }
+	public virtual Material material { get { return mMat; } set { mMat = value; } }
 
 	/// <summary>The texture of the widget's material (a material is made when a texture is given to a widget without one).</summary>
 	public Texture mainTexture
