@@ -26,17 +26,13 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static bool isMobilePlatform { get { return false; } }
-		public static bool isFocused { get { return true; } }
 		public static bool runInBackground { get; set; }
 		public static int targetFrameRate { get; set; } = -1;
 		public static string version { get { return "1.0"; } }
-		public static string unityVersion { get { return "5.6.0f1"; } }
 		public static string productName { get { return "Game"; } }
 		public static string companyName { get { return "DefaultCompany"; } }
-		public static string identifier { get { return "com.DefaultCompany.Game"; } }
 
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
-		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 		public static string persistentDataPath
 		{
 			get

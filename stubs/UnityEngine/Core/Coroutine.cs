@@ -71,7 +71,6 @@ namespace UnityEngine
 		public bool isDone { get { return m_IsDone; } internal set { m_IsDone = value; if (value) m_Completed?.Invoke(this); } }
 		public float progress { get { return m_IsDone ? 1f : 0f; } }
 		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 		public event Action<AsyncOperation> completed
 		{
 			add { if (m_IsDone) value(this); else m_Completed += value; }
@@ -89,6 +88,5 @@ namespace UnityEngine
 	{
 		internal Object[] m_Assets = new Object[0];
 		public Object asset { get { return m_Assets.Length > 0 ? m_Assets[0] : null; } }
-		public Object[] allAssets { get { return m_Assets; } }
 	}
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static bool isDebugBuild { get { return false; } }
-		public static bool developerConsoleVisible { get; set; }
 
 		public static void Log(object message) { Write(LogType.Log, message); }
 		public static void Log(object message, Object context) { Write(LogType.Log, message); }
@@ -28,7 +27,6 @@ namespace UnityEngine
 		{
 			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
 		}
-		public static void LogAssertion(object message) { Write(LogType.Assert, message); }
 		public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
 		public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
 
@@ -40,7 +38,6 @@ namespace UnityEngine
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 		public static void Break() { }
-		public static void ClearDeveloperConsole() { }
 
 		static void Write(LogType type, object message) { Write(type, message, null); }
 

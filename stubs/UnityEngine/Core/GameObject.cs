@@ -33,7 +33,6 @@ namespace UnityEngine
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
 		public bool CompareTag(string tag) { return this.tag == tag; }
-		public bool isStatic { get; set; }
 		public SceneManagement.Scene scene { get { return SceneManagement.SceneManager.GetActiveScene(); } }
 
 		// Activation
@@ -52,11 +51,6 @@ namespace UnityEngine
 			EngineLoop.SyncTree(this);
 		}
 		[Obsolete("use SetActive")]
-		public void SetActiveRecursively(bool state)
-		{
-			foreach (Transform t in m_Transform.GetComponentsInChildren<Transform>(true)) t.gameObject.m_ActiveSelf = state;
-			EngineLoop.SyncTree(this);
-		}
 
 		// Components
 
@@ -219,7 +213,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			GameObject[] all = FindGameObjectsWithTag(tag);

@@ -28,13 +28,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static bool Has(MonoBehaviour target, string name)
-		{
-			foreach (MethodInfo m in Find(target.GetType(), name))
-				if (m.GetParameters().Length == 0) return true;
-			return false;
-		}
-
 		/// <summary>Calls the method by name: with the value when it takes one (a null value gives its default), else with none.</summary>
 		public static object Call(MonoBehaviour target, string name, object value)
 		{

@@ -39,10 +39,6 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue) { lock (s_Lock) return Current.Floats.TryGetValue(key, out float v) ? v : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { lock (s_Lock) return Current.Strings.TryGetValue(key, out string v) ? v : defaultValue; }
-		public static bool HasKey(string key)
-		{
-			lock (s_Lock) return Current.Ints.ContainsKey(key) || Current.Floats.ContainsKey(key) || Current.Strings.ContainsKey(key);
-		}
 
 		public static void SetInt(string key, int value) { lock (s_Lock) { Remove(key); Current.Ints[key] = value; Save(); } }
 		public static void SetFloat(string key, float value) { lock (s_Lock) { Remove(key); Current.Floats[key] = value; Save(); } }

@@ -8,10 +8,7 @@ namespace UnityEngine.SceneManagement
 	{
 		public string name { get { return "Main"; } }
 		public string path { get { return "Assets/Main.unity"; } }
-		public int buildIndex { get { return 0; } }
-		public bool isLoaded { get { return true; } }
 		public bool IsValid() { return true; }
-		public int rootCount { get { return EngineLoop.RootObjects().Count; } }
 		public GameObject[] GetRootGameObjects() { return EngineLoop.RootObjects().ToArray(); }
 		public void GetRootGameObjects(List<GameObject> rootGameObjects)
 		{
@@ -22,7 +19,6 @@ namespace UnityEngine.SceneManagement
 
 	public static class SceneManager
 	{
-		public static int sceneCount { get { return 1; } }
 		public static Scene GetActiveScene() { return new Scene(); }
 	}
 }

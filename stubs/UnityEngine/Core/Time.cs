@@ -10,15 +10,9 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; } = EngineLoop.FrameTime;
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; } = EngineLoop.FrameTime;
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float fixedTime { get { return time; } }
-		public static float fixedUnscaledTime { get { return unscaledTime; } }
 		public static float fixedDeltaTime { get; set; } = EngineLoop.FrameTime;
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static int frameCount { get; private set; }
-		public static int captureFramerate { get; set; }
 		public static float timeScale
 		{
 			get { return s_TimeScale; }

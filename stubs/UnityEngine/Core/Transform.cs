@@ -45,7 +45,6 @@ namespace UnityEngine
 		public int childCount { get { return m_Children.Count; } }
 		public Transform GetChild(int index) { return m_Children[index]; }
 		[Obsolete("use childCount")]
-		public int GetChildCount() { return m_Children.Count; }
 		public void DetachChildren()
 		{
 			foreach (Transform child in m_Children.ToArray()) child.SetParent(null, true);

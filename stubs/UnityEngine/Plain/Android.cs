@@ -21,7 +21,6 @@ namespace UnityEngine
 		public void Set<FieldType>(string fieldName, FieldType val) { throw NoJava("AndroidJavaObject"); }
 		public FieldType GetStatic<FieldType>(string fieldName) { throw NoJava("AndroidJavaObject"); }
 		public void SetStatic<FieldType>(string fieldName, FieldType val) { throw NoJava("AndroidJavaObject"); }
-		public IntPtr GetRawObject() { throw NoJava("AndroidJavaObject"); }
 		public void Dispose() { }
 	}
 
@@ -39,8 +38,6 @@ namespace UnityEngine
 
 		public virtual AndroidJavaObject Invoke(string methodName, object[] args) { throw AndroidJavaObject.NoJava("AndroidJavaProxy"); }
 		public virtual AndroidJavaObject Invoke(string methodName, AndroidJavaObject[] javaArgs) { throw AndroidJavaObject.NoJava("AndroidJavaProxy"); }
-		public virtual bool equals(AndroidJavaObject obj) { return false; }
-		public virtual int hashCode() { return GetHashCode(); }
 		public virtual string toString() { return GetType().Name; }
 	}
 }

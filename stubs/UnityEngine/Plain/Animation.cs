@@ -12,9 +12,6 @@ namespace UnityEngine
 		public float time { get; set; }
 		public string functionName { get; set; }
 		public string stringParameter { get; set; }
-		public float floatParameter { get; set; }
-		public int intParameter { get; set; }
-		public Object objectReferenceParameter { get; set; }
 		public SendMessageOptions messageOptions { get; set; }
 	}
 
@@ -22,9 +19,7 @@ namespace UnityEngine
 	{
 		readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
 		public float length { get; set; } = 1f;
-		public float frameRate { get; set; } = 30f;
 		public WrapMode wrapMode { get; set; }
-		public bool legacy { get; set; } = true;
 		public AnimationEvent[] events { get { return m_Events.ToArray(); } set { m_Events.Clear(); m_Events.AddRange(value); } }
 		public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); }
 	}
@@ -64,12 +59,9 @@ namespace UnityEngine
 		readonly List<AnimationState> m_States = new List<AnimationState>();
 
 		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
-		public bool animatePhysics { get; set; }
 		public AnimationState this[string name] { get { return m_States.Find(s => s.name == name); } }
 		public bool isPlaying { get { return m_States.Exists(s => s.Playing); } }
-		public int GetClipCount() { return m_States.Count; }
 		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
 
 		public void AddClip(AnimationClip clip, string newName)

@@ -7,9 +7,6 @@ namespace UnityEngine
 {
 	public class AssetBundle : Object
 	{
-		public bool isStreamedSceneAssetBundle { get { return false; } }
-		public static AssetBundle LoadFromFile(string path) { return File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null; }
-		public static AssetBundle LoadFromMemory(byte[] binary) { return binary != null ? new AssetBundle() : null; }
 		public bool Contains(string name) { return false; }
 		public string[] GetAllAssetNames() { return new string[0]; }
 		public Object LoadAsset(string name) { return null; }
@@ -18,17 +15,13 @@ namespace UnityEngine
 		public AssetBundleRequest LoadAssetAsync(string name) { return new AssetBundleRequest(); }
 		public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest(); }
 		public AssetBundleRequest LoadAssetAsync<T>(string name) { return new AssetBundleRequest(); }
-		public Object[] LoadAllAssets() { return new Object[0]; }
 		public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; }
 	}
 
 	public class AssetBundleManifest : Object
 	{
 		public string[] GetAllAssetBundles() { return new string[0]; }
-		public string[] GetAllAssetBundlesWithVariant() { return new string[0]; }
 		public Hash128 GetAssetBundleHash(string assetBundleName) { return new Hash128(); }
-		public string[] GetAllDependencies(string assetBundleName) { return new string[0]; }
-		public string[] GetDirectDependencies(string assetBundleName) { return new string[0]; }
 	}
 
 	[Serializable]

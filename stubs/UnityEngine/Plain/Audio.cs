@@ -22,7 +22,6 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public float time { get; set; }
 		public bool isPlaying
@@ -31,12 +30,10 @@ namespace UnityEngine
 		}
 		public void Play() { m_StartedAt = Time.time; }
 		public void Play(ulong delay) { Play(); }
-		public void PlayDelayed(float delay) { m_StartedAt = Time.time + delay; }
 		public void PlayOneShot(AudioClip clip) { }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 		public void Stop() { m_StartedAt = -1f; }
 		public void Pause() { m_StartedAt = -1f; }
-		public void UnPause() { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 	}
@@ -44,6 +41,5 @@ namespace UnityEngine
 	public class AudioListener : Behaviour
 	{
 		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 }

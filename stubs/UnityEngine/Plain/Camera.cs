@@ -35,7 +35,6 @@ namespace UnityEngine
 				return list.ToArray();
 			}
 		}
-		public static int allCamerasCount { get { return allCameras.Length; } }
 
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
@@ -44,25 +43,19 @@ namespace UnityEngine
 		public float farClipPlane { get; set; } = 1000f;
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
-		public int eventMask { get; set; } = -1;
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture { get; set; }
-		public bool useOcclusionCulling { get; set; } = true;
-		public bool allowHDR { get; set; }
 		public Rect pixelRect
 		{
 			get { Rect r = rect; return new Rect(r.x * ScreenWidth, r.y * ScreenHeight, r.width * ScreenWidth, r.height * ScreenHeight); }
 			set { rect = new Rect(value.x / ScreenWidth, value.y / ScreenHeight, value.width / ScreenWidth, value.height / ScreenHeight); }
 		}
-		public int pixelWidth { get { return Mathf.RoundToInt(pixelRect.width); } }
-		public int pixelHeight { get { return Mathf.RoundToInt(pixelRect.height); } }
 		public float aspect
 		{
 			get { return m_Aspect > 0f ? m_Aspect : pixelRect.height > 0f ? pixelRect.width / pixelRect.height : 1f; }
 			set { m_Aspect = value; }
 		}
-		public void ResetAspect() { m_Aspect = -1f; }
 
 		float ScreenWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
 		float ScreenHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
@@ -82,7 +75,6 @@ namespace UnityEngine
 			}
 			set { }
 		}
-		public void ResetProjectionMatrix() { }
 
 		public Vector3 WorldToViewportPoint(Vector3 position)
 		{
@@ -125,10 +117,7 @@ namespace UnityEngine
 		}
 		public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
 
-		public void Render() { }
 		public void RenderWithShader(Shader shader, string replacementTag) { }
-		public void SetReplacementShader(Shader shader, string replacementTag) { }
-		public void ResetReplacementShader() { }
 		public void CopyFrom(Camera other)
 		{
 			orthographic = other.orthographic;

@@ -53,8 +53,6 @@ namespace UnityEngine
 		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
 		public static string TextArea(Rect position, string text) { return text; }
 		public static string TextArea(Rect position, string text, GUIStyle style) { return text; }
-		public static string TextField(Rect position, string text) { return text; }
-		public static void Box(Rect position, string text) { }
 	}
 
 	public static class GUIUtility
@@ -63,6 +61,5 @@ namespace UnityEngine
 		{
 			GUI.matrix = Matrix4x4.TRS(pivotPoint, Quaternion.identity, new Vector3(scale.x, scale.y, 1f)) * Matrix4x4.TRS(-pivotPoint, Quaternion.identity, Vector3.one) * GUI.matrix;
 		}
-		public static void RotateAroundPivot(float angle, Vector2 pivotPoint) { }
 	}
 }

@@ -21,7 +21,6 @@ namespace UnityEngine
 			internal ParticleSystem m_System;
 			public bool enabled { get { return m_System.m_EmissionEnabled; } set { m_System.m_EmissionEnabled = value; } }
 			public MinMaxCurve rate { get { return m_System.m_Rate; } set { m_System.m_Rate = value; } }
-			public MinMaxCurve rateOverTime { get { return m_System.m_Rate; } set { m_System.m_Rate = value; } }
 		}
 
 		public struct MainModule
@@ -34,7 +33,6 @@ namespace UnityEngine
 			public MinMaxCurve startSpeed { get { return m_System.startSpeed; } set { m_System.startSpeed = value.constantMax; } }
 			public int maxParticles { get { return m_System.maxParticles; } set { m_System.maxParticles = value; } }
 			public ParticleSystemScalingMode scalingMode { get { return m_System.scalingMode; } set { m_System.scalingMode = value; } }
-			public float simulationSpeed { get { return m_System.playbackSpeed; } set { m_System.playbackSpeed = value; } }
 		}
 
 		float m_StartedAt = -1f;
@@ -49,18 +47,11 @@ namespace UnityEngine
 		public float startSize { get; set; } = 1f;
 		public float startLifetime { get; set; } = 5f;
 		public float startSpeed { get; set; } = 5f;
-		public float startDelay { get; set; }
-		public Color startColor { get; set; } = Color.white;
 		public float playbackSpeed { get; set; } = 1f;
-		public float emissionRate { get { return m_Rate.constantMax; } set { m_Rate = value; } }
-		public bool enableEmission { get { return m_EmissionEnabled; } set { m_EmissionEnabled = value; } }
 		public int maxParticles { get; set; } = 1000;
 		public ParticleSystemScalingMode scalingMode { get; set; } = ParticleSystemScalingMode.Local;
-		public int particleCount { get { return 0; } }
 		public float time { get { return m_StartedAt < 0f ? 0f : Time.time - m_StartedAt; } set { m_StartedAt = Time.time - value; } }
 		public bool isPlaying { get { return m_StartedAt >= 0f && (loop || time < duration + startLifetime); } }
-		public bool isStopped { get { return !isPlaying; } }
-		public bool isPaused { get { return false; } }
 		public bool IsAlive() { return isPlaying; }
 		public bool IsAlive(bool withChildren) { return isPlaying; }
 
@@ -83,14 +74,10 @@ namespace UnityEngine
 		public void Simulate(float t) { }
 		public void Simulate(float t, bool withChildren) { }
 		public void Simulate(float t, bool withChildren, bool restart) { }
-		public void Emit(int count) { }
 	}
 
 	public class ParticleSystemRenderer : Renderer
 	{
 		public Mesh mesh { get; set; }
-		public float lengthScale { get; set; } = 2f;
-		public float velocityScale { get; set; }
-		public float maxParticleSize { get; set; } = 0.5f;
 	}
 }

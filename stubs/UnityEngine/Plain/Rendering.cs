@@ -14,13 +14,9 @@ namespace UnityEngine
 		static readonly HashSet<string> s_GlobalKeywords = new HashSet<string>();
 		public static Shader Find(string name) { return new Shader { name = name }; }
 		public static void SetGlobalTexture(string name, Texture value) { }
-		public static void SetGlobalColor(string name, Color value) { }
-		public static void SetGlobalFloat(string name, float value) { }
 		public static void EnableKeyword(string keyword) { s_GlobalKeywords.Add(keyword); }
 		public static void DisableKeyword(string keyword) { s_GlobalKeywords.Remove(keyword); }
 		public static bool IsKeywordEnabled(string keyword) { return s_GlobalKeywords.Contains(keyword); }
-		public static int PropertyToID(string name) { return name.GetHashCode(); }
-		public bool isSupported { get { return true; } }
 		public int renderQueue { get; set; } = 2000;
 	}
 
@@ -45,29 +41,19 @@ namespace UnityEngine
 		public int renderQueue { get; set; } = -1;
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get; set; }
-		public Vector2 mainTextureScale { get; set; } = Vector2.one;
-		public string[] shaderKeywords { get { return m_Keywords.ToArray(); } set { m_Keywords.Clear(); m_Keywords.AddRange(value); } }
 
 		T Get<T>(string name, T fallback) { return m_Properties.TryGetValue(name, out object v) && v is T t ? t : fallback; }
-		public bool HasProperty(string name) { return m_Properties.ContainsKey(name); }
 		public void SetColor(string name, Color value) { m_Properties[name] = value; }
 		public Color GetColor(string name) { return Get(name, Color.white); }
 		public void SetFloat(string name, float value) { m_Properties[name] = value; }
 		public float GetFloat(string name) { return Get(name, 0f); }
 		public void SetInt(string name, int value) { m_Properties[name] = (float)value; }
 		public int GetInt(string name) { return (int)Get(name, 0f); }
-		public void SetVector(string name, Vector4 value) { m_Properties[name] = value; }
-		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
 		public void SetTexture(string name, Texture value) { m_Properties[name] = value; }
 		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
-		public void SetTextureOffset(string name, Vector2 value) { m_Properties[name + "_ST_offset"] = value; }
-		public void SetTextureScale(string name, Vector2 value) { m_Properties[name + "_ST_scale"] = value; }
-		public void SetMatrix(string name, Matrix4x4 value) { m_Properties[name] = value; }
 		public void EnableKeyword(string keyword) { if (!m_Keywords.Contains(keyword)) m_Keywords.Add(keyword); }
 		public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
 		public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
-		public void CopyPropertiesFromMaterial(Material mat) { foreach (KeyValuePair<string, object> p in mat.m_Properties) m_Properties[p.Key] = p.Value; }
 	}
 
 	public class Texture : Object
@@ -93,14 +79,7 @@ namespace UnityEngine
 		}
 
 		public TextureFormat format { get; private set; }
-		public int mipmapCount { get { return 1; } }
 
-		public Color GetPixel(int x, int y) { return m_Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
-		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = color; }
-		public Color[] GetPixels() { return Array.ConvertAll(m_Pixels, c => (Color)c); }
-		public void SetPixels(Color[] colors) { for (int i = 0; i < colors.Length && i < m_Pixels.Length; i++) m_Pixels[i] = colors[i]; }
-		public Color32[] GetPixels32() { return (Color32[])m_Pixels.Clone(); }
-		public void SetPixels32(Color32[] colors) { for (int i = 0; i < colors.Length && i < m_Pixels.Length; i++) m_Pixels[i] = colors[i]; }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
@@ -132,8 +111,6 @@ namespace UnityEngine
 			}
 			return false;
 		}
-		/// <summary>A stored image: the pixels as bytes, not a real JPEG/PNG encoding.</summary>
-		public byte[] EncodeToPNG() { return EncodeRaw(); }
 		public byte[] EncodeToJPG() { return EncodeRaw(); }
 		public byte[] EncodeToJPG(int quality) { return EncodeRaw(); }
 		byte[] EncodeRaw()
@@ -146,8 +123,6 @@ namespace UnityEngine
 			return bytes;
 		}
 
-		public static Texture2D whiteTexture { get { return new Texture2D(4, 4); } }
-		public static Texture2D blackTexture { get { return new Texture2D(4, 4); } }
 	}
 
 	public class RenderTexture : Texture
@@ -164,9 +139,7 @@ namespace UnityEngine
 		public static RenderTexture active { get; set; }
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
-		public bool useMipMap { get; set; }
 		public int antiAliasing { get; set; } = 1;
-		public bool IsCreated() { return m_Created; }
 		bool m_Created;
 		public bool Create() { m_Created = true; return true; }
 		public void Release() { m_Created = false; }
@@ -174,7 +147,6 @@ namespace UnityEngine
 		public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) { return new RenderTexture(width, height, depthBuffer, format); }
-		public static void ReleaseTemporary(RenderTexture temp) { }
 	}
 
 	public static class Graphics
@@ -190,11 +162,6 @@ namespace UnityEngine
 		bool m_Instanced;
 
 		public bool enabled { get; set; } = true;
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-		public int sortingOrder { get; set; }
-		public int sortingLayerID { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public bool receiveShadows { get; set; } = true;
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		public Matrix4x4 localToWorldMatrix { get { return transform.localToWorldMatrix; } }
 		public Matrix4x4 worldToLocalMatrix { get { return transform.worldToLocalMatrix; } }
@@ -231,16 +198,12 @@ namespace UnityEngine
 	{
 		public Mesh sharedMesh { get; set; }
 		public Transform[] bones { get; set; } = new Transform[0];
-		public Transform rootBone { get; set; }
-		public bool updateWhenOffscreen { get; set; }
 		public void BakeMesh(Mesh mesh) { if (sharedMesh != null) mesh.CopyFrom(sharedMesh); }
 	}
 
 	public class TrailRenderer : Renderer
 	{
 		public float time { get; set; } = 5f;
-		public float startWidth { get; set; } = 1f;
-		public float endWidth { get; set; } = 1f;
 		public bool autodestruct { get; set; }
 		public void Clear() { }
 	}
@@ -257,10 +220,6 @@ namespace UnityEngine
 		public int boneIndex1 { get; set; }
 		public int boneIndex2 { get; set; }
 		public int boneIndex3 { get; set; }
-		public float weight0 { get; set; }
-		public float weight1 { get; set; }
-		public float weight2 { get; set; }
-		public float weight3 { get; set; }
 	}
 
 	public struct CombineInstance

@@ -19,11 +19,9 @@ namespace UnityEngine
 	{
 		public static int width { get; private set; } = 1280;
 		public static int height { get; private set; } = 720;
-		public static float dpi { get { return 96f; } }
 		public static bool fullScreen { get; set; }
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-		public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
 		public static void SetResolution(int width, int height, bool fullscreen) { SetResolution(width, height, fullscreen, 0); }
 		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
 		{
@@ -42,16 +40,6 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string operatingSystem { get { return System.Runtime.InteropServices.RuntimeInformation.OSDescription; } }
-		public static string deviceModel { get { return "PC"; } }
-		public static string deviceName { get { return System.Environment.MachineName; } }
-		public static string deviceUniqueIdentifier { get { return System.Environment.MachineName.GetHashCode().ToString("x8"); } }
-		public static int systemMemorySize { get { return (int)(System.GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
-		public static int graphicsMemorySize { get { return 0; } }
-		public static string graphicsDeviceName { get { return "Null Device"; } }
-		public static int processorCount { get { return System.Environment.ProcessorCount; } }
-		public static bool supportsImageEffects { get { return false; } }
-		public static bool supportsRenderTextures { get { return true; } }
-		public static bool SupportsRenderTextureFormat(RenderTextureFormat format) { return true; }
 	}
 
 	public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
@@ -62,6 +50,5 @@ namespace UnityEngine
 		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
 		public static void StartActivityIndicator() { }
 		public static void StopActivityIndicator() { }
-		public static void Vibrate() { }
 	}
 }

@@ -60,13 +60,10 @@ namespace UnityEngine
 	public static class StackTraceUtility
 	{
 		public static string ExtractStackTrace() { return new System.Diagnostics.StackTrace(1, true).ToString(); }
-		public static string ExtractStringFromException(object exception) { return exception?.ToString() ?? ""; }
 	}
 
 	public static class Profiler
 	{
-		/// <summary>No native memory is tracked here.</summary>
-		public static long GetRuntimeMemorySizeLong(UnityEngine.Object o) { return 0; }
 		public static int GetRuntimeMemorySize(UnityEngine.Object o) { return 0; }
 	}
 }
