@@ -1,5 +1,5 @@
 // Replacement for NGUI 2.x UIWidget (the NGUI package is not shipped here): the base of the drawn widgets.
-// It keeps the colour, pivot and depth that are set, and gives the local rectangle that layout measures
+// It keeps the colour, pivot and material that are set, and gives the local rectangle that layout measures
 // (NGUIMath.CalculateRelativeWidgetBounds, UITable, UIDraggablePanel). Nothing is drawn.
 using UnityEngine;
 
@@ -10,7 +10,6 @@ public class UIWidget : MonoBehaviour
 	[SerializeField] protected Color mColor = Color.white;
 	[SerializeField] protected Pivot mPivot = Pivot.Center;
 	[SerializeField] protected Material mMat;
-	public int depth;
 
 	public Color color { get { return mColor; } set { mColor = value; } }
 	public float alpha { get { return mColor.a; } set { mColor.a = value; } }
