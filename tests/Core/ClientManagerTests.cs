@@ -177,5 +177,35 @@ namespace Tests.Core
 			Assert.Equal(new uint[] { 10 }, refresh.AddedGroups);
 			Assert.Equal(new[] { End(now.AddDays(-5)), End(now.AddDays(-1)) }, refresh.InvalidRecords.OrderBy(e => e));
 		}
+
+		[Fact]
+		public void SelfDataOfTheMapLoginFillsThePlayer()
+		{
+			LoadItems();
+			var wallet = new DB_POINT_DATA();
+			wallet.Set(500, 120);
+			var mail = new DB_MAIL_DATA { UniqID = 3 };
+			var sent = new M2C_SelfData
+			{
+				login_id = 7, pName = "Hime", pMessage = "Hi", pInviteId = "H7", uFlag = (uint)TELRELIN.Game.CharacterFlag.CompleteTutorial,
+				wallets = new[] { wallet }, ResourcesData = new M2C_Resources { money = 900 },
+				MailData = new[] { mail }, Items = new[] { Item(10, 1, 2) },
+				JobList = new[] { new DB_JOB_DATA { uType = 4, cLevel = 6 } }, uJob = 4,
+				StageVisited = new uint[] { 11, 12 }, MobRecord = new[] { new DB_MOB_RECORD { uGroup = 5, KillCount = 9 } },
+			};
+			var data = (M2C_SelfData)TELRELIN.Network.ProtocolBase.ParseProtocolData(sent.Pack());
+
+			var player = new PlayerParams();
+			player.LoadSelfData(data);
+
+			Assert.True(player.SelfDataReady);
+			Assert.Equal((7L, "Hime", 900L, 380L), (player.LoginID, player.m_pName, player.m_lMoney, player.m_PointManager.GetTotalPoint()));
+			Assert.True(TELRELIN.Game.CharacterFlagHelper.HasFlag(player, TELRELIN.Game.CharacterFlag.CompleteTutorial));
+			Assert.Equal(new long[] { 3 }, player.m_Mails.Keys);
+			Assert.Equal(2, player.Items.GetItemByUniqueID(10).nCount);
+			Assert.Equal((byte)6, player.Jobs.CurrentJobLevel);
+			Assert.Equal(new uint[] { 11, 12 }, player.StageVisited.OrderBy(s => s));
+			Assert.Equal(9, player.m_MobRecord[5].KillCount);
+		}
 	}
 }
