@@ -230,14 +230,14 @@ namespace TELRELIN.Data
         }
 
         /// <summary>
-        /// The gacha news among the servers' news (those that carry draw options), in the order of their ids.
+        /// The gacha news among the servers' news, in the order of their ids.
         /// </summary>
         public void LoadGachaListFromGovernment()
         {
             m_GachaList = new SortedList<int, DB_GOVERNMENT_DATA>();
             foreach (DB_GOVERNMENT_DATA gov in m_GovernmentList.Values)
             {
-                if (gov.DeawOption.Length > 0)
+                if (gov.IsGacha)
                     m_GachaList.Add(m_GachaList.Count, gov);
             }
         }
