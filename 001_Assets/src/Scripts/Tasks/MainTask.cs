@@ -734,7 +734,7 @@ namespace TELRELIN.Tasks {
 
             if (null != GuildListWnd.g_Instance && dqd != null && dqd.QuestData.IsGuildQuest()) {
                 // 強迫刷新公會任務。
-                GuildListWnd.g_Instance.m_GuildQuestList.SetGuildQuestList(_QUEST_.Difficulty.EASY);
+                GuildListWnd.g_Instance.m_GuildQuestList.SetGuildQuestList(_QUEST_.Difficulty.Easy);
             }
         }
 
@@ -754,7 +754,7 @@ namespace TELRELIN.Tasks {
 
             if (GuildListWnd.g_Instance != null) {
                 // 強迫刷新公會任務。
-                GuildListWnd.g_Instance.m_GuildQuestList.SetGuildQuestList(_QUEST_.Difficulty.EASY);
+                GuildListWnd.g_Instance.m_GuildQuestList.SetGuildQuestList(_QUEST_.Difficulty.Easy);
             }
         }
 
@@ -840,7 +840,7 @@ namespace TELRELIN.Tasks {
             if (qdb.QuestData.IsGuildQuest()) {
                 if (GuildListWnd.g_Instance != null) {
                     // 強迫刷新公會任務。
-                    GuildListWnd.g_Instance.m_GuildQuestList.SetGuildQuestList(_QUEST_.Difficulty.EASY);
+                    GuildListWnd.g_Instance.m_GuildQuestList.SetGuildQuestList(_QUEST_.Difficulty.Easy);
 
                     if (null == GuildQuestReport.g_Instance) {
                         if (protocol.QuestDataDB.IsReported()) {
@@ -2631,7 +2631,7 @@ namespace TELRELIN.Tasks {
 
             // UIfunction
             if (FriendListWnd.g_Instance != null) {
-                if (FriendListWnd.g_TypeNow == FriendListWnd.LISTTYPE.FRIEND ||
+                if (FriendListWnd.g_TypeNow == FriendListWnd.LISTTYPE.TRACK ||
                     FriendListWnd.g_TypeNow == FriendListWnd.LISTTYPE.TRACKER) {
                     FriendListWnd.g_Instance.SetData();
                 }
@@ -2668,7 +2668,7 @@ namespace TELRELIN.Tasks {
                     fm.Update(recvparam.Friend, false);
                     fm.TargetFriendIDs.Add(recvparam.Friend.login_id);
                     if (FriendListWnd.g_Instance != null) {
-                        if (FriendListWnd.g_TypeNow == FriendListWnd.LISTTYPE.FRIEND ||
+                        if (FriendListWnd.g_TypeNow == FriendListWnd.LISTTYPE.TRACK ||
                             FriendListWnd.g_TypeNow == FriendListWnd.LISTTYPE.TRACKER) {
                             FriendListWnd.g_Instance.SetData();
                         }
