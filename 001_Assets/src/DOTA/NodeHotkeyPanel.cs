@@ -3,7 +3,6 @@ using System.Linq;
 using TELRELIN.Network.Protocols.Structure;
 using UnityEngine;
 using TELRELIN.GameData;
-using TELRELIN.Game.Mine;
 using TELRELIN.Game.Client;
 using TELRELIN.Data;
 using TELRELIN.Game;

@@ -5,7 +5,6 @@ using TELRELIN.Game;
 using System;
 using TELRELIN.Data;
 using TELRELIN.Network.Protocols.Structure;
-using TELRELIN.Game.Mine;
 using TELRELIN.Game.ItemSystem;
 public class NodeItemDispParams
 {
@@ -297,30 +296,29 @@ public class NodeItem : IBaseUI<NodeItem>
 		if (_ITEM_EquipExpansion.CanEquip(m_ItemDataDB.ItemData, jod)) {
 			Func<EquipSlot, bool> testEquipSlot = (slot) => IsTheSameToMe(equips.GetActual(slot));
 			if (_ITEM_EquipExpansion.IsWeapon(m_ItemDataDB.ItemData))
-				isEquip =  testEquipSlot(EquipSlot.Handheld1) || testEquipSlot(EquipSlot.Handheld1SpellMini)
-				|| testEquipSlot(EquipSlot.Handheld2Mini) || testEquipSlot(EquipSlot.Handheld2SpellMini)
-				|| testEquipSlot(EquipSlot.Handheld3Mini) || testEquipSlot(EquipSlot.Handheld3SpellMini);
+				isEquip =  testEquipSlot(EquipSlot.WEAPON);
 			else
 				switch (m_ItemDataDB.ItemType) {
-				case ItemType.Body:
-					isEquip = testEquipSlot(EquipSlot.Body); break;
-				case ItemType.Helmet:
-					isEquip = testEquipSlot(EquipSlot.Helmet); break;
-				case ItemType.Hands:
-					isEquip = testEquipSlot(EquipSlot.WristLeft); break;
-				case ItemType.Shoes:
-					isEquip = testEquipSlot(EquipSlot.Shoes); break;
+				case ItemType.Armor:
+					isEquip = testEquipSlot(EquipSlot.ARMOR); break;
+				case ItemType.Head:
+					isEquip = testEquipSlot(EquipSlot.HEAD); break;
+				case ItemType.Wrist:
+					isEquip = testEquipSlot(EquipSlot.RING); break;
+				case ItemType.Boots:
+					isEquip = testEquipSlot(EquipSlot.BOOTS); break;
 				case ItemType.Ring:
-					isEquip = testEquipSlot(EquipSlot.Ring); break;
-				case ItemType.Pendant:
-					isEquip = testEquipSlot(EquipSlot.Necklace); break;
-				case ItemType.Posy:
-					isEquip = testEquipSlot(EquipSlot.Brooch); break;
-				case ItemType.Medal:
-					isEquip = testEquipSlot(EquipSlot.Medal); break;
-				case ItemType.Card:
-				case ItemType.WingsCard:
-					isEquip = testEquipSlot(EquipSlot.CardBag1); break;
+					isEquip = testEquipSlot(EquipSlot.RING); break;
+				case ItemType.Decoration:
+					isEquip = testEquipSlot(EquipSlot.DECORATION); break;
+				case ItemType.Face:
+					isEquip = testEquipSlot(EquipSlot.FACE); break;
+				case ItemType.Shield:
+					isEquip = testEquipSlot(EquipSlot.SHIELD); break;
+				case ItemType.Suit:
+					isEquip = testEquipSlot(EquipSlot.SUIT); break;
+				case ItemType.Back:
+					isEquip = testEquipSlot(EquipSlot.BACK); break;
 				default:
 					break;
 				}

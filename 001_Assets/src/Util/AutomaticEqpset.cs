@@ -14,7 +14,7 @@ using TELRELIN.Game.Client;
 
 public class AutomaticEqpset : BaseWnd
 {
-    private byte m_EqpsetType = DB_EQPSET_DATA.EquipId;//记录部件类型
+    private byte m_EqpsetType = DB_EQPSET_DATA.ACTUAL_EQPSET;//记录部件类型
 
     private List<uint> StrWeapon = new List<uint>();//可装备的笼统武器
 
@@ -55,11 +55,11 @@ public class AutomaticEqpset : BaseWnd
         _JOB_ job = PlayerParams.Instance.Jobs.CurrentJobSetting;
         if (job == null)
         {
-            Logger.Instance.Error("On SetData job setting empty");
+            TELRELIN.Logger.Instance.Error("On SetData job setting empty");
             return;
         }
 
-        ItemElement = Element.none;
+        ItemElement = Element.None;
 
         m_AllList = PlayerParams.Instance.Items.BagItems.Where(i => i != null).ToArray();
 
@@ -72,9 +72,9 @@ public class AutomaticEqpset : BaseWnd
         EquipManager eqpManager = PlayerParams.Instance.EquipManager;
 
         EqpSuppData = AttribBottomSupp.GetCurrentEqpSupp();
-        EquipItemUID = eqpManager.GetEquipsID(DB_EQPSET_DATA.EquipId).ToList();
-        SuppItemUID = eqpManager.GetEquipsID(DB_EQPSET_DATA.EqpSuppId).ToList();
-        SuppItemUID.AddRange(eqpManager.GetEquipsID(DB_EQPSET_DATA.EqpSupp1).ToList());
+        EquipItemUID = eqpManager.GetEquipsID(DB_EQPSET_DATA.ACTUAL_EQPSET).ToList();
+        SuppItemUID = eqpManager.GetEquipsID(DB_EQPSET_DATA.SUPP_WEAPON).ToList();
+        SuppItemUID.AddRange(eqpManager.GetEquipsID(DB_EQPSET_DATA.SUPP_SHIELD).ToList());
 
         FilterBtn(BtnGrid[0], new uint[] { 4202u });//强化等级
         FilterBtn(BtnGrid[1], new uint[] { 4201u });//物品品级
@@ -82,7 +82,7 @@ public class AutomaticEqpset : BaseWnd
         FilterBtn(BtnGrid[4], new uint[] { 3856u, 3857u, 3858u, 3859u, 3860u });
         FilterBtn(BtnGrid[5], new uint[] { 3861u, 3862u, 3869u, 3870u, 3871u });
 
-        if (m_EqpsetType == DB_EQPSET_DATA.EquipId)//当排序类型武器时才显示
+        if (m_EqpsetType == DB_EQPSET_DATA.ACTUAL_EQPSET)//当排序类型武器时才显示
         {
             FilterBtn(BtnGrid[2], CreateWeaponOption(job));//职业可装备武器的选项
         }
@@ -124,83 +124,83 @@ public class AutomaticEqpset : BaseWnd
         //装备武器类型
         if (_STRING_.GetString(3803u) == mainStr)
         {
-            WeaponType = ItemType.dagger;
+            WeaponType = ItemType.Dagger;
             DisplayBtn(fbt, 2);
         }
         else if (_STRING_.GetString(3804u) == mainStr)
         {
-            WeaponType = ItemType.sword;
+            WeaponType = ItemType.Sword;
             DisplayBtn(fbt, 2);
         }
         else if (_STRING_.GetString(3805u) == mainStr)
         {
-            WeaponType = ItemType.epee;
+            WeaponType = ItemType.Epee;
             DisplayBtn(fbt, 2);
         }
         else if (_STRING_.GetString(3806u) == mainStr)
         {
-            WeaponType = ItemType.bow;
+            WeaponType = ItemType.Bow;
             DisplayBtn(fbt, 2);
         }
         else if (_STRING_.GetString(3807u) == mainStr)
         {
-            WeaponType = ItemType.book;
+            WeaponType = ItemType.Book;
             DisplayBtn(fbt, 2);
         }
         else if (_STRING_.GetString(3808u) == mainStr)
         {
-            WeaponType = ItemType.stick;
+            WeaponType = ItemType.Stick;
             DisplayBtn(fbt, 2);
         }
         else if (_STRING_.GetString(3809u) == mainStr)
         {
-            WeaponType = ItemType.staff;
+            WeaponType = ItemType.Staff;
             DisplayBtn(fbt, 2);
         }
         else if (_STRING_.GetString(3810u) == mainStr)
         {
-            WeaponType = ItemType.dual;
+            WeaponType = ItemType.Dual;
             DisplayBtn(fbt, 2);
         }
         else if (_STRING_.GetString(3811u) == mainStr)
         {
-            WeaponType = ItemType.gun;
+            WeaponType = ItemType.Gun;
             DisplayBtn(fbt, 2);
         }
         else if (_STRING_.GetString(3812u) == mainStr)
         {
-            WeaponType = ItemType.boxing;
+            WeaponType = ItemType.Boxing;
             DisplayBtn(fbt, 2);
         }
 
         if (_STRING_.GetString(1901u) == mainStr)
         {
-            ItemElement = Element.neutral;
+            ItemElement = Element.None;
             DisplayBtn(fbt, 3);
         }
         else if (_STRING_.GetString(1902u) == mainStr)
         {
-            ItemElement = Element.fire;
+            ItemElement = Element.Fire;
             DisplayBtn(fbt, 3);
         }
         else if (_STRING_.GetString(1903u) == mainStr)
         {
-            ItemElement = Element.water;
+            ItemElement = Element.Water;
             DisplayBtn(fbt, 3);
         }
         else if (_STRING_.GetString(1904u) == mainStr)
         {
-            ItemElement = Element.wind;
+            ItemElement = Element.Air;
             DisplayBtn(fbt, 3);
         }
         else if (_STRING_.GetString(1905u) == mainStr)
         {
-            ItemElement = Element.lighting;
+            ItemElement = Element.Light;
             DisplayBtn(fbt, 3);
         }
         else if (_STRING_.GetString(1906u) == mainStr)
         {
-            ItemElement = Element.earth;
+            ItemElement = Element.Earth;
             DisplayBtn(fbt, 3);
         }
 
@@ -213,25 +213,25 @@ public class AutomaticEqpset : BaseWnd
         }
         else if (_STRING_.GetString(3857u) == mainStr)
         {
-            ItemAble = _ATTRIB_.Index.QUICK;
+            ItemAble = _ATTRIB_.Index.ATTACK;
             PowerFlag = false;
             DisplayBtn(fbt, 4);
         }
         else if (_STRING_.GetString(3858u) == mainStr)
         {
-            ItemAble = _ATTRIB_.Index.PhysicsAttack;
+            ItemAble = _ATTRIB_.Index.DEFEND;
             PowerFlag = false;
             DisplayBtn(fbt, 4);
         }
         else if (_STRING_.GetString(3859u) == mainStr)
         {
-            ItemAble = _ATTRIB_.Index.PhysicsDef;
+            ItemAble = _ATTRIB_.Index.MAGIC_ATTACK;
             PowerFlag = false;
             DisplayBtn(fbt, 4);
         }
         else if (_STRING_.GetString(3860u) == mainStr)
         {
-            ItemAble = _ATTRIB_.Index.MagicDef;
+            ItemAble = _ATTRIB_.Index.MAGIC_DEFEND;
             PowerFlag = false;
             DisplayBtn(fbt, 4);
         }
@@ -239,27 +239,27 @@ public class AutomaticEqpset : BaseWnd
         //装备附加属性
         if (_STRING_.GetString(3861u) == mainStr)
         {
-            ItemQuality = _ATTRIB_.Index.HP;
+            ItemQuality = _ATTRIB_.Index.MAX_HP;
             DisplayBtn(fbt, 5);
         }
         else if (_STRING_.GetString(3862u) == mainStr)
         {
-            ItemQuality = _ATTRIB_.Index.MP;
+            ItemQuality = _ATTRIB_.Index.MAX_MP;
             DisplayBtn(fbt, 5);
         }
         else if (_STRING_.GetString(3869u) == mainStr)
         {
-            ItemQuality = _ATTRIB_.Index.PhysicsHit;
+            ItemQuality = _ATTRIB_.Index.DODGE;
             DisplayBtn(fbt, 5);
         }
         else if (_STRING_.GetString(3870u) == mainStr)
         {
-            ItemQuality = _ATTRIB_.Index.PhysicsDodge;
+            ItemQuality = _ATTRIB_.Index.HIT;
             DisplayBtn(fbt, 5);
         }
         else if (_STRING_.GetString(3871u) == mainStr)
         {
-            ItemQuality = _ATTRIB_.Index.MagicHit;
+            ItemQuality = _ATTRIB_.Index.CRITICAL;
             DisplayBtn(fbt, 5);
         }
 
@@ -292,17 +292,17 @@ public class AutomaticEqpset : BaseWnd
 
         switch (slottype)
         {
-            case EquipSlot.MH:
+            case EquipSlot.WEAPON:
                 return SortedWeapons.ElementAtOrDefault(0);
-            case EquipSlot.BAG1:
+            case EquipSlot.SUPP1:
                 return SortedWeapons.ElementAtOrDefault(1);
-            case EquipSlot.BAG2:
+            case EquipSlot.SUPP2:
                 return SortedWeapons.ElementAtOrDefault(2);
-            case EquipSlot.BAG3:
+            case EquipSlot.SUPP3:
                 return SortedWeapons.ElementAtOrDefault(3);
-            case EquipSlot.BAG4:
+            case EquipSlot.SUPP4:
                 return SortedWeapons.ElementAtOrDefault(4);
-            case EquipSlot.BAG5:
+            case EquipSlot.SUPP5:
                 return SortedWeapons.ElementAtOrDefault(5);
         }
         return null;
@@ -315,7 +315,7 @@ public class AutomaticEqpset : BaseWnd
     ////得到排序字段然后排序
     private IEnumerable<DB_ITEM_DATA> OrderBySelectedOptions(IEnumerable<DB_ITEM_DATA> source)
     {
-        if (ItemElement != Element.none)
+        if (ItemElement != Element.None)
         {
             source = source.Where(i => i.ItemData != null && _ITEM_EquipExpansion.IsEquipment(i.ItemData)).Where(s => s.ItemData.cMainElement == ((int)ItemElement)); // 根据切面筛选
         }
@@ -352,7 +352,7 @@ public class AutomaticEqpset : BaseWnd
         _JOB_ jobData = PlayerParams.Instance.Jobs.CurrentJobSetting;
         Func<_ITEM_, ItemType, bool> CanWeaponType = (item, type) =>
         {
-            return type == ItemType.none ? _ITEM_EquipExpansion.CanEquip(item, jobData) : item.type == type;
+            return type == ItemType.None ? _ITEM_EquipExpansion.CanEquip(item, jobData) : item.type == type;
         };
         //装备数组里面
         IEnumerable<DB_ITEM_DATA> filterSource = m_AllList.Where(x => _ITEM_EquipExpansion.IsWeapon(x.ItemData)) //符合装备武器的数据                                                                                                       
@@ -395,13 +395,13 @@ public class AutomaticEqpset : BaseWnd
     {
         switch (m_EqpsetType)
         {
-            case DB_EQPSET_DATA.EquipId:
+            case DB_EQPSET_DATA.ACTUAL_EQPSET:
                 ClickEquip();
                 break;
-            case DB_EQPSET_DATA.EqpSuppId:
+            case DB_EQPSET_DATA.SUPP_WEAPON:
                 ClickEqpSupp();
                 break;
-            case DB_EQPSET_DATA.EqpSupp1:
+            case DB_EQPSET_DATA.SUPP_SHIELD:
                 ClickEqpSupp();
                 break;
         }
@@ -411,44 +411,44 @@ public class AutomaticEqpset : BaseWnd
     {
         Func<DB_ITEM_DATA, long> GetUniqID = (item => { return item == null ? 0 : item.UniqID; });
 
-        DB_EQPSET_DATA eqpset = PlayerParams.Instance.EquipManager.GetEqpset(DB_EQPSET_DATA.EquipId);
+        DB_EQPSET_DATA eqpset = PlayerParams.Instance.EquipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET);
 
-        eqpset[EquipSlot.MH] = GetUniqID(CaseByWeapon(EquipSlot.MH));
+        eqpset[EquipSlot.WEAPON] = GetUniqID(CaseByWeapon(EquipSlot.WEAPON));
 
-        DB_ITEM_DATA selectWEP = CaseByEqpset(ItemType.eWEP);
+        DB_ITEM_DATA selectWEP = CaseByEqpset(ItemType.Shield);
         _JOB_ jobData = PlayerParams.Instance.Jobs.CurrentJobSetting;
         // 排序方式道具是副手时判断职业是否可以装备
         if (selectWEP != null && _ITEM_EquipExpansion.CanEquip(selectWEP.ItemData, jobData))
         {
-            eqpset[EquipSlot.SH] = GetUniqID(selectWEP);
+            eqpset[EquipSlot.SHIELD] = GetUniqID(selectWEP);
         }
         else // 不能装备的话替换为0
         {
-            eqpset[EquipSlot.SH] = 0;
+            eqpset[EquipSlot.SHIELD] = 0;
         }
 
-        eqpset[EquipSlot.BODY] = GetUniqID(CaseByEqpset(ItemType.eARMOR));//身体                 
-        eqpset[EquipSlot.HEAD] = GetUniqID(CaseByEqpset(ItemType.eHELMET));//头盔                  
-        eqpset[EquipSlot.HANDS] = GetUniqID(CaseByEqpset(ItemType.eGLOVE));//手套                   
-        eqpset[EquipSlot.LEGS] = GetUniqID(CaseByEqpset(ItemType.eBOOT));//靴子                    
-        eqpset[EquipSlot.ACCE1] = GetUniqID(CaseByEqpset(ItemType.eRING));//戒指                  
-        eqpset[EquipSlot.ACCE3] = GetUniqID(CaseByEqpset(ItemType.eAMULET));// 护身符                 
-        eqpset[EquipSlot.ACCE2] = GetUniqID(CaseByEqpset(ItemType.eCORONET)); // 冠冕                 
-        eqpset[EquipSlot.TATOO] = GetUniqID(CaseByEqpset(ItemType.eTATO));//纹身                   
-        eqpset[EquipSlot.BAG1] = GetUniqID(CaseByWeapon(EquipSlot.BAG1));
-        eqpset[EquipSlot.BAG2] = GetUniqID(CaseByWeapon(EquipSlot.BAG2));
-        eqpset[EquipSlot.BAG3] = GetUniqID(CaseByWeapon(EquipSlot.BAG3));
-        eqpset[EquipSlot.BAG4] = GetUniqID(CaseByWeapon(EquipSlot.BAG4));
-        eqpset[EquipSlot.BAG5] = GetUniqID(CaseByWeapon(EquipSlot.BAG5));
+        eqpset[EquipSlot.ARMOR] = GetUniqID(CaseByEqpset(ItemType.Armor));//身体                 
+        eqpset[EquipSlot.HEAD] = GetUniqID(CaseByEqpset(ItemType.Head));//头盔                  
+        eqpset[EquipSlot.BACK] = GetUniqID(CaseByEqpset(ItemType.Back));//手套                   
+        eqpset[EquipSlot.BOOTS] = GetUniqID(CaseByEqpset(ItemType.Boots));//靴子                    
+        eqpset[EquipSlot.RING] = GetUniqID(CaseByEqpset(ItemType.Ring));//戒指                  
+        eqpset[EquipSlot.DECORATION] = GetUniqID(CaseByEqpset(ItemType.Decoration));// 护身符                 
+        eqpset[EquipSlot.FACE] = GetUniqID(CaseByEqpset(ItemType.Face)); // 冠冕                 
+        eqpset[EquipSlot.SUIT] = GetUniqID(CaseByEqpset(ItemType.Suit));//纹身                   
+        eqpset[EquipSlot.SUPP1] = GetUniqID(CaseByWeapon(EquipSlot.SUPP1));
+        eqpset[EquipSlot.SUPP2] = GetUniqID(CaseByWeapon(EquipSlot.SUPP2));
+        eqpset[EquipSlot.SUPP3] = GetUniqID(CaseByWeapon(EquipSlot.SUPP3));
+        eqpset[EquipSlot.SUPP4] = GetUniqID(CaseByWeapon(EquipSlot.SUPP4));
+        eqpset[EquipSlot.SUPP5] = GetUniqID(CaseByWeapon(EquipSlot.SUPP5));
 
 
 
-        EquipSlot[] slots = PlayerParams.Instance.EquipManager.ExcludeSlot(DB_EQPSET_DATA.EquipId, EquipSlot.MH);
+        EquipSlot[] slots = PlayerParams.Instance.EquipManager.ExcludeSlot(DB_EQPSET_DATA.ACTUAL_EQPSET, EquipSlot.WEAPON);
         foreach (EquipSlot slot in slots)
         {
             eqpset[slot] = 0;
         }
-        SaveEquip(DB_EQPSET_DATA.EquipId);
+        SaveEquip(DB_EQPSET_DATA.ACTUAL_EQPSET);
 
     }
     //自动装备辅助方法
@@ -456,14 +456,14 @@ public class AutomaticEqpset : BaseWnd
     {
         uint Count = DB_EQPSET_DATA.EqpSuppCountGet(EqpSuppData);   //通过装备强化师等级得到部位数量
         long[] autoEquipWeapon;
-        if (m_EqpsetType == DB_EQPSET_DATA.EqpSuppId)
+        if (m_EqpsetType == DB_EQPSET_DATA.SUPP_WEAPON)
         {
             autoEquipWeapon = CaseBySuppWeapon().Take((int)Count).Select(i =>
             {
                 return i == null ? 0 : i.UniqID;
             }).ToArray();
         }
-        else if (m_EqpsetType == DB_EQPSET_DATA.EqpSupp1)
+        else if (m_EqpsetType == DB_EQPSET_DATA.SUPP_SHIELD)
         {
             autoEquipWeapon = CaseBySuppArmor().Take((int)Count).Select(i =>
             {
@@ -496,7 +496,7 @@ public class AutomaticEqpset : BaseWnd
 
     private void BtnGridVector()
     {
-        if (m_EqpsetType == DB_EQPSET_DATA.EquipId)
+        if (m_EqpsetType == DB_EQPSET_DATA.ACTUAL_EQPSET)
         {
             UISprite sprite = m_Btns[0].GetComponentInChildren<UISprite>();
             int Wepogtion;
@@ -531,10 +531,10 @@ public class AutomaticEqpset : BaseWnd
                     RankFlag = false;
                     break;
                 case 2:
-                    WeaponType = ItemType.none;
+                    WeaponType = ItemType.None;
                     break;
                 case 3:
-                    ItemElement = Element.none;
+                    ItemElement = Element.None;
                     break;
                 case 4:
                     ItemAble = _ATTRIB_.Index.NONE;

@@ -405,8 +405,8 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 		string	groupName = m_groupId.ToString();
 		switch (m_groupId)
 		{
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.bag_status:
-			groupName = TELRELIN.Game.Client.ITEM.UI_GROUP.bag.ToString();
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.BAG_STATUS:
+			groupName = TELRELIN.Game.Client.ITEM.UI_GROUP.ITEM_BAG.ToString();
 			break;
 		}
 		return groupName + typeName + PlayerParams.Instance.LoginID;
@@ -415,10 +415,10 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 	{
 		switch (m_groupId)
 		{
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.merge:
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.merge_equip:
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.bag:
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.bag_status:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.MERGE_MAT:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.MERGE_EQP:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.ITEM_BAG:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.BAG_STATUS:
 			return false;
 		}
 		return true;
@@ -513,8 +513,8 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 
 		switch(m_groupId)
 		{
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.break_eqp:
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.break_mat:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.BREAK_EQP:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.BREAK_MAT:
 			{
 				TELRELIN.Game.Client.IItemBreakUI ui = BaseWnd.NowWndItemBreak;
 				if (ui != null)
@@ -524,8 +524,8 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 				}
 			}
 			break;
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.merge:
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.merge_equip:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.MERGE_MAT:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.MERGE_EQP:
 			{
 				TELRELIN.Game.Client.IItemMergeUI ui = BaseWnd.NowWndItemMerge;
 				if (ui != null)
@@ -535,8 +535,8 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 				}
 			}
 			break;
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.bag:
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.bag_status:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.ITEM_BAG:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.BAG_STATUS:
 			{
 				ItemWndBag ui = ItemWndBag.g_Instance;
 				if (ui != null
@@ -632,7 +632,7 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 			
 			dataItemPanel.SetData(new TELRELIN.Game.Client.ItemPanelParam(itemData, m_groupId, (uint)j, mPanelPool, this));
 			
-			if (m_groupId == TELRELIN.Game.Client.ITEM.UI_GROUP.eqp_supp)
+			if (m_groupId == TELRELIN.Game.Client.ITEM.UI_GROUP.EQP_SUPP)
 			{
 				DB_EQPSET_DATA eqpSet = AttribBottomSupp.GetCurrentEqpSupp();
 				if (eqpSet != null && eqpSet.IsContain(itemData.UniqID))
@@ -722,39 +722,39 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 				m_LableSort.text = _STRING_.GetString(3856);
 				break;
 			case ItemSortType.Attack:
-				myLambda = i => (_ITEM_EquipExpansion.IsEquipment(i.m_DBItem.ItemData) ? i.EquipAttr[_ATTRIB_.INDEX_AP] : int.MinValue) * sortOrder;
+				myLambda = i => (_ITEM_EquipExpansion.IsEquipment(i.m_DBItem.ItemData) ? i.EquipAttr[_ATTRIB_.Index.ATTACK] : int.MinValue) * sortOrder;
 				m_LableSort.text = _STRING_.GetString(3857);
 				break;
 			case ItemSortType.Defend:
-				myLambda = i => (_ITEM_EquipExpansion.IsEquipment(i.m_DBItem.ItemData) ? i.EquipAttr[_ATTRIB_.INDEX_DP] : int.MinValue) * sortOrder;
+				myLambda = i => (_ITEM_EquipExpansion.IsEquipment(i.m_DBItem.ItemData) ? i.EquipAttr[_ATTRIB_.Index.DEFEND] : int.MinValue) * sortOrder;
 				m_LableSort.text = _STRING_.GetString(3858);
 				break;
 			case ItemSortType.Magic_Attack:
-				myLambda = i => (_ITEM_EquipExpansion.IsEquipment(i.m_DBItem.ItemData) ? i.EquipAttr[_ATTRIB_.INDEX_MP] : int.MinValue) * sortOrder;
+				myLambda = i => (_ITEM_EquipExpansion.IsEquipment(i.m_DBItem.ItemData) ? i.EquipAttr[_ATTRIB_.Index.MAGIC_ATTACK] : int.MinValue) * sortOrder;
 				m_LableSort.text = _STRING_.GetString(3859);
 				break;
 			case ItemSortType.Magic_Defend:
-				myLambda = i => (_ITEM_EquipExpansion.IsEquipment(i.m_DBItem.ItemData) ? i.EquipAttr[_ATTRIB_.INDEX_AF] : int.MinValue) * sortOrder;
+				myLambda = i => (_ITEM_EquipExpansion.IsEquipment(i.m_DBItem.ItemData) ? i.EquipAttr[_ATTRIB_.Index.MAGIC_DEFEND] : int.MinValue) * sortOrder;
 				m_LableSort.text = _STRING_.GetString(3860);
 				break;
 			case ItemSortType.HP:
-				myLambda = i => (_ITEM_EquipExpansion.IsEquipment(i.m_DBItem.ItemData) ? i.EquipAttr[_ATTRIB_.INDEX_HP] : int.MinValue) * sortOrder;
+				myLambda = i => (_ITEM_EquipExpansion.IsEquipment(i.m_DBItem.ItemData) ? i.EquipAttr[_ATTRIB_.Index.MAX_HP] : int.MinValue) * sortOrder;
 				m_LableSort.text = _STRING_.GetString(3861);
 				break;
 			case ItemSortType.MP:
-				myLambda = i => (_ITEM_EquipExpansion.IsEquipment(i.m_DBItem.ItemData) ? i.EquipAttr[_ATTRIB_.INDEX_MA] : int.MinValue) * sortOrder;
+				myLambda = i => (_ITEM_EquipExpansion.IsEquipment(i.m_DBItem.ItemData) ? i.EquipAttr[_ATTRIB_.Index.MAX_MP] : int.MinValue) * sortOrder;
 				m_LableSort.text = _STRING_.GetString(3862);
 				break;
 			case ItemSortType.Dodge:
-				myLambda = i => (_ITEM_EquipExpansion.IsEquipment(i.m_DBItem.ItemData) ? i.EquipAttr[_ATTRIB_.INDEX_DR] : int.MinValue) * sortOrder;
+				myLambda = i => (_ITEM_EquipExpansion.IsEquipment(i.m_DBItem.ItemData) ? i.EquipAttr[_ATTRIB_.Index.DODGE] : int.MinValue) * sortOrder;
 				m_LableSort.text = _STRING_.GetString(3869);
 				break;
 			case ItemSortType.Hit:
-				myLambda = i => (_ITEM_EquipExpansion.IsEquipment(i.m_DBItem.ItemData) ? i.EquipAttr[_ATTRIB_.INDEX_HR] : int.MinValue) * sortOrder;
+				myLambda = i => (_ITEM_EquipExpansion.IsEquipment(i.m_DBItem.ItemData) ? i.EquipAttr[_ATTRIB_.Index.HIT] : int.MinValue) * sortOrder;
 				m_LableSort.text = _STRING_.GetString(3870);
 				break;
 			case ItemSortType.Critical:
-				myLambda = i => (_ITEM_EquipExpansion.IsEquipment(i.m_DBItem.ItemData) ? i.EquipAttr[_ATTRIB_.INDEX_CR] : int.MinValue) * sortOrder;
+				myLambda = i => (_ITEM_EquipExpansion.IsEquipment(i.m_DBItem.ItemData) ? i.EquipAttr[_ATTRIB_.Index.CRITICAL] : int.MinValue) * sortOrder;
 				m_LableSort.text = _STRING_.GetString(3871);
 				break;
 			case ItemSortType.Skill:
@@ -875,7 +875,7 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 		{
 			switch (m_groupId)
 			{
-			case TELRELIN.Game.Client.ITEM.UI_GROUP.hotkey:
+			case TELRELIN.Game.Client.ITEM.UI_GROUP.HOTKEY:
 				{
 					ItemWndHotkey wnd = ItemWndHotkey.g_Instance;
 					if (wnd != null)
@@ -885,7 +885,7 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 					}
 				}
 				break;
-			case TELRELIN.Game.Client.ITEM.UI_GROUP.refine:
+			case TELRELIN.Game.Client.ITEM.UI_GROUP.REFINE:
 				{
 					ItemWndRefine wnd = ItemWndRefine.g_Instance;
 					if (wnd != null)
@@ -1287,7 +1287,7 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 		
 		foreach (var dataItemPanel in m_ItemPanelList)
 		{
-			if (dataItemPanel.m_DBItem.ItemType == TELRELIN.Game.ItemSystem.ItemType.MATERIAL)
+			if (dataItemPanel.m_DBItem.ItemData.IsMaterial())
 			{
 				dataItemPanel.gameObject.SetActive(true);
 				++m_ItemCountActiveOnly;
@@ -1333,8 +1333,8 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 			}
 
 			bool isEtc = !_ITEM_EquipExpansion.IsEquipment(itemData) &&
-			           (itemData.type != TELRELIN.Game.ItemSystem.ItemType.MATERIAL &&
-			           itemData.type != TELRELIN.Game.ItemSystem.ItemType.POTION);
+			           (!itemData.IsMaterial() &&
+			           !itemData.IsPotion());
 			dataItemPanel.gameObject.SetActive(isEtc);
 		}
 
@@ -1486,7 +1486,7 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 			dataItemPanel
 				.gameObject
 				.SetActive(_ITEM_EquipExpansion.IsEquipment(itemData) || 
-				           itemData.type == TELRELIN.Game.ItemSystem.ItemType.MATERIAL);
+				           itemData.IsMaterial());
 		}
 		m_LableFilter.text = _STRING_.GetString(4228);
 	}
@@ -1513,9 +1513,9 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 		switch (m_groupId)
 		{ 
 #region BAG
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.bag:
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.bag_status:
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.hotkey:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.ITEM_BAG:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.BAG_STATUS:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.HOTKEY:
 		{
 			const uint title	= 4180u;
 			Dictionary<uint, FilterBtnSet> btns = new Dictionary<uint, FilterBtnSet>
@@ -1531,36 +1531,36 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 				{4034u,	new FilterBtnSet(false, x => SetFilter(ItemFilterType.RANK_UR))},
 
 				{5643u,	new FilterBtnSet(false)},
-				{641u,	new FilterBtnSet(true, x => SetFilterElement(TELRELIN.Game.AttribSystem.Element.EARTH))},
-				{642u,	new FilterBtnSet(true, x => SetFilterElement(TELRELIN.Game.AttribSystem.Element.WATER))},
-				{643u,	new FilterBtnSet(true, x => SetFilterElement(TELRELIN.Game.AttribSystem.Element.FIRE))},
-				{644u,	new FilterBtnSet(true, x => SetFilterElement(TELRELIN.Game.AttribSystem.Element.WIND))},
-				{645u,	new FilterBtnSet(true, x => SetFilterElement(TELRELIN.Game.AttribSystem.Element.LIGHT))},
-				{646u,	new FilterBtnSet(true, x => SetFilterElement(TELRELIN.Game.AttribSystem.Element.DARK))},
+				{641u,	new FilterBtnSet(true, x => SetFilterElement(TELRELIN.Game.AttribSystem.Element.Earth))},
+				{642u,	new FilterBtnSet(true, x => SetFilterElement(TELRELIN.Game.AttribSystem.Element.Water))},
+				{643u,	new FilterBtnSet(true, x => SetFilterElement(TELRELIN.Game.AttribSystem.Element.Fire))},
+				{644u,	new FilterBtnSet(true, x => SetFilterElement(TELRELIN.Game.AttribSystem.Element.Air))},
+				{645u,	new FilterBtnSet(true, x => SetFilterElement(TELRELIN.Game.AttribSystem.Element.Light))},
+				{646u,	new FilterBtnSet(true, x => SetFilterElement(TELRELIN.Game.AttribSystem.Element.Dark))},
 
 				{4182u,	new FilterBtnSet(false)},
-				{3803u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.DAGGER))},
-				{3804u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.SWORD))},
-				{3810u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.DUAL))},
-				{3806u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.BOW))},
-				{3809u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.STAFF))},
-				{3807u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.BOOK))},
-				{3808u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.STICK))},
-				{3805u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.EPEE))},
-				{3811u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.GUN))},
-				{3812u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.BOXING))},
+				{3803u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Dagger))},
+				{3804u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Sword))},
+				{3810u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Dual))},
+				{3806u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Bow))},
+				{3809u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Staff))},
+				{3807u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Book))},
+				{3808u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Stick))},
+				{3805u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Epee))},
+				{3811u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Gun))},
+				{3812u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Boxing))},
 
 				{4183u,	new FilterBtnSet(false)},
-				{3802u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.SHIELD))},
-				{3824u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.WRIST))},
-				{3814u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.HEAD))},
-				{3819u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.ARMOR))},
-				{3821u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.BOOTS))},
-				{3815u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.FACE))},
-				{3822u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.DECORATION))},
-				{3823u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.RING))},
-				{3813u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.SUIT))},
-				{3816u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.BACK))},
+				{3802u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Shield))},
+				{3824u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Wrist))},
+				{3814u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Head))},
+				{3819u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Armor))},
+				{3821u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Boots))},
+				{3815u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Face))},
+				{3822u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Decoration))},
+				{3823u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Ring))},
+				{3813u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Suit))},
+				{3816u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Back))},
 
 				{1052u,	new FilterBtnSet(false)},
 				{4029u,	new FilterBtnSet(true, x => SetFilter(ItemFilterType.MATERIAL))},
@@ -1568,7 +1568,7 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 				{4020u,	new FilterBtnSet(true, x => SetFilter(ItemFilterType.LOCKED))},
 				{4185u,	new FilterBtnSet(true, x => SetFilter(ItemFilterType.UNLOCKED))},
 				{3825u,	new FilterBtnSet(true, x => SetFilter(ItemFilterType.POTION))},
-				{3834u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.FLASK))},
+				{3834u,	new FilterBtnSet(true, x => SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Pet))},
 				{4025u,	new FilterBtnSet(true, x => SetFilter(ItemFilterType.ETC))},
 
 			};
@@ -1578,7 +1578,7 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 #endregion
 			
 #region REFINE
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.refine:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.REFINE:
 		{
 			List<FilterBtnParam> btns = new List<FilterBtnParam>
 			{
@@ -1611,13 +1611,13 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 		switch (m_groupId)
 		{ 
 #region BAG, AND OTHERS
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.break_eqp:
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.merge:
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.merge_equip:
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.bag:
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.bag_status:
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.eqp_supp:
-		case TELRELIN.Game.Client.ITEM.UI_GROUP.revision:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.BREAK_EQP:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.MERGE_MAT:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.MERGE_EQP:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.ITEM_BAG:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.BAG_STATUS:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.EQP_SUPP:
+		case TELRELIN.Game.Client.ITEM.UI_GROUP.REVISION:
 		{
 			Dictionary<uint, FilterBtnSet> btns = new Dictionary<uint, FilterBtnSet>
 			{
@@ -2141,10 +2141,10 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 			
 			switch (itemData.type)
 			{
-				case TELRELIN.Game.ItemSystem.ItemType.SUIT:
-				case TELRELIN.Game.ItemSystem.ItemType.HEAD:
-				case TELRELIN.Game.ItemSystem.ItemType.FACE:
-				case TELRELIN.Game.ItemSystem.ItemType.BACK:
+				case TELRELIN.Game.ItemSystem.ItemType.Suit:
+				case TELRELIN.Game.ItemSystem.ItemType.Head:
+				case TELRELIN.Game.ItemSystem.ItemType.Face:
+				case TELRELIN.Game.ItemSystem.ItemType.Back:
 					continue;
 			}
 

@@ -45,7 +45,7 @@ public class ItemWndPicker : BaseWnd
 		m_MaxItemNum = p.uMaxItemNum;
 		onCloseWnd = p.onGetSelect;
 		onCheckSelect = p.onCheckSelect;
-		m_ItemListPicker.SetData(NodeItemList.ItemSortType.GetTime, false, p.FilterType, TELRELIN.Game.Client.ITEM.UI_GROUP.ALL,null);
+		m_ItemListPicker.SetData(NodeItemList.ItemSortType.GetTime, false, p.FilterType, TELRELIN.Game.Client.ITEM.UI_GROUP.PICKER,null);
 		}
 
 	public void SetDisplay ()

@@ -51,6 +51,11 @@ namespace TELRELIN.Game.ItemSystem
         [XmlEnum("其他")] Others,
         [XmlEnum("寵物飼料")] PetFood,            
         [XmlEnum("任務道具")] Quest,
-        [XmlEnum("經驗值")] Exp
+        [XmlEnum("經驗值")] Exp,
+
+        // 功能道具（紋章、仙女名、稱號）
+        FunctionEmblem,
+        FunctionCelestialGirlName,
+        FunctionTitle
     };
 }

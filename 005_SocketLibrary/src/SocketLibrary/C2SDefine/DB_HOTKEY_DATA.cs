@@ -114,7 +114,8 @@ namespace TELRELIN.Network.Protocols.Structure
 
         public enum HOTKEY_TYPE : byte
         {
-            SKILL
+            SKILL,
+            ITEM
         }
 
         public const int MAX_HOTKEY = 5;

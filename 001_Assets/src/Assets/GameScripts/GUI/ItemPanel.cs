@@ -432,7 +432,7 @@ public class NodeItemPanel : BaseItemPanel<NodeItemPanel>, IItemPanelFacade
 
         switch (Group)
         {
-            case ITEM.UI_GROUP.ITEM_MERGE:
+            case ITEM.UI_GROUP.MERGE_EQP:
                 if (!_ITEM_EquipExpansion.IsEquipment(m_DBItem.ItemData))
                 {
                     return;
@@ -452,7 +452,7 @@ public class NodeItemPanel : BaseItemPanel<NodeItemPanel>, IItemPanelFacade
                     ItemWndMergeEqp.g_Instance.OnBtnJumpToMat(m_DBItem);
                 }
                 break;
-            case ITEM.UI_GROUP.ITEM_PICKER:
+            case ITEM.UI_GROUP.PICKER:
                 ItemWndPicker iwp = ItemWndPicker.g_Instance;
                 if (m_SelectFrame.gameObject.activeSelf)
                 {
@@ -471,7 +471,7 @@ public class NodeItemPanel : BaseItemPanel<NodeItemPanel>, IItemPanelFacade
                     iwp.UpdateItemCountSimple();
                 }
                 break;
-            case ITEM.UI_GROUP.ITEM_MAT:
+            case ITEM.UI_GROUP.MERGE_MAT:
                 if (IsPanelChosen)
                 {
                     break;
@@ -480,7 +480,7 @@ public class NodeItemPanel : BaseItemPanel<NodeItemPanel>, IItemPanelFacade
                     ItemWndMergeMat.g_Instance.CheckSelectNumZero();
                 OnClickSelectMergeMaterial(BaseWnd.NowWndItemMerge);
                 break;
-            case ITEM.UI_GROUP.ITEM_HOTKEY:
+            case ITEM.UI_GROUP.HOTKEY:
                 ItemWndHotkey iwHot = ItemWndHotkey.g_Instance;
                 if (iwHot != null)
                 {
@@ -492,7 +492,7 @@ public class NodeItemPanel : BaseItemPanel<NodeItemPanel>, IItemPanelFacade
                     iwHot.m_ItemSelected = this;
                 }
                 break;
-            case ITEM.UI_GROUP.ITEM_REFINE:
+            case ITEM.UI_GROUP.REFINE:
                 ItemWndRefine iwRef = ItemWndRefine.g_Instance;
                 if (iwRef != null)
                 {
@@ -505,7 +505,7 @@ public class NodeItemPanel : BaseItemPanel<NodeItemPanel>, IItemPanelFacade
                     iwRef.SetRefineData();
                 }
                 break;
-            case ITEM.UI_GROUP.ITEM_BREAKTHRU:
+            case ITEM.UI_GROUP.BREAK_EQP:
 	            if (!_ITEM_EquipExpansion.IsEquipment(m_DBItem.ItemData))
 	            {
 		            return;
@@ -526,7 +526,7 @@ public class NodeItemPanel : BaseItemPanel<NodeItemPanel>, IItemPanelFacade
                     iwBreak.OnBtnJumpToMat();
 	            }
 	            break;
-            case ITEM.UI_GROUP.ITEM_BREAKTHRU_MAT:
+            case ITEM.UI_GROUP.BREAK_MAT:
 	            if (IsPanelChosen)
 	            {
 		            break;
@@ -641,19 +641,19 @@ public class NodeItemPanel : BaseItemPanel<NodeItemPanel>, IItemPanelFacade
         }
         switch (Group)
         {
-            case ITEM.UI_GROUP.ITEM_MERGE:
+            case ITEM.UI_GROUP.MERGE_EQP:
                 if (m_DBItem != null && !_ITEM_EquipExpansion.IsEquipment(m_DBItem.ItemData))
                 {
                     SetGray(true);
                 }
                 break;
-            case ITEM.UI_GROUP.ITEM_PICKER:
+            case ITEM.UI_GROUP.PICKER:
                 if (PlayerParams.Instance.IsEquipped(m_DBItem))
                 {
                     SetGray(true);
                 }
                 break;
-            case ITEM.UI_GROUP.ITEM_MAT:
+            case ITEM.UI_GROUP.MERGE_MAT:
                 if (BaseWnd.NowWndItemMerge != null &&
                     !BaseWnd.NowWndItemMerge.IsProperMaterial(m_DBItem) &&
                     !IsPanelChosen)
@@ -661,7 +661,7 @@ public class NodeItemPanel : BaseItemPanel<NodeItemPanel>, IItemPanelFacade
                     SetGray(true);
                 }
                 break;
-            case ITEM.UI_GROUP.ITEM_REFINE:
+            case ITEM.UI_GROUP.REFINE:
                 ItemWndRefine iwRef = ItemWndRefine.g_Instance;
                 if (iwRef != null)
                 {
@@ -674,7 +674,7 @@ public class NodeItemPanel : BaseItemPanel<NodeItemPanel>, IItemPanelFacade
                     iwRef.SetRefineData();
                 }
                 break;
-            case ITEM.UI_GROUP.ITEM_BREAKTHRU:
+            case ITEM.UI_GROUP.BREAK_EQP:
                 if (m_DBItem != null)
                 {
 					DB_EQUIP_ITEM_DATA ce_user_eqp_data = DB_EQUIP_ITEM_DATA.Load(m_DBItem);
@@ -684,7 +684,7 @@ public class NodeItemPanel : BaseItemPanel<NodeItemPanel>, IItemPanelFacade
 	                }
 				}
                 break;
-            case ITEM.UI_GROUP.ITEM_BREAKTHRU_MAT:
+            case ITEM.UI_GROUP.BREAK_MAT:
                 if (BaseWnd.NowWndItemBreak != null && 
                     !BaseWnd.NowWndItemBreak.IsProperMaterial(m_DBItem) &&
                     !IsPanelChosen)
@@ -835,19 +835,19 @@ public class NodeItemPanelDummy : BaseItemPanel<NodeItemPanelDummy>, IItemPanelF
 
         switch (dip.m_DBItem.Rank)
         {
-            case ItemRank.Normal:
+            case ItemRank.N:
                 m_Background.spriteName = "NBackground";
                 m_BackFrame.spriteName = "NFrame";
                 break;
-            case ItemRank.Rare:
+            case ItemRank.R:
                 m_Background.spriteName = "RBackground";
                 m_BackFrame.spriteName = "RFrame";
                 break;
-            case ItemRank.SuperRare:
+            case ItemRank.SR:
                 m_Background.spriteName = "SRBackground";
                 m_BackFrame.spriteName = "SRFrame";
                 break;
-            case ItemRank.UltraRare:
+            case ItemRank.UR:
             default:
                 m_Background.spriteName = "URBackground";
                 m_BackFrame.spriteName = "URFrame";

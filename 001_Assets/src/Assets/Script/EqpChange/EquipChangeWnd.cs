@@ -11,6 +11,7 @@ using TELRELIN.Game.Client;
 using TELRELIN.Data;
 using TELRELIN.Network.Protocols.Structure;
 using TELRELIN.Game.JobSystem;
+using AttribSystem = TELRELIN.Game.AttribSystem;
 
 public class EquipChangeWnd : BaseWnd
 {
@@ -59,7 +60,7 @@ public class EquipChangeWnd : BaseWnd
 
     public EquipChangeObj m_NowEquipObj;
 
-    public TELRELIN.GameData.EquipSlot m_EquipChangeType = TELRELIN.GameData.EquipSlot.ALL;// 记录本界面要换取的装备类型
+    public TELRELIN.GameData.EquipSlot m_EquipChangeType = TELRELIN.GameData.EquipSlot.MAX;// 记录本界面要换取的装备类型
     public DB_ITEM_DATA[] m_AllList = new DB_ITEM_DATA[0]; // 等待的筛选列表
     public List<EquipChangeObj> m_EquipChangeList = new List<EquipChangeObj>();
     public static EquipChangeWnd g_Instance;
@@ -101,7 +102,7 @@ public class EquipChangeWnd : BaseWnd
 
     private static byte g_ChangeEqpSetId = (byte)EQPSET.ACTUAL;
 
-    public static TELRELIN.GameData.EquipSlot g_ChangeType = TELRELIN.GameData.EquipSlot.ALL;
+    public static TELRELIN.GameData.EquipSlot g_ChangeType = TELRELIN.GameData.EquipSlot.MAX;
 
     public static byte ChangeEqpsetId
     {
@@ -133,11 +134,11 @@ public class EquipChangeWnd : BaseWnd
 
         switch (g_ChangeType)
         {
-            case TELRELIN.GameData.EquipSlot.SUPP_SHORT:
-            case TELRELIN.GameData.EquipSlot.SUPP_LONG:
-            case TELRELIN.GameData.EquipSlot.SUPP_SHIELD:
-            case TELRELIN.GameData.EquipSlot.SUPP_RELIC:
-            case TELRELIN.GameData.EquipSlot.SUPP: // 副手装备
+            case TELRELIN.GameData.EquipSlot.SUPP1:
+            case TELRELIN.GameData.EquipSlot.SUPP2:
+            case TELRELIN.GameData.EquipSlot.SUPP3:
+            case TELRELIN.GameData.EquipSlot.SUPP4:
+            case TELRELIN.GameData.EquipSlot.SUPP5: // 副手装备
                 TELRELIN.Logger.Instance.Debug(" GetSaveMode: Slot.SUPP ret EQPSET.SAVE ");
 
                 return SAVE_MODE.EQPSET_SAVE;
@@ -162,13 +163,13 @@ public class EquipChangeWnd : BaseWnd
     {
         switch (type)
         {
-            case TELRELIN.GameData.EquipSlot.ALL:
+            case TELRELIN.GameData.EquipSlot.MAX:
                 return _STRING_.GetString(3876) + _STRING_.GetString(3876);
-            case EquipSlot.SUPP_SHORT:
-            case EquipSlot.SUPP_LONG:
-            case EquipSlot.SUPP_SHIELD:
-            case EquipSlot.SUPP_RELIC:
-            case EquipSlot.SUPP:
+            case EquipSlot.SUPP1:
+            case EquipSlot.SUPP2:
+            case EquipSlot.SUPP3:
+            case EquipSlot.SUPP4:
+            case EquipSlot.SUPP5:
                 return _STRING_.GetString(3876) + _STRING_.GetString(3886);
             default:
                 return _STRING_.GetString(3876) + _STRING_.GetString(3877u + (uint)type);
@@ -232,7 +233,7 @@ public class EquipChangeWnd : BaseWnd
         m_ItemListEqpCh.SetData(NodeItemList.ItemSortType.GetTime,
             false,
             NodeItemList.ItemFilterType.ALL,
-            ITEM.UI_GROUP.T_EQUIP);
+            ITEM.UI_GROUP.EQP_CH_WND);
         m_ItemListEqpCh.m_OnPanelClick = OnPanelTap;
         m_ItemListEqpCh.m_OnPanelPressed = OnPanelPressed;
 
@@ -268,50 +269,50 @@ public class EquipChangeWnd : BaseWnd
         switch (g_ChangeType)
         {
             case TELRELIN.GameData.EquipSlot.HEAD:
-                 m_AllList = carry2List(ItemType.HEAD);
+                 m_AllList = carry2List(ItemType.Head);
                  m_ItemListEqpCh.m_OnClickFilter = HeadFilter;
                 break;
-            case TELRELIN.GameData.EquipSlot.ORNAMENT:
-                m_AllList = carry2List(ItemType.ORNAMENT);
+            case TELRELIN.GameData.EquipSlot.FACE:
+                m_AllList = carry2List(ItemType.Face);
                 m_ItemListEqpCh.m_OnClickFilter = FaceFilter;
                 break;
-            case TELRELIN.GameData.EquipSlot.MAIN:
+            case TELRELIN.GameData.EquipSlot.WEAPON:
                 m_AllList = filterCarry2List(x => x.ItemData.IsWeapon() && x.ItemData.CanEquip(job));
                 m_ItemListEqpCh.m_OnClickFilter = WeaponFilter;
                 break;
-            case TELRELIN.GameData.EquipSlot.SUB:
-                m_AllList = filterCarry2List(x => x.ItemType == ItemType.SUB_HAND && x.ItemData.CanEquip(job));
+            case TELRELIN.GameData.EquipSlot.SHIELD:
+                m_AllList = filterCarry2List(x => x.ItemType == ItemType.Shield && x.ItemData.CanEquip(job));
                 m_ItemListEqpCh.m_OnClickFilter = ShieldFilter;
                 break;
-            case TELRELIN.GameData.EquipSlot.BODY:
-                m_AllList = carry2List(ItemType.BODYARMOR);
+            case TELRELIN.GameData.EquipSlot.ARMOR:
+                m_AllList = carry2List(ItemType.Armor);
                 m_ItemListEqpCh.m_OnClickFilter = ArmorFilter;
                 break;
-            case TELRELIN.GameData.EquipSlot.COAT:
-                m_AllList = carry2List(ItemType.SUIT);
+            case TELRELIN.GameData.EquipSlot.SUIT:
+                m_AllList = carry2List(ItemType.Suit);
                 m_ItemListEqpCh.m_OnClickFilter = SuitFilter;
                 break;
             case TELRELIN.GameData.EquipSlot.BACK:
-                m_AllList = carry2List(ItemType.BACK);
+                m_AllList = carry2List(ItemType.Back);
                 m_ItemListEqpCh.m_OnClickFilter = BackFilter;
                 break;
-            case TELRELIN.GameData.EquipSlot.FOOT:
-                m_AllList = carry2List(ItemType.BOOTS);
+            case TELRELIN.GameData.EquipSlot.BOOTS:
+                m_AllList = carry2List(ItemType.Boots);
                 m_ItemListEqpCh.m_OnClickFilter = BootsFilter;
                 break;
-            case TELRELIN.GameData.EquipSlot.WING:
-                m_AllList = carry2List(ItemType.DECORATION);
+            case TELRELIN.GameData.EquipSlot.DECORATION:
+                m_AllList = carry2List(ItemType.Decoration);
                 m_ItemListEqpCh.m_OnClickFilter = DecorationFilter;
                 break;
-            case TELRELIN.GameData.EquipSlot.JEWELRY:
-                m_AllList = filterCarry2List(x => x.ItemType == ItemType.RING || x.ItemType == ItemType.WRIST);
+            case TELRELIN.GameData.EquipSlot.RING:
+                m_AllList = filterCarry2List(x => x.ItemType == ItemType.Ring || x.ItemType == ItemType.Wrist);
                 m_ItemListEqpCh.m_OnClickFilter = RingFilter;
                 break;
-            case TELRELIN.GameData.EquipSlot.SUPP_RELIC:
-            case TELRELIN.GameData.EquipSlot.SUPP_LONG:
-            case TELRELIN.GameData.EquipSlot.SUPP_SHORT:
-            case TELRELIN.GameData.EquipSlot.SUPP_SHIELD:
-            case TELRELIN.GameData.EquipSlot.SUPP:
+            case TELRELIN.GameData.EquipSlot.SUPP4:
+            case TELRELIN.GameData.EquipSlot.SUPP2:
+            case TELRELIN.GameData.EquipSlot.SUPP1:
+            case TELRELIN.GameData.EquipSlot.SUPP3:
+            case TELRELIN.GameData.EquipSlot.SUPP5:
                 m_AllList = new DB_ITEM_DATA[0];
                 m_AllList = m_AllList.Concat(filterCarry2List(x => x.ItemData.IsWeapon() && (x.ItemData.CanEquip(job)))).ToArray();
 
@@ -357,20 +358,20 @@ public class EquipChangeWnd : BaseWnd
         switch (g_ChangeType)
         {
             case TELRELIN.GameData.EquipSlot.HEAD:
-            case TELRELIN.GameData.EquipSlot.ORNAMENT:
-            case TELRELIN.GameData.EquipSlot.MAIN:
-            case TELRELIN.GameData.EquipSlot.SUB:
-            case TELRELIN.GameData.EquipSlot.BODY:
+            case TELRELIN.GameData.EquipSlot.FACE:
+            case TELRELIN.GameData.EquipSlot.WEAPON:
+            case TELRELIN.GameData.EquipSlot.SHIELD:
+            case TELRELIN.GameData.EquipSlot.ARMOR:
             case TELRELIN.GameData.EquipSlot.BACK:
-            case TELRELIN.GameData.EquipSlot.COAT:
-            case TELRELIN.GameData.EquipSlot.FOOT:
-            case TELRELIN.GameData.EquipSlot.WING:
-            case TELRELIN.GameData.EquipSlot.JEWELRY:
-            case TELRELIN.GameData.EquipSlot.SUPP_RELIC:
-            case TELRELIN.GameData.EquipSlot.SUPP_LONG:
-            case TELRELIN.GameData.EquipSlot.SUPP_SHORT:
-            case TELRELIN.GameData.EquipSlot.SUPP_SHIELD:
-            case TELRELIN.GameData.EquipSlot.SUPP:
+            case TELRELIN.GameData.EquipSlot.SUIT:
+            case TELRELIN.GameData.EquipSlot.BOOTS:
+            case TELRELIN.GameData.EquipSlot.DECORATION:
+            case TELRELIN.GameData.EquipSlot.RING:
+            case TELRELIN.GameData.EquipSlot.SUPP4:
+            case TELRELIN.GameData.EquipSlot.SUPP2:
+            case TELRELIN.GameData.EquipSlot.SUPP1:
+            case TELRELIN.GameData.EquipSlot.SUPP3:
+            case TELRELIN.GameData.EquipSlot.SUPP5:
                 var player = PlayerParams.Instance;
                 var equip = player.EquipManager;
 
@@ -492,15 +493,15 @@ public class EquipChangeWnd : BaseWnd
         dict.Add(4034, new FilterBtnSet(false, go => nodeList.SetFilter(NodeItemList.ItemFilterType.RANK_UR)));          //ur
 
         dict.Add(5643, new FilterBtnSet(false, null));
-        dict.Add(641, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.GROUND)));
-        dict.Add(642, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.WATER)));
-        dict.Add(643, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.FIRE)));
-        dict.Add(644, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.WIND)));
-        dict.Add(645, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.LIGHT)));
-        dict.Add(646, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.DARK)));
+        dict.Add(641, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Earth)));
+        dict.Add(642, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Water)));
+        dict.Add(643, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Fire)));
+        dict.Add(644, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Air)));
+        dict.Add(645, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Light)));
+        dict.Add(646, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Dark)));
 
         dict.Add(4183, new FilterBtnSet(false, null));
-        dict.Add(3814, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.HEAD)));
+        dict.Add(3814, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.Head)));
         dict.Add(1052, new FilterBtnSet(false, null));
         dict.Add(4029, new FilterBtnSet(true, go => nodeList.SetFilter(NodeItemList.ItemFilterType.MATERIAL))); //q  素材
         dict.Add(4030, new FilterBtnSet(true, go => nodeList.SetFilter(NodeItemList.ItemFilterType.SELL))); //jiejing  解禁
@@ -528,15 +529,15 @@ public class EquipChangeWnd : BaseWnd
         dict.Add(4034, new FilterBtnSet(false, go => nodeList.SetFilter(NodeItemList.ItemFilterType.RANK_UR)));          //ur
 
         dict.Add(5643, new FilterBtnSet(false, null));
-        dict.Add(641, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.GROUND)));
-        dict.Add(642, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.WATER)));
-        dict.Add(643, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.FIRE)));
-        dict.Add(644, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.WIND)));
-        dict.Add(645, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.LIGHT)));
-        dict.Add(646, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.DARK)));
+        dict.Add(641, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Earth)));
+        dict.Add(642, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Water)));
+        dict.Add(643, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Fire)));
+        dict.Add(644, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Air)));
+        dict.Add(645, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Light)));
+        dict.Add(646, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Dark)));
 
         dict.Add(4183, new FilterBtnSet(false, null));
-        dict.Add(3815, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.ORNAMENT)));
+        dict.Add(3815, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.Face)));
         dict.Add(1052, new FilterBtnSet(false, null));
         dict.Add(4029, new FilterBtnSet(true, go => nodeList.SetFilter(NodeItemList.ItemFilterType.MATERIAL))); //q  素材
         dict.Add(4030, new FilterBtnSet(true, go => nodeList.SetFilter(NodeItemList.ItemFilterType.SELL))); //jiejing  解禁
@@ -562,24 +563,24 @@ public class EquipChangeWnd : BaseWnd
         dict.Add(4034, new FilterBtnSet(false, go => nodeList.SetFilter(NodeItemList.ItemFilterType.RANK_UR)));          //ur
 
         dict.Add(5643, new FilterBtnSet(false, null));
-        dict.Add(641, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.GROUND)));
-        dict.Add(642, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.WATER)));
-        dict.Add(643, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.FIRE)));
-        dict.Add(644, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.WIND)));
-        dict.Add(645, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.LIGHT)));
-        dict.Add(646, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.DARK)));
+        dict.Add(641, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Earth)));
+        dict.Add(642, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Water)));
+        dict.Add(643, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Fire)));
+        dict.Add(644, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Air)));
+        dict.Add(645, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Light)));
+        dict.Add(646, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Dark)));
 
         dict.Add(4182, new FilterBtnSet(false, null));
-        dict.Add(3803, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.SHORT_WEAPON)));
-        dict.Add(3804, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.LONG_WEAPON)));
-        dict.Add(3810, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.SHIELD)));
-        dict.Add(3806, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.MAGIC_WEAPON)));
-        dict.Add(3809, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.MAGIC_SHIELD)));
-        dict.Add(3807, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.HOLY_WEAPON)));
-        dict.Add(3808, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.HOLY_SHIELD)));
-        dict.Add(3805, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.MEDAL_WEAPON)));
-        dict.Add(3811, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.MERCHILD_WEAPON)));
-        dict.Add(3812, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.MERCHILD_MAGNI)));
+        dict.Add(3803, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.Dagger)));
+        dict.Add(3804, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.Sword)));
+        dict.Add(3810, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.Dual)));
+        dict.Add(3806, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.Bow)));
+        dict.Add(3809, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.Staff)));
+        dict.Add(3807, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.Book)));
+        dict.Add(3808, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.Stick)));
+        dict.Add(3805, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.Epee)));
+        dict.Add(3811, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.Gun)));
+        dict.Add(3812, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.Boxing)));
         dict.Add(1052, new FilterBtnSet(false, null));
         dict.Add(4029, new FilterBtnSet(true, go => nodeList.SetFilter(NodeItemList.ItemFilterType.MATERIAL))); //q  素材
         dict.Add(4030, new FilterBtnSet(true, go => nodeList.SetFilter(NodeItemList.ItemFilterType.SELL))); //jiejing  解禁
@@ -607,15 +608,15 @@ public class EquipChangeWnd : BaseWnd
         dict.Add(4034, new FilterBtnSet(false, go => nodeList.SetFilter(NodeItemList.ItemFilterType.RANK_UR)));          //ur
 
         dict.Add(5643, new FilterBtnSet(false, null));
-        dict.Add(641, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.GROUND)));
-        dict.Add(642, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.WATER)));
-        dict.Add(643, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.FIRE)));
-        dict.Add(644, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.WIND)));
-        dict.Add(645, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.LIGHT)));
-        dict.Add(646, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.DARK)));
+        dict.Add(641, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Earth)));
+        dict.Add(642, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Water)));
+        dict.Add(643, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Fire)));
+        dict.Add(644, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Air)));
+        dict.Add(645, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Light)));
+        dict.Add(646, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Dark)));
 
         dict.Add(4183, new FilterBtnSet(false, null));
-        dict.Add(3802, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.SUB_HAND)));
+        dict.Add(3802, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.Shield)));
         dict.Add(1052, new FilterBtnSet(false, null));
         dict.Add(4029, new FilterBtnSet(true, go => nodeList.SetFilter(NodeItemList.ItemFilterType.MATERIAL))); //q  素材
         dict.Add(4030, new FilterBtnSet(true, go => nodeList.SetFilter(NodeItemList.ItemFilterType.SELL))); //jiejing  解禁
@@ -641,15 +642,15 @@ public class EquipChangeWnd : BaseWnd
         dict.Add(4034, new FilterBtnSet(false, go => nodeList.SetFilter(NodeItemList.ItemFilterType.RANK_UR)));          //ur
 
         dict.Add(5643, new FilterBtnSet(false, null));
-        dict.Add(641, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.GROUND)));
-        dict.Add(642, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.WATER)));
-        dict.Add(643, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.FIRE)));
-        dict.Add(644, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.WIND)));
-        dict.Add(645, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.LIGHT)));
-        dict.Add(646, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.DARK)));
+        dict.Add(641, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Earth)));
+        dict.Add(642, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Water)));
+        dict.Add(643, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Fire)));
+        dict.Add(644, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Air)));
+        dict.Add(645, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Light)));
+        dict.Add(646, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Dark)));
 
         dict.Add(4183, new FilterBtnSet(false, null));
-        dict.Add(3819, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.BODYARMOR)));
+        dict.Add(3819, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.Armor)));
         dict.Add(1052, new FilterBtnSet(false, null));
         dict.Add(4029, new FilterBtnSet(true, go => nodeList.SetFilter(NodeItemList.ItemFilterType.MATERIAL))); //q  素材
         dict.Add(4030, new FilterBtnSet(true, go => nodeList.SetFilter(NodeItemList.ItemFilterType.SELL))); //jiejing  解禁
@@ -675,15 +676,15 @@ public class EquipChangeWnd : BaseWnd
         dict.Add(4034, new FilterBtnSet(false, go => nodeList.SetFilter(NodeItemList.ItemFilterType.RANK_UR)));          //ur
 
         dict.Add(5643, new FilterBtnSet(false, null));
-        dict.Add(641, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.GROUND)));
-        dict.Add(642, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.WATER)));
-        dict.Add(643, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.FIRE)));
-        dict.Add(644, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.WIND)));
-        dict.Add(645, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.LIGHT)));
-        dict.Add(646, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.DARK)));
+        dict.Add(641, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Earth)));
+        dict.Add(642, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Water)));
+        dict.Add(643, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Fire)));
+        dict.Add(644, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Air)));
+        dict.Add(645, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Light)));
+        dict.Add(646, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Dark)));
 
         dict.Add(4183, new FilterBtnSet(false, null));
-        dict.Add(3813, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.SUIT)));
+        dict.Add(3813, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.Suit)));
         dict.Add(1052, new FilterBtnSet(false, null));
         dict.Add(4029, new FilterBtnSet(true, go => nodeList.SetFilter(NodeItemList.ItemFilterType.MATERIAL))); //q  素材
         dict.Add(4030, new FilterBtnSet(true, go => nodeList.SetFilter(NodeItemList.ItemFilterType.SELL))); //jiejing  解禁
@@ -709,15 +710,15 @@ public class EquipChangeWnd : BaseWnd
         dict.Add(4034, new FilterBtnSet(false, go => nodeList.SetFilter(NodeItemList.ItemFilterType.RANK_UR)));          //ur
 
         dict.Add(5643, new FilterBtnSet(false, null));
-        dict.Add(641, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.GROUND)));
-        dict.Add(642, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.WATER)));
-        dict.Add(643, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.FIRE)));
-        dict.Add(644, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.WIND)));
-        dict.Add(645, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.LIGHT)));
-        dict.Add(646, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.DARK)));
+        dict.Add(641, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Earth)));
+        dict.Add(642, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Water)));
+        dict.Add(643, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Fire)));
+        dict.Add(644, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Air)));
+        dict.Add(645, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Light)));
+        dict.Add(646, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Dark)));
 
         dict.Add(4183, new FilterBtnSet(false, null));
-        dict.Add(3816, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.BACK)));
+        dict.Add(3816, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.Back)));
         dict.Add(1052, new FilterBtnSet(false, null));
         dict.Add(4029, new FilterBtnSet(true, go => nodeList.SetFilter(NodeItemList.ItemFilterType.MATERIAL))); //q  素材
         dict.Add(4030, new FilterBtnSet(true, go => nodeList.SetFilter(NodeItemList.ItemFilterType.SELL))); //jiejing  解禁
@@ -743,15 +744,15 @@ public class EquipChangeWnd : BaseWnd
         dict.Add(4034, new FilterBtnSet(false, go => nodeList.SetFilter(NodeItemList.ItemFilterType.RANK_UR)));          //ur
 
         dict.Add(5643, new FilterBtnSet(false, null));
-        dict.Add(641, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.GROUND)));
-        dict.Add(642, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.WATER)));
-        dict.Add(643, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.FIRE)));
-        dict.Add(644, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.WIND)));
-        dict.Add(645, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.LIGHT)));
-        dict.Add(646, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.DARK)));
+        dict.Add(641, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Earth)));
+        dict.Add(642, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Water)));
+        dict.Add(643, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Fire)));
+        dict.Add(644, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Air)));
+        dict.Add(645, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Light)));
+        dict.Add(646, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Dark)));
 
         dict.Add(4183, new FilterBtnSet(false, null));
-        dict.Add(3821, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.BOOTS)));
+        dict.Add(3821, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.Boots)));
         dict.Add(1052, new FilterBtnSet(false, null));
         dict.Add(4029, new FilterBtnSet(true, go => nodeList.SetFilter(NodeItemList.ItemFilterType.MATERIAL))); //q  素材
         dict.Add(4030, new FilterBtnSet(true, go => nodeList.SetFilter(NodeItemList.ItemFilterType.SELL))); //jiejing  解禁
@@ -776,15 +777,15 @@ public class EquipChangeWnd : BaseWnd
         dict.Add(4034, new FilterBtnSet(false, go => nodeList.SetFilter(NodeItemList.ItemFilterType.RANK_UR)));          //ur
 
         dict.Add(5643, new FilterBtnSet(false, null));
-        dict.Add(641, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.GROUND)));
-        dict.Add(642, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.WATER)));
-        dict.Add(643, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.FIRE)));
-        dict.Add(644, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.WIND)));
-        dict.Add(645, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.LIGHT)));
-        dict.Add(646, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.DARK)));
+        dict.Add(641, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Earth)));
+        dict.Add(642, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Water)));
+        dict.Add(643, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Fire)));
+        dict.Add(644, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Air)));
+        dict.Add(645, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Light)));
+        dict.Add(646, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Dark)));
 
         dict.Add(4183, new FilterBtnSet(false, null));
-        dict.Add(3822, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.DECORATION)));
+        dict.Add(3822, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.Decoration)));
         dict.Add(1052, new FilterBtnSet(false, null));
         dict.Add(4029, new FilterBtnSet(true, go => nodeList.SetFilter(NodeItemList.ItemFilterType.MATERIAL))); //q  素材
         dict.Add(4030, new FilterBtnSet(true, go => nodeList.SetFilter(NodeItemList.ItemFilterType.SELL))); //jiejing  解禁
@@ -810,16 +811,16 @@ public class EquipChangeWnd : BaseWnd
         dict.Add(4034, new FilterBtnSet(false, go => nodeList.SetFilter(NodeItemList.ItemFilterType.RANK_UR)));          //ur
 
         dict.Add(5643, new FilterBtnSet(false, null));
-        dict.Add(641, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.GROUND)));
-        dict.Add(642, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.WATER)));
-        dict.Add(643, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.FIRE)));
-        dict.Add(644, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.WIND)));
-        dict.Add(645, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.LIGHT)));
-        dict.Add(646, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.DARK)));
+        dict.Add(641, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Earth)));
+        dict.Add(642, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Water)));
+        dict.Add(643, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Fire)));
+        dict.Add(644, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Air)));
+        dict.Add(645, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Light)));
+        dict.Add(646, new FilterBtnSet(true, go => nodeList.SetFilterElement(AttribSystem.Element.Dark)));
 
         dict.Add(4183, new FilterBtnSet(false, null));
-        dict.Add(3823, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.RING)));
-        dict.Add(3824, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.WRIST)));
+        dict.Add(3823, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.Ring)));
+        dict.Add(3824, new FilterBtnSet(true, go => nodeList.SetFilterItemType(ItemType.Wrist)));
         dict.Add(1052, new FilterBtnSet(false, null));
         dict.Add(4029, new FilterBtnSet(true, go => nodeList.SetFilter(NodeItemList.ItemFilterType.MATERIAL))); //q  素材
         dict.Add(4030, new FilterBtnSet(true, go => nodeList.SetFilter(NodeItemList.ItemFilterType.SELL))); //jiejing  解禁

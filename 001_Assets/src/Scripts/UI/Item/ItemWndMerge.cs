@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using TELRELIN.Game;
 using TELRELIN.Game.ItemSystem;
-using TELRELIN.Game.EquipSystem;
 using TELRELIN.Game.Client;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
@@ -13,7 +12,6 @@ using TELRELIN;
 using TELRELIN.Data;
 using TELRELIN.NetworkTasks;
 using System;
-using FY.SceneStates;
 
 /// <summary>
 /// 装备界面场景
@@ -98,12 +96,12 @@ public class ItemWndMerge : BaseWnd, IItemListUI, IItemMergeUI {
             NodeItemList.ItemSortType.GetTime,
             false,
             NodeItemList.ItemFilterType.EQP,
-            ITEM.UI_GROUP.WND_Item_Fusion_Materials,
+            ITEM.UI_GROUP.MERGE_EQP,
             null);
 
-        m_ItemChosen.SetData(ITEM.UI_GROUP.WND_Item_Fusion_Target);
-        m_ItemChosenConfirm.SetData(ITEM.UI_GROUP.WND_Item_Fusion_Confirm);
-        m_ItemChosenAnime.SetData(ITEM.UI_GROUP.WND_Item_Fusion_Anime);
+        m_ItemChosen.SetData(ITEM.UI_GROUP.MERGE_MAT);
+        m_ItemChosenConfirm.SetData(ITEM.UI_GROUP.MERGE_CFM);
+        m_ItemChosenAnime.SetData(ITEM.UI_GROUP.MERGE_ANI);
         
         m_DataChosen = new DataItemChosen();
         m_DataChosen.AddDisplay(m_ItemChosen);
@@ -124,7 +122,7 @@ public class ItemWndMerge : BaseWnd, IItemListUI, IItemMergeUI {
     {
         float expscale = 1.0f;
         // 添加武器同时兼顾属性因素，前端有提示
-        if (itdb.ItemType == ItemType.Weapon && itdb.ItemData.cMainElement == m_DataChosen.m_DBItem.ItemData.cMainElement)
+        if (itdb.ItemData.IsWeapon() && itdb.ItemData.cMainElement == m_DataChosen.m_DBItem.ItemData.cMainElement)
         {
             expscale += 0.5f;
         }
@@ -209,7 +207,7 @@ public class ItemWndMerge : BaseWnd, IItemListUI, IItemMergeUI {
 
     private long GetExpGain(DB_ITEM_DATA itdb) {
         float expscale = 1.0f;
-        if (itdb.ItemType == ItemType.Weapon && itdb.ItemData.cMainElement == m_DataChosen.m_DBItem.ItemData.cMainElement) {
+        if (itdb.ItemData.IsWeapon() && itdb.ItemData.cMainElement == m_DataChosen.m_DBItem.ItemData.cMainElement) {
             expscale += 0.5f;
         }
         return (long)(itdb.GetReinforceExpGain() * expscale);
@@ -262,7 +260,7 @@ public class ItemWndMerge : BaseWnd, IItemListUI, IItemMergeUI {
             NodeItemList.ItemSortType.GetTime,
             false,
             NodeItemList.ItemFilterType.EQP,
-            ITEM.UI_GROUP.WND_Item_Fusion_Target,
+            ITEM.UI_GROUP.MERGE_MAT,
             null);
         m_ItemListMat.UpdateData(null);
 

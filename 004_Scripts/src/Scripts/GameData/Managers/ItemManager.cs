@@ -33,6 +33,11 @@ namespace TELRELIN.Game.Client
 			BREAK_MAT = 112,
 			EQP_CH_WND = 120, 
 			SHOP_LOTTERY = 130,
+			BAG_STATUS,
+			EQP_SUPP,
+			REVISION,
+			ITEM_INFO,
+			ITEM_STEG,
 		}
 	}
 
@@ -120,6 +125,27 @@ namespace TELRELIN.Game.Client
 				}
 			}
 			m_Items[protocol.MergeItem.UniqID] = protocol.MergeItem;
+		}
+
+		/// <summary>
+		/// 背包中还能突破的装备
+		/// </summary>
+		public System.Collections.Generic.List<DB_ITEM_DATA> CallCanBreakEquip()
+		{
+			var ret = new System.Collections.Generic.List<DB_ITEM_DATA>();
+			foreach (DB_ITEM_DATA item in BagItems)
+			{
+				if (item.ItemData == null || !_ITEM_EquipExpansion.IsEquipment(item.ItemData))
+				{
+					continue;
+				}
+				DB_EQUIP_ITEM_DATA equip = DB_EQUIP_ITEM_DATA.Load(item);
+				if (equip != null && !equip.IsBreakMax(item))
+				{
+					ret.Add(item);
+				}
+			}
+			return ret;
 		}
 
 		public void Receive(M2C_SellItem protocol)

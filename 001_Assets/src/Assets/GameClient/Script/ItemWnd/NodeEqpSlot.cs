@@ -125,12 +125,12 @@ public class NodeEqpSlot : MonoBehaviour
 
         switch (type)
         {
-            case EQP_SLOT_TYPE.ACCESSORY: return EquipSlot.ACCESSORY;
+            case EQP_SLOT_TYPE.ACCESSORY: return EquipSlot.DECORATION;
             case EQP_SLOT_TYPE.ARMOR: return EquipSlot.ARMOR;
             case EQP_SLOT_TYPE.BACK: return EquipSlot.BACK;
             case EQP_SLOT_TYPE.BOOTS: return EquipSlot.BOOTS;
             case EQP_SLOT_TYPE.HEAD: return EquipSlot.HEAD;
-            case EQP_SLOT_TYPE.MASK: return EquipSlot.MASK;
+            case EQP_SLOT_TYPE.MASK: return EquipSlot.FACE;
             case EQP_SLOT_TYPE.SHIELD: return EquipSlot.SHIELD;
             case EQP_SLOT_TYPE.SUIT: return EquipSlot.SUIT;
             case EQP_SLOT_TYPE.RING: return EquipSlot.RING;
@@ -142,7 +142,7 @@ public class NodeEqpSlot : MonoBehaviour
             case EQP_SLOT_TYPE.SUPP5: return EquipSlot.SUPP5;
 
             case EQP_SLOT_TYPE.WEAPON: return EquipSlot.WEAPON;
-            default: return EquipSlot.Max;
+            default: return EquipSlot.MAX;
         }
     }
 
@@ -256,7 +256,7 @@ public class NodeEqpSlot : MonoBehaviour
         }
 
         if (magicdata.target == MagicTarget.SELF
-            || magicdata.target == MagicTarget.GROUND)
+            || magicdata.target == MagicTarget.POS)
         {/* shoot */
             var packet = new C2M_CastTarget()
             {
@@ -273,7 +273,7 @@ public class NodeEqpSlot : MonoBehaviour
             return;
 
         var stage = StageSelf.g_Instance;
-        if (magicdata.target == MagicTarget.ENYMY)
+        if (magicdata.target == MagicTarget.ENEMY)
         {
             Func<MagicRule, bool> isTargetNonenemy =
             (r) => { return r == MagicRule.TARGET_NONE; };
@@ -282,18 +282,18 @@ public class NodeEqpSlot : MonoBehaviour
             if (!magicdata.Rule.Any(isTargetNonenemy))
             {/* NO TARGER_NONEMY SKILLRULE */
                 // find closing enemy if it has
-                var char_ = stage.FindClosingChar(isEnemy: magicdata.bAttack);
+                var char_ = stage.FindClosingChar(enemy: magicdata.bAttack);
                 if (char_)
                     magicCtrl.StageClick(char_.transform.position);
             }
         }
-        else if (magicdata.target == MagicTarget.ALLY)
+        else if (magicdata.target == MagicTarget.FRIEND)
         {
-            magicCtrl.ClickStageChar(stage.FindClosingChar(isEnemy: true));
+            magicCtrl.ClickStageChar(stage.FindClosingChar(enemy: true));
         }
-        else if (magicdata.target == MagicTarget.ENYMIE)
+        else if (magicdata.target == MagicTarget.PARTNER)
         {
-            magicCtrl.ClickStageChar(stage.FindClosingChar(isEnemy: false));
+            magicCtrl.ClickStageChar(stage.FindClosingChar(enemy: false));
         }
 
     }
@@ -303,7 +303,7 @@ public class NodeEqpSlot : MonoBehaviour
     /// </summary>
     public bool CanCastSkillOrShowCondition(_MAGIC_ magicSetting)
     {
-        if (magicSetting == null || magicSetting.target == MagicTarget.NONE)
+        if (magicSetting == null || magicSetting.target == MagicTarget.PASSIVE)
         {
             AddMagicConditionToChatQueue(4321);
             return false;
@@ -363,7 +363,7 @@ public class NodeEqpSlot : MonoBehaviour
     }
     public bool CheckCanCastSkillOrSetProhibit(_MAGIC_ magicSetting)
     {
-        if (magicSetting == null || magicSetting.target == MagicTarget.NONE)
+        if (magicSetting == null || magicSetting.target == MagicTarget.PASSIVE)
             return false;
 
 
@@ -703,7 +703,7 @@ public class NodeEqpSlot : MonoBehaviour
         {
             _ITEM_ dropAt = MobAlbumWnd.g_MobSelected.GetDropItemByIndex(argIdx);
             item = (dropAt == null) ? null : DB_ITEM_DATA.CreateItem(dropAt.id, 0,
-                                                       TELRELIN.Game.ItemSystem.ItemRank.BEGIN);
+                                                       TELRELIN.Game.ItemSystem.ItemRank.N);
         }
         else
             item = null;
@@ -793,11 +793,11 @@ public class NodeEqpSlot : MonoBehaviour
 
             switch (hotkeyData.cType)
             {
-                case (Byte)DB_HOTKEY_DATA.TYPE.SKILL:
+                case (Byte)DB_HOTKEY_DATA.HOTKEY_TYPE.SKILL:
                     UpdateNodeSkill((uint)hotkeyData.lId);
                     break;
 
-                case (Byte)DB_HOTKEY_DATA.TYPE.ITEM:
+                case (Byte)DB_HOTKEY_DATA.HOTKEY_TYPE.ITEM:
                 default:
                     var item = TELRELIN.Data.PlayerParams.Instance.Items.GetItemByUniqueID(hotkeyData.lId);
                     if (item != null)

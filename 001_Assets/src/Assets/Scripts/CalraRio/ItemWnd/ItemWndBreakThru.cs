@@ -72,10 +72,10 @@ public class ItemWndBreakThru : BaseWnd, IItemListUI, IItemBreakUI
 
     public void SetData()
     {
-        m_ItemListEqp.SetData(NodeItemList.ItemSortType.GetTime, false, NodeItemList.ItemFilterType.BREAK_THRU, ITEM.UI_GROUP.ITEM_BREAK_PICK_EQP);
+        m_ItemListEqp.SetData(NodeItemList.ItemSortType.GetTime, false, NodeItemList.ItemFilterType.BREAK_THRU, ITEM.UI_GROUP.BREAK_EQP);
         m_ItemListEqp.m_GetItemList = PlayerParams.Instance.Items.CallCanBreakEquip;
         m_ItemListEqp.m_OnClickFilter = BreakThruFilter;
-        m_ItemChosen.SetData(ITEM.UI_GROUP.ITEM_BREAK_PICK_EQP);
+        m_ItemChosen.SetData(ITEM.UI_GROUP.BREAK_EQP);
         m_DataChosen = new DataItemChosen();
         m_DataChosen.AddDisplay(m_ItemChosen);
         m_BreakThruCount = m_ItemListEqp.m_GetItemList().Count();
@@ -284,7 +284,7 @@ public class ItemWndBreakThru : BaseWnd, IItemListUI, IItemBreakUI
     public void OnBtnJumpToMat()
     {
         TELRELIN.Logger.Instance.Warning(" WndMerge OnBtnJumpToMat ");
-        m_ItemListMat.SetData(NodeItemList.ItemSortType.GetTime, false, NodeItemList.ItemFilterType.BREAK_MAT, ITEM.UI_GROUP.ITEM_BREAK_PICK_MAT);
+        m_ItemListMat.SetData(NodeItemList.ItemSortType.GetTime, false, NodeItemList.ItemFilterType.BREAK_MAT, ITEM.UI_GROUP.BREAK_MAT);
         m_ItemListMat.m_GetItemList = CallBackBreakMat;
         m_ItemListMat.UpdateData();
         m_WndRoot.transform.position = m_posMat;
@@ -313,7 +313,7 @@ public class ItemWndBreakThru : BaseWnd, IItemListUI, IItemBreakUI
         Structure.DB_EQUIP_ITEM_DATA dbEquipData = Structure.DB_EQUIP_ITEM_DATA.Load(dbItem);
         if (dbEquipData == null)
         {
-            Debug.LogWarningFormat("NewBreakItemInfo equipData is null: {0}", new lr<long, uint>(dbItem.UniqID, dbItem.ItemID));
+            Debug.LogWarningFormat("NewBreakItemInfo equipData is null: {0}", new Tuple<long, uint>(dbItem.UniqID, dbItem.ItemID));
             return;
         }
 
@@ -403,36 +403,36 @@ public class ItemWndBreakThru : BaseWnd, IItemListUI, IItemBreakUI
 
         // Third Seg
         listFilters.Add(5643u, new FilterBtnSet (false, null));
-        listFilters.Add(641u, new FilterBtnSet (true, go => nodeList.SetFilterElement(Element.Fire)));
+        listFilters.Add(641u, new FilterBtnSet (true, go => nodeList.SetFilterElement(Element.Earth)));
         listFilters.Add(642u, new FilterBtnSet (true, go => nodeList.SetFilterElement(Element.Water)));
-        listFilters.Add(643u, new FilterBtnSet (true, go => nodeList.SetFilterElement(Element.Wind)));
-        listFilters.Add(644u, new FilterBtnSet (true, go => nodeList.SetFilterElement(Element.Light)));
-        listFilters.Add(645u, new FilterBtnSet (true, go => nodeList.SetFilterElement(Element.Dark)));
-        listFilters.Add(646u, new FilterBtnSet (true, go => nodeList.SetFilterElement(Element.None)));
+        listFilters.Add(643u, new FilterBtnSet (true, go => nodeList.SetFilterElement(Element.Fire)));
+        listFilters.Add(644u, new FilterBtnSet (true, go => nodeList.SetFilterElement(Element.Air)));
+        listFilters.Add(645u, new FilterBtnSet (true, go => nodeList.SetFilterElement(Element.Light)));
+        listFilters.Add(646u, new FilterBtnSet (true, go => nodeList.SetFilterElement(Element.Dark)));
 
         // Fourth Seg
         listFilters.Add(4182u, new FilterBtnSet (false, null));
-        listFilters.Add(3803u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Sword)));
-        listFilters.Add(3804u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Blade)));
-        listFilters.Add(3810u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Gun)));
-        listFilters.Add(3806u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Spear)));
-        listFilters.Add(3809u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Fists)));
-        listFilters.Add(3807u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Bow)));
-        listFilters.Add(3808u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Wand)));
-        listFilters.Add(3805u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Axe)));
-        listFilters.Add(3811u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Hammer)));
-        listFilters.Add(3812u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Mace)));
+        listFilters.Add(3803u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Dagger)));
+        listFilters.Add(3804u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Sword)));
+        listFilters.Add(3810u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Dual)));
+        listFilters.Add(3806u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Bow)));
+        listFilters.Add(3809u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Staff)));
+        listFilters.Add(3807u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Book)));
+        listFilters.Add(3808u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Stick)));
+        listFilters.Add(3805u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Epee)));
+        listFilters.Add(3811u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Gun)));
+        listFilters.Add(3812u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Boxing)));
         listFilters.Add(4183u, new FilterBtnSet (false, null));
-        listFilters.Add(3802u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Helm)));
-        listFilters.Add(3824u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Hat)));
-        listFilters.Add(3814u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Armor)));
-        listFilters.Add(3819u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Robe)));
-        listFilters.Add(3821u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Wing)));
-        listFilters.Add(3815u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Gauntlets)));
-        listFilters.Add(3822u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Shoes)));
-        listFilters.Add(3823u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Boots)));
-        listFilters.Add(3813u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Gloves)));
-        listFilters.Add(3816u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Ring)));
+        listFilters.Add(3802u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Shield)));
+        listFilters.Add(3824u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Wrist)));
+        listFilters.Add(3814u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Head)));
+        listFilters.Add(3819u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Armor)));
+        listFilters.Add(3821u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Boots)));
+        listFilters.Add(3815u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Face)));
+        listFilters.Add(3822u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Decoration)));
+        listFilters.Add(3823u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Ring)));
+        listFilters.Add(3813u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Suit)));
+        listFilters.Add(3816u, new FilterBtnSet (true, go => nodeList.SetFilterItemType(ItemType.Back)));
 
         ItemWndFilter.CreateGeneric(ACQUIRE_TAG, listFilters);
     }

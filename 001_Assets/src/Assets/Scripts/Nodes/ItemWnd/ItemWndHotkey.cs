@@ -1,6 +1,6 @@
 using TELRELIN;
 using UnityEngine;
-using TELRELIN.Game.Client.ITEM;
+using static TELRELIN.Game.Client.ITEM;
 using TELRELIN.Game;
 
 
@@ -51,7 +51,7 @@ public partial class ItemWndHotkey : BaseWnd
     public void SetData()
     {
         m_MaxItemNum = TELRELIN.Data.PlayerParams.Instance.Items.GetBagItemSlotLimit();
-        m_ItemListHotkey.SetData(NodeItemList.ItemSortType.GetTime,false,NodeItemList.ItemFilterType.ALL, UI_GROUP.快捷键);
+        m_ItemListHotkey.SetData(NodeItemList.ItemSortType.GetTime,false,NodeItemList.ItemFilterType.ALL, UI_GROUP.HOTKEY);
         SetItemCount((uint)m_ItemListHotkey.GetCount(), m_MaxItemNum);
     }
 

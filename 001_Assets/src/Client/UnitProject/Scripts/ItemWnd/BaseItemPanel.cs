@@ -2,7 +2,7 @@ using UnityEngine;
 using TELRELIN.GameData;
 using TELRELIN.Game;
 using TELRELIN.Data;
-using TELRELIN.Game.Client.ITEM;
+using static TELRELIN.Game.Client.ITEM;
 using TELRELIN.Game.Client;
 using TELRELIN.Network.Protocols.Structure;
 

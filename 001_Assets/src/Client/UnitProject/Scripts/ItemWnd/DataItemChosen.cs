@@ -35,7 +35,7 @@ public class DataItemChosen
             m_expGet = 0;
             m_moneyCost = 0;
         }
-        else if (m_DBItem.ItemType == ItemType.StrongStone)
+        else if (m_DBItem.ItemType == ItemType.Reinforce)
         {
             m_expNow = _EXP_.g_ReinforceStoneReinforceEXPRate.GetExp((byte)(m_DBItem.cRank + 1));
             m_expGet = 0;

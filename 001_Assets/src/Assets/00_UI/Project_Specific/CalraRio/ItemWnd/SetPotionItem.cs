@@ -1,6 +1,6 @@
 using TELRELIN;
 using TELRELIN.Game.Client;
-using TELRELIN.Game.Client.ITEM;
+using static TELRELIN.Game.Client.ITEM;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.Structure;
 using UnityEngine;
@@ -34,7 +34,7 @@ public class SetPotionItem : MonoBehaviour
     public void SetData()
     {
         m_ItemListPotion.SetData(NodeItemList.ItemSortType.GetTime, false, NodeItemList.ItemFilterType.POTION,
-            ITEM.UI_GROUP.BAG, null);
+            ITEM.UI_GROUP.ITEM_BAG, null);
         m_ItemListPotion.m_OnPanelClick = OnPanelTapBag;
         m_ItemListPotion.SetFilter(NodeItemList.ItemFilterType.POTION);
 

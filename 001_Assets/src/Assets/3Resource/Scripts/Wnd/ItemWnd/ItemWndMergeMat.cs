@@ -74,9 +74,9 @@ public class ItemWndMergeMat : BaseWnd, TELRELIN.Game.Client.IItemListUI, TELREL
 		{
 			ItemWndDetail.g_ItemSelected = dbid;
 		}
-		this.m_ItemChosen.SetData(TELRELIN.Game.Client.ITEM.UI_GROUP.ITEM_MATERIAL);
-		this.m_ItemChosenConfirm.SetData(TELRELIN.Game.Client.ITEM.UI_GROUP.ITEM_MATERIAL_CONFIRM);
-		this.m_ItemChosenAnime.SetData(TELRELIN.Game.Client.ITEM.UI_GROUP.ITEM_MATERIAL_ANIME);
+		this.m_ItemChosen.SetData(TELRELIN.Game.Client.ITEM.UI_GROUP.MERGE_MAT);
+		this.m_ItemChosenConfirm.SetData(TELRELIN.Game.Client.ITEM.UI_GROUP.MERGE_CFM);
+		this.m_ItemChosenAnime.SetData(TELRELIN.Game.Client.ITEM.UI_GROUP.MERGE_ANI);
 		this.m_DataChosen = new DataItemChosen();
 		this.m_DataChosen.AddDisplay(this.m_ItemChosen);
 		this.m_DataChosen.AddDisplay(this.m_ItemChosenConfirm);
@@ -90,7 +90,7 @@ public class ItemWndMergeMat : BaseWnd, TELRELIN.Game.Client.IItemListUI, TELREL
 	public void OnBtnMaterialRemove(DB_ITEM_DATA itdb)
 	{
 		float num = 1f;
-		if (itdb.ItemType == TELRELIN.Game.ItemSystem.ItemType.Crystal_Mono && itdb.ItemData.cMainElement == this.m_DataChosen.m_DBItem.ItemData.cMainElement)
+		if (itdb.ItemType == TELRELIN.Game.ItemSystem.ItemType.Reinforce && itdb.ItemData.cMainElement == this.m_DataChosen.m_DBItem.ItemData.cMainElement)
 		{
 			num += 0.5f;
 		}
@@ -121,7 +121,7 @@ public class ItemWndMergeMat : BaseWnd, TELRELIN.Game.Client.IItemListUI, TELREL
 	private long GetExpGain(DB_ITEM_DATA itdb)
 	{
 		float num = 1f;
-		if (itdb.ItemType == TELRELIN.Game.ItemSystem.ItemType.Crystal_Mono && itdb.ItemData.cMainElement == this.m_DataChosen.m_DBItem.ItemData.cMainElement)
+		if (itdb.ItemType == TELRELIN.Game.ItemSystem.ItemType.Reinforce && itdb.ItemData.cMainElement == this.m_DataChosen.m_DBItem.ItemData.cMainElement)
 		{
 			num += 0.5f;
 		}
@@ -165,7 +165,7 @@ public class ItemWndMergeMat : BaseWnd, TELRELIN.Game.Client.IItemListUI, TELREL
 	public void OnBtnJumpToMat()
 	{
 		this.SetDataMatType();
-		this.m_ItemListMat.SetData(NodeItemList.ItemSortType.GetTime, false, NodeItemList.ItemFilterType.MERGE_MAT, TELRELIN.Game.Client.ITEM.UI_GROUP.ITEM_MATERIAL, null);
+		this.m_ItemListMat.SetData(NodeItemList.ItemSortType.GetTime, false, NodeItemList.ItemFilterType.MERGE_MAT, TELRELIN.Game.Client.ITEM.UI_GROUP.MERGE_MAT, null);
 		this.m_ItemListMat.NoNeedDeleteAll = false;
 		this.m_ItemListMat.UpdateData(null);
 		this.m_WndRoot.transform.position = this.m_posMat;
@@ -439,7 +439,7 @@ public class ItemWndMergeMat : BaseWnd, TELRELIN.Game.Client.IItemListUI, TELREL
 		List<Action> list = new List<Action>();
 		list.Add(new Action(this.OnBtnMatGoMerge));
 		SelectTypeWnd.Create(false);
-		SelectTypeWnd.g_Instance.SetData(TELRELIN.Game.Client.ITEM.UI_GROUP.ITEM_MATERIAL, this.m_ItemListMat, list, this.m_NumMatSelected);
+		SelectTypeWnd.g_Instance.SetData(TELRELIN.Game.Client.ITEM.UI_GROUP.MERGE_MAT, this.m_ItemListMat, list, this.m_NumMatSelected);
 	}
 	public void SetDataMatType()
 	{
@@ -500,7 +500,7 @@ public class ItemWndMergeMat : BaseWnd, TELRELIN.Game.Client.IItemListUI, TELREL
 		dictionary.Add(5643u, new FilterBtnSet(false, null));
 		dictionary.Add(641u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterElement(TELRELIN.Game.AttribSystem.Element.Fire);
+			nodeList.SetFilterElement(TELRELIN.Game.AttribSystem.Element.Earth);
 		}));
 		dictionary.Add(642u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
@@ -508,11 +508,11 @@ public class ItemWndMergeMat : BaseWnd, TELRELIN.Game.Client.IItemListUI, TELREL
 		}));
 		dictionary.Add(643u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterElement(TELRELIN.Game.AttribSystem.Element.Wind);
+			nodeList.SetFilterElement(TELRELIN.Game.AttribSystem.Element.Fire);
 		}));
 		dictionary.Add(644u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterElement(TELRELIN.Game.AttribSystem.Element.Earth);
+			nodeList.SetFilterElement(TELRELIN.Game.AttribSystem.Element.Air);
 		}));
 		dictionary.Add(645u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
@@ -525,84 +525,84 @@ public class ItemWndMergeMat : BaseWnd, TELRELIN.Game.Client.IItemListUI, TELREL
 		dictionary.Add(4182u, new FilterBtnSet(false, null));
 		dictionary.Add(3803u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Weapon);
+			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Dagger);
 		}));
 		dictionary.Add(3804u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Armor);
+			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Sword);
 		}));
 		dictionary.Add(3810u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.HELMET);
+			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Dual);
 		}));
 		dictionary.Add(3806u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Shoe);
+			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Bow);
 		}));
 		dictionary.Add(3809u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Shoulder_Plate);
+			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Staff);
 		}));
 		dictionary.Add(3807u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Gloves);
+			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Book);
 		}));
 		dictionary.Add(3808u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Belt);
+			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Stick);
 		}));
 		dictionary.Add(3805u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Accessory);
+			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Epee);
 		}));
 		dictionary.Add(3811u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.DUALTOOL);
+			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Gun);
 		}));
 		dictionary.Add(3812u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.ToolJacket);
+			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Boxing);
 		}));
 		dictionary.Add(4183u, new FilterBtnSet(false, null));
 		dictionary.Add(3802u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.YISHOUGUANG);
+			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Shield);
 		}));
 		dictionary.Add(3824u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Bracelet);
+			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Wrist);
 		}));
 		dictionary.Add(3814u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Club);
+			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Head);
 		}));
 		dictionary.Add(3819u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.BOOK);
+			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Armor);
 		}));
 		dictionary.Add(3821u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.DUALCHARM);
+			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Boots);
 		}));
 		dictionary.Add(3815u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Lance);
+			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Face);
 		}));
 		dictionary.Add(3822u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.EXCALIBUR);
+			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Decoration);
 		}));
 		dictionary.Add(3823u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.INSTRUMENTS);
+			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Ring);
 		}));
 		dictionary.Add(3813u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Treasure_Knife);
+			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Suit);
 		}));
 		dictionary.Add(3816u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)
 		{
-			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.MASK);
+			nodeList.SetFilterItemType(TELRELIN.Game.ItemSystem.ItemType.Back);
 		}));
 		dictionary.Add(1052u, new FilterBtnSet(false, null));
 		dictionary.Add(4029u, new FilterBtnSet(true, delegate(ItemWndFilterBtn go)

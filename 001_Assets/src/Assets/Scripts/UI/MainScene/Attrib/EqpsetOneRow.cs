@@ -6,6 +6,7 @@ using TELRELIN.Data;
 using TELRELIN.Game;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.Structure;
+using Client = TELRELIN.Game.Client;
 
 
 public class EqpsetOneRow : MonoBehaviour
@@ -108,11 +109,11 @@ public class EqpsetOneRow : MonoBehaviour
             setData == null ? null : PlayerParams.Instance.Items.GetBagItemByUniqueID(setData.GetEquipAtSetSlot(set, slot));
 
         SetDataToSprite(
-            foo(EquipSlot.EqpWeapon),
+            foo(EquipSlot.WEAPON),
             m_WeaponIcon[set], m_WeaponRank[set], m_WeaponElement[set], "IconFrame0021");
 
         SetDataToSprite(
-            foo(EquipSlot.EqpSuit),
+            foo(EquipSlot.SUIT),
             m_SuitIcon[set], m_SuitRank[set], m_SuitElement[set], "IconFrame0028");
     }
 

@@ -10,7 +10,6 @@ using TELRELIN.Game.ItemSystem;
 using TELRELIN.Data;
 using TELRELIN.GameData;
 using TELRELIN.Game;
-using ControlSystem;
 
 public class ItemWndMergeEqp : BaseWnd
 {
@@ -55,7 +54,7 @@ public class ItemWndMergeEqp : BaseWnd
             NodeItemList.ItemSortType.GetTime,
             false,
             NodeItemList.ItemFilterType.EQP
-            , ITEM.UI_GROUP.UI_GROUP_EQUIP);
+            , ITEM.UI_GROUP.MERGE_EQP);
 
         m_MergeCount = (from item in PlayerParams.Instance.Items.BagItems
                         where _ITEM_EquipExpansion.IsEquipment(item.ItemData)
@@ -141,36 +140,36 @@ public class ItemWndMergeEqp : BaseWnd
         list.Add(4034, new FilterBtnSet(false, (ItemWndFilterBtn go) => nodeList.SetFilter(NodeItemList.ItemFilterType.RANK_UR)));
         list.Add(5643, new FilterBtnSet(false, null));
 
-        list.Add(641, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterElement(Element.FIRE)));
-        list.Add(642, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterElement(Element.WATER)));
-        list.Add(643, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterElement(Element.EARTH)));
-        list.Add(644, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterElement(Element.WIND)));
-        list.Add(645, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterElement(Element.LIGHT)));
-        list.Add(646, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterElement(Element.DARKNESS)));
+        list.Add(641, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterElement(Element.Earth)));
+        list.Add(642, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterElement(Element.Water)));
+        list.Add(643, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterElement(Element.Fire)));
+        list.Add(644, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterElement(Element.Air)));
+        list.Add(645, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterElement(Element.Light)));
+        list.Add(646, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterElement(Element.Dark)));
         list.Add(4182, new FilterBtnSet(false, null));
 
-        list.Add(3803, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.EQUIP_ARMOR)));
-        list.Add(3804, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.EQUIP_ORNAMENT_NECKLACE)));
-        list.Add(3810, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.EQUIP_BELT)));
-        list.Add(3806, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.EQUIP_ORNAMENT_RING)));
-        list.Add(3809, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.EQUIP_GLOVE)));
-        list.Add(3807, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.EQUIP_SHOE)));
-        list.Add(3808, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.EQUIP_HELMET)));
-        list.Add(3805, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.EQUIP_ORNAMENT_BRACELET)));
-        list.Add(3811, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.EQUIP_CLOAK)));
-        list.Add(3812, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.MERGE_MATERIAL)));
+        list.Add(3803, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.Dagger)));
+        list.Add(3804, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.Sword)));
+        list.Add(3810, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.Dual)));
+        list.Add(3806, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.Bow)));
+        list.Add(3809, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.Staff)));
+        list.Add(3807, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.Book)));
+        list.Add(3808, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.Stick)));
+        list.Add(3805, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.Epee)));
+        list.Add(3811, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.Gun)));
+        list.Add(3812, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.Boxing)));
         list.Add(4183, new FilterBtnSet(false, null));
 
-        list.Add(3802, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.EQUIP_WEAPON)));
-        list.Add(3824, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.SLOT_SHOE)));
-        list.Add(3814, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.EXP_POTION_M)));
-        list.Add(3819, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.SLOT_WEAPON)));
-        list.Add(3821, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.SLOT_ARMOR)));
-        list.Add(3815, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.EXP_POTION_L)));
-        list.Add(3822, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.SLOT_URN)));
-        list.Add(3823, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.SLOT_NECK)));
-        list.Add(3813, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.EXP_POTION_S)));
-        list.Add(3816, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.SKILL_SCROLL)));
+        list.Add(3802, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.Shield)));
+        list.Add(3824, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.Wrist)));
+        list.Add(3814, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.Head)));
+        list.Add(3819, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.Armor)));
+        list.Add(3821, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.Boots)));
+        list.Add(3815, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.Face)));
+        list.Add(3822, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.Decoration)));
+        list.Add(3823, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.Ring)));
+        list.Add(3813, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.Suit)));
+        list.Add(3816, new FilterBtnSet(true, (ItemWndFilterBtn go) => nodeList.SetFilterItemType(ItemType.Back)));
 
         ItemWndFilter.CreateGeneric(ID, list, null);
     }

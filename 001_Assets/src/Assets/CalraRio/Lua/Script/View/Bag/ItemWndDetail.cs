@@ -6,13 +6,11 @@ using TELRELIN.Data;
 using TELRELIN.Game;
 using TELRELIN.Game.AttribSystem;
 using TELRELIN.Game.Client;
-using TELRELIN.Game.EquipExpansionSystem;
 using TELRELIN.Game.ItemSystem;
 using TELRELIN.GameData;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
-using FY.Resource;
 using UnityEngine;
 
 public class ItemWndDetail : BaseWnd
@@ -148,55 +146,55 @@ public class ItemWndDetail : BaseWnd
 
             GetEqpBuffComment();
 
-            m_EqpHP.text = GetEqpBasicData(_ATTRIB_.Index.HP, true);
-            m_HPNumber.text = GetEqpBasicData(_ATTRIB_.Index.HP, false);
-            m_EqpSP.text = GetEqpBasicData(_ATTRIB_.Index.SP, true);
-            m_SPNumber.text = GetEqpBasicData(_ATTRIB_.Index.SP, false);
-            m_EqpAtkPhy.text = GetEqpBasicData(_ATTRIB_.Index.ATK_Physic, true);
-            m_AtkPhyNumber.text = GetEqpBasicData(_ATTRIB_.Index.ATK_Physic, false);
-            m_EqpDefPhy.text = GetEqpBasicData(_ATTRIB_.Index.DEF_Physic, true);
-            m_DefPhyNumber.text = GetEqpBasicData(_ATTRIB_.Index.DEF_Physic, false);
-            m_EqpAtkMag.text = GetEqpBasicData(_ATTRIB_.Index.ATK_Magic, true);
-            m_AtkMagNumber.text = GetEqpBasicData(_ATTRIB_.Index.ATK_Magic, false);
-            m_EqpDefMag.text = GetEqpBasicData(_ATTRIB_.Index.DEF_Magic, true);
-            m_DefMagNumber.text = GetEqpBasicData(_ATTRIB_.Index.DEF_Magic, false);
+            m_EqpHP.text = GetEqpBasicData(_ATTRIB_.Index.MAX_HP, true);
+            m_HPNumber.text = GetEqpBasicData(_ATTRIB_.Index.MAX_HP, false);
+            m_EqpSP.text = GetEqpBasicData(_ATTRIB_.Index.MAX_MP, true);
+            m_SPNumber.text = GetEqpBasicData(_ATTRIB_.Index.MAX_MP, false);
+            m_EqpAtkPhy.text = GetEqpBasicData(_ATTRIB_.Index.ATTACK, true);
+            m_AtkPhyNumber.text = GetEqpBasicData(_ATTRIB_.Index.ATTACK, false);
+            m_EqpDefPhy.text = GetEqpBasicData(_ATTRIB_.Index.DEFEND, true);
+            m_DefPhyNumber.text = GetEqpBasicData(_ATTRIB_.Index.DEFEND, false);
+            m_EqpAtkMag.text = GetEqpBasicData(_ATTRIB_.Index.MAGIC_ATTACK, true);
+            m_AtkMagNumber.text = GetEqpBasicData(_ATTRIB_.Index.MAGIC_ATTACK, false);
+            m_EqpDefMag.text = GetEqpBasicData(_ATTRIB_.Index.MAGIC_DEFEND, true);
+            m_DefMagNumber.text = GetEqpBasicData(_ATTRIB_.Index.MAGIC_DEFEND, false);
             m_EqpHit.text = GetEqpBasicData(_ATTRIB_.Index.HIT, true);
             m_HitNumber.text = GetEqpBasicData(_ATTRIB_.Index.HIT, false);
             m_EqpDodge.text = GetEqpBasicData(_ATTRIB_.Index.DODGE, true);
             m_DodgeNumber.text = GetEqpBasicData(_ATTRIB_.Index.DODGE, false);
-            m_EqpCritical.text = GetEqpBasicData(_ATTRIB_.Index.CRIT, true);
-            m_CriticalNumber.text = GetEqpBasicData(_ATTRIB_.Index.CRIT, false);
+            m_EqpCritical.text = GetEqpBasicData(_ATTRIB_.Index.CRITICAL, true);
+            m_CriticalNumber.text = GetEqpBasicData(_ATTRIB_.Index.CRITICAL, false);
 
             m_BattlePower.text = PlayerParams.Instance.Attribute.Power.ToString();
 
-            m_ATK_aqua.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.ATK_Element_1, Element.E_ATK_WATER);
-            m_ATK_dark.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.ATK_Element_1, Element.E_ATK_EVIL);
-            m_ATK_fire.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.ATK_Element_1, Element.E_ATK_FIRE);
-            m_ATK_land.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.ATK_Element_1, Element.E_ATK_LAND);
-            m_ATK_light.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.ATK_Element_1, Element.E_ATK_SAINT);
-            m_ATK_wind.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.ATK_Element_1, Element.E_ATK_WIND);
+            m_ATK_aqua.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.ELEMENT_DAMAGE_BEGIN, Element.Water);
+            m_ATK_dark.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.ELEMENT_DAMAGE_BEGIN, Element.Dark);
+            m_ATK_fire.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.ELEMENT_DAMAGE_BEGIN, Element.Fire);
+            m_ATK_land.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.ELEMENT_DAMAGE_BEGIN, Element.Earth);
+            m_ATK_light.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.ELEMENT_DAMAGE_BEGIN, Element.Light);
+            m_ATK_wind.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.ELEMENT_DAMAGE_BEGIN, Element.Air);
 
-            m_DEF_aqua.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.DEF_Element_1, Element.E_DEF_WATER);
-            m_DEF_dark.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.DEF_Element_1, Element.E_DEF_EVIL);
-            m_DEF_fire.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.DEF_Element_1, Element.E_DEF_FIRE);
-            m_DEF_land.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.DEF_Element_1, Element.E_DEF_LAND);
-            m_DEF_light.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.DEF_Element_1, Element.E_DEF_SAINT);
-            m_DEF_wind.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.DEF_Element_1, Element.E_DEF_WIND);
+            m_DEF_aqua.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.ELEMENT_RESIST_BEGIN, Element.Water);
+            m_DEF_dark.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.ELEMENT_RESIST_BEGIN, Element.Dark);
+            m_DEF_fire.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.ELEMENT_RESIST_BEGIN, Element.Fire);
+            m_DEF_land.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.ELEMENT_RESIST_BEGIN, Element.Earth);
+            m_DEF_light.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.ELEMENT_RESIST_BEGIN, Element.Light);
+            m_DEF_wind.text = string.Empty + GetEqpElementData(_ATTRIB_.Index.ELEMENT_RESIST_BEGIN, Element.Air);
 
             var hex1Div = (m_EleAtkMax == 0) ? 1 : m_EleAtkMax;
-            m_hexDiagram.OnSetHexDiagram(GetEqpHexData(_ATTRIB_.Index.ATK_Element_1, Element.E_ATK_SAINT, hex1Div),
-                                         GetEqpHexData(_ATTRIB_.Index.ATK_Element_1, Element.E_ATK_FIRE, hex1Div),
-                                         GetEqpHexData(_ATTRIB_.Index.ATK_Element_1, Element.E_ATK_WIND, hex1Div),
-                                         GetEqpHexData(_ATTRIB_.Index.ATK_Element_1, Element.E_ATK_EVIL, hex1Div),
-                                         GetEqpHexData(_ATTRIB_.Index.ATK_Element_1, Element.E_ATK_WATER, hex1Div),
-                                         GetEqpHexData(_ATTRIB_.Index.ATK_Element_1, Element.E_ATK_LAND, hex1Div), 64);
+            m_hexDiagram.OnSetHexDiagram(GetEqpHexData(_ATTRIB_.Index.ELEMENT_DAMAGE_BEGIN, Element.Light, hex1Div),
+                                         GetEqpHexData(_ATTRIB_.Index.ELEMENT_DAMAGE_BEGIN, Element.Fire, hex1Div),
+                                         GetEqpHexData(_ATTRIB_.Index.ELEMENT_DAMAGE_BEGIN, Element.Air, hex1Div),
+                                         GetEqpHexData(_ATTRIB_.Index.ELEMENT_DAMAGE_BEGIN, Element.Dark, hex1Div),
+                                         GetEqpHexData(_ATTRIB_.Index.ELEMENT_DAMAGE_BEGIN, Element.Water, hex1Div),
+                                         GetEqpHexData(_ATTRIB_.Index.ELEMENT_DAMAGE_BEGIN, Element.Earth, hex1Div), 64);
             var hex2Div = (m_EleResMax == 0) ? 1 : m_EleResMax;
-            m_hexDiagram2.OnSetHexDiagram(GetEqpHexData(_ATTRIB_.Index.DEF_Element_1, Element.E_DEF_SAINT, hex2Div),
-                                          GetEqpHexData(_ATTRIB_.Index.DEF_Element_1, Element.E_DEF_FIRE, hex2Div),
-                                          GetEqpHexData(_ATTRIB_.Index.DEF_Element_1, Element.E_DEF_WIND, hex2Div),
-                                          GetEqpHexData(_ATTRIB_.Index.DEF_Element_1, Element.E_DEF_EVIL, hex2Div),
-                                          GetEqpHexData(_ATTRIB_.Index.DEF_Element_1, Element.E_DEF_WATER, hex2Div),
-                                          GetEqpHexData(_ATTRIB_.Index.DEF_Element_1, Element.E_DEF_LAND, hex2Div), 64);
+            m_hexDiagram2.OnSetHexDiagram(GetEqpHexData(_ATTRIB_.Index.ELEMENT_RESIST_BEGIN, Element.Light, hex2Div),
+                                          GetEqpHexData(_ATTRIB_.Index.ELEMENT_RESIST_BEGIN, Element.Fire, hex2Div),
+                                          GetEqpHexData(_ATTRIB_.Index.ELEMENT_RESIST_BEGIN, Element.Air, hex2Div),
+                                          GetEqpHexData(_ATTRIB_.Index.ELEMENT_RESIST_BEGIN, Element.Dark, hex2Div),
+                                          GetEqpHexData(_ATTRIB_.Index.ELEMENT_RESIST_BEGIN, Element.Water, hex2Div),
+                                          GetEqpHexData(_ATTRIB_.Index.ELEMENT_RESIST_BEGIN, Element.Earth, hex2Div), 64);
         }
 
         var initParam = new NodeItemInitParams();
@@ -209,19 +207,19 @@ public class ItemWndDetail : BaseWnd
         m_ItemType.text = _ITEM_.GetTypeName(m_ItemDataDB.ItemType);
         m_TypeBg.transform.localScale = new Vector3(m_ItemType.text.Length*20 + 24, m_TypeBg.transform.localScale.y, 1); 
         var fr = (ItemRank)m_ItemDataDB.cRank;
-        if (fr > ItemRank.GOLD) fr = ItemRank.GOLD;
+        if (fr > ItemRank.GR) fr = ItemRank.GR;
         m_ItemRank.text = _STRING_.GetString(4031 + (uint)fr);
 
         var pp = TELRELIN.Data.PlayerParams.Instance;
-        var isUsePage = (m_ItemDataDB.ItemType != ItemType.FUNCTION_EMBLEM 
-                        && m_ItemDataDB.ItemType != ItemType.FUNCTION_CELESTIAL_GIRL_NAME 
-						&& m_ItemDataDB.ItemType != ItemType.FUNCTION_TITLE
+        var isUsePage = (m_ItemDataDB.ItemType != ItemType.FunctionEmblem 
+                        && m_ItemDataDB.ItemType != ItemType.FunctionCelestialGirlName 
+						&& m_ItemDataDB.ItemType != ItemType.FunctionTitle
 						);
-        var canAction = (m_ItemDataDB.ItemType != ItemType.FUNCTION_TITLE);
+        var canAction = (m_ItemDataDB.ItemType != ItemType.FunctionTitle);
         var isEqpChange = _ITEM_EquipExpansion.IsEquipment(m_ItemDataDB.ItemData) 
                         && !pp.IsEquipped(m_ItemDataDB) && !pp.IsInEqpset(m_ItemDataDB);
 
-        if ((ItemWndBag.g_Instance != null && ItemWndBag.g_Instance.m_ModeNow == ItemWndBag.Mode.NORMAL)
+        if ((ItemWndBag.g_Instance != null && ItemWndBag.g_Instance.m_ModeNow == ItemWndBag.MODE.NONE)
         || (ItemWndHotkey.g_Instance != null)
         || (AttribWnd.g_Instance != null)
         || (EquipChangeWnd.g_Instance != null)
@@ -267,7 +265,7 @@ public class ItemWndDetail : BaseWnd
         var type = dbid.ItemType;
         switch (type)
         {
-            case ItemType.EXP:
+            case ItemType.Exp:
                 UseExpItem(dbid);
                 break;
 
@@ -282,7 +280,7 @@ public class ItemWndDetail : BaseWnd
         var target = (_ITEM_.ExpTarget)data.ItemData.uParam[0];
         switch (target)
         {
-            case _ITEM_.ExpTarget.PLAYER:
+            case _ITEM_.ExpTarget.Player:
                 UseExpItemForPlayer(data);
                 break;
 
@@ -384,23 +382,7 @@ public class ItemWndDetail : BaseWnd
         if (_ITEM_EquipExpansion.IsWeapon(m_ItemDataDB.ItemData))
         {
             EquipManager eqpMgr = PlayerParams.Instance.EquipManager;
-            if (m_ItemDataDB == eqpMgr.GetActual(EquipSlot.weapon1_1))
-            {
-                return false;
-            }
-            if (m_ItemDataDB == eqpMgr.GetActual(EquipSlot.weapon1_2))
-            {
-                return false;
-            }
-            if (m_ItemDataDB == eqpMgr.GetActual(EquipSlot.weapon2_1))
-            {
-                return false;
-            }
-            if (m_ItemDataDB == eqpMgr.GetActual(EquipSlot.weapon2_2))
-            {
-                return false;
-            }
-            if (m_ItemDataDB == eqpMgr.GetActual(EquipSlot.slave_weapon))
+            if (m_ItemDataDB == eqpMgr.GetActual(EquipSlot.WEAPON))
             {
                 return false;
             }
@@ -442,13 +424,13 @@ public class ItemWndDetail : BaseWnd
     private int GetEqpElementData(_ATTRIB_.Index eBase, Element idx)
     {
         var attrib = m_ItemDataDB.EquipAttr;
-        var data = attrib[eBase + (int)idx];
+        var data = attrib[eBase + (uint)idx];
 
-        if (eBase == _ATTRIB_.Index.ATK_Element_1 && m_EleAtkMax < data)
+        if (eBase == _ATTRIB_.Index.ELEMENT_DAMAGE_BEGIN && m_EleAtkMax < data)
         {
             m_EleAtkMax = data;
         }
-        else if (eBase == _ATTRIB_.Index.DEF_Element_1 && m_EleResMax < data)
+        else if (eBase == _ATTRIB_.Index.ELEMENT_RESIST_BEGIN && m_EleResMax < data)
         {
             m_EleResMax = data;
         }
@@ -461,15 +443,15 @@ public class ItemWndDetail : BaseWnd
         {
             switch (idx)
             {
-                case _ATTRIB_.Index.HP: return (uint)3701;
-                case _ATTRIB_.Index.SP: return (uint)3702;
-                case _ATTRIB_.Index.ATK_Physic: return (uint)3547;
-                case _ATTRIB_.Index.DEF_Physic: return (uint)3549;
-                case _ATTRIB_.Index.ATK_Magic: return (uint)3548;
-                case _ATTRIB_.Index.DEF_Magic: return (uint)3550;
+                case _ATTRIB_.Index.MAX_HP: return (uint)3701;
+                case _ATTRIB_.Index.MAX_MP: return (uint)3702;
+                case _ATTRIB_.Index.ATTACK: return (uint)3547;
+                case _ATTRIB_.Index.DEFEND: return (uint)3549;
+                case _ATTRIB_.Index.MAGIC_ATTACK: return (uint)3548;
+                case _ATTRIB_.Index.MAGIC_DEFEND: return (uint)3550;
                 case _ATTRIB_.Index.HIT: return (uint)3707;
                 case _ATTRIB_.Index.DODGE: return (uint)3708;
-                case _ATTRIB_.Index.CRIT: return (uint)3709;
+                case _ATTRIB_.Index.CRITICAL: return (uint)3709;
                 default: return 0;
             }
         };

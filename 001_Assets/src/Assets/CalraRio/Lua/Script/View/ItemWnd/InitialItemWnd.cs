@@ -2,7 +2,6 @@ using System;
 using TELRELIN;
 using TELRELIN.Game.AttribSystem;
 using TELRELIN.Game.Client;
-using TELRELIN.Game.EquipExpansionSystem;
 using TELRELIN.Game.ItemSystem;
 using TELRELIN.GameData;
 using TELRELIN.Network;
@@ -27,7 +26,7 @@ public class FilterBtnSet
 {    
     public bool SmallFlag;
     public Action<ItemWndFilterBtn> FilterAction;
-    public FilterBtnSet(bool smallFlag, Action<ItemWndFilterBtn> filterAction)
+    public FilterBtnSet(bool smallFlag, Action<ItemWndFilterBtn> filterAction = null)
     {
         SmallFlag = smallFlag;
         FilterAction = filterAction;

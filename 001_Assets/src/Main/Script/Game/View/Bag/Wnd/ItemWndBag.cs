@@ -97,7 +97,7 @@ public class ItemWndBag : BaseWnd
 
         m_ItemListBag.SetData(
             NodeItemList.ItemSortType.GetTime, false, NodeItemList.ItemFilterType.ALL,
-            ITEM.UI_GROUP.BAG, null);
+            ITEM.UI_GROUP.ITEM_BAG, null);
 
 
         m_ItemListBag.m_OnPanelClick = OnPanelTapBag;
@@ -106,7 +106,7 @@ public class ItemWndBag : BaseWnd
 
         m_ItemListBagSell.SetData(
             NodeItemList.ItemSortType.GetTime, false, NodeItemList.ItemFilterType.ALL,
-            ITEM.UI_GROUP.BAG_SELL, null);
+            ITEM.UI_GROUP.ITEM_SELL, null);
         m_ItemListBagSell.m_OnPanelClick = OnPanelTapSell;
         m_ItemListBagSell.m_OnCountChanged = OnCountChangedSell;
         m_ItemListBagSell.m_IsProper = IsProperSell;
@@ -139,7 +139,7 @@ public class ItemWndBag : BaseWnd
         actions.Add(CountSelectNumAndPrice);
         actions.Add(ClickItemSell);
         SelectTypeWnd.Create();
-        SelectTypeWnd.g_Instance.SetData(TELRELIN.Game.Client.ITEM.UI_GROUP.BAG_SELL, m_ItemListBagSell, actions);
+        SelectTypeWnd.g_Instance.SetData(TELRELIN.Game.Client.ITEM.UI_GROUP.ITEM_SELL, m_ItemListBagSell, actions);
     }
 
     private void CountSelectNumAndPrice()

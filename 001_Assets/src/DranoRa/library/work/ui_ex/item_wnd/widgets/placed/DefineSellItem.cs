@@ -84,7 +84,7 @@ public class DefineSellItem : MonoBehaviour
     {
 		var style = new NodeItemListStyle(iNil);
         
-        m_ItemListSell.SetData(NodeItemList.ItemSortType.GetTime ,false, NodeItemList.ItemFilterType.ALL, ITEM.UI_GROUP.sell, style);
+        m_ItemListSell.SetData(NodeItemList.ItemSortType.GetTime ,false, NodeItemList.ItemFilterType.ALL, ITEM.UI_GROUP.SELL_CFN, style);
         m_ItemListSell.m_GetItemList = CallBackSellItemList;
     }
 

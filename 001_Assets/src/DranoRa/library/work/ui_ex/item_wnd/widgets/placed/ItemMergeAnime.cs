@@ -1,6 +1,5 @@
 using UnityEngine;
 using TELRELIN;
-using FY.IndexedData;
 using System.Collections;
 
 

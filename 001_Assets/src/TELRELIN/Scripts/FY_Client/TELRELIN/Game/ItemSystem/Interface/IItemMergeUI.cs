@@ -1,7 +1,6 @@
 using UnityEngine;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
-using DataTable;
 using TELRELIN.GameData;
 
 namespace TELRELIN.Game.Client

@@ -44,31 +44,22 @@ public partial class EquipChangeObj : MonoBehaviour
         switch (type)
         {
             //武器
-            case EquipSlot.EQUIPSLOT_WEAPON: 
+            case EquipSlot.WEAPON: 
                 return "IconFrame0020";//剑
-            case EquipSlot.EQUIPSLOT_HELMET:
+            case EquipSlot.HEAD:
                 return "IconFrame0025";                      //头盔
-            case EquipSlot.EQUIPSLOT_CLOTH:
+            case EquipSlot.ARMOR:
                 return "IconFrame0021";                         //衣服
-            case EquipSlot.EQUIPSLOT_SHOULDER:
-                return "IconFrame0026";//肩膀
-            case EquipSlot.EQUIPSLOT_RINGS:
+            case EquipSlot.RING:
                 return "IconFrame0028";                      //戒指
-            case EquipSlot.EQUIPSLOT_NECKLACE:
+            case EquipSlot.DECORATION:
                 return "IconFrame0027";                      //项链
-            case EquipSlot.EQUIPSLOT_BELT:
-                return "IconFrame0022";                      //腰带
-            case EquipSlot.EQUIPSLOT_BOOT:
+            case EquipSlot.BOOTS:
                 return "IconFrame0023";                      //鞋子
-            case EquipSlot.EQUIPSLOT_WING:
+            case EquipSlot.BACK:
                 return "IconFrame0029";                      //翅膀
-            case EquipSlot.EQUIPSLOT_MOUNT:
-                return "IconFrame0040";                      //坐骑
-            case EquipSlot.EQUIPSLOT_OUTLOOK_HELMET:
-            case EquipSlot.EQUIPSLOT_OUTLOOK_WEAPON:
-            case EquipSlot.EQUIPSLOT_OUTLOOK_CLOTH:
-            case EquipSlot.EQUIPSLOT_OUTLOOK_SHOULDER:
-            case EquipSlot.EQUIPSLOT_OUTLOOK_BOOT://时装图标
+            case EquipSlot.FACE:
+            case EquipSlot.SUIT:
                 return "IconFrame0041";
             default:
                 return "IconFrame0030";
@@ -237,26 +228,17 @@ public partial class EquipChangeObj : MonoBehaviour
     {
         switch (itemType)
         {
-            case ItemType.ItemType_Weapon: return "ItemTypeIcon01";
-            case ItemType.ItemType_Helet: return "ItemTypeIcon02";
-            case ItemType.ItemType_Arm: return "ItemTypeIcon03";
-            case ItemType.ItemType_Shiled: return "ItemTypeIcon04";
-            case ItemType.ItemType_Clothes: return "ItemTypeIcon05";
-            case ItemType.ItemType_Shoulder: return "ItemTypeIcon06";
-            case ItemType.ItemType_Belt: return "ItemTypeIcon07";
-            case ItemType.ItemType_Shoes: return "ItemTypeIcon08";
-            case ItemType.ItemType_Necklace: return "ItemTypeIcon09";
-            case ItemType.ItemType_Ring: return "ItemTypeIcon10";
-            case ItemType.ItemType_Wing: return "ItemTypeIcon11";
-            case ItemType.ItemType_TinyWing: return "ItemTypeIcon12";
-            case ItemType.ItemType_XianYi: return "ItemTypeIcon13";
-            case ItemType.ItemType_HudieCloak: return "ItemTypeIcon14";
-            case ItemType.ItemType_Pet: return "ItemTypeIcon15";
-            case ItemType.ItemType_XuanTie: return "ItemTypeIcon18";
-            case ItemType.ItemType_Mount: return "ItemTypeIcon20";
-            case ItemType.ItemType_OutlookHelmet: return "ItemTypeIcon21";
-            case ItemType.ItemType_OutlookWeapon: return "ItemTypeIcon22";
-            case ItemType.ItemType_OutlookClothes: return "ItemTypeIcon23";
+            case ItemType.Dagger: case ItemType.Sword: case ItemType.Epee: case ItemType.Bow: case ItemType.Book: case ItemType.Stick: case ItemType.Staff: case ItemType.Dual: case ItemType.Gun: case ItemType.Boxing: return "ItemTypeIcon01";
+            case ItemType.Head: return "ItemTypeIcon02";
+            case ItemType.Wrist: return "ItemTypeIcon03";
+            case ItemType.Shield: return "ItemTypeIcon04";
+            case ItemType.Armor: return "ItemTypeIcon05";
+            case ItemType.Boots: return "ItemTypeIcon08";
+            case ItemType.Decoration: return "ItemTypeIcon09";
+            case ItemType.Ring: return "ItemTypeIcon10";
+            case ItemType.Back: return "ItemTypeIcon11";
+            case ItemType.Pet: return "ItemTypeIcon15";
+            case ItemType.Suit: return "ItemTypeIcon23";
             default: return string.Empty;
         }
     }
@@ -271,17 +253,17 @@ public partial class EquipChangeObj : MonoBehaviour
         m_Line.SetActive(true);
         switch (m_DBItem.Rank)
         {
-            case ItemRank.Rank_N:
+            case ItemRank.N:
                 m_Line.spriteName = "NLine";
                 m_Background.spriteName = "NBackground";
                 m_BackFrame.spriteName = "NFrame";
                 break;
-            case ItemRank.Rank_R:
+            case ItemRank.R:
                 m_Line.spriteName = "RLine";
                 m_Background.spriteName = "RBackground";
                 m_BackFrame.spriteName = "RFrame";
                 break;
-            case ItemRank.Rank_SR:
+            case ItemRank.SR:
                 m_Line.spriteName = "SRLine";
                 m_Background.spriteName = "SRBackground";
                 m_BackFrame.spriteName = "SRFrame";
