@@ -23,5 +23,6 @@ namespace TELRELIN.GameData
         FixedDamage = 13,               // 固定魔攻
         NUM = 14,
         ForceHit,                       // 必中
+        TARGET_NONE,                    // 非敵方目標（不自動鎖定最近的敵人）
     };
 }

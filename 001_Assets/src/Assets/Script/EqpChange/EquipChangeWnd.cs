@@ -100,7 +100,7 @@ public class EquipChangeWnd : BaseWnd
         EQPSET_SAVE = 1,        //通过直接改变EQP保存（SAVE_ALL)
     }
 
-    private static byte g_ChangeEqpSetId = (byte)EQPSET.ACTUAL;
+    private static byte g_ChangeEqpSetId = DB_EQPSET_DATA.ACTUAL_EQPSET;
 
     public static TELRELIN.GameData.EquipSlot g_ChangeType = TELRELIN.GameData.EquipSlot.MAX;
 
@@ -114,7 +114,7 @@ public class EquipChangeWnd : BaseWnd
 
     public static void ChangeEqpsetIdReset()
     {
-        g_ChangeEqpSetId = (byte)EQPSET.ACTUAL;
+        g_ChangeEqpSetId = DB_EQPSET_DATA.ACTUAL_EQPSET;
         PlayerParams.Instance.EquipManager.EndChangeMode();
     }
 
@@ -144,7 +144,7 @@ public class EquipChangeWnd : BaseWnd
                 return SAVE_MODE.EQPSET_SAVE;
 
             default:
-                if (EquipChangeWnd.ChangeEqpsetId == (byte)EQPSET.ACTUAL)
+                if (EquipChangeWnd.ChangeEqpsetId == DB_EQPSET_DATA.ACTUAL_EQPSET)
                 {
                     TELRELIN.Logger.Instance.Debug(" GetSaveMode: Slot.Other & EqpsetID==Actual ret USE ");
 
@@ -386,8 +386,8 @@ public class EquipChangeWnd : BaseWnd
                     if (!item.ItemData.ForSex(StageSelf.g_Instance.m_Outlook.Sex)) { return false; }
                 }
 
-                DB_EQPSET_DATA eqpset = equip.GetEqpset((byte)EQPSET.ACTUAL);
-                bool canUse = eqpset.CurrentSetItems.Contains(item.UniqID) || player.IsInEqpset(item, (byte)EQPSET.SWITCH1) || player.IsInEqpset(item, (byte)EQPSET.SWITCH2);
+                DB_EQPSET_DATA eqpset = equip.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET);
+                bool canUse = eqpset.CurrentSetItems.Contains(item.UniqID) || player.IsInEqpset(item, DB_EQPSET_DATA.SUPP_WEAPON) || player.IsInEqpset(item, DB_EQPSET_DATA.SUPP_SHIELD);
                 if (canUse)
                 {
                     if (g_NowEquipItem != null && g_NowEquipItem.UniqID == item.UniqID)

@@ -2,6 +2,7 @@ using TELRELIN;
 using UnityEngine;
 using static TELRELIN.Game.Client.ITEM;
 using TELRELIN.Game;
+using TELRELIN.GameData;
 
 
 public partial class ItemWndHotkey : BaseWnd
