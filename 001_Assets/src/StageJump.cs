@@ -128,7 +128,7 @@ public class StageJump : MonoBehaviour {
 			var result = element.HurtFrom(attackerElement);
 			if(result == ElementRelation.Weak) {
 				ApplyGradient(WeakTopColor, WeakBottomColor);
-			} else if(result == ElementRelation.Resist) {
+			} else if(result == ElementRelation.Guard) {
 				ApplyGradient(GuardTopColor, GuardBottomColor);
 			} else {
 				ApplyGradient(NormalTopColor, NormalBottomColor);
@@ -221,9 +221,9 @@ public class StageJump : MonoBehaviour {
 	private static String GetMissReasonText(M2C_MissReason reason)
 	{
 		switch(reason) {
-		case M2C_MissReason.Miss :
+		case M2C_MissReason.NotAnyHit :
 			return "Miss";
-		case M2C_MissReason.Block :
+		case M2C_MissReason.SummonLimit :
 			return _STRING_.GetString(4323u);
 		default :
 			throw new NotSupportedException(string.Format("Unknow M2C_MissReason: {0}", reason));

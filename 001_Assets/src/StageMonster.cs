@@ -1,14 +1,11 @@
-using FY.Conductor.Suites;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using TELRELIN;
 using TELRELIN.Game;
-using FY.GamePackage;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
-using FY.UI;
 using UnityEngine;
 
 /// <summary>

@@ -4,8 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using TELRELIN.Game;
-using FY.GamePackage;
-using FY.Conductor.Suites;
 using UnityEngine;
 using TELRELIN.Utilities;
 
@@ -24,7 +22,7 @@ public class StageObj : MonoBehaviour {
 
 		var outlineShaderSetting = GameMainObject.Instance.EffectSystem.OutlineShader;
 		switch(outlineShaderSetting) {
-		case OutlineShader.FY :
+		case OutlineShader.TELRELIN :
 			outlineMaterial = MaterialExtension.OutlineMaterial;
 			break;
 		case OutlineShader.FY_Simple :

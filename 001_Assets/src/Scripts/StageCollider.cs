@@ -19,7 +19,7 @@ public class StageCollider : StageObj
     public static StageCollider Create(M2C_Collider data)
     {
         var objData = data.ObjectData;
-        if (objData == null || objData.cType != TELRELIN.Game.StageSyatem.ObjectType.cstransparent) {
+        if (objData == null || objData.cType != TELRELIN.Game.StageSyatem.ObjectType.COLLIDER) {
             TELRELIN.Logger.Instance.Warning("Create stage collider#{0} but setting empty.", data.id);
             return null;
         }

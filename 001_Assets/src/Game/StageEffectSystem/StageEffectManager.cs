@@ -267,133 +267,133 @@ public class StageEffectManager : MonoBehaviour{
             EffectControlObject eff = null;
             switch (dbEffect.cType)
             {
-                case TELRELIN.Game.EffectSystem.EffectType.ATTACKER_ANIMATION:
+                case TELRELIN.Game.EffectSystem.EffectType.AttackerAnimation:
                     effect = gameObject.AddComponent<EffectAttackerAnimation>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.ATTACKER_BLUR:
+                case TELRELIN.Game.EffectSystem.EffectType.AttackerBlur:
                     if (!GamePrefs.ShowEffect) break;
                     effect = gameObject.AddComponent<EffectAttackerBlur>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.ATTACKER_SLASH:
+                case TELRELIN.Game.EffectSystem.EffectType.AttackerSlash:
                     if (!GamePrefs.ShowEffect) break;
                     if (!GameMainObject.Instance.EffectSystem.EnableSlash) break;
                     effect = gameObject.AddComponent<EffectAttackerSlash>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.ATTACKER_REMOVE_SLASH:
+                case TELRELIN.Game.EffectSystem.EffectType.AttackerRemoveSlash:
                     if (!GamePrefs.ShowEffect) break;
                     if (!GameMainObject.Instance.EffectSystem.EnableSlash) break;
                     effect = gameObject.AddComponent<EffectAttackerRemoveSlash>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.ATTACKER_MOVE:
+                case TELRELIN.Game.EffectSystem.EffectType.AttackerMove:
                     effect = gameObject.AddComponent<EffectAttackerMove>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.SOUND:
+                case TELRELIN.Game.EffectSystem.EffectType.PlaySound:
                     effect = gameObject.AddComponent<EffectSound>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.ATTACKER_FLASH:
+                case TELRELIN.Game.EffectSystem.EffectType.AttackerFlash:
                     if (!GamePrefs.ShowEffect) break;
                     effect = gameObject.AddComponent<EffectAttackerFlash>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.DEFENDER_FLASH:
+                case TELRELIN.Game.EffectSystem.EffectType.DefenderFlash:
                     if (!GamePrefs.ShowEffect) break;
                     effect = gameObject.AddComponent<EffectDefenderFlash>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.COND_TRIGGER_EVENT:
+                case TELRELIN.Game.EffectSystem.EffectType.CondTriggerEvent:
                     effect = gameObject.AddComponent<EffectCondTriggerEvent>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.DEFENDER_ANIMATION:
+                case TELRELIN.Game.EffectSystem.EffectType.DefenderAnimation:
                     effect = gameObject.AddComponent<EffectDefenderAnimation>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.DEFENDER_SHAKE:
+                case TELRELIN.Game.EffectSystem.EffectType.DefenderShake:
                     effect = gameObject.AddComponent<EffectDefenderShake>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.ATTACKER_YSHIFT:
+                case TELRELIN.Game.EffectSystem.EffectType.AttackerYShift:
                     effect = gameObject.AddComponent<EffectAttackerYShift>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.DEFENDER_YSHIFT:
+                case TELRELIN.Game.EffectSystem.EffectType.DefenderYShift:
                     effect = gameObject.AddComponent<EffectDefenderYShift>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.ATTACKER_SCALE:
+                case TELRELIN.Game.EffectSystem.EffectType.AttackerScale:
                     effect = gameObject.AddComponent<EffectAttackerScale>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.DEFENDER_SCALE:
+                case TELRELIN.Game.EffectSystem.EffectType.DefenderScale:
                     effect = gameObject.AddComponent<EffectDefenderScale>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.CAMERA_LOCK:
+                case TELRELIN.Game.EffectSystem.EffectType.CameraLock:
                     effect = gameObject.AddComponent<EffectCameraLock>();
                     AddedCameraLocks++;
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.CAMERA_UNLOCK:
+                case TELRELIN.Game.EffectSystem.EffectType.CameraUnlock:
                     effect = gameObject.AddComponent<EffectCameraUnlock>();
                     AddedCameraUnlocks++;
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.OBJECT_CREATE:
+                case TELRELIN.Game.EffectSystem.EffectType.CreateObject:
                     if (GameMainObject.Instance.EffectSystem.ParticleCreate == ParticleCreate.NONE) break;
                     if (!GamePrefs.ShowEffect) break;
                     if (GameMainObject.Instance.EffectSystem.Quality != EffectQuality.FULL && EffectSystemData.IsOmit(dbEffect)) break;
                     effect = eco = gameObject.AddComponent<EffectCreateObject>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.OBJECT_REMOVE:
+                case TELRELIN.Game.EffectSystem.EffectType.ObjectRemove:
                     if (!GamePrefs.ShowEffect) break;
                     effect = eff = gameObject.AddComponent<EffectObjectRemove>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.OBJECT_FADE:
+                case TELRELIN.Game.EffectSystem.EffectType.ObjectFade:
                     if (!GamePrefs.ShowEffect) break;
                     effect = eff = gameObject.AddComponent<EffectObjectFade>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.OBJECT_SCALE:
+                case TELRELIN.Game.EffectSystem.EffectType.ObjectScale:
                     if (!GamePrefs.ShowEffect) break;
                     effect = eff = gameObject.AddComponent<EffectObjectScale>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.OBJECT_ATTACH:
+                case TELRELIN.Game.EffectSystem.EffectType.ObjectAttach:
                     if (!GamePrefs.ShowEffect) break;
                     effect = eff = gameObject.AddComponent<EffectObjectAttach>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.OBJECT_TRACE:
+                case TELRELIN.Game.EffectSystem.EffectType.ObjectTrace:
                     if (!GamePrefs.ShowEffect) break;
                     effect = eff = gameObject.AddComponent<EffectObjectTrace>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.OBJECT_ROTATE:
+                case TELRELIN.Game.EffectSystem.EffectType.ObjectRotate:
                     if (!GamePrefs.ShowEffect) break;
                     effect = eff = gameObject.AddComponent<EffectObjectRotate>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.OBJECT_PARTICLE_PAUSE:
+                case TELRELIN.Game.EffectSystem.EffectType.ObjectParticlePause:
                     if (!GamePrefs.ShowEffect) break;
                     effect = eff = gameObject.AddComponent<EffectParticlePause>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.OBJECT_MOVE:
+                case TELRELIN.Game.EffectSystem.EffectType.ObjectMove:
                     if (!GamePrefs.ShowEffect) break;
                     effect = eff = gameObject.AddComponent<EffectObjectMove>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.OBJECT_TRAIL:
+                case TELRELIN.Game.EffectSystem.EffectType.ObjectTrail:
                     if (!GamePrefs.ShowEffect) break;
                     if (!GameMainObject.Instance.EffectSystem.EnableSlash) break;
                     effect = eff = gameObject.AddComponent<EffectObjectTrail>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.HIT_WAVE:
+                case TELRELIN.Game.EffectSystem.EffectType.HitSingle:
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.HIT_SINGLE_WAVE:
+                case TELRELIN.Game.EffectSystem.EffectType.HitSingleWave:
                     effect = gameObject.AddComponent<EffectHitSingleWave>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.HIT_CIRCLE:
+                case TELRELIN.Game.EffectSystem.EffectType.HitCircle:
                     effect = gameObject.AddComponent<EffectHitCircle>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.HIT_CIRCLE_WAVE:
+                case TELRELIN.Game.EffectSystem.EffectType.HitCircleWave:
                     effect = gameObject.AddComponent<EffectHitCircleWave>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.HIT_TRAP:
+                case TELRELIN.Game.EffectSystem.EffectType.HitTrap:
                     effect = gameObject.AddComponent<EffectHitTrap>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.HIT_TRAP_CHAIN:
+                case TELRELIN.Game.EffectSystem.EffectType.HitTrapChain:
                     effect = gameObject.AddComponent<EffectHitTrapChain>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.HIT_TRAP_WAVE:
+                case TELRELIN.Game.EffectSystem.EffectType.HitTrapWave:
                     effect = gameObject.AddComponent<EffectHitTrapWave>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.HIT_CIRCLE_SHOOT:
+                case TELRELIN.Game.EffectSystem.EffectType.HitCircleShoot:
                     effect = gameObject.AddComponent<EffectHitCircleShoot>();
                     break;
-                case TELRELIN.Game.EffectSystem.EffectType.STAGE_SHOCK:
+                case TELRELIN.Game.EffectSystem.EffectType.StageShock:
                     effect = gameObject.AddComponent<EffectStageShock>();
                     break;
                 default:
@@ -451,7 +451,7 @@ public class StageEffectManager : MonoBehaviour{
         Vector3 scale = Vector3.one;
         switch (coord)
         {
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_SCREEN:
+            case TELRELIN.GameData._EFFECT_.Coord.UI:
                 Matrix4x4 mat = Cameras.Instance.CameraStage.worldToCameraMatrix.inverse
                               * Cameras.Instance.CameraStage.projectionMatrix.inverse
                               * Cameras.Instance.CameraStageUI.projectionMatrix
@@ -460,7 +460,7 @@ public class StageEffectManager : MonoBehaviour{
                 rot = Quaternion.LookRotation(mat.GetColumn(2), mat.GetColumn(1));
                 scale = new Vector3(mat.GetColumn(0).magnitude, mat.GetColumn(1).magnitude, mat.GetColumn(2).magnitude);
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_ATTACKER:
+            case TELRELIN.GameData._EFFECT_.Coord.Attacker:
                 if (null == m_Attacker)
                 {
                     Destroy(gameObject);
@@ -473,7 +473,7 @@ public class StageEffectManager : MonoBehaviour{
                         1,
                         1);
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_DEFENDER:
+            case TELRELIN.GameData._EFFECT_.Coord.Defender:
                 if (null == m_Defender)
                 {
                     Destroy(gameObject);
@@ -486,7 +486,7 @@ public class StageEffectManager : MonoBehaviour{
                         1);
                 rot = Quaternion.identity;
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_ATTACKER_TARGET:
+            case TELRELIN.GameData._EFFECT_.Coord.Target:
                 if (null == m_Attacker)
                 {
                     Destroy(gameObject);
@@ -509,7 +509,7 @@ public class StageEffectManager : MonoBehaviour{
                             1);
                 }
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_TARGET:
+            case TELRELIN.GameData._EFFECT_.Coord.Direction:
                 if (null == m_Attacker)
                 {
                     Destroy(gameObject);
@@ -519,7 +519,7 @@ public class StageEffectManager : MonoBehaviour{
                 rot = Quaternion.FromToRotation(Vector3.forward, m_Target - m_CastPos);
                 scale = Vector3.one;
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_ATTACKER_HURT:
+            case TELRELIN.GameData._EFFECT_.Coord.AttackerTaghurt:
                 if (null == m_Attacker)
                 {
                     Destroy(gameObject);
@@ -532,7 +532,7 @@ public class StageEffectManager : MonoBehaviour{
                         1, 
                         1);
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_DEFENDER_HURT:
+            case TELRELIN.GameData._EFFECT_.Coord.DefenderTaghurt:
                 if (null == m_Defender)
                 {
                     Destroy(gameObject);
@@ -545,7 +545,7 @@ public class StageEffectManager : MonoBehaviour{
                         1);
                 rot = Quaternion.identity;
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_ATTACKER_STICK:
+            case TELRELIN.GameData._EFFECT_.Coord.AttackerTagwp01:
                 if (null == m_Attacker)
                 {
                     Destroy(gameObject);
@@ -587,7 +587,7 @@ public class StageEffectManager : MonoBehaviour{
                     m_PosXFixer = pos.x - m_Attacker.GetTagTransform("taghurt").position.x;
                 }
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_ATTACKER_STICK_REFLECTION:
+            case TELRELIN.GameData._EFFECT_.Coord.AttackerTagwp01Reverse:
                 if (null == m_Attacker)
                 {
                     Destroy(gameObject);
@@ -623,7 +623,7 @@ public class StageEffectManager : MonoBehaviour{
                     m_PosXFixer = pos.x - m_Attacker.GetTagTransform("taghurt").position.x;
                 }
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_ATTACKER_GLEW:
+            case TELRELIN.GameData._EFFECT_.Coord.AttackerTagwp02:
                 if (null == m_Attacker)
                 {
                     Destroy(gameObject);
@@ -665,7 +665,7 @@ public class StageEffectManager : MonoBehaviour{
                     m_PosXFixer = pos.x - m_Attacker.GetTagTransform("taghurt").position.x;
                 }
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_ATTACKER_GLEW_REFLECTION:
+            case TELRELIN.GameData._EFFECT_.Coord.AttackerTagwp02Reverse:
                 if (null == m_Attacker)
                 {
                     Destroy(gameObject);
@@ -701,7 +701,7 @@ public class StageEffectManager : MonoBehaviour{
                     m_PosXFixer = pos.x - m_Attacker.GetTagTransform("taghurt").position.x;
                 }
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_ATTACKER_R_FIST:
+            case TELRELIN.GameData._EFFECT_.Coord.AttackerTagrhand:
                 if (null == m_Attacker)
                 {
                     Destroy(gameObject);
@@ -725,7 +725,7 @@ public class StageEffectManager : MonoBehaviour{
                     m_PosXFixer = pos.x - m_Attacker.GetTagTransform("taghurt").position.x;
                 }
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_ATTACKER_L_FIST:
+            case TELRELIN.GameData._EFFECT_.Coord.AttackerTaglhand:
                 if (null == m_Attacker)
                 {
                     Destroy(gameObject);
@@ -749,7 +749,7 @@ public class StageEffectManager : MonoBehaviour{
                     m_PosXFixer = pos.x - m_Attacker.GetTagTransform("taghurt").position.x;
                 }
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_ATTACKER_R_LEG:
+            case TELRELIN.GameData._EFFECT_.Coord.AttackerRCalf:
                 if (null == m_Attacker)
                 {
                     Destroy(gameObject);
@@ -777,7 +777,7 @@ public class StageEffectManager : MonoBehaviour{
                     m_PosXFixer = pos.x - m_Attacker.GetTagTransform("taghurt").position.x;
                 }
                 break;
-                case TELRELIN.GameData._EFFECT_.Coord.COORD_ATTACKER_L_LEG:
+                case TELRELIN.GameData._EFFECT_.Coord.AttackerLCalf:
                 if (null == m_Attacker)
                 {
                     Destroy(gameObject);
@@ -805,7 +805,7 @@ public class StageEffectManager : MonoBehaviour{
                     m_PosXFixer = pos.x - m_Attacker.GetTagTransform("taghurt").position.x;
                 }
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_DEFENDER_STICK:
+            case TELRELIN.GameData._EFFECT_.Coord.DefenderTagwp01:
                 if (null == m_Defender)
                 {
                     Destroy(gameObject);
@@ -839,7 +839,7 @@ public class StageEffectManager : MonoBehaviour{
                     m_PosXFixer = m_Defender.GetTagTransform("taghurt").position.x;
                 }
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_DEFENDER_GLEW:
+            case TELRELIN.GameData._EFFECT_.Coord.DefenderTagwp02:
                 if (null == m_Defender)
                 {
                     Destroy(gameObject);
@@ -873,7 +873,7 @@ public class StageEffectManager : MonoBehaviour{
                     m_PosXFixer = m_Defender.GetTagTransform("taghurt").position.x;
                 }
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_DEFENDER_R_FIST:
+            case TELRELIN.GameData._EFFECT_.Coord.DefenderTagrhand:
                 if (null == m_Defender)
                 {
                     Destroy(gameObject);
@@ -897,7 +897,7 @@ public class StageEffectManager : MonoBehaviour{
                     m_PosXFixer = m_Defender.GetTagTransform("taghurt").position.x;
                 }
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_DEFENDER_L_FIST:
+            case TELRELIN.GameData._EFFECT_.Coord.DefenderTaglhand:
                 if (null == m_Defender)
                 {
                     Destroy(gameObject);
@@ -921,7 +921,7 @@ public class StageEffectManager : MonoBehaviour{
                     m_PosXFixer = m_Defender.GetTagTransform("taghurt").position.x;
                 }
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_DEFENDER_R_LEG:
+            case TELRELIN.GameData._EFFECT_.Coord.DefenderRCalf:
                 if (null == m_Defender)
                 {
                     Destroy(gameObject);
@@ -949,7 +949,7 @@ public class StageEffectManager : MonoBehaviour{
                     m_PosXFixer = m_Defender.GetTagTransform("taghurt").position.x;
                 }
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_DEFENDER_L_LEG:
+            case TELRELIN.GameData._EFFECT_.Coord.DefenderLCalf:
                 if (null == m_Defender)
                 {
                     Destroy(gameObject);
@@ -992,10 +992,10 @@ public class StageEffectManager : MonoBehaviour{
 
     public Transform GetCoordTransform(TELRELIN.GameData._EFFECT_.Coord coord, TELRELIN.GameData._EFFECT_ effect)
     {
-        if ((TELRELIN.GameData._EFFECT_.Coord.COORD_ATTACKER_ANIMATION_EVENT_FROM_TO_UP != coord)
-         && (TELRELIN.GameData._EFFECT_.Coord.COORD_ATTACKER_ANIMATION_EVENT_SYMMETRY_FROM_TO_UP != coord)
-         && (TELRELIN.GameData._EFFECT_.Coord.COORD_DEFENDER_ANIMATION_EVENT_FROM_TO_UP != coord)
-         && (TELRELIN.GameData._EFFECT_.Coord.COORD_DEFENDER_ANIMATION_EVENT_SYMMETRY_FROM_TO_UP != coord))
+        if ((TELRELIN.GameData._EFFECT_.Coord.AttackerCustomTag != coord)
+         && (TELRELIN.GameData._EFFECT_.Coord.AttackerCustomTagReverse != coord)
+         && (TELRELIN.GameData._EFFECT_.Coord.DefenderCustomTag != coord)
+         && (TELRELIN.GameData._EFFECT_.Coord.DefenderCustomTagReverse != coord))
         {
             return GetCoordTransform(coord);
         }
@@ -1013,7 +1013,7 @@ public class StageEffectManager : MonoBehaviour{
         string[] from_to = effect.pWaitEvent.Split(';');
         if (from_to.Length < 0)
         {
-            coord = TELRELIN.GameData._EFFECT_.Coord.COORD_ATTACKER;
+            coord = TELRELIN.GameData._EFFECT_.Coord.Attacker;
         }
         else if (from_to.Length < 2)
         {
@@ -1022,7 +1022,7 @@ public class StageEffectManager : MonoBehaviour{
         Renderer r = null;
         switch (coord)
         {
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_ATTACKER_ANIMATION_EVENT_FROM_TO_UP:
+            case TELRELIN.GameData._EFFECT_.Coord.AttackerCustomTag:
                 if (null == m_Attacker)
                 {
                     Destroy(gameObject);
@@ -1064,7 +1064,7 @@ public class StageEffectManager : MonoBehaviour{
                     m_PosXFixer = m_Attacker.GetTagTransform("taghurt").position.x;
                 }
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_DEFENDER_ANIMATION_EVENT_FROM_TO_UP:
+            case TELRELIN.GameData._EFFECT_.Coord.DefenderCustomTag:
                 if (null == m_Defender)
                 {
                     Destroy(gameObject);
@@ -1100,7 +1100,7 @@ public class StageEffectManager : MonoBehaviour{
                     m_PosXFixer = m_Defender.GetTagTransform("taghurt").position.x;
                 }
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_ATTACKER_ANIMATION_EVENT_SYMMETRY_FROM_TO_UP:
+            case TELRELIN.GameData._EFFECT_.Coord.AttackerCustomTagReverse:
                 if (null == m_Attacker)
                 {
                     Destroy(gameObject);
@@ -1137,7 +1137,7 @@ public class StageEffectManager : MonoBehaviour{
                     m_PosXFixer = m_Attacker.GetTagTransform("taghurt").position.x;
                 }
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_DEFENDER_ANIMATION_EVENT_SYMMETRY_FROM_TO_UP:
+            case TELRELIN.GameData._EFFECT_.Coord.DefenderCustomTagReverse:
                 if (null == m_Defender)
                 {
                     Destroy(gameObject);
@@ -1174,7 +1174,7 @@ public class StageEffectManager : MonoBehaviour{
                     m_PosXFixer = m_Defender.GetTagTransform("taghurt").position.x;
                 }
                 break;
-            case TELRELIN.GameData._EFFECT_.Coord.COORD_ATTACKER:
+            case TELRELIN.GameData._EFFECT_.Coord.Attacker:
             default:
                 pos = Vector3.zero;
                 rot = Quaternion.identity;

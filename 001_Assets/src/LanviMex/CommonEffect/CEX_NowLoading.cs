@@ -21,7 +21,7 @@ public class NowLoading : MonoBehaviour
 
 	public static NowLoading g_Instance;
 
-	public static NowLoading CreateNowLoading(float maxtime, MonoBehaviour target)
+	public static NowLoading CreateNowLoading(float maxtime, MonoBehaviour target = null)
 	{
 		if (g_Instance == null)
 		{

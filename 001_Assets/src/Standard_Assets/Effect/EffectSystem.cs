@@ -45,7 +45,7 @@ public class EffectSystem
 			ParticleCreate = ParticleCreate.BASIC;
 			ParticleDetail = 0.5f;
 			EnableParticleScaler = false;
-			OutlineShader = OutlineShader.FY;
+			OutlineShader = OutlineShader.TELRELIN;
 			break;
 			
 		//・slash		= true 
@@ -62,7 +62,7 @@ public class EffectSystem
 			ParticleCreate = ParticleCreate.FULL;
 			ParticleDetail = 1.0f;
 			EnableParticleScaler = true;
-			OutlineShader = OutlineShader.FY;
+			OutlineShader = OutlineShader.TELRELIN;
 			break;
 			
 		//個別設定済パラメータを尊重する

@@ -1,5 +1,6 @@
 using TELRELIN;
 using UnityEngine;
+using System.Linq;
 
 using TELRELIN.GameData;
 
@@ -18,7 +19,7 @@ public class ParticleAnalyzer : MonoBehaviour
 		this.IncludeParticles = string.Empty;
 		this.ExcludeParticles = string.Empty;
 		
-		GameObject[] goArray = GameObjectExtension.GetChildrens( base.gameObject );
+		GameObject[] goArray = GameObjectExtension.GetChildrens( base.gameObject ).ToArray();
 		foreach(GameObject go in goArray)
 		{
 			ParticleSystem ps = go.GetComponent<ParticleSystem>();

@@ -713,6 +713,10 @@ namespace TELRELIN.Game
         Promotion = 30,
         [XmlEnum("正式服")]
         Product = 40,
+        /// <summary>
+        /// 資源全在程式包內 (stage models load from Resources)
+        /// </summary>
+        AssetsPureBinaryReleaseCdnLocation,
     }
 }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using TELRELIN.GameData;
-using FY.GameClient;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
 using UnityEngine;
@@ -253,15 +252,15 @@ public class StageChar : StageObj
     {
         foreach (var rule in buffdata.RuleArgs.Rules)
         {
-            if (rule == BuffRuleArguments.Rule.transform_0)          // 变身
+            if (rule == BuffRuleArguments.Rule.TRANSFORM)          // 变身
                 InterruptBuffInHave<BuffTransform>();
-            else if (rule == BuffRuleArguments.Rule.freeze)          // 冰结
+            else if (rule == BuffRuleArguments.Rule.FREEZE)          // 冰结
                 InterruptBuffInHave<BuffFreeze>();
-            else if (rule == BuffRuleArguments.Rule.stone)          // 石化
+            else if (rule == BuffRuleArguments.Rule.STONE)          // 石化
                 InterruptBuffInHave<BuffStone>();
-            else if (rule == BuffRuleArguments.Rule.hide)             // 隐身
+            else if (rule == BuffRuleArguments.Rule.AMBUSH)             // 隐身
                 InterruptBuffInHave<BuffAmbush>();
-            else if (rule == BuffRuleArguments.Rule.animation64)
+            else if (rule == BuffRuleArguments.Rule.ANIMATION_CHANGE)
                 InterruptBuffInHave<BuffAnimationChange>();
         }
         StageEffectManager m;

@@ -117,7 +117,7 @@ public static class EffectSystemData
 		
 		foreach(var e in _GAME_SETTING_<ulong, _EFFECT_>.GetDataList())
 		{
-			if( e.cType == TELRELIN.Game.EffectSystem.EffectType.SKILL )
+			if( e.cType == TELRELIN.Game.EffectSystem.EffectType.CreateObject )
 			{
 				e.ExcludeParticlesBasic  = SetExcludeParticles(e, e.pExcludeParticleBasic , ref g_ExcludeParticlesBasic);
 				e.ExcludeParticlesMedium = SetExcludeParticles(e, e.pExcludeParticleMedium, ref g_ExcludeParticlesMedium);
@@ -167,13 +167,13 @@ public static class EffectSystemData
 	
 	public static void AnalyzeEffectPool(GameObject gmo)
 	{
-		GameObject[] goNow = GameObjectExtension.GetChildrens(gmo);
+		GameObject[] goNow = GameObjectExtension.GetChildrens(gmo).ToArray();
 		foreach(GameObject go in goNow)
 		{
 			if(go.name != "EffectTemplatePool")
 				continue;
 			
-			GameObject[] goRes = go.GetChildrens();
+			GameObject[] goRes = go.GetChildrens().ToArray();
 			foreach(GameObject childRes in goRes)
 			{
 				ParticleSystem ps = childRes.GetComponent<ParticleSystem>();

@@ -9,7 +9,6 @@ using TELRELIN.Data;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
 using TELRELIN.Game.ItemSystem;
-using Plugins;
 using Logger = FY.Logger;
 
 public class StagePlayer : StageChar
@@ -29,16 +28,14 @@ public class StagePlayer : StageChar
   protected PlayerChatBubble ChatBubble;
   static readonly IDictionary<ItemType, string> ItemType2WeaponAnimation = new Dictionary<ItemType, string>()
   {
-    {ItemType.WT_Cutter, "w07fight"},
-    {ItemType.WT_Sword, "w02fight"},
-    {ItemType.WT_ThrowingKnife, "w14fight"},
-    {ItemType.WT_Pistol, "w04fight"},
-    {ItemType.WT_MagicWand, "w06fight"},
-    {ItemType.WT_Shield, "w17fight"},
-    {ItemType.WT_Rifle, "w05fight"},
-    {ItemType.WT_TemplarKnife, "w03fight"},
-    {ItemType.WT_Crossbow, "w16fight"},
-    {ItemType.WT_Dagger, "w19fight"}
+    {ItemType.Epee, "w07fight"},
+    {ItemType.Sword, "w02fight"},
+    {ItemType.Stick, "w06fight"},
+    {ItemType.Shield, "w17fight"},
+    {ItemType.Gun, "w05fight"},
+    {ItemType.Dual, "w03fight"},
+    {ItemType.Bow, "w16fight"},
+    {ItemType.Dagger, "w19fight"}
   };
   readonly string[] HideWeaponAnimations = new string[] {"ds", "wk", "dg", "st", "cp", "mu", "mf"};
 
@@ -213,8 +210,8 @@ public class StagePlayer : StageChar
       m_OffHand.transform.parent = GetTagTransform("taglhand");
       m_OffHand.transform.localPosition = Vector3.zero;
       //搜索是否属于需要镜像的武器
-      if (data.WeaponData.type == ItemType.WT_TemplarKnife ||
-          data.WeaponData.type == ItemType.WT_Crossbow)
+      if (data.WeaponData.type == ItemType.Dual ||
+          data.WeaponData.type == ItemType.Bow)
       {
         var v = m_OffHand.transform.localScale;
         m_OffHand.transform.localScale =new Vector3(-1f*v.x,v.y,v.z);
@@ -628,13 +625,13 @@ public class StagePlayer : StageChar
     switch (hideType)
     {
         //隐藏全部的武器
-      case _EFFECT_.HideWeapon.AllWeapon:
+      case _EFFECT_.HideWeapon.Both:
         SetHandActive(false, false);
         break;
-      case _EFFECT_.HideWeapon.MinorWeapon:
+      case _EFFECT_.HideWeapon.MainHand:
         SetHandActive(false, true);
         break;
-      case _EFFECT_.HideWeapon.MainWeapon:
+      case _EFFECT_.HideWeapon.SubHand:
         SetHandActive(true, false);
         break;
       default:

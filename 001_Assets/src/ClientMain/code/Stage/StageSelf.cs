@@ -3,17 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 using TELRELIN.Game.Client;
 using TELRELIN.Game.MagicSystem;
-using FYClient.UI;
-using FYClient.UI.Quest;
 using TELRELIN;
 using TELRELIN.Data;
 using TELRELIN.GameData;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using UnityEngine;
-using _HP_ = TELRELIN.GameData._HP_;
 using TELRELIN.NetworkTasks;
-using getcharData = TELRELIN.Data.BaseDataMgr._getchar;
 using TELRELIN.Network.Protocols.Structure;
 ///<summary>角色</summary>
 public class StageSelf : StagePlayer, ICameraAdjustTarget
@@ -98,7 +94,7 @@ public class StageSelf : StagePlayer, ICameraAdjustTarget
     public override void SetHP(int hp, int max_hp)
     {
         PlayerParams.Instance.m_HP = hp;
-        PlayerParams.Instance.Attribute[_ATTRIB_.Index.HP] = max_hp;
+        PlayerParams.Instance.Attribute[_ATTRIB_.Index.MAX_HP] = max_hp;
         MainScreenControll.g_Instance.UpdateHP();
     }
 
@@ -168,7 +164,7 @@ public class StageSelf : StagePlayer, ICameraAdjustTarget
         if (!StageMenu.Instance || StageMenu.Instance.AutoBattle == false)
             return;
 
-        if (PlayerParams.Instance.EquipManager.GetActual(EquipSlot.LEFTHAND) == null)
+        if (PlayerParams.Instance.EquipManager.GetActual(EquipSlot.WEAPON) == null)
             return;
 
         if (NowLoading.g_Instance || DialogWnd.g_Instance)
@@ -184,7 +180,7 @@ public class StageSelf : StagePlayer, ICameraAdjustTarget
             var mgInf = MagicInfo.g_Instance;
             if (mgInf != null)
             {
-                if (mgInf.m_MagicData.target == MagicTarget.OPPONENT)
+                if (mgInf.m_MagicData.target == MagicTarget.ENEMY)
                     mgInf.StageClick(target.transform.position);
                 else if (mgInf.m_MagicData.target == MagicTarget.SELF)
                     mgInf.ClickStageChar(target);

@@ -1,4 +1,3 @@
-using FY.Runtime;
 using UnityEngine;
 
 public class StageStun : MonoBehaviour

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using TELRELIN.Network.Protocols;
-using FYClient.UI;
 using UnityEngine;
 using TELRELIN;
 using TELRELIN.Network;
@@ -23,7 +22,7 @@ public class StageTalkable : StageObj
 
     public static StageTalkable Create(M2C_Talkable data)
     {
-        if (data.ObjectData == null || data.ObjectData.cType != TELRELIN.Game.StageSyatem.ObjectType.OBJECT_TALKABLE)
+        if (data.ObjectData == null || data.ObjectData.cType != TELRELIN.Game.StageSyatem.ObjectType.TALKABLE)
         {
             Logger.Instance.Warning("Create stage talkable#{0} but setting empty.", data.id);
             return null;

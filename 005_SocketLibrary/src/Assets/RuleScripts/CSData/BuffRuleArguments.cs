@@ -91,6 +91,13 @@ namespace TELRELIN.GameData
 			MagicHealGain = 68,
 			Burns = 69, // 燃燒
 			ResistDebuff = 70, // debuff 機率 (正數減少, 負數增加)
+			// read by StageEffectManager (jump HP/OCP/multi buff effects); no table row uses them yet
+			STATUS = 71,
+			HOLDING = 72,
+			HURT = 73,
+			DONTMOVE = 74,
+			HIT = 75,
+			NOCURE = 76,
 		}
 
 		public IEnumerable<UInt32> UnlockMagicGroupIDs {

@@ -9,6 +9,7 @@ using TELRELIN.GameData;
 using TELRELIN.Game.AttribSystem;
 using TELRELIN.Game.StageSyatem;
 using TELRELIN.Utilities;
+using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.NetworkTasks;
 using TELRELIN.Data;
@@ -208,7 +209,7 @@ public class StageWnd : MonoBehaviour
         for (int i = 0; i < moi.Count; ++i)
         {
             var o = moi[i];
-            if (o.uStage != m_StageData.id || o.cType != ObjectType.OT_MONSTER || o.nParam1 <= 0)
+            if (o.uStage != m_StageData.id || o.cType != ObjectType.MONSTER || o.nParam1 <= 0)
                 continue;
             var m = _GAME_SETTING_<uint, _MONSTER_>.GetData((uint)o.nParam1);
             if (m == null)
@@ -772,7 +773,7 @@ public class StageWnd : MonoBehaviour
         {
             if (StageMenu.Instance.m_PartySearchMode && PlayerMenu.g_Instance == null)
                 PlayerMenu.Create(p);
-            else if (m_StageData.Type == StageType.City)
+            else if (m_StageData.Type == StageType.CITY)
                 NetworkTask.SendRequestMoveToTouch(c.transform.localPosition);
             return;
         }
@@ -1455,13 +1456,13 @@ public class StageWnd : MonoBehaviour
                 if (magic.bMagical)
                 {
                     // element
-                    var element = range.Where(i => magic.Rule[i] == MagicRule.MR_ELEMENT).Select(i => (Element)(byte)magic.nParam[i, 1]).DefaultIfEmpty((Element)0).FirstOrDefault();
+                    var element = range.Where(i => magic.Rule[i] == MagicRule.DAMAGE).Select(i => (Element)(byte)magic.nParam[i, 1]).DefaultIfEmpty((Element)0).FirstOrDefault();
                     if (element != 0)
                         VoiceManager.Stage.PlayStagePlayerBattleElementMagicSkill(attacker, element);
                     else
                     {
                         // debuff or buff
-                        var buff = range.Where(i => magic.Rule[i] == MagicRule.MR_BUFF).Select(i => _GAME_SETTING_<uint, _BUFF_>.GetData((uint)magic.nParam[i, 0])).FirstOrDefault();
+                        var buff = range.Where(i => magic.Rule[i] == MagicRule.BUFF).Select(i => _GAME_SETTING_<uint, _BUFF_>.GetData((uint)magic.nParam[i, 0])).FirstOrDefault();
                         if (buff != null)
                         {
                             if (buff.bAttack)
@@ -1472,7 +1473,7 @@ public class StageWnd : MonoBehaviour
                         else
                         {
                             //summon
-                            if (range.Any(i => magic.Rule[i] == MagicRule.MR_SUMMON))
+                            if (range.Any(i => magic.Rule[i] == MagicRule.SUMMON))
                                 VoiceManager.Stage.PlayStagePlayerBattleSummonAndBuffSkill(attacker);
                             else
                             {
@@ -1491,7 +1492,7 @@ public class StageWnd : MonoBehaviour
             else
             {
                 //treat
-                bool heal = range.Any(i => magic.Rule[i] == MagicRule.MR_HPSHIFT || magic.Rule[i] == MagicRule.MR_MPSHIFT);
+                bool heal = range.Any(i => magic.Rule[i] == MagicRule.ADD_HP || magic.Rule[i] == MagicRule.ADD_MP);
                 if (heal)
                     VoiceManager.Stage.PlayStagePlayerBattleHealSkill(attacker);
             }
@@ -1515,10 +1516,10 @@ public class StageWnd : MonoBehaviour
         ElementRelation mextip = ElementExtends.HurtFrom(defender.m_MonsterData.MainElement, element);
         switch (mextip)
         {
-            case ElementRelation.Strength:
+            case ElementRelation.Weak:
                 effectId = 351;
                 break;
-            case ElementRelation.Weakness:
+            case ElementRelation.Guard:
                 effectId = 352;
                 break;
             default:

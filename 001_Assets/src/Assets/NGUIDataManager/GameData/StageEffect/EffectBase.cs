@@ -37,8 +37,8 @@ public abstract class EffectBase : MonoBehaviour
 		int paramFixed = args.Setting.nParam[0];
 
         if ( (WaitEventName == string.Empty) ||
-			 (args.Setting.cType == EffectType.TriggerEvent) ||
-			 (args.Setting.cType == EffectType.DamageParticle &&
+			 (args.Setting.cType == EffectType.CondTriggerEvent) ||
+			 (args.Setting.cType == EffectType.CreateObject &&
 			  paramFixed >=21 && paramFixed <= 24))
 			StartTime += Time.time;
 		else

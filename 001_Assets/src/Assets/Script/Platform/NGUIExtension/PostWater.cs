@@ -1,5 +1,4 @@
 using TELRELIN.GameData;
-using FY.GameClient;
 using UnityEngine;
 
 /// <summary>

@@ -120,7 +120,7 @@ public class StageMenu : MonoBehaviour
 		DB_ITEM_DATA itemData = null;
 
 		PlayerParams playerData = PlayerParams.Instance;
-		int plyerHealth = playerData.Attribute[_ATTRIB_.Index.Health];
+		int plyerHealth = playerData.Attribute[_ATTRIB_.Index.MAX_HP];
 
 		// 捷径里面有设置,就优先采用
 		itemData = playerData.Items.GetPlayerSetPotionItem();
@@ -190,43 +190,39 @@ public class StageMenu : MonoBehaviour
 				{
 					m_EqpSlotFlag[(int)NODE_OPTION.TYPE.ITEM_WEAPON] = true;
 				}
-				if (item.type == ItemType._ARM_NORMAL)
+				if (item.type == ItemType.Wrist)
 				{
 					m_EqpSlotFlag[(int)NODE_OPTION.TYPE.ITEM_ARMLET] = true;
 				}
-				if (item.type == ItemType._NECK_NORMAL)
+				if (item.type == ItemType.Decoration)
 				{
 					m_EqpSlotFlag[(int)NODE_OPTION.TYPE.ITEM_NECKLACE] = true;
 				}
-				if (item.type == ItemType._ARMOR_HEAD)
+				if (item.type == ItemType.Head)
 				{
 					m_EqpSlotFlag[(int)NODE_OPTION.TYPE.ITEM_HELMET] = true;
 				}
-				if (item.type == ItemType._SCURT_NORMAL)
+				if (item.type == ItemType.Armor)
 				{
 					m_EqpSlotFlag[(int)NODE_OPTION.TYPE.ITEM_COAT] = true;
 				}
-				if (item.type == ItemType._ARMOR_SHOES)
+				if (item.type == ItemType.Boots)
 				{
 					m_EqpSlotFlag[(int)NODE_OPTION.TYPE.ITEM_SHOES] = true;
 				}
-				if (item.type == ItemType._BELT_COMMON)
-				{
-					m_EqpSlotFlag[(int)NODE_OPTION.TYPE.ITEM_BELT] = true;
-				}
-				if (item.type == ItemType._PEDANT_NORMAL)
+				if (item.type == ItemType.Decoration)
 				{
 					m_EqpSlotFlag[(int)NODE_OPTION.TYPE.ITEM_PENDANT] = true;
 				}
-				if (item.type == ItemType._RING_NORMAL)
+				if (item.type == ItemType.Ring)
 				{
 					m_EqpSlotFlag[(int)NODE_OPTION.TYPE.ITEM_RING] = true;
 				}
-				if (item.type == ItemType._GLOVE_NORMAL)
+				if (item.type == ItemType.Gloves)
 				{
 					m_EqpSlotFlag[(int)NODE_OPTION.TYPE.ITEM_GLOVE] = true;
 				}
-				if (item.type == ItemType._MANTLE_NORMAL || item.type == ItemType._CAPE_NORMAL)
+				if (item.type == ItemType.Back || item.type == ItemType.Back)
 				{
 					m_EqpSlotFlag[(int)NODE_OPTION.TYPE.ITEM_CAPE] = true;
 				}

@@ -100,10 +100,10 @@ public class EffectCreateObject : EffectBase
     {
         switch (m_Coord)
         {
-            case Coord.FIXED_NESS0_RESOURCE:
-            case Coord.FIXED_NESS1_RESOURCE:
-            case Coord.FIXED_INVEN0_RESOURCE:
-            case Coord.FIXED_INVEN1_RESOURCE:
+            case Coord.AttackerCustomTag:
+            case Coord.DefenderCustomTag:
+            case Coord.AttackerCustomTagReverse:
+            case Coord.DefenderCustomTagReverse:
                 return Manager.GetCoordTransform(m_Coord, Setting);
 
             default:
