@@ -9,7 +9,7 @@ using TELRELIN.Data;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
 using TELRELIN.Game.ItemSystem;
-using Logger = FY.Logger;
+using Logger = TELRELIN.Logger;
 
 public class StagePlayer : StageChar
 {

@@ -13,7 +13,7 @@ using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.NetworkTasks;
 using TELRELIN.Data;
-using Logger = FY.Logger;
+using Logger = TELRELIN.Logger;
 
 public class StageWnd : MonoBehaviour
 {
