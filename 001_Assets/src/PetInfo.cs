@@ -244,15 +244,15 @@ public class PetInfo : MonoBehaviour
     {
         switch ((ItemRank)rank)
         {
-            case ItemRank.X:
+            case ItemRank.GR:
                 return _STRING_.GetString(4035);
-            case ItemRank.S:
+            case ItemRank.UR:
                 return _STRING_.GetString(4034);
-            case ItemRank.A:
+            case ItemRank.SR:
                 return _STRING_.GetString(4033);
-            case ItemRank.B:
+            case ItemRank.R:
                 return _STRING_.GetString(4032);
-            case ItemRank.C:
+            case ItemRank.N:
             default:
                 return _STRING_.GetString(4031);
         }
@@ -314,18 +314,18 @@ public class PetInfo : MonoBehaviour
 
 
 
-        m_AttackLigh.text = NowAttrib.GetElementDamage(Element.e_Light).ToString();
-        m_AttackDark.text = NowAttrib.GetElementDamage(Element.e_Dark).ToString();
-        m_AttackFire.text = NowAttrib.GetElementDamage(Element.e_Fire).ToString();
-        m_AttackWater.text = NowAttrib.GetElementDamage(Element.e_Water).ToString();
-        m_AttackWind.text = NowAttrib.GetElementDamage(Element.e_Wind).ToString();
-        m_AttackLand.text = NowAttrib.GetElementDamage(Element.e_Earth).ToString();
-        m_DefendLigh.text = NowAttrib.GetElementResist(Element.e_Light).ToString();
-        m_DefendDark.text = NowAttrib.GetElementResist(Element.e_Dark).ToString();
-        m_DefendFire.text = NowAttrib.GetElementResist(Element.e_Fire).ToString();
-        m_DefendWater.text = NowAttrib.GetElementResist(Element.e_Water).ToString();
-        m_DefendWind.text = NowAttrib.GetElementResist(Element.e_Wind).ToString();
-        m_DefendLand.text = NowAttrib.GetElementResist(Element.e_Earth).ToString();
+        m_AttackLigh.text = NowAttrib.GetElementDamage(Element.Light).ToString();
+        m_AttackDark.text = NowAttrib.GetElementDamage(Element.Dark).ToString();
+        m_AttackFire.text = NowAttrib.GetElementDamage(Element.Fire).ToString();
+        m_AttackWater.text = NowAttrib.GetElementDamage(Element.Water).ToString();
+        m_AttackWind.text = NowAttrib.GetElementDamage(Element.Air).ToString();
+        m_AttackLand.text = NowAttrib.GetElementDamage(Element.Earth).ToString();
+        m_DefendLigh.text = NowAttrib.GetElementResist(Element.Light).ToString();
+        m_DefendDark.text = NowAttrib.GetElementResist(Element.Dark).ToString();
+        m_DefendFire.text = NowAttrib.GetElementResist(Element.Fire).ToString();
+        m_DefendWater.text = NowAttrib.GetElementResist(Element.Water).ToString();
+        m_DefendWind.text = NowAttrib.GetElementResist(Element.Air).ToString();
+        m_DefendLand.text = NowAttrib.GetElementResist(Element.Earth).ToString();
     }
 
     /// <summary>
@@ -461,7 +461,7 @@ public class PetInfo : MonoBehaviour
         if (dbitem == null || dbitem.nCount == 0)
         {
             DB_ITEM_DATA it = PlayerParams.Instance.Items.BagItems
-                .Where(x => x.ItemType == ItemType.ITEM_FOOD).OrderBy(x => x.ItemData.PetFoodFeedValue).FirstOrDefault();
+                .Where(x => x.ItemType == ItemType.PetFood).OrderBy(x => x.ItemData.PetFoodFeedValue).FirstOrDefault();
             m_DBFeedItem = it;
 
             if (m_Menu.activeSelf) RememberFeed(m_DBFeedItem);
@@ -475,7 +475,7 @@ public class PetInfo : MonoBehaviour
     {
         m_FeedGrid.DestroyChildrenObjects();
         List<DB_ITEM_DATA> lstpDBAllBagItem = PlayerParams.Instance.Items.BagItems
-            .Where(x => x.ItemType == ItemType.ITEM_FOOD).OrderBy(x => x.ItemData.PetFoodFeedValue).ToList();
+            .Where(x => x.ItemType == ItemType.PetFood).OrderBy(x => x.ItemData.PetFoodFeedValue).ToList();
 
         //没道具则提示
         if (lstpDBAllBagItem.Count <= 0)
@@ -688,7 +688,7 @@ public class PetInfo : MonoBehaviour
     {
         //限死亡&&该index为目前
         List<DB_ITEM_DATA> m_lstpDBBagPetItem = PlayerParams.Instance.Items.BagItems.Where(
-            x => x.ItemType == ItemType.ITEM_PET
+            x => x.ItemType == ItemType.Pet
             && (DB_PET_ITEM_DATA.Load(x).revive - PlayerParams.ServerTime).TotalSeconds < 0).ToList();
 
         DB_ITEM_DATA dbitem = m_lstpDBBagPetItem.FirstOrDefault(x => x.UniqID == m_AttribData.dbitem.UniqID);

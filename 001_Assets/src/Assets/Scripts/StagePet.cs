@@ -46,7 +46,7 @@ public class StagePet : StageChar
 
 	public static StagePet Create(GameObject parent, M2C_Pet data)
 	{
-		if (data.PetData == null || (data.flag & _CHAR_FLAG_.CF_DOWN) != 0)
+		if (data.PetData == null || (data.flag & M2C_Char.FLAG_DEAD) != 0)
 		{
 			Logger.Instance.Warning("Create stage pet#{0} but setting empty.", data.pet);
 			return null;
@@ -58,10 +58,10 @@ public class StagePet : StageChar
 		obj.gameObject.layer = Cameras.Instance.CameraStage.gameObject.layer;
 		obj.SetData(data);
 		//获取宠物数据
-		if (Data.PlayerParams.Instance.m_PetAttrib != null && Data.PlayerParams.Instance.m_PetAttrib.id == data.mobility.id)
+		if (TELRELIN.Data.PlayerParams.Instance.m_PetAttrib != null && TELRELIN.Data.PlayerParams.Instance.m_PetAttrib.id == data.mobility.id)
 		{
-			obj.SetHP(Data.PlayerParams.Instance.m_PetAttrib.hp, Data.PlayerParams.Instance.m_PetAttrib.max_hp);
-			obj.SetMP(Data.PlayerParams.Instance.m_PetAttrib.mp);
+			obj.SetHP(TELRELIN.Data.PlayerParams.Instance.m_PetAttrib.hp, TELRELIN.Data.PlayerParams.Instance.m_PetAttrib.max_hp);
+			obj.SetMP(TELRELIN.Data.PlayerParams.Instance.m_PetAttrib.mp);
 		}
 		return obj;
 	}
@@ -165,25 +165,25 @@ public class StagePet : StageChar
 			m_Info.SetHP((float)hp / (float)max_hp);
 		}
 		if (hp == 0) m_Model.SetActive(false);
-		if (Data.PlayerParams.Instance.m_PetAttrib != null && Data.PlayerParams.Instance.m_PetAttrib.id == id)
+		if (TELRELIN.Data.PlayerParams.Instance.m_PetAttrib != null && TELRELIN.Data.PlayerParams.Instance.m_PetAttrib.id == id)
 		{
-			Data.PlayerParams.Instance.m_PetAttrib.hp = hp;
-			Data.PlayerParams.Instance.m_PetAttrib.max_hp = max_hp;
+			TELRELIN.Data.PlayerParams.Instance.m_PetAttrib.hp = hp;
+			TELRELIN.Data.PlayerParams.Instance.m_PetAttrib.max_hp = max_hp;
 			if (PetInfo.g_Instance != null)
 			{
-				PetInfo.g_Instance.SetHP(Data.PlayerParams.Instance.m_PetAttrib);
+				PetInfo.g_Instance.SetHP(TELRELIN.Data.PlayerParams.Instance.m_PetAttrib);
 			}
 		}
 	}
 
 	public override void SetMP(int mp)
 	{
-		if (Data.PlayerParams.Instance.m_PetAttrib != null && Data.PlayerParams.Instance.m_PetAttrib.id == id)
+		if (TELRELIN.Data.PlayerParams.Instance.m_PetAttrib != null && TELRELIN.Data.PlayerParams.Instance.m_PetAttrib.id == id)
 		{
-			Data.PlayerParams.Instance.m_PetAttrib.mp = mp;
+			TELRELIN.Data.PlayerParams.Instance.m_PetAttrib.mp = mp;
 			if (PetInfo.g_Instance != null)
 			{
-				PetInfo.g_Instance.SetMP(Data.PlayerParams.Instance.m_PetAttrib);
+				PetInfo.g_Instance.SetMP(TELRELIN.Data.PlayerParams.Instance.m_PetAttrib);
 			}
 		}
 	}

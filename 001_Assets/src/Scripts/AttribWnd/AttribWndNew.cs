@@ -129,12 +129,12 @@ public class AttribWndNew : BaseWnd
         m_DEF_dark.text = attrib.GetElementResist(TELRELIN.Game.AttribSystem.Element.Dark).ToString();
         m_ATK_fire.text = attrib.GetElementDamage(TELRELIN.Game.AttribSystem.Element.Fire).ToString();
         m_DEF_fire.text = attrib.GetElementResist(TELRELIN.Game.AttribSystem.Element.Fire).ToString();
-        m_ATK_aqua.text = attrib.GetElementDamage(TELRELIN.Game.AttribSystem.Element.Aqua).ToString();
-        m_DEF_aqua.text = attrib.GetElementResist(TELRELIN.Game.AttribSystem.Element.Aqua).ToString();
-        m_ATK_wind.text = attrib.GetElementDamage(TELRELIN.Game.AttribSystem.Element.Wind).ToString();
-        m_DEF_wind.text = attrib.GetElementResist(TELRELIN.Game.AttribSystem.Element.Wind).ToString();
-        m_ATK_land.text = attrib.GetElementDamage(TELRELIN.Game.AttribSystem.Element.Land).ToString();
-        m_DEF_land.text = attrib.GetElementResist(TELRELIN.Game.AttribSystem.Element.Land).ToString();
+        m_ATK_aqua.text = attrib.GetElementDamage(TELRELIN.Game.AttribSystem.Element.Water).ToString();
+        m_DEF_aqua.text = attrib.GetElementResist(TELRELIN.Game.AttribSystem.Element.Water).ToString();
+        m_ATK_wind.text = attrib.GetElementDamage(TELRELIN.Game.AttribSystem.Element.Air).ToString();
+        m_DEF_wind.text = attrib.GetElementResist(TELRELIN.Game.AttribSystem.Element.Air).ToString();
+        m_ATK_land.text = attrib.GetElementDamage(TELRELIN.Game.AttribSystem.Element.Earth).ToString();
+        m_DEF_land.text = attrib.GetElementResist(TELRELIN.Game.AttribSystem.Element.Earth).ToString();
     }
 
     private void ResetWantValue()

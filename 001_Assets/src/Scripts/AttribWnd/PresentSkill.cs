@@ -83,7 +83,7 @@ public class PresentSkill : MonoBehaviour
     private void PassiveSkill()
     {
         var jobBuffs = TELRELIN.GameData._JOB_BUFF_.Range(TELRELIN.Data.PlayerParams.Instance.Jobs.CurrentType)
-                        .Where(s => s.RuleArgs.Rules.All(r => r != TELRELIN.GameData.BuffRuleArguments.Rule.扫荡属性))
+                        .Where(s => s.RuleArgs.Rules.All(r => r != TELRELIN.GameData.BuffRuleArguments.Rule.JOB_BUFF_SHARE))
                         .OrderBy(s => s.CondJobLv).ToList();
 
         foreach (var skill in jobBuffs)

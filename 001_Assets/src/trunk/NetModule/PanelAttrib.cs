@@ -1,4 +1,3 @@
-using FY.Pathfinding.Util;
 using UnityEngine;
 using TELRELIN.Network.Protocols.Structure;
 using TELRELIN.Data;
@@ -38,13 +37,13 @@ public class PanelAttrib : MonoBehaviour
 
         var a = pui.Attribute;
 
-        var attr_attack = _ATTRIB_.Index.Attack;
-        var attr_defend = _ATTRIB_.Index.Defence;
-        var attr_magic_attack = _ATTRIB_.Index.MagicAttack;
-        var attr_magic_defend = _ATTRIB_.Index.MagicDefence;
-        var attr_dodge = _ATTRIB_.Index.Dodge;
-        var attr_hit = _ATTRIB_.Index.Accuracy;
-        var attr_critical = _ATTRIB_.Index.Crit;
+        var attr_attack = _ATTRIB_.Index.ATTACK;
+        var attr_defend = _ATTRIB_.Index.DEFEND;
+        var attr_magic_attack = _ATTRIB_.Index.MAGIC_ATTACK;
+        var attr_magic_defend = _ATTRIB_.Index.MAGIC_DEFEND;
+        var attr_dodge = _ATTRIB_.Index.DODGE;
+        var attr_hit = _ATTRIB_.Index.HIT;
+        var attr_critical = _ATTRIB_.Index.CRITICAL;
 
         m_Attack.text = a[attr_attack].ToString();
         m_Defend.text = a[attr_defend].ToString();

@@ -2,8 +2,6 @@ using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
 using UnityEngine;
 using TELRELIN.Data;
-using FY.Scene;
-using FY.Pathfinding.Util;
 using TELRELIN.Utilities;
 
 public class PanelChar3D : MonoBehaviour

@@ -24,10 +24,10 @@ public class AttribBottomSupp : AttribBottomPanel<AttribBottomSupp>
 
     #region 서포트
 
-    private static byte g_EqpSuppType = (byte)EnumEquipSlot.SP_WEAPON;
+    private static byte g_EqpSuppType = DB_EQPSET_DATA.SUPP_WEAPON;
     public static bool IsWeapon()
     {
-        if (g_EqpSuppType == (byte)EnumEquipSlot.SP_WEAPON)
+        if (g_EqpSuppType == DB_EQPSET_DATA.SUPP_WEAPON)
         {
             return true;
         }
@@ -35,7 +35,7 @@ public class AttribBottomSupp : AttribBottomPanel<AttribBottomSupp>
     }
     public static bool IsShield()
     {
-        if (g_EqpSuppType == (byte)EnumEquipSlot.SP_SHIELD)
+        if (g_EqpSuppType == DB_EQPSET_DATA.SUPP_SHIELD)
         {
             return true;
         }
@@ -61,11 +61,11 @@ public class AttribBottomSupp : AttribBottomPanel<AttribBottomSupp>
 
         // 아이템 선택 창에 넘길 파라미터
         ItemWndPickerParam wpparam = new ItemWndPickerParam();
-        if (g_EqpSuppType == (byte)EnumEquipSlot.SP_WEAPON)
+        if (g_EqpSuppType == DB_EQPSET_DATA.SUPP_WEAPON)
         {
             wpparam.FilterType = NodeItemList.ItemFilterType.WEAPON;
         }
-        else if (g_EqpSuppType == (byte)EnumEquipSlot.SP_SHIELD)
+        else if (g_EqpSuppType == DB_EQPSET_DATA.SUPP_SHIELD)
         {
             wpparam.FilterType = NodeItemList.ItemFilterType.DEFENSE;
         }
@@ -94,7 +94,7 @@ public class AttribBottomSupp : AttribBottomPanel<AttribBottomSupp>
 
         // 이미 장착중인 경우
 
-        if(PlayerParams.Instance.IsInEqpset(did, (byte)EnumEquipSlot.None))
+        if(PlayerParams.Instance.IsInEqpset(did, 0))
         {
             return false;
         }
@@ -135,11 +135,11 @@ public class AttribBottomSupp : AttribBottomPanel<AttribBottomSupp>
     /// </summary>
     public void HandleM2C_EqpsetSave(M2C_EqpsetSave protocol)
     {
-        if (protocol.eqpset.cId == (byte)EnumEquipSlot.SP_WEAPON)
+        if (protocol.eqpset.cId == DB_EQPSET_DATA.SUPP_WEAPON)
         {
             OnBtnEqpSuppWeapon(null);   // 하단 UI 처리
         }
-        else if (protocol.eqpset.cId == (byte)EnumEquipSlot.SP_SHIELD)
+        else if (protocol.eqpset.cId == DB_EQPSET_DATA.SUPP_SHIELD)
         {
             OnBtnEqpSuppShield(null);
         }
@@ -155,7 +155,7 @@ public class AttribBottomSupp : AttribBottomPanel<AttribBottomSupp>
         m_BtnEqpSuppWp.GetComponentInChildren<UISprite>().spriteName = AttribBottomSupp.BTN_DOWN;
         m_BtnEqpSuppSh.GetComponentInChildren<UISprite>().spriteName = AttribBottomSupp.BTN_UP;
 
-        g_EqpSuppType = (byte)EnumEquipSlot.SP_WEAPON;
+        g_EqpSuppType = DB_EQPSET_DATA.SUPP_WEAPON;
 
         // 장비를 보여주는 대리자 리스트 업데이트
         if (m_PanelEqpSupp != null)
@@ -170,7 +170,7 @@ public class AttribBottomSupp : AttribBottomPanel<AttribBottomSupp>
         m_BtnEqpSuppWp.GetComponentInChildren<UISprite>().spriteName = AttribBottomSupp.BTN_UP;
         m_BtnEqpSuppSh.GetComponentInChildren<UISprite>().spriteName = AttribBottomSupp.BTN_DOWN;
 
-        g_EqpSuppType = (byte)EnumEquipSlot.SP_SHIELD;
+        g_EqpSuppType = DB_EQPSET_DATA.SUPP_SHIELD;
 
         // 장비를 보여주는 대리자 리스트 업데이트
         if (m_PanelEqpSupp != null)

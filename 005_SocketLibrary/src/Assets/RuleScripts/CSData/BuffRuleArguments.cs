@@ -98,6 +98,7 @@ namespace TELRELIN.GameData
 			DONTMOVE = 74,
 			HIT = 75,
 			NOCURE = 76,
+			JOB_BUFF_SHARE = 77, // job buffs the attribute window lists leave out (AttribWnd, PresentSkill)
 		}
 
 		public IEnumerable<UInt32> UnlockMagicGroupIDs {

@@ -1,12 +1,10 @@
 using System;
 using UnityEngine;
-using TELRELIN.Client.Sound;
 using TELRELIN.Data;
 using TELRELIN.Game;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
-using FY.UI.Sound;
 
 
 public class EquipSkillList : MonoBehaviour
@@ -21,7 +19,7 @@ public class EquipSkillList : MonoBehaviour
     public event Action<SkillObj, SkillSource> OnClickIcon;
     public event Action<SkillObj, SkillSource> OnPressedIcon;
 
-    public static EquipSkillList Create(Transform parent, byte equipSet, EquipSlot equipSlot, uint skillGroup)
+    public static EquipSkillList Create(Transform parent, byte equipSet, EquipSlot equipSlot, uint skillGroup = 0)
     {
         EquipSkillList ret = DataLoadManager.Instance.LoadUI<EquipSkillList>("CalraRio/SkillWnd/EquipSkillList");
         ret.name = string.Format("EquipSkillList-{0}-{1}-{2}", equipSet, equipSlot, skillGroup);
@@ -39,14 +37,14 @@ public class EquipSkillList : MonoBehaviour
         {
             if (OnClickIcon != null)
             {
-                OnClickIcon(m_SkillObj, SkillSource.EquipSetSkill);
+                OnClickIcon(m_SkillObj, SkillSource.Equip);
             }
         };
         m_SkillObj.OnPressed += (so) =>
         {
             if (OnPressedIcon != null)
             {
-                OnPressedIcon(m_SkillObj, SkillSource.EquipSetSkill);
+                OnPressedIcon(m_SkillObj, SkillSource.Equip);
             }
         };
     }

@@ -1,13 +1,11 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using TELRELIN.Client.Sound;
 using TELRELIN.Data;
 using TELRELIN.Game;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
-using FY.UI.Sound;
 
 
 public class EquipSkillReplace : MonoBehaviour
@@ -42,14 +40,14 @@ public class EquipSkillReplace : MonoBehaviour
         {
             if (OnClickIcon != null)
             {
-                OnClickIcon(m_SkillObj, SkillSource.EquipSetSkill);
+                OnClickIcon(m_SkillObj, SkillSource.Equip);
             }
         };
         m_SkillObj.OnPressed += (so) =>
         {
             if (OnPressedIcon != null)
             {
-                OnPressedIcon(m_SkillObj, SkillSource.EquipSetSkill);
+                OnPressedIcon(m_SkillObj, SkillSource.Equip);
             }
         };
         UIEventListener.Get(m_ReplaceButton).onClick += (GameObject o) =>

@@ -1,7 +1,4 @@
 using UnityEngine;
-using TransferProtocol;
-using FY.UI.Sound;
-using TELRELIN.Client.Sound;
 using TELRELIN.Data;
 using TELRELIN.Game;
 using TELRELIN.GameData;
@@ -46,8 +43,8 @@ public class SkillInfo : BaseWnd
         m_SkillMagicSpend.text = skill.nCostMP.ToString();
         m_SkillJobNeed.text = JobInfo.pName + "Lv" + skill.cClassLevelNeed;
 
-        bool isMultiTarget = skill.target == TELRELIN.Game.MagicSystem.MagicTarget.Area
-            || skill.target == TELRELIN.Game.MagicSystem.MagicTarget.Enemys;
+        bool isMultiTarget = skill.target == TELRELIN.Game.MagicSystem.MagicTarget.POS
+            || skill.target == TELRELIN.Game.MagicSystem.MagicTarget.ENEMY;
         m_SkillClassLabel.text = _STRING_.GetString(isMultiTarget ? 3185u : 3184u);
     }
 

@@ -1,8 +1,5 @@
 using System;
 using UnityEngine;
-using TransferProtocol;
-using FY.UI.Sound;
-using TELRELIN.Client.Sound;
 using TELRELIN.Data;
 using TELRELIN.Game;
 using TELRELIN.GameData;
@@ -33,14 +30,14 @@ public class SkillList : MonoBehaviour
         { 
             if (OnClickIcon != null) 
             {
-                OnClickIcon(m_SkillObj, SkillSource.List);
+                OnClickIcon(m_SkillObj, SkillSource.Job);
             }
         };
         m_SkillObj.OnPressed += (so) =>
         {
             if (OnPressedIcon != null)
             {
-                OnPressedIcon(m_SkillObj, SkillSource.List);
+                OnPressedIcon(m_SkillObj, SkillSource.Job);
             }
         };
 

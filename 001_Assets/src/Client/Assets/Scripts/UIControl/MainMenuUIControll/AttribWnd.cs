@@ -323,33 +323,33 @@ public partial class AttribWnd : BaseWnd
         var attrs = player.Attribute;
 
         m_BattlePower.text = player.Attribute.Power.ToString();    //運算出來的戰鬥力
-        m_HP.text = attrs[_ATTRIB_.Index.MaxLife].ToString();       //目前血量
-        m_SP.text = attrs[_ATTRIB_.Index.MaxMana].ToString();       //目前魔量
+        m_HP.text = attrs[_ATTRIB_.Index.MAX_HP].ToString();       //目前血量
+        m_SP.text = attrs[_ATTRIB_.Index.MAX_MP].ToString();       //目前魔量
 
-        m_Attack.text = attrs[_ATTRIB_.Index.AttackPower].ToString();          //目前物理攻擊
-        m_Defend.text = attrs[_ATTRIB_.Index.DefensePower].ToString();         //目前物理防禦
-        m_MagicAttack.text = attrs[_ATTRIB_.Index.Magicfx].ToString();         //目前魔法攻擊
-        m_MagicDefend.text = attrs[_ATTRIB_.Index.Magicdg].ToString();        //目前魔法防禦
+        m_Attack.text = attrs[_ATTRIB_.Index.ATTACK].ToString();          //目前物理攻擊
+        m_Defend.text = attrs[_ATTRIB_.Index.DEFEND].ToString();         //目前物理防禦
+        m_MagicAttack.text = attrs[_ATTRIB_.Index.MAGIC_ATTACK].ToString();         //目前魔法攻擊
+        m_MagicDefend.text = attrs[_ATTRIB_.Index.MAGIC_DEFEND].ToString();        //目前魔法防禦
 
-        m_Dodge.text = attrs[_ATTRIB_.Index.Dodge].ToString();        //目前迴避值
-        m_Hit.text = attrs[_ATTRIB_.Index.Hit].ToString();            //目前命中值
-        m_Critical.text = attrs[_ATTRIB_.Index.Critical].ToString();  //目前爆擊值
+        m_Dodge.text = attrs[_ATTRIB_.Index.DODGE].ToString();        //目前迴避值
+        m_Hit.text = attrs[_ATTRIB_.Index.HIT].ToString();            //目前命中值
+        m_Critical.text = attrs[_ATTRIB_.Index.CRITICAL].ToString();  //目前爆擊值
 
         m_MainName.text = player.m_pName;                      //pm.name主角名稱
         m_MainID.text = player.m_pInviteId;                       //pm.name主角邀請碼(ID)
 
         //主角屬性屬地
-        m_GroundAttack.text = attrs.GetElementDamage(Element.Ground).ToString();
+        m_GroundAttack.text = attrs.GetElementDamage(Element.Earth).ToString();
         m_WaterAttack.text = attrs.GetElementDamage(Element.Water).ToString();
         m_FireAttack.text = attrs.GetElementDamage(Element.Fire).ToString();
-        m_WindAttack.text = attrs.GetElementDamage(Element.Wind).ToString();
+        m_WindAttack.text = attrs.GetElementDamage(Element.Air).ToString();
         m_LightAttack.text = attrs.GetElementDamage(Element.Light).ToString();
         m_DarkAttack.text = attrs.GetElementDamage(Element.Dark).ToString();
 
-        m_GroundDefensse.text = attrs.GetElementResist(Element.Ground).ToString();
+        m_GroundDefensse.text = attrs.GetElementResist(Element.Earth).ToString();
         m_WaterDefensse.text = attrs.GetElementResist(Element.Water).ToString();
         m_FireDefensse.text = attrs.GetElementResist(Element.Fire).ToString();
-        m_WindDefensse.text = attrs.GetElementResist(Element.Wind).ToString();
+        m_WindDefensse.text = attrs.GetElementResist(Element.Air).ToString();
         m_LightDefensse.text = attrs.GetElementResist(Element.Light).ToString();
         m_DarkDefensse.text = attrs.GetElementResist(Element.Dark).ToString();
 
@@ -892,18 +892,18 @@ public partial class AttribWnd : BaseWnd
         m_hexDiagram.OnSetHexDiagram(
             GetPlayerHexDataCompress(Element.Light),
             GetPlayerHexDataCompress(Element.Fire),
-            GetPlayerHexDataCompress(Element.Wind),
+            GetPlayerHexDataCompress(Element.Air),
             GetPlayerHexDataCompress(Element.Dark),
             GetPlayerHexDataCompress(Element.Water),
-            GetPlayerHexDataCompress(Element.Ground),
+            GetPlayerHexDataCompress(Element.Earth),
             64f);
 
         m_hexDiagram.OnAbilityNumber(attrs.GetElementDamage(Element.Light),
                                     attrs.GetElementDamage(Element.Fire),
-                                    attrs.GetElementDamage(Element.Wind),
+                                    attrs.GetElementDamage(Element.Air),
                                     attrs.GetElementDamage(Element.Dark),
                                     attrs.GetElementDamage(Element.Water),
-                                    attrs.GetElementDamage(Element.Ground));
+                                    attrs.GetElementDamage(Element.Earth));
         //防禦
 
         maxDamage = attrs.MaxElementResist;
@@ -917,17 +917,17 @@ public partial class AttribWnd : BaseWnd
         m_hexDiagram2.OnSetHexDiagram(
             GetPlayerHexDataCompress2(Element.Light),
             GetPlayerHexDataCompress2(Element.Fire),
-            GetPlayerHexDataCompress2(Element.Wind),
+            GetPlayerHexDataCompress2(Element.Air),
             GetPlayerHexDataCompress2(Element.Dark),
             GetPlayerHexDataCompress2(Element.Water),
-            GetPlayerHexDataCompress2(Element.Ground),
+            GetPlayerHexDataCompress2(Element.Earth),
             64f);
         m_hexDiagram2.OnAbilityNumber(attrs.GetElementResist(Element.Light),
                                     attrs.GetElementResist(Element.Fire),
-                                    attrs.GetElementResist(Element.Wind),
+                                    attrs.GetElementResist(Element.Air),
                                     attrs.GetElementResist(Element.Dark),
                                     attrs.GetElementResist(Element.Water),
-                                    attrs.GetElementResist(Element.Ground));
+                                    attrs.GetElementResist(Element.Earth));
 
         m_ElementHexAttack.transform.localScale = new Vector3(1.3f, 1.3f, 1.3f);
         m_ElementHexDefense.transform.localScale = new Vector3(1.3f, 1.3f, 1.3f);
@@ -1096,9 +1096,9 @@ public partial class AttribWnd : BaseWnd
         var buffList = TELRELIN.GameData._JOB_BUFF_.Range(jobs.CurrentType)
                                              .Where(s => s.RuleArgs.Rules.All(r => r != TELRELIN.GameData.BuffRuleArguments.Rule.JOB_BUFF_SHARE))
                                              .OrderBy(s => s.CondJobLv)
-                                             .Select(s => new jw<byte, string, string, string>(s.CondJobLv, s.Share ? _STRING_.GetString(4325) : _JOB_.GetData(s.CondJob).pName,
-                                                                                               string.IsNullOrEmpty(s.Comment) ? _STRING_.GetString(4324) : s.Comment,
-                                                                                               string.IsNullOrEmpty(s.FullComment) ? _STRING_.GetString(4324) : s.FullComment));
+                                             .Select(s => new { Level = s.CondJobLv, Target = s.Share ? _STRING_.GetString(4325) : _JOB_.GetData(s.CondJob).pName,
+                                                                                               Comment = string.IsNullOrEmpty(s.Comment) ? _STRING_.GetString(4324) : s.Comment,
+                                                                                               FullComment = string.IsNullOrEmpty(s.FullComment) ? _STRING_.GetString(4324) : s.FullComment });
 
         foreach (var v in buffList)
         {

@@ -2,7 +2,6 @@ using TELRELIN;
 using TELRELIN.Data;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.Structure;
-using Serialization;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -41,21 +40,21 @@ public class SkillWnd : BaseWnd
 
     private static readonly EquipSlot[] EquipSlots =
         {
-            EquipSlot.LeftHand,
-            EquipSlot.Helmet,
-            EquipSlot.Armor,
-            EquipSlot.Belt,
-            EquipSlot.Boots,
-            EquipSlot.Necklace,
-            EquipSlot.RightHand,
-            EquipSlot.Ring,
-            EquipSlot.Bracelet,
-            EquipSlot.Earring,
-            EquipSlot.Shoulder,
-            EquipSlot.Cape,
-            EquipSlot.Wing,
-            EquipSlot.Gloves,
-            EquipSlot.Costume,
+            EquipSlot.WEAPON,
+            EquipSlot.HEAD,
+            EquipSlot.ARMOR,
+            EquipSlot.SUPP1,
+            EquipSlot.BOOTS,
+            EquipSlot.DECORATION,
+            EquipSlot.SHIELD,
+            EquipSlot.RING,
+            EquipSlot.SUPP2,
+            EquipSlot.SUPP3,
+            EquipSlot.SUPP4,
+            EquipSlot.BACK,
+            EquipSlot.SUPP5,
+            EquipSlot.FACE,
+            EquipSlot.SUIT,
         };
     public GameObject SelectedTab{ get; private set; }
 
@@ -135,8 +134,8 @@ public class SkillWnd : BaseWnd
 
     public void SendHotkeyStateToServer()
     {
-        var eqpset = PlayerParams.Instance.EquipManager.GetEqpset((byte)EquipSetType.Common);
-        NetworkTasks.NetworkTask.PostPacket(
+        var eqpset = PlayerParams.Instance.EquipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET);
+        TELRELIN.NetworkTasks.NetworkTask.PostPacket(
             new TELRELIN.Network.Protocols.C2M_SetHotkey()
             {
                 Set1HotkeyList = eqpset.GetHotkeysInSet((byte)EquipSwitchKey.One),
@@ -258,7 +257,7 @@ public class SkillWnd : BaseWnd
 
         var playerParams = PlayerParams.Instance;
 
-        var eqpset = playerParams.EquipManager.GetEqpset((byte)EquipSetType.Common);
+        var eqpset = playerParams.EquipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET);
         if (eqpset == null)
             return;
         var switchSet = eqpset.CurrentSwitchSet;
@@ -299,7 +298,7 @@ public class SkillWnd : BaseWnd
 
         var playerParams = PlayerParams.Instance;
 
-        var hotkeySetConfig = playerParams.EquipManager.GetEqpset((byte)EquipSetType.Common);
+        var hotkeySetConfig = playerParams.EquipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET);
         if (hotkeySetConfig == null)
             return;
 
@@ -400,7 +399,7 @@ public class SkillWnd : BaseWnd
             return;
 
         //快捷键没有技能可以赋
-        if (m_SelectSkill == null || m_SelectSkill.m_Skill == null || m_SelectSkill.m_Skill.target == TELRELIN.Game.MagicSystem.MagicTarget.None)
+        if (m_SelectSkill == null || m_SelectSkill.m_Skill == null || m_SelectSkill.m_Skill.target == TELRELIN.Game.MagicSystem.MagicTarget.PASSIVE)
             return;
 
         var skill = m_SelectSkill.m_Skill;
@@ -408,12 +407,12 @@ public class SkillWnd : BaseWnd
 
         var equipManager = PlayerParams.Instance.EquipManager;
 
-        var eqpset = equipManager.GetEqpset((byte) EquipSetType.Common);
+        var eqpset = equipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET);
         var currentHotkeys = eqpset.GetHotkeysInSet(set);
         var currentHotkeyConfig = currentHotkeys.ElementAtOrDefault(index) ??
                                   new DB_HOTKEY_DATA();
         currentHotkeyConfig.cIndex = index;
-        currentHotkeyConfig.Type = DB_HOTKEY_DATA.HOTKEY_TYPE.Magic;
+        currentHotkeyConfig.Type = DB_HOTKEY_DATA.HOTKEY_TYPE.SKILL;
         currentHotkeyConfig.lId = skill.uGroup;
 
         if (index >= currentHotkeys.Length)
@@ -425,7 +424,7 @@ public class SkillWnd : BaseWnd
 
         for (int i = 0; i < currentHotkeys.Length; i++)
         {
-            if(i != index && currentHotkeys[i].Type == DB_HOTKEY_DATA.HOTKEY_TYPE.Magic 
+            if(i != index && currentHotkeys[i].Type == DB_HOTKEY_DATA.HOTKEY_TYPE.SKILL 
                 && currentHotkeys[i].lId == skill.uGroup)
             {
                 currentHotkeys[i].lId = 0;
@@ -444,7 +443,7 @@ public class SkillWnd : BaseWnd
     }
     public void DeleteHotKey()
     {
-        var eqpset = PlayerParams.Instance.EquipManager.GetEqpset((byte)EquipSetType.Common);
+        var eqpset = PlayerParams.Instance.EquipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET);
 
         foreach (var hotkey in eqpset.GetHotkeysInSet((byte)EquipSwitchKey.One))
         {
@@ -533,11 +532,11 @@ public class SkillWnd : BaseWnd
     {
         var playerParams = PlayerParams.Instance;
         var equipManager = playerParams.EquipManager;
-        var eqpset = equipManager.GetEqpset((byte)EquipSetType.Common);
+        var eqpset = equipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET);
 
         var itemManager = playerParams.Items;
-        var id1 = eqpset.GetEquipAtSetSlot((byte)EquipSwitchKey.One, EquipSlot.LeftHand);
-        var id2 = eqpset.GetEquipAtSetSlot((byte)EquipSwitchKey.Two, EquipSlot.LeftHand);
+        var id1 = eqpset.GetEquipAtSetSlot((byte)EquipSwitchKey.One, EquipSlot.WEAPON);
+        var id2 = eqpset.GetEquipAtSetSlot((byte)EquipSwitchKey.Two, EquipSlot.WEAPON);
         var itemIndex1 = itemManager.GetBagItemByUniqueID(id1);
         var itemIndex2 = itemManager.GetBagItemByUniqueID(id2);
 
@@ -550,7 +549,7 @@ public class SkillWnd : BaseWnd
         DB_HOTKEY_DATA[] hotkey1_configs, hotkey2_configs;
         TELRELIN.Game.ICharacterJobApiEx.AutomaticSetJobSkill(playerParams, eqpset, out hotkey1_configs, out hotkey2_configs);
 
-        NetworkTasks.NetworkTask.PostPacket(
+        TELRELIN.NetworkTasks.NetworkTask.PostPacket(
             new TELRELIN.Network.Protocols.C2M_SetHotkey() { Set1HotkeyList = hotkey1_configs, Set2HotkeyList = hotkey2_configs });
     }
 
@@ -588,7 +587,7 @@ public class SkillWnd : BaseWnd
         var replaceData = eqpManager.EquipSkillReplaceData;
         var itemID = equip.ItemID;
         var select = !replaceData.ItemIds.Contains(itemID);
-        NetworkTasks.NetworkTask.PostPacket(
+        TELRELIN.NetworkTasks.NetworkTask.PostPacket(
             new TELRELIN.Network.Protocols.C2M_SetEquipSkillReplace() { ItmeId = itemID, Select = select });
     }
 
@@ -612,7 +611,7 @@ public class SkillWnd : BaseWnd
         }
 
 
-        NetworkTasks.NetworkTask.PostPacket(new TELRELIN.Network.Protocols.C2M_UpgradeMagic()
+        TELRELIN.NetworkTasks.NetworkTask.PostPacket(new TELRELIN.Network.Protocols.C2M_UpgradeMagic()
         {
             GroupID = magic.uGroup
         });

@@ -74,8 +74,8 @@ public class SkillObj : MonoBehaviour
         var gid = m_Skill.uGroup;
         var p = PlayerParams.Instance;
         var unlocked = p.Jobs.UnlockedMagicGroupIDs.Contains(gid);
-        unlocked = unlocked | TELRELIN.Game.CharacterBase.GetEquipUnlockMagicGroupIds(p, (byte)TELRELIN.GameData.ACTOR_TYPE.PLAYER, (byte)0).Contains(gid);
-        unlocked = unlocked | TELRELIN.Game.CharacterBase.GetEquipUnlockMagicGroupIds(p, (byte)TELRELIN.GameData.ACTOR_TYPE.PLAYER, (byte)1).Contains(gid);
+        unlocked = unlocked | TELRELIN.Game.CharacterBase.GetEquipUnlockMagicGroupIds(p, TELRELIN.Network.Protocols.Structure.DB_EQPSET_DATA.ACTUAL_EQPSET, (byte)0).Contains(gid);
+        unlocked = unlocked | TELRELIN.Game.CharacterBase.GetEquipUnlockMagicGroupIds(p, TELRELIN.Network.Protocols.Structure.DB_EQPSET_DATA.ACTUAL_EQPSET, (byte)1).Contains(gid);
         if (!unlocked)
             unlocked = p.EquipManager.EquipSkillReplaceData.IsTargetGroup(gid);
 
@@ -103,7 +103,7 @@ public class SkillObj : MonoBehaviour
     {
         // 等級不足不能裝備, 素質被動技能不能裝備
         this.m_Blocker.SetActive(this.m_SkillLevel <= 0);
-        this.m_Shader.SetActive(this.m_SkillLevel > 0 && this.m_Skill.target == TELRELIN.Game.MagicSystem.MagicTarget.Players);
+        this.m_Shader.SetActive(this.m_SkillLevel > 0 && this.m_Skill.target == TELRELIN.Game.MagicSystem.MagicTarget.PASSIVE);
 
     }
 

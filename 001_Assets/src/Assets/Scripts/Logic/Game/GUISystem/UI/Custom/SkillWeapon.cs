@@ -1,6 +1,5 @@
 using TELRELIN.Data;
 using TELRELIN.GameData;
-using TELRELIN.Network.Client;
 using TELRELIN.Network.Protocols.Structure;
 using UnityEngine;
 using System.Linq;
@@ -31,10 +30,10 @@ public class SkillWeapon : MonoBehaviour
     public void UpdateWeaponSlot()
     {
         var p = PlayerParams.Instance;
-        var eqpset = p.EquipManager.GetEqpset((byte)TELRELIN.GameData.ACTOR_TYPE.PLAYER);
+        var eqpset = p.EquipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET);
         if (eqpset != null)
         {
-            var wpn = eqpset.GetEquipAtSetSlot(SetId, EquipSlot.weapond);
+            var wpn = eqpset.GetEquipAtSetSlot(SetId, EquipSlot.WEAPON);
             var itemWpn = p.Items.GetBagItemByUniqueID(wpn);
 
             if (itemWpn != null)
@@ -84,7 +83,7 @@ public class SkillWeapon : MonoBehaviour
     {
         var skillObjs = GetComponentsInChildren<SkillObj>(true);
         var p = PlayerParams.Instance;
-        var eqpset = p.EquipManager.GetEqpset((byte)TELRELIN.GameData.ACTOR_TYPE.PLAYER);
+        var eqpset = p.EquipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET);
         var hks = eqpset.GetHotkeysInSet(this.SetId);
         // 顯示hotkey技能
         for (int i = 0, max = 5; i < max; i++)
@@ -103,7 +102,7 @@ public class SkillWeapon : MonoBehaviour
             bool hasSkill = false;
             var hk = hks.ElementAtOrDefault(i);
             if (hk != null
-                && hk.Type == DB_HOTKEY_DATA.HOTKEY_TYPE.MAGIC
+                && hk.Type == DB_HOTKEY_DATA.HOTKEY_TYPE.SKILL
                 && hk.lId > 0)
             {
                 byte lv = p.Magics.GetMagicCurrentLevel((uint)hk.lId);
@@ -113,7 +112,7 @@ public class SkillWeapon : MonoBehaviour
                     var mdata = _MAGIC_.GetMagicGroupLevel((uint)hk.lId, lv);
                     if (mdata == null)
                     {
-                        TELRELIN.Logger.Instance.Warning("Get magic setting fail: {0}", new nv<long, byte>(hk.lId, lv));
+                        TELRELIN.Logger.Instance.Warning("Get magic setting fail: {0}", new { hk.lId, lv });
                         continue;
                     }
                     obj.m_Icon.atlas = DataLoadManager.Instance.LoadAtlas(mdata.pAtlas);
@@ -123,13 +122,13 @@ public class SkillWeapon : MonoBehaviour
 
                     // 技能使用武器狀態
                     string reason;
-                    var wpnid = eqpset.GetEquipAtSetSlot(SetId, EquipSlot.weapond);
+                    var wpnid = eqpset.GetEquipAtSetSlot(SetId, EquipSlot.WEAPON);
                     var wpn = p.Items.GetBagItemByUniqueID(wpnid);
-                    var jok = p.EquipManager.GetActual(EquipSlot.weapon_jock);
+                    var jok = p.EquipManager.GetActual(EquipSlot.SHIELD);
                     if (!mdata.CheckLimitWeaponMatch(wpn, jok, out reason)
                         &&
                         // 有限制武器才顯示禁止, 不然會在某些武器顯示禁止
-                        mdata.WeaponLimit != TELRELIN.Game.ItemSystem.ItemType.noType)
+                        mdata.WeaponLimit != TELRELIN.Game.ItemSystem.ItemType.None)
                     {
                         obj.m_Icon.color = Color.gray;
                         obj.m_Prohibit.gameObject.SetActive(true);

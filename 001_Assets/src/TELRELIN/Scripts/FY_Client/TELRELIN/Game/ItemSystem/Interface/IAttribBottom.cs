@@ -1,5 +1,5 @@
 using UnityEngine;
-using AttribWnd;
+using static AttribWnd;
 
 namespace TELRELIN.Game.Client
 {
