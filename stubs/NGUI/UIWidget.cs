@@ -1,5 +1,5 @@
 // Replacement for NGUI 2.x UIWidget (the NGUI package is not shipped here): the base of the drawn widgets.
-// It keeps the colour, pivot and depth that are set, and gives the local rectangle that layout measures
+// It keeps the colour, pivot and material that are set, and gives the local rectangle that layout measures
 // (NGUIMath.CalculateRelativeWidgetBounds, UITable, UIDraggablePanel). Nothing is drawn.
 using UnityEngine;
 
@@ -7,16 +7,16 @@ public class UIWidget : MonoBehaviour
 {
 	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
 
-	protected Color mColor = Color.white;
-	protected Pivot mPivot = Pivot.Center;
-	public int depth;
+	[SerializeField] protected Color mColor = Color.white;
+	[SerializeField] protected Pivot mPivot = Pivot.Center;
+	[SerializeField] protected Material mMat;
 
 	public Color color { get { return mColor; } set { mColor = value; } }
 	public float alpha { get { return mColor.a; } set { mColor.a = value; } }
 	public Pivot pivot { get { return mPivot; } set { mPivot = value; } }
 	public Transform cachedTransform { get { return transform; } }
 
-	public virtual Material material { get; set; }
+	public virtual Material material { get { return mMat; } set { mMat = value; } }
 
 	/// <summary>The texture of the widget's material (a material is made when a texture is given to a widget without one).</summary>
 	public Texture mainTexture

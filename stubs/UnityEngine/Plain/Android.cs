@@ -6,14 +6,9 @@ namespace UnityEngine
 {
 	public delegate void AndroidJavaRunnable();
 
-	public sealed class AndroidJavaException : Exception
-	{
-		public AndroidJavaException(string message) : base(message) { }
-	}
-
 	public class AndroidJavaObject : IDisposable
 	{
-		internal static Exception NoJava(string type) { return new AndroidJavaException(type + " is only supported on Android (no Java VM in this player)."); }
+		internal static Exception NoJava(string type) { return new NotSupportedException(type + " is only supported on Android (no Java VM in this player)."); }
 
 		public AndroidJavaObject(string className, params object[] args) { throw NoJava("AndroidJavaObject"); }
 		internal AndroidJavaObject() { }
@@ -26,7 +21,6 @@ namespace UnityEngine
 		public void Set<FieldType>(string fieldName, FieldType val) { throw NoJava("AndroidJavaObject"); }
 		public FieldType GetStatic<FieldType>(string fieldName) { throw NoJava("AndroidJavaObject"); }
 		public void SetStatic<FieldType>(string fieldName, FieldType val) { throw NoJava("AndroidJavaObject"); }
-		public IntPtr GetRawObject() { throw NoJava("AndroidJavaObject"); }
 		public void Dispose() { }
 	}
 
@@ -44,8 +38,6 @@ namespace UnityEngine
 
 		public virtual AndroidJavaObject Invoke(string methodName, object[] args) { throw AndroidJavaObject.NoJava("AndroidJavaProxy"); }
 		public virtual AndroidJavaObject Invoke(string methodName, AndroidJavaObject[] javaArgs) { throw AndroidJavaObject.NoJava("AndroidJavaProxy"); }
-		public virtual bool equals(AndroidJavaObject obj) { return false; }
-		public virtual int hashCode() { return GetHashCode(); }
 		public virtual string toString() { return GetType().Name; }
 	}
 }
