@@ -1,5 +1,4 @@
 using TELRELIN;
-using FY.GamePackage;
 using UnityEngine;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;

@@ -89,10 +89,10 @@ public class Attendance : BaseWnd
 
 	public void NowUpdate() 
 	{
-		if (!PlayerParams.Instance.Rewards.m_AwardRecords.TryGetValue(AwardFinType.DailyAwardFinType, out FirstCount))
+		if (!PlayerParams.Instance.Rewards.m_AwardRecords.TryGetValue(AwardFinType.LOGIN_COUNT, out FirstCount))
             OnBtnExit(null);
 		
-        if (!PlayerParams.Instance.Rewards.m_AwardRecords.TryGetValue(AwardFinType.KeepLoginFinType, out FirstKeep))
+        if (!PlayerParams.Instance.Rewards.m_AwardRecords.TryGetValue(AwardFinType.KEEP_LOGIN, out FirstKeep))
             OnBtnExit(null);
 
 		//DateTime.Now這個時間是client的時間,當client的時間設在比現在時間還早時會發生問題,因此改成使用server端的時間
@@ -724,9 +724,9 @@ public class Attendance : BaseWnd
             return true;
 		DB_AWARD_RECORD dar1;
 		DB_AWARD_RECORD dar2;
-		if (!PlayerParams.Instance.Rewards.m_AwardRecords.TryGetValue(AwardFinType.DailyAwardFinType, out dar1))
+		if (!PlayerParams.Instance.Rewards.m_AwardRecords.TryGetValue(AwardFinType.LOGIN_COUNT, out dar1))
 			return false;
-		if (!PlayerParams.Instance.Rewards.m_AwardRecords.TryGetValue(AwardFinType.KeepLoginFinType, out dar2))
+		if (!PlayerParams.Instance.Rewards.m_AwardRecords.TryGetValue(AwardFinType.KEEP_LOGIN, out dar2))
 			return false;
 
 		//DateTime.Now這個時間是client的時間,當client的時間設在比現在時間還早時會發生問題,因此改成使用server端的時間

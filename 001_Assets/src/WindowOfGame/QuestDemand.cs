@@ -85,32 +85,32 @@ public class QuestDemand : MonoBehaviour
 
         switch (cEquipSlot)
         {
-            case _QUEST_.ChangeEquipSlot.Hat:
-                IsFinished = CheckIsRequireItemId(EquipSlot.Hat);
+            case _QUEST_.ChangeEquipSlot.Head:
+                IsFinished = CheckIsRequireItemId(EquipSlot.HEAD);
                 break;
             case _QUEST_.ChangeEquipSlot.Armor:
-                IsFinished = CheckIsRequireItemId(EquipSlot.Armor);
+                IsFinished = CheckIsRequireItemId(EquipSlot.ARMOR);
                 break;
-            case _QUEST_.ChangeEquipSlot.Shoe:
-                IsFinished = CheckIsRequireItemId(EquipSlot.Shoe);
+            case _QUEST_.ChangeEquipSlot.Boots:
+                IsFinished = CheckIsRequireItemId(EquipSlot.BOOTS);
                 break;
             case _QUEST_.ChangeEquipSlot.Weapon:
-                IsFinished = CheckIsRequireItemId(EquipSlot.Weapon);
+                IsFinished = CheckIsRequireItemId(EquipSlot.WEAPON);
                 break;
-            case _QUEST_.ChangeEquipSlot.Accessory:
-                IsFinished = CheckIsRequireItemId(EquipSlot.Accessory);
+            case _QUEST_.ChangeEquipSlot.Decoration:
+                IsFinished = CheckIsRequireItemId(EquipSlot.DECORATION);
                 break;
-            case _QUEST_.ChangeEquipSlot.Stuff:
-                IsFinished = CheckIsRequireItemId(EquipSlot.Stuff);
+            case _QUEST_.ChangeEquipSlot.Suit:
+                IsFinished = CheckIsRequireItemId(EquipSlot.SUIT);
                 break;
-            case _QUEST_.ChangeEquipSlot.Leg:
-                IsFinished = CheckIsRequireItemId(EquipSlot.Leg);
+            case _QUEST_.ChangeEquipSlot.Back:
+                IsFinished = CheckIsRequireItemId(EquipSlot.BACK);
                 break;
-            case _QUEST_.ChangeEquipSlot.Hand:
-                IsFinished = CheckIsRequireItemId(EquipSlot.Hand);
+            case _QUEST_.ChangeEquipSlot.Shield:
+                IsFinished = CheckIsRequireItemId(EquipSlot.SHIELD);
                 break;
-            case _QUEST_.ChangeEquipSlot.Thumb:
-                IsFinished = CheckIsRequireItemId(EquipSlot.Thumb);
+            case _QUEST_.ChangeEquipSlot.Face:
+                IsFinished = CheckIsRequireItemId(EquipSlot.FACE);
                 break;
             case _QUEST_.ChangeEquipSlot.None:
                 IsFinished = true;
@@ -137,7 +137,7 @@ public class QuestDemand : MonoBehaviour
         }
         m_DemandResult.text = string.Empty;
 
-        return Manager.IsFinished(dqd, qdm.paramIdx);
+        return Manager.IsFinished(qdm.paramIdx, dqd);
     }
 
     public bool UpdateDisplay()
@@ -175,37 +175,37 @@ public class QuestDemand : MonoBehaviour
         PlayerParams mp = PlayerParams.Instance;
         switch (qdm.type)
         {
-            case QUEST.DemandType.Zone:
+            case QUEST.DemandType.Deliver:
                 ShowEmpty();
-                IsFinished = Manager.IsFinished(qData, demandIdx);
+                IsFinished = Manager.IsFinished(demandIdx, qData);
                 break;
-            case QUEST.DemandType.Interact:
+            case QUEST.DemandType.Talk:
                 _OBJECT_ obj = _OBJECT_.GetData(qdm.mapId, qdm.TagId);
                 m_DemandResult.text = string.Empty;
                 m_DemandCaption.text = null != obj ? obj.pName : string.Empty;
 
-                IsFinished = Manager.IsFinished(qData, demandIdx);
+                IsFinished = Manager.IsFinished(demandIdx, qData);
 
                 break;
 
-            case QUEST.DemandType.GetItemNeedWarpInfo:
+            case QUEST.DemandType.Hunt:
                 IsFinished = ShowItemAmount(qdm, qData);
                 break;
-            case QUEST.DemandType.GetItem:
+            case QUEST.DemandType.Collect:
                 IsFinished = ShowItemAmount(qdm, qData);
                 break;
             case QUEST.DemandType.Exam:
                 IsFinished = UpdateDisplayExam(qdm, qData);
                 break;
-            case QUEST.DemandType.Hunt:
+            case QUEST.DemandType.Kill:
                 _MONSTER_ mob = _GAME_SETTING_<uint, _MONSTER_>.GetData(qdm.mobId);
                 ShowAmountDivByNeed(qData.param[demandIdx], qdm.needAmount, mob.pName);
-                IsFinished = Manager.IsFinished(qData, demandIdx);
+                IsFinished = Manager.IsFinished(demandIdx, qData);
                 break;
             case QUEST.DemandType.ChangeEquip:
                 IsFinished = UpdateDisplayChangeEquip(qdm, qst);
                 break;
-            case QUEST.DemandType.ChangeJob:
+            case QUEST.DemandType.Job:
                 {
                     _JOB_ job = _GAME_SETTING_<uint, _JOB_>.GetData(qdm.JobID);
 
@@ -225,7 +225,7 @@ public class QuestDemand : MonoBehaviour
                 break;
             default:
                 ShowEmpty();
-                IsFinished = Manager.IsFinished(qData, demandIdx);
+                IsFinished = Manager.IsFinished(demandIdx, qData);
                 break;
         }
 

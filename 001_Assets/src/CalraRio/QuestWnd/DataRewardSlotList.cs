@@ -91,7 +91,7 @@ public class DataRewardSlotList : DataAnyList {
         }
         else
         {
-            ItemRankData itemData = new ItemRankData(0, ItemSystem.ItemRank.STD);
+            ItemRankData itemData = new ItemRankData(0, TELRELIN.Game.ItemSystem.ItemRank.N);
             RewardSlotParam r = new RewardSlotParam((uint)idx, itemData, 1);
             rs.SetData(r);
             m_RewardsCache.Add(idx, r);

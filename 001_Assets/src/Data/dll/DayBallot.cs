@@ -72,7 +72,7 @@ public class DayBallot : MonoBehaviour
             else
             {
                 m_SprIcon[i].atlas = atlas;
-                m_SprIcon[i].spriteName = data.Type[i] == (uint)_DRAWCARD_.Type.R_POINT ? "Icon0072" : "Icon0001";
+                m_SprIcon[i].spriteName = data.Type[i] == (uint)_DRAWCARD_.Type.POINT ? "Icon0072" : "Icon0001";
                 m_SprFrame[i].spriteName = "k0020";
                 m_SprElement[i].spriteName = "k0018";
                 m_SprGetNum[i].text = data.Number[i].ToString();
@@ -153,7 +153,7 @@ public class DayBallot : MonoBehaviour
                 if (item != null)
                     Attendance.g_Instance.ItemExplan(item, (byte)m_BallotData.ItemRank[index], number, getflag);
                 break;
-            case _DRAWCARD_.Type.R_POINT:
+            case _DRAWCARD_.Type.POINT:
                 Attendance.g_Instance.PointExplan(m_BallotData.Number.ElementAtOrDefault(index), getflag);
                 break;
             case _DRAWCARD_.Type.MONEY:

@@ -156,7 +156,7 @@ public class QuestList : BaseWnd
 
             string cTabName = cTab.m_CaptionWhite.text;
 
-            TELRELIN.Game.Client.QuestManager qman = Data.PlayerParams.Instance.QuestManager;
+            TELRELIN.Game.Client.QuestManager qman = TELRELIN.Data.PlayerParams.Instance.QuestManager;
 
             // 탭이 어느 번째 것인지.
             for (int i = 0; i < m_Tabs.Length; ++i)
@@ -319,7 +319,7 @@ public class QuestList : BaseWnd
 
         if (IsRootChapters())
         {
-            Data.PlayerParams.Instance.QuestManager.bNeedUpdateQuestBoardMessage = true;
+            TELRELIN.Data.PlayerParams.Instance.QuestManager.bNeedUpdateQuestBoardMessage = true;
 
             Logger.Instance.Debug(" Start QuestList.g_EvtStack.Clear ");
             

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using FYNetworkDefine;
 using TELRELIN;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
@@ -116,17 +115,17 @@ public class QuestPanel : MonoBehaviour
                 continue;
             }
 
-            if (da.IsActive(Data.PlayerParams.ServerTime) &&
-                sttRslt.childActivity.IsActive(Data.PlayerParams.ServerTime))
+            if (da.IsActive(TELRELIN.Data.PlayerParams.ServerTime) &&
+                sttRslt.childActivity.IsActive(TELRELIN.Data.PlayerParams.ServerTime))
             {
-                if (sttRslt.childActivity.Remains(Data.PlayerParams.ServerTime) 
-                    < da.Remains(Data.PlayerParams.ServerTime))
+                if (sttRslt.childActivity.Remains(TELRELIN.Data.PlayerParams.ServerTime) 
+                    < da.Remains(TELRELIN.Data.PlayerParams.ServerTime))
                 {
                     sttRslt.childActivity = da;
                 }
             }
-            else if (da.IsActive(Data.PlayerParams.ServerTime) &&
-                !sttRslt.childActivity.IsActive(Data.PlayerParams.ServerTime))
+            else if (da.IsActive(TELRELIN.Data.PlayerParams.ServerTime) &&
+                !sttRslt.childActivity.IsActive(TELRELIN.Data.PlayerParams.ServerTime))
             {
                 sttRslt.childActivity = da;
             }
@@ -232,7 +231,7 @@ public class QuestPanel : MonoBehaviour
         if (qstChStt.childActivity != null)
         {
             SetByActivity(qstChStt.childActivity);
-            if (!qstChStt.childActivity.IsActive(Data.PlayerParams.ServerTime))
+            if (!qstChStt.childActivity.IsActive(TELRELIN.Data.PlayerParams.ServerTime))
             {
                 qr.cResult = (byte)_QUESTRESULT_.INVALID_ACTIVITY_DATE;
             }
@@ -281,16 +280,16 @@ public class QuestPanel : MonoBehaviour
             if (TestOption.Instance.m_QstDebugActivity)
             {
                 string timestr = String.Format("{0:M/d HH:mm}~{1:M/d HH:mm} total:{2:0.0}sec",
-                    activity.StartTime(Data.PlayerParams.ServerTime),
-                    activity.EndTime(Data.PlayerParams.ServerTime),
-                    activity.Remains(Data.PlayerParams.ServerTime).TotalSeconds);
+                    activity.StartTime(TELRELIN.Data.PlayerParams.ServerTime),
+                    activity.EndTime(TELRELIN.Data.PlayerParams.ServerTime),
+                    activity.Remains(TELRELIN.Data.PlayerParams.ServerTime).TotalSeconds);
                 m_QuestNeed.text = activity.id + "."
                     + timestr + new string(' ', (paddingTail) ? 8 : 0);
             }
-            else if (activity.IsActive(Data.PlayerParams.ServerTime))
+            else if (activity.IsActive(TELRELIN.Data.PlayerParams.ServerTime))
             {
                 string timestr = TELRELIN.Game.Client.
-                    UtilityUI.TimeSpanToMessage(activity.Remains(Data.PlayerParams.ServerTime));
+                    UtilityUI.TimeSpanToMessage(activity.Remains(TELRELIN.Data.PlayerParams.ServerTime));
                 m_QuestNeed.text = timestr + new string(' ', (paddingTail) ? 8 : 0);
             }
             else
@@ -486,7 +485,7 @@ public class QuestPanel : MonoBehaviour
 
     public bool IsQuestCycle(_QUEST_ qd)
     {
-        if (qd.resetReportCount != _QUEST_.ResetReportCount.NONE
+        if (qd.resetReportCount != _QUEST_.ResetReportCount.Never
             && qd.isReportCount)
             return true;
 

@@ -6,7 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
-using Logger = FY.Logger;
+using Logger = TELRELIN.Logger;
 
 /// <summary>
 /// for news-banner

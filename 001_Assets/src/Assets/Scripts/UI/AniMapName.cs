@@ -3,7 +3,7 @@ using System.Collections;
 using TELRELIN;
 using TELRELIN.Tasks.Base;
 using TELRELIN.Tasks;
-using Logger = FY.Logger;
+using Logger = TELRELIN.Logger;
 
 /// <summary>
 /// Ani map name.

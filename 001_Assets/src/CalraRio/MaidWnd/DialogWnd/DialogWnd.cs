@@ -226,43 +226,43 @@ public class DialogWnd : MonoBehaviour
 
         switch (evt.EventType)
         {
-            case TELRELIN.GameData._EVENT_.Type.DIALOG:
+            case TELRELIN.GameData._EVENT_.Type.Dialog:
                 this.SetDialog((TELRELIN.GameData.DialogEventParams)evt.Params);
                 break;
 
-            case TELRELIN.GameData._EVENT_.Type.OPTION:
+            case TELRELIN.GameData._EVENT_.Type.Option:
                 this.SetDialog((TELRELIN.GameData.OptionEventParams)evt.Params);
                 break;
 
-            case TELRELIN.GameData._EVENT_.Type.QUEST:
+            case TELRELIN.GameData._EVENT_.Type.QuestList:
                 this.SetDialog((TELRELIN.GameData.QuestListEventParams)evt.Params);
                 break;
 
-            case TELRELIN.GameData._EVENT_.Type.QUEST_CATCH:
+            case TELRELIN.GameData._EVENT_.Type.QuestCatch:
                 this.SetDialog((TELRELIN.GameData.QuestCatchEventParams)evt.Params);
                 break;
 
-            case TELRELIN.GameData._EVENT_.Type.STORE:
+            case TELRELIN.GameData._EVENT_.Type.OpenStore:
                 this.OpenStore();
                 break;
 
-            case TELRELIN.GameData._EVENT_.Type.OUTLOOK:
+            case TELRELIN.GameData._EVENT_.Type.OpenSetOutlook:
                 this.OpenSetOutlook();
                 break;
 
-            case TELRELIN.GameData._EVENT_.Type.NPCSHOP:
+            case TELRELIN.GameData._EVENT_.Type.NPCShop:
                 this.SetDialog((TELRELIN.GameData.EventNPCShopEventParams)evt.Params);
                 break;
 
-            case TELRELIN.GameData._EVENT_.Type.NAMING_MAID:
+            case TELRELIN.GameData._EVENT_.Type.OpenNaming:
                 this.OpenNaming();
                 break;
 
-            case TELRELIN.GameData._EVENT_.Type.CAMERA_MOVING:
+            case TELRELIN.GameData._EVENT_.Type.CameraMoving:
                 this.CameraMoving((TELRELIN.GameData.CameraMovingEventParams)evt.Params);
                 break;
 
-            case TELRELIN.GameData._EVENT_.Type.MONSTER_ACTION:
+            case TELRELIN.GameData._EVENT_.Type.MonsterAction:
                 this.MonsterAction((TELRELIN.GameData.MonsterActionEventParams)evt.Params);
                 break;
         }
@@ -608,7 +608,7 @@ public class DialogWnd : MonoBehaviour
         }
         QuestList.g_NowTab = QuestList.QST_TAB.MAIN;
         QuestList.Create(false, eventdata.quests);
-        VoiceManager.MainObject.PlayStagePlayerVoice(StageSelf.g_Instance, PlayerFeatureVoice.Quest.QUEST_LIST);
+        VoiceManager.MainObject.PlayStagePlayerVoice(StageSelf.g_Instance, PlayerFeatureVoice.Quest.access);
 
         DestroyWnd(false);
     }
@@ -732,10 +732,10 @@ public class DialogWnd : MonoBehaviour
 
         switch (curEvent.EventType)
         {
-            case _EVENT_.Type.OPTION:
-            case _EVENT_.Type.QUEST:
-            case _EVENT_.Type.NPCSHOP:
-            case _EVENT_.Type.NAMING_MAID:
+            case _EVENT_.Type.Option:
+            case _EVENT_.Type.QuestList:
+            case _EVENT_.Type.NPCShop:
+            case _EVENT_.Type.OpenNaming:
                 return;
 
             default:

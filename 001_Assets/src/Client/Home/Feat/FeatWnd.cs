@@ -77,7 +77,7 @@ public partial class FeatWnd : BaseWnd
 
     public void OnBtnTabFixed(GameObject go)
     {
-        OnBtnTab(_FEAT_.UI_TAB.FEAT);
+        OnBtnTab(_FEAT_.UI_TAB.FIXED);
         m_TabFixedBG.spriteName = FIXED_TAB_BG_DN;
         m_TabDailyBG.spriteName = DAILY_TAB_BG_UP;
         m_TabEventBG.spriteName = EVENT_TAB_BG_UP;
@@ -115,7 +115,7 @@ public partial class FeatWnd : BaseWnd
     }
     public void OnBtnTabTime(GameObject go)
     {
-        OnBtnTab(_FEAT_.UI_TAB.TIME);
+        OnBtnTab(_FEAT_.UI_TAB.LOGINTIME);
         m_TabFixedBG.spriteName = FIXED_TAB_BG_UP;
         m_TabDailyBG.spriteName = DAILY_TAB_BG_UP;
         m_TabEventBG.spriteName = EVENT_TAB_BG_UP;
@@ -203,7 +203,7 @@ public partial class FeatWnd : BaseWnd
     protected override void Start()
     {
         base.Start();
-        g_Tab = _FEAT_.UI_TAB.NONE;
+        g_Tab = _FEAT_.UI_TAB.None;
         UIEventDispatcher.Get(m_BtnTabFixed).onTap += OnBtnTabFixed;
         UIEventDispatcher.Get(m_BtnTabDaily).onTap += OnBtnTabDaily;
         UIEventDispatcher.Get(m_BtnTabEvent).onTap += OnBtnTabEvent;

@@ -31,6 +31,12 @@ namespace TELRELIN.Network.Protocols
             [System.Obsolete("AGOS account 表上的 level 已無作用 請改查 job")]
             LV = 8,
             MONEY = 9,
+            RANKING_RESTRICTION,
+            RANKING_COUNTRY,
+            RANKING_COUNTRY_NEGO,
+            RANKING_ARTIFACT_NEGO,
+            RANKING_HERO_NEGO,
+            RANKING_ARENA,
         };
 
 

@@ -54,7 +54,7 @@ public class NewsListPOP : BaseWnd
             return false;
         }
 
-        if(StageWnd.Instance && GameData._STAGE_.IsTutorialStage(StageWnd.Instance.StageID))
+        if(StageWnd.Instance && TELRELIN.GameData._STAGE_.IsTutorialStage(StageWnd.Instance.StageID))
         {
             return false;
         }
@@ -92,7 +92,7 @@ public class NewsListPOP : BaseWnd
 
     public void SetData()
     {
-        m_LabelChecked.text = GameData._STRING_.Format(5404, PlayerParams.Instance.GetNewsPopExpiredHours());
+        m_LabelChecked.text = TELRELIN.GameData._STRING_.Format(5404, PlayerParams.Instance.GetNewsPopExpiredHours());
         SetNewsPanelsPOP();
     }
 

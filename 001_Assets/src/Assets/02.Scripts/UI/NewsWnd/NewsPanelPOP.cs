@@ -61,7 +61,7 @@ public class NewsPanelPOP : MonoBehaviour
         m_NewsBanner.m_Style = NewsBanner.STYLE.POP;
 
         m_NewsContentShort.text = string.Empty;
-        m_ButtonContentName.text = GameData._STRING_.GetString(5401);
+        m_ButtonContentName.text = TELRELIN.GameData._STRING_.GetString(5401);
         m_ButtonActName.text = m_NewsDB.GetActButtonName();
     }
 
@@ -72,12 +72,12 @@ public class NewsPanelPOP : MonoBehaviour
         if (string.Empty == m_NewsContentShort.text)
         {
             m_NewsContentShort.text = m_NewsDB.content_short;
-            m_ButtonContentName.text = GameData._STRING_.GetString(5402);
+            m_ButtonContentName.text = TELRELIN.GameData._STRING_.GetString(5402);
         }
         else
         {
             m_NewsContentShort.text = string.Empty;
-            m_ButtonContentName.text = GameData._STRING_.GetString(5401);
+            m_ButtonContentName.text = TELRELIN.GameData._STRING_.GetString(5401);
         }
 
         if(NewsListPOP.g_Instance)

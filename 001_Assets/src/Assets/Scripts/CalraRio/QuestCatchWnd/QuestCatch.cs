@@ -62,7 +62,7 @@ public class QuestCatch : BaseWnd
 
     public static STYLE g_Style = STYLE.CATCH;
 
-    public GameData._QUEST_ QuestData{ get; private set; }
+    public TELRELIN.GameData._QUEST_ QuestData{ get; private set; }
 
     static TELRELIN.Game.Client.QuestManager Manager
     {
@@ -91,10 +91,10 @@ public class QuestCatch : BaseWnd
     
         List<uint> JobIconList = new List<uint>();
         List<string> CommentList = new List<string>();
-        List<GameData._QUEST_BUFF_> questBuffList = GameData._QUEST_BUFF_.Range(GameData._GAME_SETTING_<uint, GameData._QUEST_>.GetData(questId).job_buff_group);
+        List<TELRELIN.GameData._QUEST_BUFF_> questBuffList = TELRELIN.GameData._QUEST_BUFF_.Range(TELRELIN.GameData._GAME_SETTING_<uint, TELRELIN.GameData._QUEST_>.GetData(questId).job_buff_group);
 
         int num = 0;
-        foreach (GameData._QUEST_BUFF_ buff in questBuffList)
+        foreach (TELRELIN.GameData._QUEST_BUFF_ buff in questBuffList)
         {
             if (JobIconList.Contains(buff.CondJob))
             {
@@ -150,7 +150,7 @@ public class QuestCatch : BaseWnd
 
     void SetData(uint questId)
     {
-        var d = GameData._GAME_SETTING_<uint, GameData._QUEST_>.GetData(questId);
+        var d = TELRELIN.GameData._GAME_SETTING_<uint, TELRELIN.GameData._QUEST_>.GetData(questId);
         if (d == null)
         {
             OnBtnExit();
@@ -246,7 +246,7 @@ public class QuestCatch : BaseWnd
         m_QuestDetailFull.text = QuestData.pComment;
         m_QuestDetailFinished.text = QuestData.pCommentFinished;
 
-        bool bActiveDemand = !QuestData.IsSequential() && QuestData.QuestDemands[1].type != QUEST.DemandType.DEMAND_NONE;
+        bool bActiveDemand = !QuestData.IsSequential() && QuestData.QuestDemands[1].type != QUEST.DemandType.None;
         m_ButtonDemandLeft.SetActive(bActiveDemand);
         m_ButtonDemandRight.SetActive(bActiveDemand);
 
@@ -282,7 +282,7 @@ public class QuestCatch : BaseWnd
             return;
         }
 
-        Network.Protocols.Structure.DB_QUEST_DATA quest;
+        TELRELIN.Network.Protocols.Structure.DB_QUEST_DATA quest;
         Manager.Quests.TryGetValue(QuestData.id, out quest);
         var param = quest != null ? quest.param[QuestStatic.g_SelectQuestDemandIdx] : 0;
         if (g_Style == STYLE.CATCH) param = 0;
@@ -292,7 +292,7 @@ public class QuestCatch : BaseWnd
 
         switch (dm.type)
         {
-            case QUEST.DemandType.DEMAND_KILL:
+            case QUEST.DemandType.Kill:
                 {
                     var md = _GAME_SETTING_<uint, _MONSTER_>.GetData(dm.mobId);
                     var mp = _GAME_SETTING_<uint, _STAGE_>.GetData(dm.mapId);
@@ -307,7 +307,7 @@ public class QuestCatch : BaseWnd
                         }));
                     break;
                 }
-            case QUEST.DemandType.DEMAND_DROP:
+            case QUEST.DemandType.Hunt:
                 {
                     var md = _GAME_SETTING_<uint, _MONSTER_>.GetData(dm.mobId);
                     var gd = _ITEM_.GetData(dm.itemId);
@@ -322,7 +322,7 @@ public class QuestCatch : BaseWnd
                         }));
                     break;
                 }
-            case QUEST.DemandType.DEMAND_EVENT:
+            case QUEST.DemandType.Exam:
                 {
                     var md = _GAME_SETTING_<uint, _MONSTER_>.GetData(dm.mobId);
                     var sd = _GAME_SETTING_<uint, _STAGE_>.GetData(dm.mapId);
@@ -338,7 +338,7 @@ public class QuestCatch : BaseWnd
                     }));
                     break;
                 }
-            case QUEST.DemandType.DEMAND_PASS:
+            case QUEST.DemandType.Talk:
                 {
                     var id = _OBJECT_.GetData(dm.mapId, dm.TagId);
                     var sd = _GAME_SETTING_<uint, _STAGE_>.GetData(dm.mapId);
@@ -358,7 +358,7 @@ public class QuestCatch : BaseWnd
                     }
                     break;
                 }
-            case QUEST.DemandType.DEMAND_FATE:
+            case QUEST.DemandType.Collect:
                 {
                     var gd = _ITEM_.GetData(dm.itemId);
                     m_QuestDemandFull.text = gd.pName;
@@ -369,12 +369,12 @@ public class QuestCatch : BaseWnd
                     }
                     break;
                 }
-            case QUEST.DemandType.DEMAND_CHANGE_EQ:
+            case QUEST.DemandType.ChangeEquip:
                 {
-                    m_QuestDemandFull.text = GameData._STRING_.GetString(3876);
+                    m_QuestDemandFull.text = TELRELIN.GameData._STRING_.GetString(3876);
                     if (dm.ChangeEquipSlot != 0)
                     {
-                        m_QuestDemandFull.text = GameData._STRING_.GetString(3876 + dm.ChangeEquipSlot);
+                        m_QuestDemandFull.text = TELRELIN.GameData._STRING_.GetString(3876 + dm.ChangeEquipSlot);
                         if (dm.itemId > 0)
                         {
                             var gd = _ITEM_.GetData(dm.itemId);
@@ -386,19 +386,19 @@ public class QuestCatch : BaseWnd
                     }
                     break;
                 }
-            case QUEST.DemandType.DEMAND_COLLECT_JOB:
+            case QUEST.DemandType.Job:
                 {
                     if (dm.JobID > 0)
                     {
-                        m_QuestDemandFull.text = GameData._STRING_.GetString(3115) + GameData._GAME_SETTING_<uint, _JOB_>.GetData(dm.JobID).pName;
+                        m_QuestDemandFull.text = TELRELIN.GameData._STRING_.GetString(3115) + TELRELIN.GameData._GAME_SETTING_<uint, _JOB_>.GetData(dm.JobID).pName;
                         if (dm.needAmount > 0)
                         {
-                            m_QuestDemandShort.text = GameData._STRING_.GetString(3113) + dm.needAmount;
+                            m_QuestDemandShort.text = TELRELIN.GameData._STRING_.GetString(3113) + dm.needAmount;
                         }
                     }
                     else
                     {
-                        m_QuestDemandFull.text = GameData._STRING_.GetString(3115);
+                        m_QuestDemandFull.text = TELRELIN.GameData._STRING_.GetString(3115);
                     }
                     break;
                 }
@@ -427,7 +427,7 @@ public class QuestCatch : BaseWnd
             QuestStatic.g_SelectQuestDemandIdx
                 = (QuestStatic.g_SelectQuestDemandIdx == 0) ? QuestData.QuestDemands.Length - 1 : QuestStatic.g_SelectQuestDemandIdx - 1;
         }
-        while (QuestData.QuestDemands[QuestStatic.g_SelectQuestDemandIdx].type == QUEST.DemandType.DEMAND_NONE);
+        while (QuestData.QuestDemands[QuestStatic.g_SelectQuestDemandIdx].type == QUEST.DemandType.None);
 
         SetDataDemand();
     }
@@ -439,7 +439,7 @@ public class QuestCatch : BaseWnd
             QuestStatic.g_SelectQuestDemandIdx
                 = (QuestStatic.g_SelectQuestDemandIdx == QuestData.QuestDemands.Length - 1) ? 0 : QuestStatic.g_SelectQuestDemandIdx + 1;
         }
-        while (QuestData.QuestDemands[QuestStatic.g_SelectQuestDemandIdx].type == QUEST.DemandType.DEMAND_NONE);
+        while (QuestData.QuestDemands[QuestStatic.g_SelectQuestDemandIdx].type == QUEST.DemandType.None);
 
         SetDataDemand();
     }
@@ -457,7 +457,7 @@ public class QuestCatch : BaseWnd
 
         QuestInfo.g_OnReport = quest.QuestData.IsBackTownThenReportEvent();
 
-        NetworkTasks.NetworkTask.PostPacket(new Network.Protocols.C2M_ReportQuest()
+        TELRELIN.NetworkTasks.NetworkTask.PostPacket(new TELRELIN.Network.Protocols.C2M_ReportQuest()
         {
             QuestId = quest.questId
         });
@@ -489,7 +489,7 @@ public class QuestCatch : BaseWnd
         string content = _STRING_.GetString(4724);
         Func<bool> yes = () =>
             {
-                NetworkTasks.NetworkTask.PostPacket(new Network.Protocols.C2M_DropQuest());
+                TELRELIN.NetworkTasks.NetworkTask.PostPacket(new TELRELIN.Network.Protocols.C2M_DropQuest());
                 OnBtnExit();
                 return true;
             };
@@ -552,7 +552,7 @@ public class QuestCatch : BaseWnd
 
         QuestInfo.Clear();
 
-        NetworkTasks.NetworkTask.PostPacket(new Network.Protocols.C2M_AddQuest() { questId = qid });
+        TELRELIN.NetworkTasks.NetworkTask.PostPacket(new TELRELIN.Network.Protocols.C2M_AddQuest() { questId = qid });
     }
 
     void OnClose()

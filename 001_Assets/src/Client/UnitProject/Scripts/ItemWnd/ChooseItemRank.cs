@@ -6,7 +6,6 @@ using TELRELIN.Data;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.Structure;
 using System.Linq;
-using FY.Util;
 
 public class ChooseItemRank : MonoBehaviour
 {

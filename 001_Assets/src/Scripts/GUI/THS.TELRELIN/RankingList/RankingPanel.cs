@@ -1,8 +1,6 @@
 using System;
 using TELRELIN;
-using FY.FX;
 using TELRELIN.GameData;
-using TELRELIN.GameData.FX;
 using TELRELIN.Network.Protocols;
 using UnityEngine;
 
@@ -177,7 +175,7 @@ public class RankingPanel : MonoBehaviour
 		m_PlayerRanking.text = string.Empty;
 		
 		// ランキング中の順位の数（大きく表示する方）
-		m_PlayerRankingBig.text = GameData._STRING_.Format(5306, m_RankingPlayer.uOrder);
+		m_PlayerRankingBig.text = TELRELIN.GameData._STRING_.Format(5306, m_RankingPlayer.uOrder);
 		
 		// アイコン
 		SetDataIcon();
@@ -210,7 +208,7 @@ public class RankingPanel : MonoBehaviour
 		m_PlayerName.text = m_RankingPlayer.sName;
 		
 		// タイトル
-		m_PlayerTitle.text = GameData._STRING_.GetString(5303);		
+		m_PlayerTitle.text = TELRELIN.GameData._STRING_.GetString(5303);		
 		
 		// ランキングの説明文
 		m_PlayerRankingCaption.text = string.Empty;
@@ -243,7 +241,7 @@ public class RankingPanel : MonoBehaviour
 		m_PlayerName.text = m_RankingPlayer.sName;
 
 		// タイトル
-		m_PlayerTitle.text = GameData._STRING_.GetString(5304);		
+		m_PlayerTitle.text = TELRELIN.GameData._STRING_.GetString(5304);		
 		
 		// ランキングの説明文
 		m_PlayerRankingCaption.text = string.Empty;
@@ -279,10 +277,10 @@ public class RankingPanel : MonoBehaviour
 		m_PlayerTitle.text = string.Empty;
 		
 		// ランキングの説明文
-		m_PlayerRankingCaption.text = GameData._STRING_.GetString(5305);		
+		m_PlayerRankingCaption.text = TELRELIN.GameData._STRING_.GetString(5305);		
 		
 		// ランキング順位
-		m_PlayerRanking.text = GameData._STRING_.Format(5306, m_RankingPlayer.uOrder);	
+		m_PlayerRanking.text = TELRELIN.GameData._STRING_.Format(5306, m_RankingPlayer.uOrder);	
 		
 		// ランキング中の順位の数（大きく表示する方）
 		m_PlayerRankingBig.text = string.Empty;
@@ -365,36 +363,36 @@ public class RankingPanel : MonoBehaviour
 	    switch (qType)
 	    {
                 // 最強の称号
-        case C2M_RankingGet.QUERY_TYPE.RANKING_ARTIFACT:
-            strRankingTitle = GameData._STRING_.GetString(3523);  //Ranking_Get_5_1
+        case C2M_RankingGet.QUERY_TYPE.BATPWR:
+            strRankingTitle = TELRELIN.GameData._STRING_.GetString(3523);  //Ranking_Get_5_1
 		    break;
             // 最大レベル
-        case C2M_RankingGet.QUERY_TYPE.RANKING_HERO:
-            strRankingTitle = GameData._STRING_.GetString(3524);  //Ranking_Get_5_2
+        case C2M_RankingGet.QUERY_TYPE.LV:
+            strRankingTitle = TELRELIN.GameData._STRING_.GetString(3524);  //Ranking_Get_5_2
 		    break;
             // 最大世界
         case C2M_RankingGet.QUERY_TYPE.RANKING_RESTRICTION:
-            strRankingTitle = GameData._STRING_.GetString(3525);  //Ranking_Get_5_3
+            strRankingTitle = TELRELIN.GameData._STRING_.GetString(3525);  //Ranking_Get_5_3
 		    break;
             // 国盗ランキング
         case C2M_RankingGet.QUERY_TYPE.RANKING_COUNTRY:
-            strRankingTitle = GameData._STRING_.GetString(3547);
+            strRankingTitle = TELRELIN.GameData._STRING_.GetString(3547);
 		    break;
             // 本日の国盗ランキング
         case C2M_RankingGet.QUERY_TYPE.RANKING_COUNTRY_NEGO:
-            strRankingTitle = GameData._STRING_.GetString(3549);  //RankingQueryType_Country_Nego
+            strRankingTitle = TELRELIN.GameData._STRING_.GetString(3549);  //RankingQueryType_Country_Nego
 		    break;
             // 本日の最強ランキング(ゼルフィストランキング）
         case C2M_RankingGet.QUERY_TYPE.RANKING_ARTIFACT_NEGO:
-            strRankingTitle = GameData._STRING_.GetString(3548);  //RankingQueryType_Artifact_Nego
+            strRankingTitle = TELRELIN.GameData._STRING_.GetString(3548);  //RankingQueryType_Artifact_Nego
 		    break;
             // 「大陸の十聖」  本日のトッププレイヤー
         case C2M_RankingGet.QUERY_TYPE.RANKING_HERO_NEGO:
-            strRankingTitle = GameData._STRING_.GetString(3550);  //RankingQueryType_Hero_Nego
+            strRankingTitle = TELRELIN.GameData._STRING_.GetString(3550);  //RankingQueryType_Hero_Nego
 		    break;
             // アリーナ
         case C2M_RankingGet.QUERY_TYPE.RANKING_ARENA:
-            strRankingTitle = GameData._STRING_.GetString(   394);  //RankingQueryType_Arena
+            strRankingTitle = TELRELIN.GameData._STRING_.GetString(   394);  //RankingQueryType_Arena
 		    break;
 	    }
 	    

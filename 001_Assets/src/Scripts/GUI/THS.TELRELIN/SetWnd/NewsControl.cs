@@ -1,13 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using MessagePack;
-using FY.FX;
 using TELRELIN.Data;
 using TELRELIN.Game;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Client;
-using TELRELIN.Game.Live2d;
 using UnityEngine;
 
 /// <summary>

@@ -1,9 +1,7 @@
 using TELRELIN;
 using TELRELIN.Data;
 using TELRELIN.GameData;
-using FY.Global;
 using TELRELIN.Network.Protocols;
-using TELRELIN.Network.Protocols.Common;
 using UnityEngine;
 
 /// <summary>

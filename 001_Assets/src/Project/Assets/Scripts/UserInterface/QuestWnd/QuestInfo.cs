@@ -505,7 +505,7 @@ public class QuestInfo : MonoBehaviour {
                 m_LabelQuestTimer.text = "Time Up!";
                 TELRELIN.Logger.Instance.Notice(_eTime + "=qEnd SvrTime=" + PlayerParams.ServerTime);
                 if (IsQuestTimerStart()) {
-                    QuestDataDB.state = DB_QUEST_DATA.STATE.FAIL;
+                    QuestDataDB.state = DB_QUEST_DATA.STATE.FAILED;
                 } else {
                     C2M_ChangeStage _pk = new C2M_ChangeStage();
                     _pk.stageId = 0xA;
@@ -522,9 +522,9 @@ public class QuestInfo : MonoBehaviour {
     }
 
     private ClientCheckQuest GetClientCheckQuest(bool isQuestDone) {
-        if (isQuestDone && QuestDataDB.state != DB_QUEST_DATA.STATE.FAIL) {
+        if (isQuestDone && QuestDataDB.state != DB_QUEST_DATA.STATE.FAILED) {
             return ClientCheckQuest.CLEAR;
-        } else if (QuestDataDB.state == DB_QUEST_DATA.STATE.FAIL) {
+        } else if (QuestDataDB.state == DB_QUEST_DATA.STATE.FAILED) {
             return ClientCheckQuest.FAIL;
         } else {
             return ClientCheckQuest.NONE;
@@ -612,12 +612,12 @@ public class QuestInfo : MonoBehaviour {
             
             this.QuestDoneProcess();
 
-            QuestDataDB.state = DB_QUEST_DATA.STATE.END;
+            QuestDataDB.state = DB_QUEST_DATA.STATE.DONE;
             C2M_UpdateQuestState pk = new C2M_UpdateQuestState();
             pk.ClientQstState = (byte)QuestDataDB.state;
             NetworkTask.PostPacket(pk);
 
-            VoiceManager.MainObject.PlayStagePlayerVoice(StageSelf.g_Instance, PlayerFeatureVoice.Quest.SuccessQuest);
+            VoiceManager.MainObject.PlayStagePlayerVoice(StageSelf.g_Instance, PlayerFeatureVoice.Quest.complete);
 
         } else if (g_EffectState == EFFECT_STATE.INIT_FAILED) {
             m_Mask.gameObject.SetActive(true);
@@ -626,7 +626,7 @@ public class QuestInfo : MonoBehaviour {
             g_EffectState = EFFECT_STATE.RUN_FAILED;
             QuestFailProcess(QuestDataDB.questId);
 
-            VoiceManager.MainObject.PlayStagePlayerVoice(StageSelf.g_Instance, PlayerFeatureVoice.Quest.FailedQuest);
+            VoiceManager.MainObject.PlayStagePlayerVoice(StageSelf.g_Instance, PlayerFeatureVoice.Quest.fail);
 
         } else if (g_EffectState == EFFECT_STATE.INIT) {
             UpdateQuestDoneOnlyCore(isQuestDone);

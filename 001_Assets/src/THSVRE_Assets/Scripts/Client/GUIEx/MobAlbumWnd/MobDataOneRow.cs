@@ -98,13 +98,13 @@ public class MobDataOneRow : MonoBehaviour {
 
         var mapWarpParam = new MapWarpParams();
         mapWarpParam.m_StageId = 0;
-        var player = Data.PlayerParams.Instance;
+        var player = TELRELIN.Data.PlayerParams.Instance;
 
         foreach (var node in _OBJECT_.FindMonsterSpawn(m_MobData.id))
         {
-            Game.StageBase.CheckMapWarpResult checkRes = Game.StageBase.IsAllowWarp(player, node.uStage);
+            TELRELIN.Game.StageBase.CheckMapWarpResult checkRes = TELRELIN.Game.StageBase.IsAllowWarp(player, node.uStage);
             Logger.Instance.Debug("C2M_ChangeStage IsAllowWarp.Res=" + checkRes);
-            if (Game.StageBase.IsOK(checkRes))
+            if (TELRELIN.Game.StageBase.IsOK(checkRes))
             {
                 mapWarpParam.m_StageId = node.uStage;
                 mapWarpParam.m_PortalTag = 1;

@@ -6,7 +6,6 @@ using System.Linq;
 
 using TELRELIN.Game;
 using TELRELIN.Network;
-using TELRELIN.Network.Structure;
 using TELRELIN.Network.Protocols;
 
 
@@ -163,7 +162,7 @@ public class QuestReward
                         rwdItems.Values.FirstOrDefault()
                         );
                 }else{
-                    var fake = new ItemRankData(0,TELRELIN.Game.ItemSystem.ItemRank.E);
+                    var fake = new ItemRankData(0,TELRELIN.Game.ItemSystem.ItemRank.N);
                     rwdSlot.SetData( j, fake ,1 );
                 }
 

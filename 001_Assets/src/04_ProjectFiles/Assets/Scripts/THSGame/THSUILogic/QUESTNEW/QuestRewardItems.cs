@@ -5,7 +5,6 @@ using TELRELIN.Game;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
-using TELRELIN.Network.Structure;
 using TELRELIN.GameData;
 
 public class QuestRewardItems:

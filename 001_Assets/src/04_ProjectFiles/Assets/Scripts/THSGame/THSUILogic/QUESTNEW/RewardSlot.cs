@@ -4,11 +4,9 @@ using TELRELIN.Game;
 using TELRELIN.Game.Client;
 using TELRELIN.GameData;
 using TELRELIN.Network;
-using TELRELIN.Network.Structure;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
 
-using Helper;
 
 
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using TELRELIN.Network.Protocols;
 
-using Helper;
 
 public class DataRankingList : DataAnyList
 {

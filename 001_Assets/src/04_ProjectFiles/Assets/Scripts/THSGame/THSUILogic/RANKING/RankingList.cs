@@ -7,9 +7,7 @@ using TELRELIN.Data;
 using TELRELIN.Network;
 using TELRELIN.NetworkTasks;
 using TELRELIN.Network.Protocols;
-using FY.Robots;
 
-using Helper;
 //------------------------------------------------------------------
 
 public class RankingList : BaseWnd
@@ -39,7 +37,7 @@ public class RankingList : BaseWnd
                                        .ToArray();
     public byte m_FilterType;
     public static UInt32 g_JobFilter = 0;
-    public static C2M_RankingGet.QUERY_TYPE g_QueryType = C2M_RankingGet.QUERY_TYPE.FORCE;
+    public static C2M_RankingGet.QUERY_TYPE g_QueryType = C2M_RankingGet.QUERY_TYPE.BATPWR;
     public TELRELIN.Network.Protocols.M2C_RankingPlayers QueryResult
     {
         get { return m_QueryResult; }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using TELRELIN.Game;
 using TELRELIN;
-using FY.Stage;
 using TELRELIN.GameData;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
@@ -75,7 +74,7 @@ public class ReviveWnd : MonoBehaviour {
 #endregion
 		
 		PlayerParams pParams = PlayerParams.Instance;
-		m_ReviveFeather = pParams.Items.BagItems.FirstOrDefault(x=>x.ItemType == TELRELIN.Game.ItemSystem.ItemType.C_Plum_Flower);
+		m_ReviveFeather = pParams.Items.BagItems.FirstOrDefault(x=>x.ItemType == TELRELIN.Game.ItemSystem.ItemType.Reborn);
 		if(m_ReviveFeather != null)
 		{
 			var option = m_CachedOption.Duplicate();
@@ -119,8 +118,8 @@ public class ReviveWnd : MonoBehaviour {
 
 		float optSize = PATTERN_BGHEIGHT * m_Options.Count + PATTERN_INTERVAL * (m_Options.Count-1) + PATTERN_INNER_OFFSET * 2;
 
-		m_OptionBG.transform.AdjustLocalScale(yScale : 154 + ADJUST_HEIGHT + optSize);
-		m_OptionInnerBG.transform.AdjustLocalScale(yScale : PATTERN_INNER_OFFSET * 2 + 30 + optSize);
+		m_OptionBG.transform.AdjustLocalScale(y : 154 + ADJUST_HEIGHT + optSize);
+		m_OptionInnerBG.transform.AdjustLocalScale(y : PATTERN_INNER_OFFSET * 2 + 30 + optSize);
 		for(int i = 0; i < m_OptionPatternObj.Length; i++)
 		{
 			m_OptionPatternObj[i].transform.AdjustLocalPosition(y : 331 - optSize);

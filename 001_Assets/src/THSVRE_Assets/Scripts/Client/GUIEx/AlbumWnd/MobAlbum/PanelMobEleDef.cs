@@ -32,12 +32,12 @@ public class PanelMobEleDef : MonoBehaviour
         }
 
         _ATTRIB_ MobAttrib = md.Attr;
-        m_DEF_dark.text = MobAttrib.GetElementResist(AttribSystem.Element.Dark).ToString();
-        m_DEF_light.text = MobAttrib.GetElementResist(AttribSystem.Element.Light).ToString();
-        m_DEF_wind.text = MobAttrib.GetElementResist(AttribSystem.Element.Wind).ToString();
-        m_DEF_fire.text = MobAttrib.GetElementResist(AttribSystem.Element.Fire).ToString();
-        m_DEF_aqua.text = MobAttrib.GetElementResist(AttribSystem.Element.Water).ToString();
-        m_DEF_land.text = MobAttrib.GetElementResist(AttribSystem.Element.Earth).ToString();
+        m_DEF_dark.text = MobAttrib.GetElementResist(TELRELIN.Game.AttribSystem.Element.Dark).ToString();
+        m_DEF_light.text = MobAttrib.GetElementResist(TELRELIN.Game.AttribSystem.Element.Light).ToString();
+        m_DEF_wind.text = MobAttrib.GetElementResist(TELRELIN.Game.AttribSystem.Element.Air).ToString();
+        m_DEF_fire.text = MobAttrib.GetElementResist(TELRELIN.Game.AttribSystem.Element.Fire).ToString();
+        m_DEF_aqua.text = MobAttrib.GetElementResist(TELRELIN.Game.AttribSystem.Element.Water).ToString();
+        m_DEF_land.text = MobAttrib.GetElementResist(TELRELIN.Game.AttribSystem.Element.Earth).ToString();
     }
 
     public void ClearData()

@@ -142,4 +142,9 @@ public static class UnityEngineExtension
                 yield return child;
         }
     }
+
+    public static Vector3 Multiply(this Vector3 v, float x, float y, float? z = null)
+    {
+        return new Vector3(v.x * x, v.y * y, z.HasValue ? v.z * z.Value : v.z);
+    }
 }
