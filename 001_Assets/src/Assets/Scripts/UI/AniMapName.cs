@@ -3,6 +3,7 @@ using System.Collections;
 using TELRELIN;
 using TELRELIN.Tasks.Base;
 using TELRELIN.Tasks;
+using TELRELIN.Data;
 using Logger = TELRELIN.Logger;
 
 /// <summary>

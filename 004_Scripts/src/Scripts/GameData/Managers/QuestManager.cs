@@ -1,6 +1,7 @@
 using System.Linq;
 using TELRELIN.Data;
 using TELRELIN.GameData;
+using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
 
 namespace TELRELIN.Game.Client
@@ -64,6 +65,37 @@ namespace TELRELIN.Game.Client
 		public _QUESTDEMAND_ CurrentQuestDemand()
 		{
 			return CurrentMainQuest == null ? null : CurrentMainQuest.QuestData.GetDemand(QuestDemandIndex);
+		}
+
+		/// <summary>
+		/// The demand of the given quest the player is at.
+		/// </summary>
+		public _QUESTDEMAND_ CurrentQuestDemand(DB_QUEST_DATA dqd)
+		{
+			return dqd == null ? null : dqd.QuestData.GetDemand(QuestDemandIndex);
+		}
+
+		/// <summary>
+		/// Counts the demanded item in the bag again: true if the count the quest holds changed.
+		/// </summary>
+		public bool IsItemCountUpdated(DB_QUEST_DATA dqd, _QUESTDEMAND_ qdm, out bool finished)
+		{
+			int before = dqd.param[qdm.paramIdx];
+			finished = IsFinished(qdm.paramIdx, dqd);
+			return before != dqd.param[qdm.paramIdx];
+		}
+
+		/// <summary>
+		/// Whether the quest can be taken now, and the activity that opens it (null if none does).
+		/// </summary>
+		public M2C_CanCatchQuest CanCatchQuestResult(_QUEST_ qd, out DB_ACTIVITY_DATA activity)
+		{
+			activity = qd.FindActivity(((PlayerParams)m_Character).Activitys.m_Activities.ToArray(), PlayerParams.ServerTime);
+			if (qd.IsHiddenByActivity(activity, PlayerParams.ServerTime))
+				return new M2C_CanCatchQuest() { uQuestId = qd.id, cResult = (byte)_QUESTRESULT_.INVALID_ACTIVITY_DATE };
+#pragma warning disable 612, 618
+			return GetCanCatchQuest(qd);
+#pragma warning restore 612, 618
 		}
 
 		public bool CanReportQuest(DB_QUEST_DATA dqd)

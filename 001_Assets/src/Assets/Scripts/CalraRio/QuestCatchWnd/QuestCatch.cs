@@ -374,7 +374,7 @@ public class QuestCatch : BaseWnd
                     m_QuestDemandFull.text = TELRELIN.GameData._STRING_.GetString(3876);
                     if (dm.ChangeEquipSlot != 0)
                     {
-                        m_QuestDemandFull.text = TELRELIN.GameData._STRING_.GetString(3876 + dm.ChangeEquipSlot);
+                        m_QuestDemandFull.text = TELRELIN.GameData._STRING_.GetString(3876u + dm.ChangeEquipSlot);
                         if (dm.itemId > 0)
                         {
                             var gd = _ITEM_.GetData(dm.itemId);

@@ -211,5 +211,18 @@ namespace TELRELIN.Game.Client
 			}
 			return null;
 		}
+
+		/// <summary>
+		/// The feats of a tab that are finished and wait to be claimed.
+		/// </summary>
+		public List<FeatUnit> GetFeatFinishList(_FEAT_.UI_TAB tab)
+		{
+			FeatList list = GetFeatList(tab);
+			if (list == null)
+			{
+				return new List<FeatUnit>();
+			}
+			return list.All.Where(unit => IsFinished(unit)).ToList();
+		}
 	}
 }

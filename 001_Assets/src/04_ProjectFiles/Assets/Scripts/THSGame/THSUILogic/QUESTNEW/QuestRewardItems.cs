@@ -38,7 +38,7 @@ public class QuestRewardItems:
         int j = 0;
         DB_ITEM_DATA item;
         foreach (var rwdItem in m_QuestReward.GetItemsIncludeOld() ) {  //  id.rank.amount
-            byte rank  = rwdItem.Key.rank;
+            byte rank  = (byte)rwdItem.Key.Rank;
             item = DB_ITEM_DATA.CreateItem(rwdItem.Key.ItemID, 0, (TELRELIN.Game.ItemSystem.ItemRank)rank);
             item.nCount = rwdItem.Value;
             param.m_Anchor = m_GridRwdItems.gameObject;

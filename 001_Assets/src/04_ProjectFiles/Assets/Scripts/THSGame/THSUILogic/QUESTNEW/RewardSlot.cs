@@ -106,7 +106,7 @@ public class RewardSlot :  IBaseUI<RewardSlot>
         ShowStyleAs( QuestReward.IsRewardGet( m_ReportCount , this ) );
 
         DB_ITEM_DATA item;
-        var rank = m_ItemArgs.rank;
+        var rank = m_ItemArgs.Rank;
         item = DB_ITEM_DATA.CreateItem(m_ItemArgs.ItemID, 0, (TELRELIN.Game.ItemSystem.ItemRank)rank);
         item.nCount = m_Amount;
         NodeItemInitParams param = new NodeItemInitParams();

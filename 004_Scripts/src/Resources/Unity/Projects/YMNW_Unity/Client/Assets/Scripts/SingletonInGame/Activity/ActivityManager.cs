@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using TELRELIN.Network.Protocols.Structure;
 
 namespace TELRELIN.Game.Client
@@ -35,6 +37,18 @@ namespace TELRELIN.Game.Client
                         temp.cScore = data.cScore;
                 }
             }
+        }
+
+        /// <summary>
+        /// What the quest board says: the descriptions of the quest activities running now, empty if none.
+        /// </summary>
+        public string GetArgs(DateTime now)
+        {
+            return string.Join("\n", m_Activities
+                .Where(a => a.type == DB_ACTIVITY_DATA.QUEST && a.IsActive(now) && !string.IsNullOrEmpty(a.args))
+                .OrderBy(a => a.sort)
+                .Select(a => a.args)
+                .ToArray());
         }
 
         public void LoadActivityAward(DB_ACTIVITYAWARD_DATA[] data)
