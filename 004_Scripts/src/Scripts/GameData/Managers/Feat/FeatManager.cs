@@ -33,7 +33,7 @@ namespace TELRELIN.Game.Client
 			base.FeatUpdate(records);
 		}
 
-		public override void FeatCounterUpdate(A_FEAT_COUNTER[] updates, List<A_FEAT_COUNTER> newAdded)
+		public override void FeatCounterUpdate(A_FEAT_COUNTER[] updates, List<A_FEAT_COUNTER> newAdded = null)
 		{
 			base.FeatCounterUpdate(updates, newAdded);
 			FlushAllUI();
