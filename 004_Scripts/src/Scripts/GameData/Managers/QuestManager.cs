@@ -76,26 +76,31 @@ namespace TELRELIN.Game.Client
 		}
 
 		/// <summary>
-		/// Counts the demanded item in the bag again: true if the count the quest holds changed.
-		/// </summary>
-		public bool IsItemCountUpdated(DB_QUEST_DATA dqd, _QUESTDEMAND_ qdm, out bool finished)
-		{
-			int before = dqd.param[qdm.paramIdx];
-			finished = IsFinished(qdm.paramIdx, dqd);
-			return before != dqd.param[qdm.paramIdx];
-		}
-
-		/// <summary>
-		/// Whether the quest can be taken now, and the activity that opens it (null if none does).
+		/// Whether the player may accept the quest; the quest activity that opens it, if any, comes out.
 		/// </summary>
 		public M2C_CanCatchQuest CanCatchQuestResult(_QUEST_ qd, out DB_ACTIVITY_DATA activity)
 		{
 			activity = qd.FindActivity(((PlayerParams)m_Character).Activitys.m_Activities.ToArray(), PlayerParams.ServerTime);
-			if (qd.IsHiddenByActivity(activity, PlayerParams.ServerTime))
-				return new M2C_CanCatchQuest() { uQuestId = qd.id, cResult = (byte)_QUESTRESULT_.INVALID_ACTIVITY_DATE };
-#pragma warning disable 612, 618
-			return GetCanCatchQuest(qd);
-#pragma warning restore 612, 618
+#pragma warning disable 0612
+			M2C_CanCatchQuest result = GetCanCatchQuest(qd);
+#pragma warning restore 0612
+			if (result.cResult == M2C_CanCatchQuest.RESULT_SUCCESS_CANCATCH
+				&& qd.IsHiddenByActivity(activity, PlayerParams.ServerTime))
+			{
+				result.cResult = M2C_CanCatchQuest.RESULT_FAIL_ACTIVITY;
+				result.nParam = activity.id;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Counts again the bag items a hunt or collect demand asks for; true when the count changed.
+		/// </summary>
+		public bool IsItemCountUpdated(DB_QUEST_DATA dqd, _QUESTDEMAND_ qdm, out bool isFinished)
+		{
+			int before = dqd.param[qdm.paramIdx];
+			isFinished = IsFinished(qdm.paramIdx, dqd);
+			return dqd.param[qdm.paramIdx] != before;
 		}
 
 		public bool CanReportQuest(DB_QUEST_DATA dqd)

@@ -40,15 +40,15 @@ namespace TELRELIN.Game.Client
         }
 
         /// <summary>
-        /// What the quest board says: the descriptions of the quest activities running now, empty if none.
+        /// The words of the quest activity running now (the quest board shows them), or empty.
         /// </summary>
         public string GetArgs(DateTime now)
         {
-            return string.Join("\n", m_Activities
-                .Where(a => a.type == DB_ACTIVITY_DATA.QUEST && a.IsActive(now) && !string.IsNullOrEmpty(a.args))
+            DB_ACTIVITY_DATA activity = m_Activities
+                .Where(a => a.type == DB_ACTIVITY_DATA.QUEST && a.IsActive(now))
                 .OrderBy(a => a.sort)
-                .Select(a => a.args)
-                .ToArray());
+                .FirstOrDefault();
+            return activity == null ? string.Empty : activity.args ?? string.Empty;
         }
 
         public void LoadActivityAward(DB_ACTIVITYAWARD_DATA[] data)
