@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using TELRELIN.Data;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using UnityEngine;

@@ -19,7 +19,7 @@ public class ParticleAnalyzer : MonoBehaviour
 		this.IncludeParticles = string.Empty;
 		this.ExcludeParticles = string.Empty;
 		
-		GameObject[] goArray = GameObjectExtension.GetChildrens( base.gameObject ).ToArray();
+		GameObject[] goArray = UnityEngineExtension.GetChildrens( base.gameObject ).ToArray();
 		foreach(GameObject go in goArray)
 		{
 			ParticleSystem ps = go.GetComponent<ParticleSystem>();

@@ -167,7 +167,7 @@ public static class EffectSystemData
 	
 	public static void AnalyzeEffectPool(GameObject gmo)
 	{
-		GameObject[] goNow = GameObjectExtension.GetChildrens(gmo).ToArray();
+		GameObject[] goNow = UnityEngineExtension.GetChildrens(gmo).ToArray();
 		foreach(GameObject go in goNow)
 		{
 			if(go.name != "EffectTemplatePool")
