@@ -939,7 +939,8 @@ public class StageWnd : MonoBehaviour
         if (protocol.stun > 0)
             chari.GetOrAddComponent<StageStun>().SetData(Time.time + protocol.stun / 1000f);
 
-        new GameObject().AddComponent<StageEffectManager>().SetData(protocol);
+        var manager = new GameObject().AddComponent<StageEffectManager>();
+        if (protocol is M2C_NormalAttack) manager.SetData((M2C_NormalAttack)protocol); else manager.SetData(protocol);
     }
 
     public void HandleM2C_NormalAttack(M2C_NormalAttack protocol)

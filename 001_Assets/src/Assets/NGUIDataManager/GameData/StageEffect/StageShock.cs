@@ -13,15 +13,17 @@ public class EffectStageShock : EffectBase
 
     public override void SetData(Arguments args)
     {
+        base.SetData(args);
         int[] tmp = args.Setting.nParam;
 
-        m_ShockTime = Time.time + (float)tmp[0]/1000f;
+        m_ShockTime = (float)tmp[0]/1000f;
         m_ShockX = (float)tmp[1] / 2f;
         m_ShockY = (float)tmp[2] / 2f;
     }
 
     protected override bool OnStart()
     {
+        m_ShockTime += Time.time;
         StartCoroutine(ShockArbitrary());
 
         return true;
@@ -47,6 +49,7 @@ public class EffectStageShock : EffectBase
             yield return new WaitForSeconds(0.01f);
         }
         trans.localPosition = Vector3.zero;
+        Destroy(this);
         yield return null;
     }
 }
