@@ -37,7 +37,7 @@ public partial class ShopLotteryInfoObj : MonoBehaviour
         m_Icon.spriteName = m_ItemData.pSprite;
         m_Icon.MakePixelPerfect();
         m_Element.spriteName = "BGFrame" + (23 + m_ItemData.cMainElement).ToString("0000");
-        m_Frame.spriteName = Client.ITEM.GetItemRankFrame(rank);
+        m_Frame.spriteName = TELRELIN.Game.Client.ITEM.GetItemRankFrame(rank);
         if (_ITEM_EquipExpansion.IsEquipment(aItem))
         {
             int counter = SetInfo();

@@ -87,7 +87,7 @@ public class ShopLotteryListObj : BaseWnd
         m_ShopItemPrice.text = SummedShopPrice.ToString();
         switch (m_ShopData.Paid)
         {
-            case ShopPaid.Dmd:
+            case ShopPaid.InGameMoney:
                 m_Coinstr = (uint)_STRING_Index.DMD;
                 m_CostTypeTitleLabel.text = _STRING_.Format((uint)_STRING_Index.COST, _STRING_.GetString(m_Coinstr));
                 m_CostTypeRemainTitleLabel.text = _STRING_.Format((uint)_STRING_Index.REMAIN, _STRING_.GetString(m_Coinstr));
@@ -96,21 +96,21 @@ public class ShopLotteryListObj : BaseWnd
                 m_IconSprite.transform.localPosition = new Vector3(-53f, -11f, -4f);
                 m_TenIconSprite.transform.localPosition = new Vector3(-53f, -11f, -4f);
                 break;
-            case ShopPaid.Point:
+            case ShopPaid.ShopPoint:
                 m_Coinstr = (uint)_STRING_Index.SHOP_POINT;
                 m_CostTypeTitleLabel.text = _STRING_.Format((uint)_STRING_Index.COST, _STRING_.GetString(m_Coinstr));
                 m_CostTypeRemainTitleLabel.text = _STRING_.Format((uint)_STRING_Index.REMAIN, _STRING_.GetString(m_Coinstr));
                 m_IconSprite.spriteName = POINT_ICON;
                 m_TenIconSprite.spriteName = POINT_ICON;
                 break;
-            case ShopPaid.Arena:
+            case ShopPaid.ShopPointNotFreeOnly:
                 m_Coinstr = (uint)_STRING_Index.ARENA_COIN;
                 m_CostTypeTitleLabel.text = _STRING_.Format((uint)_STRING_Index.COST, _STRING_.GetString(m_Coinstr));
                 m_CostTypeRemainTitleLabel.text = _STRING_.Format((uint)_STRING_Index.REMAIN, _STRING_.GetString(m_Coinstr));
                 m_IconSprite.spriteName = POINT_ICON;
                 m_TenIconSprite.spriteName = POINT_ICON;
                 break;
-            case ShopPaid.Item:
+            case ShopPaid.CostItem:
                 m_CostItem = _ITEM_.GetData((uint)m_ShopData.CostItemId);
                 m_CostTypeTitleLabel.text = _STRING_.Format((uint)_STRING_Index.COST, m_CostItem.pName);
                 m_CostTypeRemainTitleLabel.text = _STRING_.Format((uint)_STRING_Index.REMAIN, m_CostItem.pName);
@@ -138,21 +138,21 @@ public class ShopLotteryListObj : BaseWnd
 
         switch (m_ShopData.Paid)
         {
-            case ShopPaid.Dmd:
+            case ShopPaid.InGameMoney:
                 remain = param.m_lMoney;
                 count = remain / SummedShopPrice;
                 m_CostNumLabel.transform.localPosition = new Vector3(-31f, -11f, -4f);
                 m_TenCostNumLabel.transform.localPosition = new Vector3(-31f,-11f,-4f);
                 break;
-            case ShopPaid.Point:
+            case ShopPaid.ShopPoint:
                 remain = param.m_PointManager.GetTotalPoint();
                 count = SummedShopPrice == 0 ? 1 : remain / SummedShopPrice;
                 break;
-            case ShopPaid.Arena:
+            case ShopPaid.ShopPointNotFreeOnly:
                 remain = param.m_PointManager.GetNotFreePoint();
                 count = SummedShopPrice == 0 ? 1 : remain / SummedShopPrice;
                 break;
-            case ShopPaid.Item:
+            case ShopPaid.CostItem:
                 //測試道具數量 是否不足
                 DB_ITEM_DATA item = param.Items.BagItems.FirstOrDefault(i => i.ItemData.id == m_ShopData.CostItemId);
                 int count2 = item == null ? 0 : item.nCount;
@@ -325,7 +325,7 @@ public class ShopLotteryListObj : BaseWnd
             if (item == null) continue;
             m_ShopItem[i].SetSprite(item);
             m_ShopItem[i].m_RankBorder.atlas = atlas;
-            m_ShopItem[i].m_RankBorder.spriteName = Client.ITEM.GetItemRankFrame((byte)data.ItemRank[i]);
+            m_ShopItem[i].m_RankBorder.spriteName = TELRELIN.Game.Client.ITEM.GetItemRankFrame((byte)data.ItemRank[i]);
             DB_ITEM_DATA dbitem = DB_ITEM_DATA.CreateItem(item, 0, (byte)data.ItemRank[i]);
             UIEventListener.Get(m_ShopItem[i].gameObject).onClick =
                 (GameObject x) =>
@@ -388,7 +388,7 @@ public class ShopLotteryListObj : BaseWnd
             m_ShopItemIcon.atlas = DataLoadManager.Instance.LoadAtlas(m_ShopData.pAtlas);
             m_ShopItemIcon.spriteName = m_ShopData.pSprite;
             m_SDbgSprite.atlas = DataLoadManager.Instance.LoadAtlas("Atlas/shop");
-            m_SDbgSprite.spriteName = (m_ShopData.Paid == ShopPaid.Dmd) ? "IconFrame0063" : "IconFrame0064";
+            m_SDbgSprite.spriteName = (m_ShopData.Paid == ShopPaid.InGameMoney) ? "IconFrame0063" : "IconFrame0064";
 
             m_NodeGachaImagesOld.SetActive(true);
             m_NodeGachaImagesNew.SetActive(false);
@@ -421,7 +421,7 @@ public class ShopLotteryListObj : BaseWnd
             {
                 ItemIds = items,
                 Ranks = ranks,
-                PointDraw = ( m_ShopData.Paid != ShopPaid.Dmd ),
+                PointDraw = ( m_ShopData.Paid != ShopPaid.InGameMoney ),
                 SpecialFirstDraw = ( m_ShopData.id == 2012 ), //含決鬥點數 第一次不能吐劍
                 Price = SummedShopPrice,
                 OnClickAgain = ( () => { NetworkTask.PostPacket(new C2M_BuyShopItem() { uShopID = (uint)m_ShopData.id, BuyCount = number }); } )

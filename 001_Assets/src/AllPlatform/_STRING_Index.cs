@@ -5,16 +5,16 @@ namespace TELRELIN.GameData
     /// </summary>
     public enum _STRING_Index : uint
     {
-        GACHA_TITLE = 9000,
-        DMD = 9001,
-        SHOP_POINT = 9002,
-        ARENA_COIN = 9003,
-        COST = 9004,
-        REMAIN = 9005,
-        SHOP_DRAW_ONCE_YESNO = 9006,
-        YEAR = 9007,
-        MONTH = 9008,
-        DAY = 9009,
-        ATTRIB = 9010,
+        GACHA_TITLE = 4801,
+        DMD = 5517,
+        SHOP_POINT = 4810,
+        ARENA_COIN = 4840,
+        COST = 4817,
+        REMAIN = 4818,
+        SHOP_DRAW_ONCE_YESNO = 4834,
+        YEAR = 218,
+        MONTH = 219,
+        DAY = 220,
+        ATTRIB = 3700,
     }
 }

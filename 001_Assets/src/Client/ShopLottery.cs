@@ -54,24 +54,24 @@ public class ShopLottery : BaseWnd
         m_ShopData = data;
         switch (m_ShopData.Paid)
         {
-            case (TELRELIN.GameData.ShopPaid.GOLD):
+            case (TELRELIN.GameData.ShopPaid.InGameMoney):
                 m_Coinstr = 5517;
                 m_IconSprite.spriteName = MONEY_ICON;
                 m_TenIconSprite.spriteName = MONEY_ICON;
                 m_IconSprite.transform.localPosition = new Vector3(-50, -14, -4);
                 m_TenIconSprite.transform.localPosition = new Vector3(-50, -14, -4);
                 break;
-            case (TELRELIN.GameData.ShopPaid.FREE_POINT):
+            case (TELRELIN.GameData.ShopPaid.ShopPoint):
                 m_Coinstr = 4810;
                 m_IconSprite.spriteName = POINT_ICON;
                 m_TenIconSprite.spriteName = POINT_ICON;
                 break;
-            case (TELRELIN.GameData.ShopPaid.TOTAL_POINT):
+            case (TELRELIN.GameData.ShopPaid.ShopPointNotFreeOnly):
                 m_Coinstr = 4840;
                 m_IconSprite.spriteName = POINT_ICON;
                 m_TenIconSprite.spriteName = POINT_ICON;
                 break;
-            case (TELRELIN.GameData.ShopPaid.ITEM):
+            case (TELRELIN.GameData.ShopPaid.CostItem):
                 m_CostItem = TELRELIN.GameData._ITEM_.GetData(m_ShopData.CostItemId);
                 m_IconSprite.SetActive(false);
                 m_TenIconSprite.SetActive(false);
@@ -97,21 +97,21 @@ public class ShopLottery : BaseWnd
         m_TenCostNumLabel.text = "x" + cost * 10;
         switch (m_ShopData.Paid)
         {
-            case (TELRELIN.GameData.ShopPaid.GOLD):
+            case (TELRELIN.GameData.ShopPaid.InGameMoney):
                 m_RemainCost = parameter.m_lMoney;
                 m_RemainCount = m_RemainCost / cost;
                 m_CostNumLabel.transform.localPosition = new Vector3(-29, -15, -4);
                 m_TenCostNumLabel.transform.localPosition = new Vector3(-29, -15, -4);
                 break;
-            case (TELRELIN.GameData.ShopPaid.FREE_POINT):
+            case (TELRELIN.GameData.ShopPaid.ShopPoint):
                 m_RemainCost = parameter.m_PointManager.GetTotalPoint();
                 m_RemainCount = cost == 0 ? 1 : m_RemainCost / cost;
                 break;
-            case (TELRELIN.GameData.ShopPaid.TOTAL_POINT):
+            case (TELRELIN.GameData.ShopPaid.ShopPointNotFreeOnly):
                 m_RemainCost = parameter.m_PointManager.GetNotFreePoint();
                 m_RemainCount = cost == 0 ? 1 : m_RemainCost / cost;
                 break;
-            case (TELRELIN.GameData.ShopPaid.ITEM):
+            case (TELRELIN.GameData.ShopPaid.CostItem):
                 var Item = parameter.Items.BagItems.FirstOrDefault(i => i.ItemData.id == m_ShopData.CostItemId);
                 var Count = Item == null ? 0 : Item.nCount;
                 m_RemainCost = Count;
@@ -243,12 +243,12 @@ public class ShopLottery : BaseWnd
     {
         switch (m_ShopData.Paid)
         {
-            case (TELRELIN.GameData.ShopPaid.GOLD):
+            case (TELRELIN.GameData.ShopPaid.InGameMoney):
                 CommonAskWnd.CreateCommonYesNoWnd(
                     GameData._STRING_.GetString(1017),
                     GameData._STRING_.GetString(4848));
                 break;
-            case (TELRELIN.GameData.ShopPaid.FREE_POINT):
+            case (TELRELIN.GameData.ShopPaid.ShopPoint):
 
                 Func<bool> yesClicked = () =>
                 {
@@ -273,9 +273,9 @@ public class ShopLottery : BaseWnd
                     GameData._STRING_.GetString(4849),
                     yesClicked);
                 break;
-            case (TELRELIN.GameData.ShopPaid.TOTAL_POINT):
+            case (TELRELIN.GameData.ShopPaid.ShopPointNotFreeOnly):
                 break;
-            case (TELRELIN.GameData.ShopPaid.ITEM):
+            case (TELRELIN.GameData.ShopPaid.CostItem):
                 CommonAskWnd.CreateCommonYesNoWnd(
                     GameData._STRING_.GetString(1017),
                     GameData._STRING_.GetString(4850));
@@ -387,7 +387,7 @@ public class ShopLottery : BaseWnd
             m_ShopItemIcon.atlas = DataLoadManager.Instance.LoadAtlas(m_ShopData.pAtlas, false);
             m_ShopItemIcon.spriteName = m_ShopData.pSprite;
             m_SDbgSprite.atlas = DataLoadManager.Instance.LoadAtlas("Atlas/shop", false);
-            m_SDbgSprite.spriteName = m_ShopData.Paid == (TELRELIN.GameData.ShopPaid.GOLD) ? "IconFrame0063" : "IconFrame0064";
+            m_SDbgSprite.spriteName = m_ShopData.Paid == (TELRELIN.GameData.ShopPaid.InGameMoney) ? "IconFrame0063" : "IconFrame0064";
             m_NodeGachaImagesOld.SetActive(true);
             m_NodeGachaImagesNew.SetActive(false);
         }
@@ -426,7 +426,7 @@ public class ShopLottery : BaseWnd
             {
                 ItemIds = items,
                 Ranks = ranks,
-                PointDraw = m_ShopData.Paid != TELRELIN.GameData.ShopPaid.GOLD,
+                PointDraw = m_ShopData.Paid != TELRELIN.GameData.ShopPaid.InGameMoney,
                 SpecialFirstDraw = m_ShopData.id == 2012,
                 Price = price,
                 OnClickAgain = () =>

@@ -5,6 +5,7 @@ using System.Linq;
 using TELRELIN.Game;
 using TELRELIN.Game.Client;
 using GameData = TELRELIN.GameData;
+using ItemSystem = TELRELIN.Game.ItemSystem;
 
 public class ShopLotteryInfo : MonoBehaviour {
     public static ShopLotteryInfo g_Instance;
@@ -97,7 +98,7 @@ public class ShopLotteryInfo : MonoBehaviour {
             i++;
         }
         m_ShopItemList.SetData(NodeItemList.ItemSortType.Rank,
-            false, m_RankIndex[0], TELRELIN.Game.Client.ITEM.UI_GROUP.ALL_ITEM, null);
+            false, m_RankIndex[0], TELRELIN.Game.Client.ITEM.UI_GROUP.SHOP_LOTTERY, null);
         m_ShopItemList.m_GetItemList = GetItemList;
         RarityButtonBG[0].spriteName = "k0035";
     }
@@ -106,17 +107,17 @@ public class ShopLotteryInfo : MonoBehaviour {
     {
         var ownData = new Arguments();
         ownData.SetItems(ItemSystem.ItemRank.N, data.NItemID);
-        ownData.SetItems(ItemSystem.ItemRank.Rare, data.RemainItemID);
+        ownData.SetItems(ItemSystem.ItemRank.R, data.RemainItemID);
         ownData.SetItems(ItemSystem.ItemRank.SR, data.SRItemID);
         ownData.SetItems(ItemSystem.ItemRank.UR, data.URItemID);
         ownData.SetItems(ItemSystem.ItemRank.GR, data.GRItemID);
         ownData.SetRate(ItemSystem.ItemRank.N, data.NRate);
-        ownData.SetRate(ItemSystem.ItemRank.Rare, data.RemainRate);
+        ownData.SetRate(ItemSystem.ItemRank.R, data.RemainRate);
         ownData.SetRate(ItemSystem.ItemRank.SR, data.SRRate);
         ownData.SetRate(ItemSystem.ItemRank.UR, data.URRate);
         ownData.SetRate(ItemSystem.ItemRank.GR, data.GRRate);
         ownData.SetCounts(ItemSystem.ItemRank.N, Enumerable.Repeat(1, data.NItemID.Length));
-        ownData.SetCounts(ItemSystem.ItemRank.Rare, Enumerable.Repeat(1, data.RemainItemID.Length));
+        ownData.SetCounts(ItemSystem.ItemRank.R, Enumerable.Repeat(1, data.RemainItemID.Length));
         ownData.SetCounts(ItemSystem.ItemRank.SR, Enumerable.Repeat(1, data.SRItemID.Length));
         ownData.SetCounts(ItemSystem.ItemRank.UR, Enumerable.Repeat(1, data.URItemID.Length));
         ownData.SetCounts(ItemSystem.ItemRank.GR, Enumerable.Repeat(1, data.GRItemID.Length));

@@ -212,7 +212,7 @@ public class PoolDrawWnd : BaseWnd
 
             m_ShopItem[i].SetSprite(item);
             m_ShopItem[i].m_RankBorder.atlas = atlas;
-            m_ShopItem[i].m_RankBorder.spriteName = Client.ITEM.GetItemRankFrame(setting.itemRank);
+            m_ShopItem[i].m_RankBorder.spriteName = TELRELIN.Game.Client.ITEM.GetItemRankFrame(setting.itemRank);
 
             var collectedCount = record == null ? 0 : record.GetSlotCollectedCount(setting.Slot);
             m_ItemCounts[i].text = string.Format("{0}/{1}", collectedCount, setting.Count);
@@ -292,10 +292,10 @@ public class PoolDrawWnd : BaseWnd
 
         switch (response.Result)
         {
-            case ClearPoolDrawRecordResult.ClearFailed:
+            case ClearPoolDrawRecordResult.Timeout:
                 msg = _STRING_.GetString(4846);
                 break;
-            case ClearPoolDrawRecordResult.OutOfErase:
+            case ClearPoolDrawRecordResult.NoRecord:
                 msg = _STRING_.GetString(4838);
                 break;
             case ClearPoolDrawRecordResult.Success:
@@ -332,15 +332,15 @@ public class PoolDrawWnd : BaseWnd
         {
             switch (result)
             {
-                case PoolDrawResult.ItemNotExists:
+                case PoolDrawResult.NoItemData:
                     return _STRING_.GetString(264);
-                case PoolDrawResult.NoMoreErase:
+                case PoolDrawResult.AllSlotAlreadyCollected:
                     return _STRING_.GetString(4838);
-                case PoolDrawResult.Failed:
+                case PoolDrawResult.PointNotEnough:
                     return _STRING_.GetString(306);
-                case PoolDrawResult.PressToFast:
+                case PoolDrawResult.Timeout:
                     return _STRING_.GetString(4847);
-                case PoolDrawResult.PreviousQuestFirst:
+                case PoolDrawResult.NoData:
                     return _STRING_.GetString(4829);
             }
             throw new NotSupportedException(string.Format("Unknow fail result: {0}", result));
@@ -355,13 +355,13 @@ public class PoolDrawWnd : BaseWnd
         var group = PlayerParams.Instance.PoolDraws.GetSetting(response.Record.GroupId);
         if (group == null)
         {
-            CommonAskWnd.Alert(fn(PoolDrawResult.ItemNotExists), string.Empty);
+            CommonAskWnd.Alert(fn(PoolDrawResult.NoItemData), string.Empty);
             return;
         }
         var setting = group[response.GotSlot];
         if (setting == null)
         {
-            CommonAskWnd.Alert(fn(PoolDrawResult.ItemNotExists), string.Empty);
+            CommonAskWnd.Alert(fn(PoolDrawResult.NoItemData), string.Empty);
             return;
         }
 

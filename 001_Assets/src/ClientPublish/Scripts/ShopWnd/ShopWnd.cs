@@ -7,8 +7,6 @@ using TELRELIN;
 using TELRELIN.Data;
 using TELRELIN.Game;
 using TELRELIN.GameData;
-using FY.Logging;
-using FY.Login;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
@@ -78,7 +76,7 @@ public class ShopWnd : BaseWnd
 
     public Color m_TextColor;
 
-    [HideInInspector] public _SHOP_.Page m_ShopPage = _SHOP_.Page.LBommerang;
+    [HideInInspector] public _SHOP_.Page m_ShopPage = _SHOP_.Page.Lottery;
 
     [HideInInspector] public float m_LotteryPageIndex;
 
@@ -135,11 +133,11 @@ public class ShopWnd : BaseWnd
         var temp = m_ShopPage;
         if (m_BigTabs[0].transform.position == obj.transform.position)
         {
-            m_ShopPage = _SHOP_.Page.LBommerang;
+            m_ShopPage = _SHOP_.Page.Lottery;
         }
         if (m_BigTabs[1].transform.position == obj.transform.position)
         {
-            m_ShopPage = _SHOP_.Page.Extend;
+            m_ShopPage = _SHOP_.Page.Expand;
         }
         if (temp != m_ShopPage)
         {
@@ -168,7 +166,7 @@ public class ShopWnd : BaseWnd
         m_LotteryObject.Clear();
         switch (m_ShopPage)
         {
-            case _SHOP_.Page.LBommerang:
+            case _SHOP_.Page.Lottery:
                 m_BigTabBGs[0].spriteName = "featBtn07";
                 m_BigTabBGs[1].spriteName = "featBtn04";
                 m_BigTabLabels[0].color = Color.white;
@@ -180,7 +178,7 @@ public class ShopWnd : BaseWnd
                 UpdateGacha();
                 break;
 
-            case _SHOP_.Page.Extend:
+            case _SHOP_.Page.Expand:
                 m_BigTabBGs[0].spriteName = "featBtn08";
                 m_BigTabBGs[1].spriteName = "featBtn03";
                 m_BigTabLabels[0].color = Color.gray;
@@ -265,7 +263,7 @@ public class ShopWnd : BaseWnd
         m_ExpandPageShops.Clear();
         foreach (var shop in _GAME_SETTING_<uint, _SHOP_>.GetDataList())
         {
-            if (shop.page == _SHOP_.Page.Extend)
+            if (shop.page == _SHOP_.Page.Expand)
             {
                 m_ExpandPageShops.Add(shop);
             }
@@ -275,7 +273,7 @@ public class ShopWnd : BaseWnd
         foreach (var act in PlayerParams.Instance.Activitys.m_Activities)
         {
             if (act.IsActive(PlayerParams.ServerTime) && act.type == 9 &&
-                act.ShopPage == _SHOP_.Page.Extend)
+                act.ShopPage == _SHOP_.Page.Expand)
             {
                 var shop = _GAME_SETTING_<uint, _SHOP_>.GetData(act.target);
                 if (shop != null)
@@ -314,7 +312,7 @@ public class ShopWnd : BaseWnd
 
     public static void RemoveSpecialFirstDrawIfHasFlag(SortedList<int, DB_GOVERNMENT_DATA> datas)
     {
-        if (!PlayerParams.Instance.HasFlag(CharacterFlag.HaveGotSpSubscribeFirstDraw))
+        if (!PlayerParams.Instance.HasFlag(CharacterFlag.SpecialFirstDraw))
         {
             return;
         }

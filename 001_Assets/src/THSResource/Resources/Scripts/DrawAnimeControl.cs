@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using TELRELIN.GameData;
-using FY.UIController;
 
 
 public class DrawAnimeControl : BaseWnd
@@ -612,14 +611,14 @@ public class DrawAnimeControl : BaseWnd
     { 
         switch (rank)
         { 
-            case TELRELIN.Game.ItemSystem.ItemRank.Invalid:
+            case TELRELIN.Game.ItemSystem.ItemRank.N:
                 return "Data/par0002/sys0002e_w";
-            case TELRELIN.Game.ItemSystem.ItemRank.Normal:
+            case TELRELIN.Game.ItemSystem.ItemRank.R:
                 return "Data/par0002/sys0002e_b";
-            case TELRELIN.Game.ItemSystem.ItemRank.Rare:
+            case TELRELIN.Game.ItemSystem.ItemRank.SR:
                 return "Data/par0002/sys0002e_y";
-            case TELRELIN.Game.ItemSystem.ItemRank.Heroic:
-            case TELRELIN.Game.ItemSystem.ItemRank.Epic:
+            case TELRELIN.Game.ItemSystem.ItemRank.UR:
+            case TELRELIN.Game.ItemSystem.ItemRank.GR:
                 return "Data/par0002/sys0002e_p";
             default:
                 return "Data/par0002/sys0002e_w";
@@ -630,14 +629,14 @@ public class DrawAnimeControl : BaseWnd
     {
         switch (rank)
         {
-            case TELRELIN.Game.ItemSystem.ItemRank.Invalid:
+            case TELRELIN.Game.ItemSystem.ItemRank.N:
                 return "Icon0066";
-            case TELRELIN.Game.ItemSystem.ItemRank.Normal:
+            case TELRELIN.Game.ItemSystem.ItemRank.R:
                 return "Icon0069";
-            case TELRELIN.Game.ItemSystem.ItemRank.Rare:
+            case TELRELIN.Game.ItemSystem.ItemRank.SR:
                 return "Icon0065";
-            case TELRELIN.Game.ItemSystem.ItemRank.Heroic:
-            case TELRELIN.Game.ItemSystem.ItemRank.Epic:
+            case TELRELIN.Game.ItemSystem.ItemRank.UR:
+            case TELRELIN.Game.ItemSystem.ItemRank.GR:
                 return "Icon0064";
             default:
                 return "Icon0066";

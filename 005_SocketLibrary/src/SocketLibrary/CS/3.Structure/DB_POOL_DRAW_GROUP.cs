@@ -14,6 +14,12 @@ namespace TELRELIN.Network.Protocols.Structure
             ID = ProtocolID.DB_POOL_DRAW_GROUP;
         }
 
+        /// <summary>The setting of a slot, or null when the group has none.</summary>
+        public DB_POOL_DRAW_SETTING this[byte slot]
+        {
+            get { return Array.Find(Settings, s => s.Slot == slot); }
+        }
+
         public static DB_POOL_DRAW_GROUP Load(byte[] d)
         {
             var v = new DB_POOL_DRAW_GROUP();

@@ -98,7 +98,7 @@ public class BuyPointObj : MonoBehaviour
         NowLoading.CreateNowLoading(float.MaxValue    , null);
         if (SingletonMonoBehaviour<FunctionOption>.Instance.EnableLink)
         {
-            WalletType walletType = WalletType.BUY_WALLET_TYPE_OBLENO;
+            WalletType walletType = WalletType.Android;
             string gameInfo = GetLinkPurchaseBuyGameInfo(walletType);
             Logger.Instance.Notice(" BuyPointObj LinkPurchaseBuy( " + product + " ; "+ gameInfo+")== ");
             AdjustEnvironmentToPurchase(obj, product, gameInfo);

@@ -19,7 +19,7 @@ public class BuyPointWnd : BaseWnd
 
     public void Handle(M2C_RequestIabShopData protocol)
     {
-        m_Grid.DestroyChildrenObjects(m_BuyPointObjProto.transform);
+        m_Grid.transform.DestroyChildrenObjects(m_BuyPointObjProto.transform);
         var datas = from d in protocol.Datas
                   orderby d.ExpireTime, d.Product
                   select d;

@@ -112,10 +112,10 @@ public class ExchangeInfoWnd : MonoBehaviour
         if (_ITEM_EquipExpansion.IsEquipment(item))
         {
             m_EquipInfo.SetActive(true);
-            m_Atk.text = item.Attr[_ATTRIB_.Index.아이템공격치].ToString();
-            m_Def.text = item.Attr[_ATTRIB_.Index.아이템방어치].ToString();
-            m_MAtk.text = item.Attr[_ATTRIB_.Index.아이템마공치].ToString();
-            m_MDef.text = item.Attr[_ATTRIB_.Index.아이템마방치].ToString();
+            m_Atk.text = item.Attr[_ATTRIB_.Index.ATTACK].ToString();
+            m_Def.text = item.Attr[_ATTRIB_.Index.DEFEND].ToString();
+            m_MAtk.text = item.Attr[_ATTRIB_.Index.MAGIC_ATTACK].ToString();
+            m_MDef.text = item.Attr[_ATTRIB_.Index.MAGIC_DEFEND].ToString();
         }
         else
             m_EquipInfo.SetActive(false);

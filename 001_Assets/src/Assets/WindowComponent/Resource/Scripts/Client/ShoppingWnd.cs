@@ -112,7 +112,7 @@ public class ShoppingWnd : MonoBehaviour
             string ItemName = string.Empty;
             switch (m_ShopData.Effect)
             {
-                case ShopEffect.ExpandBag:
+                case ShopEffect.Item_Expand:
                     ItemName = _STRING_.GetString(4809);
                     m_OldExpandSpriteTitle.text = _STRING_.GetString(4809);
                     m_NewExpandSpriteTitle.text = _STRING_.GetString(4809);
@@ -121,7 +121,7 @@ public class ShoppingWnd : MonoBehaviour
                     m_NewExpandSpriteNum.text = (SlotLimitNum + m_ShopData.EffectValue).ToString();
                     m_NewExpandSpriteNum.color = Color.green;
                     break;
-                case ShopEffect.ExpandBox:
+                case ShopEffect.Store_Expand:
                     ItemName = _STRING_.GetString(4836);
                     m_OldExpandSpriteTitle.text = _STRING_.GetString(4836);
                     m_NewExpandSpriteTitle.text = _STRING_.GetString(4836);
@@ -130,7 +130,7 @@ public class ShoppingWnd : MonoBehaviour
                     m_NewExpandSpriteNum.text = (BoxSpaceLimtNum + m_ShopData.EffectValue).ToString();
                     m_NewExpandSpriteNum.color = Color.green;
                     break;
-                case ShopEffect.ExpandFriendLimit:
+                case ShopEffect.Friend_Expand:
                     ItemName = _STRING_.GetString(4835);
                     m_OldExpandSpriteTitle.text = _STRING_.GetString(4835);
                     m_NewExpandSpriteTitle.text = _STRING_.GetString(4835);
@@ -173,10 +173,10 @@ public class ShoppingWnd : MonoBehaviour
         if(_ITEM_EquipExpansion.IsEquipment(item))
         {
             m_EquipAttrArea.SetActive(true);
-            m_LabelATK.text = item.Attr[_ATTRIB_.Index.ATK].ToString();
-            m_LabelDEF.text = item.Attr[_ATTRIB_.Index.DEF].ToString();
-            m_LabelMATK.text = item.Attr[_ATTRIB_.Index.MATK].ToString();
-            m_LabelMDEF.text = item.Attr[_ATTRIB_.Index.MDEF].ToString();            
+            m_LabelATK.text = item.Attr[_ATTRIB_.Index.ATTACK].ToString();
+            m_LabelDEF.text = item.Attr[_ATTRIB_.Index.DEFEND].ToString();
+            m_LabelMATK.text = item.Attr[_ATTRIB_.Index.MAGIC_ATTACK].ToString();
+            m_LabelMDEF.text = item.Attr[_ATTRIB_.Index.MAGIC_DEFEND].ToString();            
         }
 
         m_BuyItem = item;
@@ -241,7 +241,7 @@ public class ShoppingWnd : MonoBehaviour
         }
         m_ShopName.text = m_BuyItem.pName;
         m_ShopComment.text = m_BuyItem.pComment;
-        m_IconFrame.spriteName = Client.ITEM.GetItemRankFrame(rank);
+        m_IconFrame.spriteName = TELRELIN.Game.Client.ITEM.GetItemRankFrame(rank);
         m_IconElement.spriteName = "BGFrame" + (23 + m_BuyItem.cMainElement).ToString("0000");
         m_CostPrice = m_BuyItem.nBuyPrice;
 

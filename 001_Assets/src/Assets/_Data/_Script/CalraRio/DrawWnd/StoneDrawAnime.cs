@@ -12,6 +12,7 @@ using TELRELIN.Utilities;
 using TELRELIN.Data;
 using FY.UI;
 using TELRELIN.Game.ItemSystem;
+using GameData = TELRELIN.GameData;
 
 public class StoneDrawAnime : BaseWnd
 {
@@ -668,7 +669,7 @@ public class StoneDrawAnime : BaseWnd
                     }
                 }
 
-                DB_ITEM_DATA dbitem = DB_ITEM_DATA.CreateItem(itemId: itemId, uiSID: 0, u8Rank: rank);
+                DB_ITEM_DATA dbitem = DB_ITEM_DATA.CreateItem(itemId, 0, rank);
                 UIEventListener.Get(node.gameObject).onClick = (x)=> ItemWndDetail.Create(dbitem);
 
                 node.SetActive(true);
@@ -725,7 +726,7 @@ public class StoneDrawAnime : BaseWnd
             nodeItem.m_ItemEquip.SetActive(true);
 
 
-            DB_ITEM_DATA dbitem = DB_ITEM_DATA.CreateItem(itemId: m_Arguments.ItemIds.ElementAtOrDefault(0), uiSID: 0, u8Rank: rank);
+            DB_ITEM_DATA dbitem = DB_ITEM_DATA.CreateItem(m_Arguments.ItemIds.ElementAtOrDefault(0), 0, rank);
             UIEventListener.Get(nodeItem.gameObject).onClick = (x) => ItemWndDetail.Create(dbitem);
             
 

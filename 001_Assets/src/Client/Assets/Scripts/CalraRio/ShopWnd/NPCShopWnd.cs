@@ -36,7 +36,7 @@ public class NPCShopWnd : BaseWnd
 		m_ShopName.text = shopData.pName;
 		m_ShopGrid.DestroyChildrenObjects ();
 		switch ((_NPCSHOP_.Type)shopData.cType) {
-		case _NPCSHOP_.Type.Item:
+		case _NPCSHOP_.Type.Shop:
 			for (int i = 0; i < shopData.uParam.Length; ++i) {
 				if (shopData.uParam[i] <= 0) break;
 				var shopListItem = CreateShopListObj ();

@@ -22,17 +22,17 @@ public class ShopJobList : ShopDrawListObjBase
 
 		switch(m_ShopData.Paid)
 		{
-		case ShopPaid.IAB:
+		case ShopPaid.InGameMoney:
 			m_TitleLabel.text = _STRING_.GetString (5519);
 			m_CoinSprite.atlas = atlas;
 			m_CoinSprite.spriteName = "Icon0001";
 			break;
-		case ShopPaid.Coin:
+		case ShopPaid.ShopPoint:
 			m_TitleLabel.text = _STRING_.GetString (5518);
 			m_CoinSprite.atlas = atlas;
 			m_CoinSprite.spriteName = "Icon0072";
 			break;
-		case ShopPaid.GachaCoin:
+		case ShopPaid.ShopPointNotFreeOnly:
 			m_TitleLabel.text = _STRING_.GetString (5524);
 			m_CoinSprite.atlas = atlas;
 			m_CoinSprite.spriteName = "Icon0072";

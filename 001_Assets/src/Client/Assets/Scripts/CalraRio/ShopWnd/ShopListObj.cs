@@ -43,7 +43,7 @@ public class ShopListObj : MonoBehaviour
 		m_ShopItemElement.SetActive (false);
 		m_FancyLine.SetActive (true);
 
-		if (m_ShopData.Paid == ShopPaid.CostItemCount) {
+		if (m_ShopData.Paid == ShopPaid.CostItem) {
 			var item = _ITEM_.GetData (m_ShopData.CostItemId);
 			m_CostTypeLabel.text = (null == item) ? "item#" + m_ShopData.CostItemId : item.pName;
 		} else {
