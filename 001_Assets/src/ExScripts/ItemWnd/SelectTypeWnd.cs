@@ -277,7 +277,7 @@ public class SelectTypeWnd : BaseWnd
 
 	void OnClickOKBtn (GameObject obj)
 		{
-		if (m_GroupId == TELRELIN.Game.Client.ITEM.UI_GROUP.DECOMPOSE) {
+		if (m_GroupId == TELRELIN.Game.Client.ITEM.UI_GROUP.ITEM_SELL) {
 			m_ItemList.SelectType (this.IsProperAll);
 			}
 		else {

@@ -286,8 +286,8 @@ namespace TELRELIN.Tasks {
         /// <param name="protocol"></param>
         public void HandleM2C_OpenUI(M2C_OpenUI protocol)
         {
-            switch (protocol.cType) {
-                case M2C_OpenUI.TYPE.PLAYER_CHANGE_GUILD:
+            switch ((M2C_OpenUI.TYPE)protocol.cType) {
+                case M2C_OpenUI.TYPE.SOCIAL:
                     string strTitle = _STRING_.GetString(1011);
                     string strMessage = _STRING_.GetString(5030);
                     CommonAskWnd.CreateCommonYesNoWnd(
@@ -313,14 +313,14 @@ namespace TELRELIN.Tasks {
                         );
                     break;
 
-                case M2C_OpenUI.TYPE.LINK_POINT:
+                case M2C_OpenUI.TYPE.SHOP:
                     if (MainScreenControll.g_Instance != null) {
                         MainScreenControll.g_Instance.OpenMainFunctionButtons();
                         MainScreenControll.g_Instance.ClickShopButton();
                     }
                     break;
 
-                case M2C_OpenUI.TYPE.PLAYER_DEAD:
+                case M2C_OpenUI.TYPE.REVIVE:
                     if (MainScreenControll.g_Instance != null) {
                         MainPanel.CloseAllUI();
                         MainScreenControll.g_Instance.CloseMainFunctionButtons();
@@ -689,7 +689,7 @@ namespace TELRELIN.Tasks {
                 QuestCatch.g_Instance.OnBtnExit();
             }
 
-            VoiceManager.MainObject.PlayStagePlayerVoice(StageSelf.g_Instance, PlayerFeatureVoice.Quest.StartQuest);
+            VoiceManager.MainObject.PlayStagePlayerVoice(StageSelf.g_Instance, PlayerFeatureVoice.Quest.start);
         }
 
         /// <summary>
@@ -734,7 +734,7 @@ namespace TELRELIN.Tasks {
 
             if (null != GuildListWnd.g_Instance && dqd != null && dqd.QuestData.IsGuildQuest()) {
                 // 強迫刷新公會任務。
-                GuildListWnd.g_Instance.m_GuildQuestList.SetGuildQuestList(_QUEST_.Difficulty.EASY);
+                GuildListWnd.g_Instance.m_GuildQuestList.SetGuildQuestList(_QUEST_.Difficulty.Easy);
             }
         }
 
@@ -754,7 +754,7 @@ namespace TELRELIN.Tasks {
 
             if (GuildListWnd.g_Instance != null) {
                 // 強迫刷新公會任務。
-                GuildListWnd.g_Instance.m_GuildQuestList.SetGuildQuestList(_QUEST_.Difficulty.EASY);
+                GuildListWnd.g_Instance.m_GuildQuestList.SetGuildQuestList(_QUEST_.Difficulty.Easy);
             }
         }
 
@@ -840,7 +840,7 @@ namespace TELRELIN.Tasks {
             if (qdb.QuestData.IsGuildQuest()) {
                 if (GuildListWnd.g_Instance != null) {
                     // 強迫刷新公會任務。
-                    GuildListWnd.g_Instance.m_GuildQuestList.SetGuildQuestList(_QUEST_.Difficulty.EASY);
+                    GuildListWnd.g_Instance.m_GuildQuestList.SetGuildQuestList(_QUEST_.Difficulty.Easy);
 
                     if (null == GuildQuestReport.g_Instance) {
                         if (protocol.QuestDataDB.IsReported()) {
@@ -1927,9 +1927,9 @@ namespace TELRELIN.Tasks {
         public void HandleM2C_InviteChatRoomMember(M2C_InviteChatRoomMember recvparam)
         {
             switch ((M2C_InviteChatRoomMember.RESULT)recvparam.cResult) {
-                case M2C_InviteChatRoomMember.RESULT.FAIL:
-                case M2C_InviteChatRoomMember.RESULT.FAIL_RAID_IN_PROGRESS:
-                case M2C_InviteChatRoomMember.RESULT.FAIL_REACH_MAX_MEMBER:
+                case M2C_InviteChatRoomMember.RESULT.ERROR:
+                case M2C_InviteChatRoomMember.RESULT.FAIL_OFF_LINE:
+                case M2C_InviteChatRoomMember.RESULT.FAIL_ALREADY_MEMBER:
                     CommonAskWnd.CreateCommonAskWnd(_STRING_.GetString(1017),
                         recvparam.pMessage,
                         null,
@@ -1937,7 +1937,7 @@ namespace TELRELIN.Tasks {
                         "CalraRio/Common/CommonAskWnd");
                     break;
 
-                case M2C_InviteChatRoomMember.RESULT.SUCCESS:
+                case M2C_InviteChatRoomMember.RESULT.RECEIVE_INVITE:
                     {
                         Func<bool> OnOK = delegate() {
                             NetworkTask.PostPacket(new C2M_AddChatRoomMember() {
@@ -1971,7 +1971,7 @@ namespace TELRELIN.Tasks {
         public void HandleM2C_RequestChatGuyData(M2C_RequestChatGuyData recvparam)
         {
             switch ((M2C_RequestChatGuyData.RESULT)recvparam.cResult) {
-                case M2C_RequestChatGuyData.RESULT.FAIL:
+                case M2C_RequestChatGuyData.RESULT.FAIL_NO_ACC:
                     CommonAskWnd.CreateCommonAskWnd(_STRING_.GetString(1017),
                         _STRING_.GetString(25),
                         null,
@@ -2301,9 +2301,9 @@ namespace TELRELIN.Tasks {
 
             if (recvparam.isSuccess)
                 // 播放道具精煉語音 100%
-                VoiceManager.MainObject.PlayStagePlayerVoice(StageSelf.g_Instance, PlayerFeatureVoice.Merge.EquipMergeSuccess);
+                VoiceManager.MainObject.PlayStagePlayerVoice(StageSelf.g_Instance, PlayerFeatureVoice.Merge.success);
             else
-                VoiceManager.MainObject.PlayStagePlayerVoice(StageSelf.g_Instance, PlayerFeatureVoice.Merge.EquipMergeFail);
+                VoiceManager.MainObject.PlayStagePlayerVoice(StageSelf.g_Instance, PlayerFeatureVoice.Merge.fail);
         }
 
         /// <summary>
@@ -2631,7 +2631,7 @@ namespace TELRELIN.Tasks {
 
             // UIfunction
             if (FriendListWnd.g_Instance != null) {
-                if (FriendListWnd.g_TypeNow == FriendListWnd.LISTTYPE.FRIEND ||
+                if (FriendListWnd.g_TypeNow == FriendListWnd.LISTTYPE.TRACK ||
                     FriendListWnd.g_TypeNow == FriendListWnd.LISTTYPE.TRACKER) {
                     FriendListWnd.g_Instance.SetData();
                 }
@@ -2660,15 +2660,15 @@ namespace TELRELIN.Tasks {
             Logger.Instance.Notice("M2C_TrackFriend");
             FriendManager fm = PlayerParams.Friends;
             switch ((M2C_TrackFriend.RESULT)recvparam.cResult) {
-                case M2C_TrackFriend.RESULT.SUCCESS:
+                case M2C_TrackFriend.RESULT.SUCCESS_UPDATE_TRAKCER:
                     fm.Update(recvparam.Friend, false);
                     fm.TrackFriendIDs.Add(recvparam.Friend.login_id);
                     break;
-                case M2C_TrackFriend.RESULT.SUCCESS_TO_FRIEND:
+                case M2C_TrackFriend.RESULT.SUCCESS_UPDATE_TARGET:
                     fm.Update(recvparam.Friend, false);
                     fm.TargetFriendIDs.Add(recvparam.Friend.login_id);
                     if (FriendListWnd.g_Instance != null) {
-                        if (FriendListWnd.g_TypeNow == FriendListWnd.LISTTYPE.FRIEND ||
+                        if (FriendListWnd.g_TypeNow == FriendListWnd.LISTTYPE.TRACK ||
                             FriendListWnd.g_TypeNow == FriendListWnd.LISTTYPE.TRACKER) {
                             FriendListWnd.g_Instance.SetData();
                         }
@@ -2680,42 +2680,42 @@ namespace TELRELIN.Tasks {
                     }
                     break;
 
-                case M2C_TrackFriend.RESULT.FAIL_ALREADY_FRIEND:
+                case M2C_TrackFriend.RESULT.FAIL_ALREADY_TRACKED:
                     CommonAskWnd.CreateCommonAskWnd(_STRING_.GetString(1011),
                                                     _STRING_.GetString(4471),
                                                     null,
                                                     null,
                                                     "CalraRio/Common/CommonAskWnd");
                     break;
-                case M2C_TrackFriend.RESULT.FAIL_ALREADY_TARGET:
+                case M2C_TrackFriend.RESULT.FAIL_IN_YOUR_BLACKLIST:
                     CommonAskWnd.CreateCommonAskWnd(_STRING_.GetString(1011),
                                                     _STRING_.GetString(4470),
                                                     null,
                                                     null,
                                                     "CalraRio/Common/CommonAskWnd");
                     break;
-                case M2C_TrackFriend.RESULT.FAIL_SELF:
+                case M2C_TrackFriend.RESULT.FAIL_TARGET_SELF:
                     CommonAskWnd.CreateCommonAskWnd(_STRING_.GetString(1011),
                                                     _STRING_.GetString(4469),
                                                     null,
                                                     null,
                                                     "CalraRio/Common/CommonAskWnd");
                     break;
-                case M2C_TrackFriend.RESULT.FAIL_TRACK_LIMIT_NUM:
+                case M2C_TrackFriend.RESULT.FAIL_MAX_TRACKER:
                     CommonAskWnd.CreateCommonAskWnd(_STRING_.GetString(1011),
                                                     _STRING_.GetString(4487),
                                                     null,
                                                     null,
                                                     "CalraRio/Common/CommonAskWnd");
                     break;
-                case M2C_TrackFriend.RESULT.FAIL_TARGET_LIMIT_NUM:
+                case M2C_TrackFriend.RESULT.FAIL_MAX_TARGET:
                     CommonAskWnd.CreateCommonAskWnd(_STRING_.GetString(1011),
                                                     _STRING_.GetString(4492),
                                                     null,
                                                     null,
                                                     "CalraRio/Common/CommonAskWnd");
                     break;
-                case M2C_TrackFriend.RESULT.FAIL:
+                case M2C_TrackFriend.RESULT.DATA_ERROR:
                     CommonAskWnd.CreateCommonAskWnd(_STRING_.GetString(1011),
                                                     _STRING_.GetString(264),
                                                     null,
@@ -2757,28 +2757,28 @@ namespace TELRELIN.Tasks {
                     }
                     break;
 
-                case M2C_AddBlackList.RESULT.FAIL_ALREADY_BLACKLIST:
+                case M2C_AddBlackList.RESULT.FAIL_IN_YOUR_BLACKLIST:
                     CommonAskWnd.CreateCommonAskWnd(_STRING_.GetString(1011),
                                                     _STRING_.GetString(4490),
                                                     null,
                                                     null,
                                                     "CalraRio/Common/CommonAskWnd");
                     break;
-                case M2C_AddBlackList.RESULT.FAIL_SELF:
+                case M2C_AddBlackList.RESULT.FAIL_TARGET_SELF:
                     CommonAskWnd.CreateCommonAskWnd(_STRING_.GetString(1011),
                                                     _STRING_.GetString(4487),
                                                     null,
                                                     null,
                                                     "CalraRio/Common/CommonAskWnd");
                     break;
-                case M2C_AddBlackList.RESULT.FAIL_TARGET_LIMIT_NUM:
+                case M2C_AddBlackList.RESULT.FAIL_MAX_BLACKLIST:
                     CommonAskWnd.CreateCommonAskWnd(_STRING_.GetString(1011),
                                                     _STRING_.GetString(4492),
                                                     null,
                                                     null,
                                                     "CalraRio/Common/CommonAskWnd");
                     break;
-                case M2C_AddBlackList.RESULT.FAIL:
+                case M2C_AddBlackList.RESULT.DATA_ERROR:
                     CommonAskWnd.CreateCommonAskWnd(_STRING_.GetString(1011),
                                                     _STRING_.GetString(264),
                                                     null,
@@ -2807,7 +2807,7 @@ namespace TELRELIN.Tasks {
             FriendListWnd friendListWnd = FriendListWnd.g_Instance;
 
             switch ((M2C_StopTrackFriend.RESULT)recvparam.cResult) {
-                case M2C_StopTrackFriend.RESULT.SUCCESS: // 目前是目標，直接得集訊息
+                case M2C_StopTrackFriend.RESULT.SUCCESS_UPDATE_TARGET: // 目前是目標，直接得集訊息
                     friendMgr.TrackFriendIDs.Remove(recvparam.Friend.login_id);
                     friendMgr.TargetFriendIDs.Remove(recvparam.Friend.login_id);
                     if (friendListWnd != null) {
@@ -2815,8 +2815,8 @@ namespace TELRELIN.Tasks {
                     }
                     break;
 
-                case M2C_StopTrackFriend.RESULT.SUCCESS_NOT_TARGET:
-                case M2C_StopTrackFriend.RESULT.SUCCESS_BLACKLIST:
+                case M2C_StopTrackFriend.RESULT.SUCCESS_UPDATE_TRAKCER:
+                case M2C_StopTrackFriend.RESULT.SUCCESS_ADD_BLACKLIST:
                     friendMgr.TrackFriendIDs.Remove(recvparam.Friend.login_id);
                     friendMgr.TargetFriendIDs.Remove(recvparam.Friend.login_id);
                     friendMgr.BlackListIDs.Remove(recvparam.Friend.login_id);
@@ -2825,7 +2825,7 @@ namespace TELRELIN.Tasks {
                     }
                     break;
 
-                case M2C_StopTrackFriend.RESULT.FAIL:
+                case M2C_StopTrackFriend.RESULT.DATA_ERROR:
                     CommonAskWnd.CreateCommonAskWnd(_STRING_.GetString(1011),
                                                     _STRING_.GetString(264),
                                                     null,

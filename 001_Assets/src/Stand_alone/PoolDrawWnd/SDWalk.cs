@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using TELRELIN.Data;
 using TELRELIN.GameData;
-using FY.Sound;
 using TELRELIN.Utilities;
 
 public class SDWalk : MonoBehaviour

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using DownloadManifestResult = TELRELIN.LogicData.HotUpdateVersion;
 
 public static class Assets
 {
@@ -279,12 +278,12 @@ public static class Assets
 
 		if (obj == null) {
 			// try download
-			if (SingletonMonoBehaviour<UrlOption>.Instance.PatchBase == TELRELIN.Game.ServerEnvironment.ReleaseOnly) {
+			if (SingletonMonoBehaviour<UrlOption>.Instance.PatchBase == TELRELIN.Game.ServerEnvironment.AssetsPureBinaryReleaseCdnLocation) {
 				Debug.LogWarningFormat("Load object {0} got null with ReleaseOnly environment", resourcePath);
 				yield break;
 			}
 
-			yield return DownloadObject(resourcePath, o => obj = o, onProgress, downloadProgressWeight);
+			yield return DownloadObject<T>(resourcePath, o => obj = o, onProgress, downloadProgressWeight);
 		}
 
 		// make sure progress reach 1.0

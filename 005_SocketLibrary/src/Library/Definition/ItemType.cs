@@ -57,6 +57,9 @@ namespace TELRELIN.Game.ItemSystem
         // 功能道具（紋章、仙女名、稱號）
         FunctionEmblem,
         FunctionCelestialGirlName,
-        FunctionTitle
+        FunctionTitle,
+
+        // 道具篩選窗 (SelectTypeWnd) 的分類
+        Eqp1, Eqp2, Prop1, Prop2, Shower, Skill, Stuff, Merge,
     };
 }

@@ -12,6 +12,8 @@ namespace TELRELIN.Game.MagicSystem
         [XmlEnum("地面")] POS = 2,
         [XmlEnum("敵方")] ENEMY = 3,
         [XmlEnum("我方")] FRIEND = 4,
-        [XmlEnum("隊友")] PARTNER = 5
+        [XmlEnum("隊友")] PARTNER = 5,
+        CHARACTER,
+        MISSILE,
     };
 }

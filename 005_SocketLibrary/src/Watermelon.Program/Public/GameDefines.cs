@@ -450,6 +450,7 @@ namespace TELRELIN.Game
         HideBroadcaseMessage = 1 << 28,
         HideGetItemMessage = 1 << 29,
         HideGetJobExpMessage = 1 << 30,
+        LoginBonusCheck = 1u << 31,
     }
 }
 

@@ -149,7 +149,7 @@ public class TitleControll : MonoBehaviour {
 
     public IEnumerator LoadServerList() {
         string xml = string.Empty;
-        if (UrlOption.Instance.Connection == ServerEnvironment.Local) {
+        if (UrlOption.Instance.Connection == ServerEnvironment.None) {
             if (Application.isMobilePlatform) Logger.Instance.Warning("Load Account Server list from local setting");
             xml = Resources.Load<TextAsset>("setting/connection").text;
         } else {
@@ -216,7 +216,7 @@ public class TitleControll : MonoBehaviour {
             // 對於帳號系統不同步/找不到Server的處裡：
             //   目前的作法是定位為需要連結帳號，引導該帳號連結->complete後刪除該帳號重新開始
 
-            _CONNECTION_[] allConnections = _GAME_SETTING_<uint, _CONNECTION_>.GetDataList().Where(c => c.state == _CONNECTION_.State.link).ToArray();
+            _CONNECTION_[] allConnections = _GAME_SETTING_<uint, _CONNECTION_>.GetDataList().Where(c => c.state == _CONNECTION_.State.Refund).ToArray();
             if (allConnections.Length > 0 && FunctionOption.Instance.EnableLink) {
                 OnAgree();
                 return false;
@@ -253,7 +253,7 @@ public class TitleControll : MonoBehaviour {
             yield return AssetBundleLoadWnd.LoadPatch();
         }
 
-        GameObject go = DataLoadManager.Instance.LoadGameObject("Data/par0002/sys_op01", overrideContentOnly: true);
+        GameObject go = DataLoadManager.Instance.LoadGameObject("Data/par0002/sys_op01", duplicate: true);
         go.transform.parent = transform;
         go.transform.localPosition = Vector3.zero;
         NGUITools.SetLayer(go, gameObject.layer);
@@ -297,7 +297,7 @@ public class TitleControll : MonoBehaviour {
             if (!connetion.AddressAvailable) {
                 continue;
             }
-            if (connetion.state == _CONNECTION_.State.link) {
+            if (connetion.state == _CONNECTION_.State.Refund) {
                 continue;
             }
             int connectionVersion = GetServerVersion(connetion);
@@ -309,7 +309,7 @@ public class TitleControll : MonoBehaviour {
                     }
                 } else {
                     if (v < connectionVersion) {
-                        if (!connetion.isShutDown && connetion.state != _CONNECTION_.State.update && connectionVersion < maxVersion) {
+                        if (!connetion.isShutDown && connetion.state != _CONNECTION_.State.Maintain && connectionVersion < maxVersion) {
                             NewVersionConnections++;
                         }
                         continue;
@@ -324,7 +324,7 @@ public class TitleControll : MonoBehaviour {
             server.OnSelected += OnSetSelected;
             m_ServerList.Add(server);
 
-            if (!connetion.isShutDown && connetion.state != _CONNECTION_.State.update) {
+            if (!connetion.isShutDown && connetion.state != _CONNECTION_.State.Maintain) {
                 AvailableConnections++;
             }
         }
@@ -401,7 +401,7 @@ public class TitleControll : MonoBehaviour {
 
    
     public void TouchClick() {
-        int linkServerNumber = _GAME_SETTING_<uint, _CONNECTION_>.GetDataList().Count(c => c.state == _CONNECTION_.State.link);
+        int linkServerNumber = _GAME_SETTING_<uint, _CONNECTION_>.GetDataList().Count(c => c.state == _CONNECTION_.State.Refund);
         if (FunctionOption.Instance.EnableLink && !(0 < AvailableConnections || 0 < m_ServerList.Count || 0 < NewVersionConnections) && 0 < linkServerNumber) {
             if (!RefundWnd.Instance) {
                 string linkAuthToken = LinkAuth.GetLinkAuthToken();

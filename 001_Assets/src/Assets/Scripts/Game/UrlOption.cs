@@ -82,12 +82,12 @@ public class UrlOption : SingletonMonoBehaviour<UrlOption>,_URL_ParamProvider
 
     public string OfficialUrl
     {
-        get { return _URL_.First(this, Official, _URL_Function.OFFICIAL); }
+        get { return _URL_.First(this, Official, _URL_Function.Official); }
     }
 
     public string BugReportUrl
     {
-        get { return _URL_.First(this, BugReport, _URL_Function.BUG_REPORT); }
+        get { return _URL_.First(this, BugReport, _URL_Function.BugReport); }
     }
 
     /// <summary>
@@ -96,7 +96,7 @@ public class UrlOption : SingletonMonoBehaviour<UrlOption>,_URL_ParamProvider
     /// <value>The eula URL.</value>
     public string EulaUrl
     {
-        get { return _URL_.First(this, Eula, _URL_Function.EULA); }
+        get { return _URL_.First(this, Eula, _URL_Function.Eula); }
     }
 
     /// <summary>
@@ -105,7 +105,7 @@ public class UrlOption : SingletonMonoBehaviour<UrlOption>,_URL_ParamProvider
     /// <value>The service end message URL.</value>
     public string ServiceEndMessageUrl
     {
-        get { return _URL_.FirstOrDefault(this, ServiceEndMessage, _URL_Function.SERVICE_END_MESSAGE); }
+        get { return _URL_.FirstOrDefault(this, ServiceEndMessage, _URL_Function.ServiceEndMessage); }
     }
 
 
@@ -115,7 +115,7 @@ public class UrlOption : SingletonMonoBehaviour<UrlOption>,_URL_ParamProvider
     /// <value>The connection URL.</value>
     public string ConnectionUrl
     {
-        get { return _URL_.First(this, Connection, _URL_Function.CONNECTION); }
+        get { return _URL_.First(this, Connection, _URL_Function.Connection); }
     }
 
     /// <summary>
@@ -124,7 +124,7 @@ public class UrlOption : SingletonMonoBehaviour<UrlOption>,_URL_ParamProvider
     /// <value>The file download URL.</value>
     public string SettingBaseUrl
     {
-        get { return _URL_.First(this, SettingBase, _URL_Function.SETTING_BASE); }
+        get { return _URL_.First(this, SettingBase, _URL_Function.SettingBase); }
     }
 
     /// <summary>
@@ -133,7 +133,7 @@ public class UrlOption : SingletonMonoBehaviour<UrlOption>,_URL_ParamProvider
     /// <value>The patch manifest URL.</value>
     public string PatchManifestUrl
     {
-        get { return _URL_.First(this, PatchManifest, _URL_Function.PATCH_MANIFEST); }
+        get { return _URL_.First(this, PatchManifest, _URL_Function.PatchManifest); }
     }
 
     /// <summary>
@@ -141,21 +141,21 @@ public class UrlOption : SingletonMonoBehaviour<UrlOption>,_URL_ParamProvider
     /// </summary>
     public string PatchBaseUrl
     {
-        get { return _URL_.First(this, PatchBase, _URL_Function.PATCH_BASE); }
+        get { return _URL_.First(this, PatchBase, _URL_Function.PatchBase); }
     }
     /// <summary>
     /// 開場動畫服務器
     /// </summary>
     public string OpeningMovieUrl
     {
-        get { return _URL_.First(this, OpeningMovie, _URL_Function.OPENING_MOVIE); }
+        get { return _URL_.First(this, OpeningMovie, _URL_Function.OpeningMovie); }
     }
     /// <summary>
     /// URL 退款相關
     /// </summary>
     public string RequestRefundUrl
     {
-        get { return _URL_.FirstOrDefault(this, RequestRefund, _URL_Function.REQUEST_REFUND); }
+        get { return _URL_.FirstOrDefault(this, RequestRefund, _URL_Function.RequestRefund); }
     }
 
     private void Update()
@@ -202,13 +202,13 @@ public class UrlOption : SingletonMonoBehaviour<UrlOption>,_URL_ParamProvider
     {
         switch(param)
         {
-            case _URL_InjectPatam.PLATFORM:
+            case _URL_InjectPatam.ClientPlatform:
                 return PlatformToBuildTarget( Application.platform );
-            case _URL_InjectPatam.COLLECTIVE_VER:
+            case _URL_InjectPatam.ClientVersion:
                 return VersionInfoPlugin.Instance.VersionCode;
-            case _URL_InjectPatam.RANDOM:
+            case _URL_InjectPatam.TimeTicks:
                 return System.DateTime.Now.Ticks;
-            case _URL_InjectPatam.NOT_USED:
+            case _URL_InjectPatam.None:
                 return null;
             default:
                 throw new NotSupportedException("Not support for "+param);

@@ -8,8 +8,6 @@ using System.Threading.Tasks;
 using TELRELIN;
 using TELRELIN.Game;
 using TELRELIN.GameData;
-using FY.MiniSerializer;
-using FY.Settings.Serialization;
 using Ionic.Zip;
 using UnityEngine;
 

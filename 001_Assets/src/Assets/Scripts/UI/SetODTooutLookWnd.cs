@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections.Generic;
 using TELRELIN;
 using TELRELIN.Data;
-using FY.LocalRun;
 using TELRELIN.Game;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
@@ -263,13 +262,13 @@ public class SetOutlookWnd : BaseWnd
                 {
                     string animName = "w14at00001";
                     // weapon animation을 무기 종류에 따라 변동적용
-                    DB_ITEM_DATA actual = PlayerParams.Instance.EquipManager.GetActual(EquipSlot.Weapon);
+                    DB_ITEM_DATA actual = PlayerParams.Instance.EquipManager.GetActual(EquipSlot.WEAPON);
                     if (actual != null && actual.ItemData != null)
                     {
                         IEnumerable<_MAGIC_> magics = _MAGIC_.GetNormalAttack(actual.ItemData.type);
                         if (magics != null)
                         {
-                            _EFFECT_ ef = _EFFECT_.Range(magics.First().uEffect).FirstOrDefault(e => e.cType == EffectSystem.EffectType.Animate);
+                            _EFFECT_ ef = _EFFECT_.Range(magics.First().uEffect).FirstOrDefault(e => e.cType == TELRELIN.Game.EffectSystem.EffectType.AttackerAnimation);
                             if (ef != null)
                             {
                                 animName = ef.pParam;

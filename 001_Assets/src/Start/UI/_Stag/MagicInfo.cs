@@ -49,11 +49,11 @@ public class MagicInfo : MonoBehaviour
 		
 		UICamera camera = Cameras.Instance.UICameraStage;
 		
-		if (m_MagicData.target == MagicTarget.MAP)
+		if (m_MagicData.target == MagicTarget.POS)
 		{
 			camera.eventReceiverMask = 1 << LayerMask.NameToLayer("Stage");
 		}
-		else if (m_MagicData.target == MagicTarget.MONSTER)
+		else if (m_MagicData.target == MagicTarget.ENEMY)
 		{
 			System.Func<StageChar, bool> IsEnemy = (c) => (c != null
 			                                               && c.enabled
@@ -72,7 +72,7 @@ public class MagicInfo : MonoBehaviour
 				camera.eventReceiverMask = 1 << LayerMask.NameToLayer("Stage") | 1 << LayerMask.NameToLayer("Enemy");
 			}
 		}
-		else if (m_MagicData.target == MagicTarget.PLAYER)
+		else if (m_MagicData.target == MagicTarget.FRIEND)
 		{
 			camera.eventReceiverMask = 1 << LayerMask.NameToLayer("Stage") | 1 << LayerMask.NameToLayer("Friend");
 		}
@@ -84,7 +84,7 @@ public class MagicInfo : MonoBehaviour
 	
 	public bool StageClick(Vector3 point)
 	{
-		if (m_MagicData != null && m_MagicData.target == MagicTarget.MAP)
+		if (m_MagicData != null && m_MagicData.target == MagicTarget.POS)
 		{
 			NetworkTask.PostPacket(
 				new C2M_CastPos
@@ -113,12 +113,12 @@ public class MagicInfo : MonoBehaviour
 		
 		bool flag = true;
 		
-		if (m_MagicData.target == MagicTarget.MAP
+		if (m_MagicData.target == MagicTarget.POS
 		    || m_MagicData.target == MagicTarget.SELF)
 			flag = false;
-		if (m_MagicData.target == MagicTarget.MONSTER && !c.m_bEnemy)
+		if (m_MagicData.target == MagicTarget.ENEMY && !c.m_bEnemy)
 			flag = false;
-		if (m_MagicData.target == MagicTarget.PLAYER && c.m_bEnemy)
+		if (m_MagicData.target == MagicTarget.FRIEND && c.m_bEnemy)
 			flag = false;
 		
 		if (m_MagicData.target == MagicTarget.CHARACTER

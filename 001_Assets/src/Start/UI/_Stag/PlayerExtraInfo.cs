@@ -99,7 +99,7 @@ public class PlayerExtraInfo : MonoBehaviour
 					m_HPBar.alpha = 1;
 					m_HPBG.alpha = 1;
 					m_HPObj.SetActive(true);
-					m_HPBar.fillAmount = PlayerParams.Instance.m_HP / (float)PlayerParams.Instance.Attribute[_ATTRIB_.Index.HP];
+					m_HPBar.fillAmount = PlayerParams.Instance.m_HP / (float)PlayerParams.Instance.Attribute[_ATTRIB_.Index.MAX_HP];
 				}
 				else if (!m_Hide)
 				{

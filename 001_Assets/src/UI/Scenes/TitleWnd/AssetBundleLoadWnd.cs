@@ -26,14 +26,14 @@ public class AssetBundleLoadWnd : MonoBehaviour {
     /// 加载方式设为挂载更新。
     /// </summary>
     public static bool IsMaintain {
-        get { return SingletonMonoBehaviour<UrlOption>.Instance.PatchBase != ServerEnvironment.Invalid && Manager.Manifest == null; }
+        get { return SingletonMonoBehaviour<UrlOption>.Instance.PatchBase != ServerEnvironment.None && Manager.Manifest == null; }
     }
 
     /// <summary>
     /// 下载并加载AssetBundle。
     /// </summary>
     public static IEnumerator LoadPatch() {
-        if (SingletonMonoBehaviour<UrlOption>.Instance.PatchBase == ServerEnvironment.Invalid) {
+        if (SingletonMonoBehaviour<UrlOption>.Instance.PatchBase == ServerEnvironment.None) {
             yield break;
         }
 

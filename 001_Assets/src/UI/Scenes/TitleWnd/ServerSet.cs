@@ -13,7 +13,7 @@ public class ServerSet : MonoBehaviour {
     public TELRELIN.GameData._CONNECTION_ ConnectionSetting { get; private set; }
 
     void ServerSelect() {
-        if (this.ConnectionSetting.state == TELRELIN.GameData._CONNECTION_.State._CLOSED_) {
+        if (this.ConnectionSetting.state == TELRELIN.GameData._CONNECTION_.State.Maintain) {
             CommonAskWnd.Alert(252);
             return;
         }

@@ -87,32 +87,32 @@ public class VoiceManager : MonoBehaviour
         PlayStagePlayerVoice(player, (byte)Random.Range(46, 55));
     }
 
-    public void PlayStagePlayerBattleElementMagicSkill(StagePlayer player, AttribSystem.Element element)
+    public void PlayStagePlayerBattleElementMagicSkill(StagePlayer player, TELRELIN.Game.AttribSystem.Element element)
     {
         int id;
         switch (element)
         {
-            case AttribSystem.Element.fire:
+            case TELRELIN.Game.AttribSystem.Element.Fire:
                 id = Random.Range(56, 58);
                 break;
 
-            case AttribSystem.Element.ice:
+            case TELRELIN.Game.AttribSystem.Element.Water:
                 id = Random.Range(59, 61);
                 break;
 
-            case AttribSystem.Element.wind:
+            case TELRELIN.Game.AttribSystem.Element.Air:
                 id = Random.Range(62, 64);
                 break;
 
-            case AttribSystem.Element.earth:
+            case TELRELIN.Game.AttribSystem.Element.Earth:
                 id = Random.Range(65, 67);
                 break;
 
-            case AttribSystem.Element.thunder:
+            case TELRELIN.Game.AttribSystem.Element.Dark:
                 id = Random.Range(68, 70);
                 break;
 
-            case AttribSystem.Element.light:
+            case TELRELIN.Game.AttribSystem.Element.Light:
                 id = Random.Range(71, 73);
                 break;
 

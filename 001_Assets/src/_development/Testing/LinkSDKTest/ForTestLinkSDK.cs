@@ -186,7 +186,7 @@ public class ForTestLinkSDK : MonoBehaviour
         LinkAuth.RequestLinkAuthToken(
             (LinkErrorHandle.ResultCode resultCode, string linkAuthTokenOrErrorDetails) =>
             {
-                if (resultCode == LinkErrorHandle.ResultCode.SUCCEEDED)
+                if (resultCode == LinkErrorHandle.ResultCode.SUCCESS)
                 {
                     LinkLog("SUCCEEDED. LinkAuthToken = " + linkAuthTokenOrErrorDetails);
                 }
@@ -216,7 +216,7 @@ public class ForTestLinkSDK : MonoBehaviour
         LinkAuth.RestoreLinkAccount(
             (LinkErrorHandle.ResultCode resultCode, string linkAuthToken) =>
             {
-                if (resultCode == LinkErrorHandle.ResultCode.SUCCEEDED)
+                if (resultCode == LinkErrorHandle.ResultCode.SUCCESS)
                 {
                     LinkLog("SUCCESSED. LinkAuthToken = " + linkAuthToken);
                 }
@@ -235,7 +235,7 @@ public class ForTestLinkSDK : MonoBehaviour
         LinkAuth.IsEmailRegistered(
             (LinkErrorHandle.ResultCode resultCode, bool isRegistered, string email) =>
             {
-                if (resultCode == LinkErrorHandle.ResultCode.SUCCEEDED)
+                if (resultCode == LinkErrorHandle.ResultCode.SUCCESS)
                 {
                     if (isRegistered)
                     {
@@ -266,7 +266,7 @@ public class ForTestLinkSDK : MonoBehaviour
     {
         LinkPurchase.PurchaseInitialize((LinkErrorHandle.ResultCode result) =>
             {
-                if (result == LinkErrorHandle.ResultCode.SUCCEEDED)
+                if (result == LinkErrorHandle.ResultCode.SUCCESS)
                 {
                     LinkLog("purchase initialized success.");
                 }

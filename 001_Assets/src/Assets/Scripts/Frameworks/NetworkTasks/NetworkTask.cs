@@ -403,7 +403,7 @@ public class NetworkTask
 
     protected override void HandleM2C_ReloadSetting(M2C_ReloadSetting protocol)
     {
-	var pair0 = new pf<string,string>(GameData._GAME_SETTING_.MD5, protocol.setting_md5);
+	var pair0 = new StructSystem.Pair<string,string>(GameData._GAME_SETTING_.MD5, protocol.setting_md5);
 	Logger.Instance.Notice("_M2C_ReloadSetting: {0}", pair0);
 
         if(MainScreenControll.g_Instance != null) {

@@ -11,6 +11,7 @@ using TELRELIN.Data;
 using TELRELIN.Game;
 using TELRELIN.Network.Protocols.Structure;
 using Logger = TELRELIN.Logger;
+using TutorialFunction = TELRELIN.Game.TutorialSystem.TutorialFunction;
 
 public class TutorialWnd : MonoBehaviour
 {
@@ -423,53 +424,53 @@ public class TutorialWnd : MonoBehaviour
     private IEnumerator SelectCoroutine(_TUTORIAL_ tutorialData)
     {
         Logger.Instance.Debug("Select tutorial coroutine for function: {0}", tutorialData.Function); 
-        switch (tutorialData.Function)
+        switch ((TutorialFunction)tutorialData.Function)
         {
-            case TutorialFunction.UPDATE_PLAYER_VOICE:
+            case TutorialFunction.PlayerVoice:
                 return this.UpdateStepPlayerVoice(tutorialData);
-            case TutorialFunction.UPDATE_MODIFY_FLAG:
+            case TutorialFunction.ModifyFlag:
                 return this.UpdateStepModifyFlag(tutorialData);
-            case TutorialFunction.CONTINUE_TUTORIAL:
+            case TutorialFunction.ContinueTutorial:
                 return this.UpdateStepContinueTutorial(tutorialData);
-            case TutorialFunction.CONTROL_AUTO_BATTLE:
+            case TutorialFunction.ControlAutoBattle:
                 return this.UpdateStepControlAutoBattle(tutorialData);
-            case TutorialFunction.COMPLETE_DIALOG:
+            case TutorialFunction.CompleteDialog:
                 return this.UpdateStepCompleteDialog(tutorialData);
-            case TutorialFunction.WAIT_STAGE:
+            case TutorialFunction.WaitStage:
                 return this.UpdateStepWaitStage(tutorialData);
-            case TutorialFunction.SUMMARY:
+            case TutorialFunction.Summary:
                 return this.UpdateStepSummary(tutorialData);
-            case TutorialFunction.DELAY:
+            case TutorialFunction.Delay:
                 return this.UpdateStepDelay(tutorialData);
-            case TutorialFunction.SEND_REQUEST_MOVE:
+            case TutorialFunction.SendRequestMove:
                 return this.UpdateStepSendRequestMove(tutorialData);
-            case TutorialFunction.WAIT_MOBILITY:
+            case TutorialFunction.WaitMobility:
                 return this.UpdateStepWaitMobility(tutorialData);
-            case TutorialFunction.ASSIGN_CLICK_STAGE_AREA:
+            case TutorialFunction.AssignClickStageArea:
                 return this.UpdateStepAssignClickStageArea(tutorialData);
-            case TutorialFunction.ASSIGN_CLICK_STAGE_TALKABLE:
+            case TutorialFunction.AssignClickTalkable:
                 return this.UpdateStepAssignClickGameObject(tutorialData, t => FindStageTalkable(byte.Parse(t.pParams[0])));
-            case TutorialFunction.ASSIGN_CLICK_STAGE_MONSTER:
+            case TutorialFunction.AssignClickMonster:
                 return this.UpdateStepAssignClickMonster(tutorialData);
-            case TutorialFunction.ASSIGN_KILL_STAGE_MONSTER:
+            case TutorialFunction.AssignKillMonster:
                 return this.UpdateStepAssignKillMonster(tutorialData);
-            case TutorialFunction.ASSIGN_CLEAR_STAGE_MONSTER:
+            case TutorialFunction.AssignClearMonster:
                 return this.UpdateStepAssignClearMonster(tutorialData);
-            case TutorialFunction.ASSIGN_CLICK_TARGET_COMPONENT:
+            case TutorialFunction.AssignClickTargetComponent:
                 return this.UpdateStepAssignClickTargetComponent(tutorialData);
-            case TutorialFunction.ASSIGN_CLICK_QUEST_PANEL:
+            case TutorialFunction.AssignClickQuestBoardItem:
                 return this.UpdateStepAssignClickGameObject(tutorialData, t => FindQuestPanel(uint.Parse(t.pParams[0])));
-            case TutorialFunction.ASSIGN_CLICK_EQUIP_OBJECT:
+            case TutorialFunction.AssignClickChangeEquip:
                 return this.UpdateStepAssignClickGameObject(tutorialData, t => FindEquipChangeObj(uint.Parse(t.pParams[0])));
-            case TutorialFunction.ASSIGN_CLICK_JOB_PANEL_ROW:
+            case TutorialFunction.AssignClickChangeJob:
                 return this.UpdateStepAssignClickGameObject(tutorialData, t => FindJobPanelRow(uint.Parse(t.pParams[0])));
-            case TutorialFunction.ASSIGN_CLICK_HOTKEY:
+            case TutorialFunction.AssignClickHotkey:
                 return this.UpdateStepAssignClickGameObject(tutorialData, t => FindHotkey(uint.Parse(t.pParams[0])));
-            case TutorialFunction.ASSIGN_CLICK_ALERT_BUTTON:
+            case TutorialFunction.AssignClickAlertButton:
                 return this.UpdateStepAssignClickGameObject(tutorialData, t => FindAlertButton(int.Parse(t.pParams[0])));
-            case TutorialFunction.INACTIVE_TARGET_COMPONENT:
+            case TutorialFunction.InactiveTargetComponent:
                 return this.UpdateStepInactiveTargetComponent(tutorialData);
-            case TutorialFunction.ACTIVE_TARGET_COMPONENT:
+            case TutorialFunction.ActiveTargetComponent:
                 return this.UpdateStepActiveTargetComponent(tutorialData);
             default:
                 Logger.Instance.Warning("Unknow tutorial function: " + tutorialData.Function);

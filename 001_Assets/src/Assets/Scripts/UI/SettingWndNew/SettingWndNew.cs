@@ -1,24 +1,14 @@
 using UnityEngine;
 using TELRELIN;
 using TELRELIN.Data;
-using FY.LocalRun;
 using TELRELIN.Game;
 using TELRELIN.GameData;
 using TELRELIN.Game.EffectSystem;
-using FY.GameFramework.Components;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
-using TELRELIN.Network.Socket;
 using TELRELIN.NetworkTasks;
-using FY.UI;
-using FY.UI.Buddy;
-using FY.UI.ComboBox;
-using FY.UI.Rank;
-using FY.UI.Social;
-using FY.UI.Village;
 using TELRELIN.Utilities;
-using HutongGames.PlayMaker;
 
 public class SetWndNew : BaseWnd
 {
@@ -144,7 +134,7 @@ public class SetWndNew : BaseWnd
   
     public void OnBtnCustomerService()
     {
-        if (SingletonMonoBehaviour<UrlOption>.Instance.Official == ServerEnvironment.Undefined)
+        if (SingletonMonoBehaviour<UrlOption>.Instance.Official == ServerEnvironment.None)
         {
             Debug.LogWarning("Break OnBtnCustomerService with UrlOption.Official not set");
         }

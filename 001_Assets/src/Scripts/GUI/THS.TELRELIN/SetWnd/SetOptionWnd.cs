@@ -2,19 +2,14 @@ using System;
 using System.Linq;
 using TELRELIN.Client;
 using TELRELIN.Data;
-using FY.FX;
 using TELRELIN.Game;
-using TELRELIN.Game.Live2d;
 using TELRELIN.Tasks;
-using Spine;
 using TELRELIN.NetworkTasks;
 using TELRELIN.Network.Protocols;
 using TELRELIN;
 using GameData = TELRELIN.GameData;
 using TELRELIN.GameData;
-using TELRELIN.GameData.FX.UserGuide;
 using UnityEngine;
-using MessagePack;
 
 /// <summary>
 /// 設定オプション画面
@@ -160,11 +155,11 @@ public class SetOptionWnd : BaseWnd
 		};
 
 		m_ShowPlayerNameTick.SetActive(GamePrefs.ShowPlayerName);
-		showTickArea(m_ShowJobEXPMsgTick,		CharacterFlag.ShowGainJobExp);
-		showTickArea(m_ShowItemGetMsgTick,		CharacterFlag.ShowGetItem);
-		showTickArea(m_EnableGroupInviteTick,	CharacterFlag.GroupInviteOff);
-		showTickArea(m_EnableFriendInviteTick,	CharacterFlag.AllowFriendInvited);
-		showTickArea(m_EnableGuildInviteTick,	CharacterFlag.AllowMyGuildInvited);
+		showTickArea(m_ShowJobEXPMsgTick,		CharacterFlag.HideGetJobExpMessage);
+		showTickArea(m_ShowItemGetMsgTick,		CharacterFlag.HideGetItemMessage);
+		showTickArea(m_EnableGroupInviteTick,	CharacterFlag.DisableInviteGroup);
+		showTickArea(m_EnableFriendInviteTick,	CharacterFlag.DisableInviteFriend);
+		showTickArea(m_EnableGuildInviteTick,	CharacterFlag.DisableInviteGuild);
 		m_ShowEffectTick.SetActive(GamePrefs.ShowEffect);
 		m_ShowJumpTick.SetActive(GamePrefs.ShowJump);
 		m_ScreenSleepTick.SetActive(GamePrefs.ScreenSleep);
@@ -288,10 +283,10 @@ public class SetOptionWnd : BaseWnd
 	/// <param name="obj">無関係</param>
 	public void ClickDisplayGainJobEXPMsg(GameObject obj)
 	{
-		SendReverseFlag(CharacterFlag.ShowGainJobExp);
+		SendReverseFlag(CharacterFlag.HideGetJobExpMessage);
 		
 		//表示中なら表示の更新をかける
-		if (MainChat.g_Instance.ChatTypeNow == CHAT.TYPE.MSG)
+		if (MainChat.g_Instance.ChatTypeNow == CHAT.TYPE.SYSTEM)
 		{
 			MainChat.g_Instance.UpdateDisplay();
 		}
@@ -303,10 +298,10 @@ public class SetOptionWnd : BaseWnd
 	/// <param name="obj">無関係</param>
 	public void ClickDisplayItemGetMsg(GameObject obj)
 	{
-		SendReverseFlag(CharacterFlag.ShowGetItem);
+		SendReverseFlag(CharacterFlag.HideGetItemMessage);
 
 		//表示中なら表示の更新をかける
-		if (MainChat.g_Instance.ChatTypeNow == CHAT.TYPE.MSG)
+		if (MainChat.g_Instance.ChatTypeNow == CHAT.TYPE.SYSTEM)
 		{
 			MainChat.g_Instance.UpdateDisplay();
 		}
@@ -318,7 +313,7 @@ public class SetOptionWnd : BaseWnd
 	/// <param name="obj">無関係</param>
 	public void ClickDisplayBoardcastMsg(GameObject obj)
     {
-		SendReverseFlag(CharacterFlag.HideSystemMessage);
+		SendReverseFlag(CharacterFlag.HideBroadcaseMessage);
 	}
 
 	/// <summary>
@@ -327,7 +322,7 @@ public class SetOptionWnd : BaseWnd
 	/// <param name="obj">無関係</param>
 	public void ClickEnableInviteGroup(GameObject obj)
 	{
-		SendReverseFlag(CharacterFlag.AllowMyGuildInvited);
+		SendReverseFlag(CharacterFlag.DisableInviteGroup);
 	}
 
 	/// <summary>
@@ -336,7 +331,7 @@ public class SetOptionWnd : BaseWnd
 	/// <param name="obj">無関係</param>
 	public void ClickEnableInviteFriend(GameObject obj)
 	{
-		SendReverseFlag(CharacterFlag.AllowFriendInvited);
+		SendReverseFlag(CharacterFlag.DisableInviteFriend);
 	}
 
 	/// <summary>
@@ -345,7 +340,7 @@ public class SetOptionWnd : BaseWnd
 	/// <param name="obj">無関係</param>
 	public void ClickEnableInviteGuild(GameObject obj)
 	{
-		SendReverseFlag(CharacterFlag.GroupInviteOff);
+		SendReverseFlag(CharacterFlag.DisableInviteGuild);
 	}
 
 	/// <summary>

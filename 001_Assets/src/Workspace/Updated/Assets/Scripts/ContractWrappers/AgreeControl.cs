@@ -35,7 +35,7 @@ public class AgreeControl : MonoBehaviour
 			_Content = value;
 			_ContentMD5 = value == "(no content)"
 				? string.Empty
-				: Utility.CalcMD5String(value);
+				: Utility.CalcMD5String(System.Text.Encoding.UTF8.GetBytes(value));
 		}
 	}
 	public string ContentMD5

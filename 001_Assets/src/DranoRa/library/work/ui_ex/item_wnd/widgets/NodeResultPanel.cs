@@ -45,12 +45,12 @@ public class NodeResultPanel : MonoBehaviour
         _ATTRIB_ oldAttr = oldItem.EquipAttr;
         _ATTRIB_ newAttr = newItem.EquipAttr;
 
-        ShowResultValue(m_TextOldHP, m_TextResHP, oldAttr[_ATTRIB_.Index.CON], newAttr[_ATTRIB_.Index.CON]);
-        ShowResultValue(m_TextOldAtkPhy, m_TextResAtkPhy, oldAttr[_ATTRIB_.Index.ATK_PHY], newAttr[_ATTRIB_.Index.ATK_PHY]);
-        ShowResultValue(m_TextOldDefPhy, m_TextResDefPhy, oldAttr[_ATTRIB_.Index.DEF_PHY], newAttr[_ATTRIB_.Index.DEF_PHY]);
+        ShowResultValue(m_TextOldHP, m_TextResHP, oldAttr[_ATTRIB_.Index.MAX_HP], newAttr[_ATTRIB_.Index.MAX_HP]);
+        ShowResultValue(m_TextOldAtkPhy, m_TextResAtkPhy, oldAttr[_ATTRIB_.Index.ATTACK], newAttr[_ATTRIB_.Index.ATTACK]);
+        ShowResultValue(m_TextOldDefPhy, m_TextResDefPhy, oldAttr[_ATTRIB_.Index.DEFEND], newAttr[_ATTRIB_.Index.DEFEND]);
 
-        ShowResultValue(m_TextOldAtkMag, m_TextResAtkMag, oldAttr[_ATTRIB_.Index.ATK_MAG], newAttr[_ATTRIB_.Index.ATK_MAG]);
-        ShowResultValue(m_TextOldDefMag, m_TextResDefMag, oldAttr[_ATTRIB_.Index.DEF_MAG], newAttr[_ATTRIB_.Index.DEF_MAG]);
+        ShowResultValue(m_TextOldAtkMag, m_TextResAtkMag, oldAttr[_ATTRIB_.Index.MAGIC_ATTACK], newAttr[_ATTRIB_.Index.MAGIC_ATTACK]);
+        ShowResultValue(m_TextOldDefMag, m_TextResDefMag, oldAttr[_ATTRIB_.Index.MAGIC_DEFEND], newAttr[_ATTRIB_.Index.MAGIC_DEFEND]);
 
 
         DB_EQUIP_ITEM_DATA oldEquip = DB_EQUIP_ITEM_DATA.Load(oldItem);

@@ -241,6 +241,17 @@ public class MainScreenControll : MonoBehaviour
         m_NewItemBagIcon.SetActive(bIsBagUp);
     }
 
+    /// <summary>
+    /// 成就按鈕上的提示：有可領取的成就時顯示
+    /// </summary>
+    public void ShowFeatFinishTip()
+    {
+        var feat = TELRELIN.Data.PlayerParams.Instance.FeatManager;
+        bool finished = new[] { _FEAT_.UI_TAB.FIXED, _FEAT_.UI_TAB.DAILY, _FEAT_.UI_TAB.EVENT, _FEAT_.UI_TAB.LOGINTIME }
+            .Any(tab => feat.GetFeatFinishList(tab).Count > 0);
+        m_FeatTip.SetActive(SingletonMonoBehaviour<FunctionOption>.Instance.m_bFeatFunc && finished);
+    }
+
     public void OnMusic()
     {
         NGUITools.PlayMusic(GamePrefs.SystemMusic ?
@@ -330,7 +341,7 @@ public class MainScreenControll : MonoBehaviour
     {
         var param = TELRELIN.Data.PlayerParams.Instance;
         var hp = param.m_HP;
-        var max_hp = param.Attribute[_ATTRIB_.Index.HitPoint];
+        var max_hp = param.Attribute[_ATTRIB_.Index.MAX_HP];
 
         m_HPBar.fillAmount = (float)hp / (float)max_hp;
         m_HPText.text = "HP " + hp + "/" + max_hp;
@@ -347,7 +358,7 @@ public class MainScreenControll : MonoBehaviour
     {
         var param = TELRELIN.Data.PlayerParams.Instance;
         var mp = param.m_MP;
-        var max_mp = param.Attribute[_ATTRIB_.Index.Magic];
+        var max_mp = param.Attribute[_ATTRIB_.Index.MAX_MP];
 
         m_MPBar.fillAmount = (float)mp / (float)max_mp;
         m_MPText.text = "MP " + mp + "/" + max_mp;
@@ -540,7 +551,7 @@ public class MainScreenControll : MonoBehaviour
             m_ShopExpandButton.transform.position == obj.transform.position)
         {
             ClickShopButton();
-            ShopWnd.g_Instance.m_ShopPage = _SHOP_.Page.Battle1;
+            ShopWnd.g_Instance.m_ShopPage = _SHOP_.Page.Expand;
             ShopWnd.g_Instance.SwapShopPage();
         }
         else
@@ -550,7 +561,7 @@ public class MainScreenControll : MonoBehaviour
                 OpenMainFunctionButtons();
             }
             ClickShopButton();
-            ShopWnd.g_Instance.m_ShopPage = _SHOP_.Page.Recommend;
+            ShopWnd.g_Instance.m_ShopPage = _SHOP_.Page.Lottery;
             ShopWnd.g_Instance.SwapShopPage();
         }
     }
@@ -746,7 +757,7 @@ public class MainScreenControll : MonoBehaviour
             StopCoroutine(m_ShowUpFeatLoginTime);
         var feat = TELRELIN.Data.PlayerParams.Instance.FeatManager;
 
-        var finishList = feat.GetFeatFinishList(_FEAT_.UI_TAB.LOGIN_TIME);
+        var finishList = feat.GetFeatFinishList(_FEAT_.UI_TAB.LOGINTIME);
         if (finishList.Count > 0)
         {
             // 最初に見つかったログインタイム
@@ -758,7 +769,7 @@ public class MainScreenControll : MonoBehaviour
         else
         {
             // 普通に積んでたシーケンシャルフィート
-            m_FeatUnit = feat.GetFeatList(_FEAT_.UI_TAB.LOGIN_TIME).All.OrderBy(unit => unit.Feat.id).FirstOrDefault();
+            m_FeatUnit = feat.GetFeatList(_FEAT_.UI_TAB.LOGINTIME).All.OrderBy(unit => unit.Feat.id).FirstOrDefault();
             if (m_FeatUnit == null)
             {
                 m_FeatSprite.spriteName = LOGIN_TIME_UP;
@@ -812,7 +823,7 @@ public class MainScreenControll : MonoBehaviour
 
         var feat = TELRELIN.Data.PlayerParams.Instance.FeatManager;
 
-        var finishList = feat.GetFeatFinishList(_FEAT_.UI_TAB.LOGIN_TIME);
+        var finishList = feat.GetFeatFinishList(_FEAT_.UI_TAB.LOGINTIME);
         if (finishList.Count > 0)
         {
             // 受け取りは最初に見つかったログインタイムを送る
@@ -825,7 +836,7 @@ public class MainScreenControll : MonoBehaviour
         }
         else
         {
-            var list = feat.GetFeatList(_FEAT_.UI_TAB.LOGIN_TIME).All;
+            var list = feat.GetFeatList(_FEAT_.UI_TAB.LOGINTIME).All;
             var unit = list.OrderBy(u => u.Feat.id).FirstOrDefault();
             if (unit == null)
             {

@@ -252,16 +252,16 @@ namespace TELRELIN.Tasks
             Logger.Instance.Debug(text);
 
             var hideby = TestOption.Instance;
-            hideby.m_HideQstCatchMob3D = (1 == protocol[FunctionSwitch.FLAG.HideQstCatchMob3D]);
-            hideby.m_HideQstCatchRwdList = (1 == protocol[FunctionSwitch.FLAG.HideQstCatchRwdGet]);
-            hideby.m_HideQstCatchAll = (1 == protocol[FunctionSwitch.FLAG.HideQstCatchAll]);
-            hideby.m_QstInfoDetailAsItemRoot = (1 == protocol[FunctionSwitch.FLAG.QstInfoDetailAsItemRoot]);
+            hideby.m_HideQstCatchMob3D = (1 == protocol[FunctionSwitch.FLAG.HIDE_QSTCATCH_MOB3D]);
+            hideby.m_HideQstCatchRwdList = (1 == protocol[FunctionSwitch.FLAG.HIDE_QSTCATCH_RWDLIST]);
+            hideby.m_HideQstCatchAll = (1 == protocol[FunctionSwitch.FLAG.HIDE_QSTCATCH_ALL]);
+            hideby.m_QstInfoDetailAsItemRoot = (1 == protocol[FunctionSwitch.FLAG.TEST_QSTCATCH_AS_ITEMROOT]);
 
             var atd = FunctionOption.Instance.Attendances;
-            atd.Monthly25DRewards = protocol[FunctionSwitch.FunctionFlag.MonthlyAttendance];
-            atd.Accumulation30DRewards = protocol[FunctionSwitch.FunctionFlag.TacticsAttendance];
-            atd.Keep10DRewards = protocol[FunctionSwitch.FunctionFlag.Keep30DAttendance];
-            atd.DailyWheelLottery = protocol[FunctionSwitch.FunctionFlag.WheelLottery];
+            atd.Monthly25DRewards = protocol[FunctionSwitch.FunctionFlag.MonthlyLogin25DayRewards];
+            atd.Accumulation30DRewards = protocol[FunctionSwitch.FunctionFlag.AccumulationLogin30DayRewards];
+            atd.Keep10DRewards = protocol[FunctionSwitch.FunctionFlag.KeepLogin10DayRewards];
+            atd.DailyWheelLottery = protocol[FunctionSwitch.FunctionFlag.DailyWheelLottery];
         }
 
         public static void HandleM2C_MapLogin(M2C_MapLogin protocol)
@@ -433,7 +433,7 @@ namespace TELRELIN.Tasks
                 PlayerParams.m_lLoginID = 6205382806608509961;
                 PlayerParams.AccServerID = 8;
 
-                string purchaseInfo = BuyPointObj.GetLinkPurchaseBuyGameInfo(WalletType.AG);
+                string purchaseInfo = BuyPointObj.GetLinkPurchaseBuyGameInfo(WalletType.Android);
                 Logger.Instance.Notice(" == LnkPur.Buy(" + ContinueCodeID + ") game_info=" + purchaseInfo);
                 LinkPurchase.BuyProduct(/*ProductID*/ContinueCodeID, purchaseInfo,
                     (string productId, string gameInfo, LinkErrorHandle.ResultCode result) => {
@@ -685,7 +685,7 @@ namespace TELRELIN.Tasks
                 CreateCharacterControll.Create();
                 yield break;
             }
-            if (ServerEnvironment.Hidden == UrlOption.Instance.OpeningMovie)
+            if (ServerEnvironment.None == UrlOption.Instance.OpeningMovie)
             {
                 CreateCharacterControll.Create();
                 yield break;
