@@ -53,5 +53,10 @@ namespace TELRELIN.Game.ItemSystem
         [XmlEnum("任務道具")] Quest,
         [XmlEnum("經驗值")] Exp,
         Gold,
+
+        // 功能道具（紋章、仙女名、稱號）
+        FunctionEmblem,
+        FunctionCelestialGirlName,
+        FunctionTitle
     };
 }

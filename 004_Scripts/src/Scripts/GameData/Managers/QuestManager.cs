@@ -68,6 +68,14 @@ namespace TELRELIN.Game.Client
 		}
 
 		/// <summary>
+		/// The demand of the given quest the player is at.
+		/// </summary>
+		public _QUESTDEMAND_ CurrentQuestDemand(DB_QUEST_DATA dqd)
+		{
+			return dqd == null ? null : dqd.QuestData.GetDemand(QuestDemandIndex);
+		}
+
+		/// <summary>
 		/// Whether the player may accept the quest; the quest activity that opens it, if any, comes out.
 		/// </summary>
 		public M2C_CanCatchQuest CanCatchQuestResult(_QUEST_ qd, out DB_ACTIVITY_DATA activity)
