@@ -1,0 +1,202 @@
+// Stand-in for the game's account and map servers (not rebuilt). One loopback port serves both roles, as
+// A2C_EntryWorld carries the map server's address: the client logs in to the account server (C2A_Login), is sent
+// on to the map server at the same address (A2C_EntryWorld), logs in there (C2M_MapLogin) and gets its player
+// (M2C_MapLogin with M2C_SelfData), then the stage it asks for (C2M_RequestStage -> M2C_StageData). An unknown
+// account gets A2C_NoAccount; C2A_CreateCharacter makes the account from the file's "NewPlayer" (kept in memory).
+// The players come from a plain JSON player file. Requests it has no answer for are logged, not answered.
+// It speaks the project's own transport: TcpEndPoint over each accepted TcpClient, ProtocolBase.ParseProtocolData.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Newtonsoft.Json;
+using TELRELIN.Network;
+using TELRELIN.Network.Protocols;
+using TELRELIN.Network.Protocols.Structure;
+
+namespace GameServer
+{
+	public class Server
+	{
+		/// <summary>The player file: the players by account, and the template of a newly created character.</summary>
+		public class PlayerFile
+		{
+			public Player NewPlayer = new Player();
+			public List<Player> Players = new List<Player>();
+		}
+
+		class Session
+		{
+			public TcpEndPoint EndPoint;
+			public Player Player;
+		}
+
+		readonly string m_PlayerFileText;
+		readonly List<Player> m_Players;
+		readonly List<Session> m_Sessions = new List<Session>();
+		readonly int m_RequestedPort;
+		TcpListener m_Listener;
+		Thread m_Thread;
+		volatile bool m_Running;
+
+		public Server(string playerFile, int port)
+		{
+			m_PlayerFileText = File.ReadAllText(playerFile);
+			m_Players = JsonConvert.DeserializeObject<PlayerFile>(m_PlayerFileText).Players;
+			m_RequestedPort = port;
+		}
+
+		/// <summary>The port it listens on (the one asked for, or the one given for port 0).</summary>
+		public int Port { get; private set; }
+
+		public void Start()
+		{
+			m_Listener = new TcpListener(IPAddress.Loopback, m_RequestedPort);
+			m_Listener.Start();
+			Port = ((IPEndPoint)m_Listener.LocalEndpoint).Port;
+			m_Running = true;
+			m_Thread = new Thread(Run) { IsBackground = true, Name = "GameServer" };
+			m_Thread.Start();
+			Log("listening on 127.0.0.1:{0}, {1} players", Port, m_Players.Count);
+		}
+
+		public void Stop()
+		{
+			m_Running = false;
+			m_Thread.Join();
+			m_Listener.Stop();
+		}
+
+		void Run()
+		{
+			while (m_Running)
+			{
+				while (m_Listener.Pending())
+					Accept(m_Listener.AcceptTcpClient());
+				foreach (Session session in m_Sessions.ToArray())
+					if (!session.EndPoint.Think())
+						m_Sessions.Remove(session);
+				Thread.Sleep(5);
+			}
+			foreach (Session session in m_Sessions)
+				session.EndPoint.Disconnect();
+			foreach (Session session in m_Sessions)
+				session.EndPoint.Think();
+		}
+
+		void Accept(TcpClient client)
+		{
+			Session session = new Session { EndPoint = new TcpEndPoint(client) };
+			session.EndPoint.BinaryReceived += (sender, e) => Receive(session, ProtocolBase.ParseProtocolData(e.Data));
+			m_Sessions.Add(session);
+		}
+
+		void Send(Session session, ProtocolBase protocol)
+		{
+			Log("-> {0}", protocol.ID);
+			session.EndPoint.SendProtocol(protocol);
+		}
+
+		void Receive(Session session, ProtocolBase protocol)
+		{
+			if (protocol == null)
+				return;
+			Log("<- {0}", protocol.ID);
+			switch (protocol.ID)
+			{
+				case ProtocolID.C2A_Login:
+					Login(session, (C2A_Login)protocol);
+					break;
+				case ProtocolID.C2A_CreateCharacter:
+					CreateCharacter(session, (C2A_CreateCharacter)protocol);
+					break;
+				case ProtocolID.C2M_MapLogin:
+					MapLogin(session, (C2M_MapLogin)protocol);
+					break;
+				case ProtocolID.C2M_RequestStage:
+					RequestStage(session);
+					break;
+				default:
+					Log("no answer for {0} {1}", protocol.ID, protocol);
+					break;
+			}
+		}
+
+		// account server
+
+		void Login(Session session, C2A_Login login)
+		{
+			Player player = m_Players.Find(p => p.Account == login.pAccount);
+			if (player == null)
+			{
+				Send(session, new A2C_NoAccount());
+				return;
+			}
+			Send(session, new A2C_EntryWorld {
+				login_id = player.LoginID,
+				pIP = IPAddress.Loopback.ToString(),
+				wPort = (ushort)Port,
+				server_time = DateTime.Now,
+			});
+		}
+
+		void CreateCharacter(Session session, C2A_CreateCharacter create)
+		{
+			string account = string.IsNullOrEmpty(create.pAccount) ? "acc" + (m_Players.Count + 1) : create.pAccount;
+			if (m_Players.Exists(p => p.Account == account || p.SelfData.pName == create.pName))
+			{
+				Send(session, new A2C_CreateCharacter { pAccount = string.Empty });
+				return;
+			}
+			Player player = JsonConvert.DeserializeObject<PlayerFile>(m_PlayerFileText).NewPlayer;
+			player.Account = account;
+			player.SelfData.login_id = m_Players.Count == 0 ? 1 : m_Players.Max(p => p.LoginID) + 1;
+			player.SelfData.pName = create.pName;
+			player.SelfData.cType = create.cType;
+			player.SelfData.cAlign = create.cAlign;
+			player.Outlook.sex = (byte)(create.isFemale ? TELRELIN.Game.Sex.Female : TELRELIN.Game.Sex.Male);
+			player.Outlook.hair = create.uHair;
+			player.Outlook.hairColor = create.uHairColor;
+			m_Players.Add(player);
+			Send(session, new A2C_CreateCharacter { pAccount = account });
+		}
+
+		// map server
+
+		void MapLogin(Session session, C2M_MapLogin login)
+		{
+			session.Player = m_Players.Find(p => p.LoginID == login.login_id);
+			if (session.Player == null)
+			{
+				Send(session, new M2C_MapLogin { FunctionSwitch = new FunctionSwitch(), SelfData = new M2C_SelfData(), group = new DB_GROUP_DATA(), guild = new DB_GUILD_DATA() });
+				return;
+			}
+			Send(session, new M2C_MapLogin {
+				is_succeeded = true,
+				FunctionSwitch = new FunctionSwitch(),
+				SelfData = session.Player.SelfData,
+				group = new DB_GROUP_DATA(),
+				guild = new DB_GUILD_DATA(),
+			});
+		}
+
+		void RequestStage(Session session)
+		{
+			Player player = session.Player;
+			Send(session, new M2C_StageData {
+				stage = player.Stage,
+				login_id = player.LoginID,
+				state = player.State,
+				players = new[] { player.ToStagePlayer() },
+			});
+		}
+
+		static void Log(string format, params object[] args)
+		{
+			Console.WriteLine("[GameServer] " + string.Format(format, args));
+		}
+	}
+}
