@@ -21,6 +21,7 @@ namespace TELRELIN.Network.Protocols.Structure
         public uint uPic;
         public byte uBubbleTag;
         public uint order;
+        public uint cLV_to;
         public DateTime lStartTime;
         public DateTime lEndTime;
         public int[] DeawOption = new int[0];
@@ -70,6 +71,7 @@ namespace TELRELIN.Network.Protocols.Structure
             p.Pack_uint32(this.uPic);
             p.Pack_byte(this.uBubbleTag);
             p.Pack_uint32(this.order);
+            p.Pack_uint32(this.cLV_to);
             p.Pack_datetime(this.lStartTime);
             p.Pack_datetime(this.lEndTime);
             p.PackArray(this.DeawOption);
@@ -101,6 +103,7 @@ namespace TELRELIN.Network.Protocols.Structure
             this.uPic = u.Get_uint32();
             this.uBubbleTag = u.Get_byte();
             this.order = u.Get_uint32();
+            this.cLV_to = u.Get_uint32();
             this.lStartTime = u.Get_datetime();
             this.lEndTime = u.Get_datetime();
             this.DeawOption = u.GetArray_int();
@@ -127,6 +130,7 @@ namespace TELRELIN.Network.Protocols.Structure
             sb.AppendFormat("{0:x}", this.uPic).Append(',');
             sb.AppendFormat("{0:x}", this.uBubbleTag).Append(',');
             sb.AppendFormat("{0:x}", this.order).Append(',');
+            sb.AppendFormat("{0:x}", this.cLV_to).Append(',');
             sb.AppendFormat("{0:yyyy/MM/dd HH:mm:ss}", this.lStartTime).Append(',');
             sb.AppendFormat("{0:yyyy/MM/dd HH:mm:ss}", this.lEndTime).Append(',');
             sb.Append(ProtocolBase.ArrayToString(this.DeawOption)).Append(',');
@@ -163,6 +167,7 @@ namespace TELRELIN.Network.Protocols.Structure
             if (!ProtocolBase.ParseUInt(ref p, ref this.uPic)) { return false; }
             if (!ProtocolBase.ParseByte(ref p, ref this.uBubbleTag)) { return false; }
             if (!ProtocolBase.ParseUInt(ref p, ref this.order)) { return false; }
+            if (!ProtocolBase.ParseUInt(ref p, ref this.cLV_to)) { return false; }
             if (!ProtocolBase.ParseTime(ref p, ref this.lStartTime)) { return false; }
             if (!ProtocolBase.ParseTime(ref p, ref this.lEndTime)) { return false; }
             if (!ProtocolBase.ParseArray(ref p, out this.DeawOption)) { return false; }
