@@ -71,10 +71,11 @@ namespace Tests.Social
 			if (type == LogType.Exception) Exceptions.Add(text + "\n" + stackTrace);
 		}
 
-		/// <summary>Fails with the exceptions the scripts threw, if any.</summary>
-		public void NoExceptions()
+		/// <summary>Fails with the exceptions the scripts threw, if any (but those whose trace holds a known text).</summary>
+		public void NoExceptions(string known = null)
 		{
-			Xunit.Assert.True(Exceptions.Count == 0, string.Join("\n", Exceptions));
+			var thrown = Exceptions.Where(e => known == null || !e.Contains(known)).ToList();
+			Xunit.Assert.True(thrown.Count == 0, string.Join("\n", thrown));
 		}
 
 		static Transform Child(GameObject parent, string name)

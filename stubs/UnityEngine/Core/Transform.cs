@@ -44,6 +44,12 @@ namespace UnityEngine
 		public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
 		public int childCount { get { return m_Children.Count; } }
 		public Transform GetChild(int index) { return m_Children[index]; }
+		public void SetAsLastSibling()
+		{
+			if (m_Parent == null) return;
+			m_Parent.m_Children.Remove(this);
+			m_Parent.m_Children.Add(this);
+		}
 		[Obsolete("use childCount")]
 		public void DetachChildren()
 		{

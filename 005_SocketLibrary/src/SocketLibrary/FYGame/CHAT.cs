@@ -51,7 +51,6 @@ namespace TELRELIN.Game
             UNION = 4,   //临时聊天室
             PRIVATE = 5,  //私聊
             POPUP = 6,    //弹出物品
-            SYSTEM = 7,   //系统提示
         }
 
         public static bool IsUsingChatRoom(CHAT.TYPE type)

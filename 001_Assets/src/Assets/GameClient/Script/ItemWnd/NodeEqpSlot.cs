@@ -223,7 +223,7 @@ public class NodeEqpSlot : MonoBehaviour
          {
              MainChat.g_Instance.AddChatQueue(
                     _STRING_.GetString(1067) + ":" + _STRING_.GetString(stringID)
-                    , TELRELIN.Game.CHAT.TYPE.SYSTEM);
+                    , TELRELIN.Game.CHAT.TYPE.WORLD);
          };
 
     private void Cast(_MAGIC_ magicdata)
@@ -238,7 +238,7 @@ public class NodeEqpSlot : MonoBehaviour
                 var wpntip = _STRING_.Format(4322, strCondition);
                 MainChat.g_Instance.AddChatQueue(
                   _STRING_.GetString(1067) + ":" + wpntip
-                  , TELRELIN.Game.CHAT.TYPE.SYSTEM);
+                  , TELRELIN.Game.CHAT.TYPE.WORLD);
                 return;
             }
         }
@@ -250,7 +250,7 @@ public class NodeEqpSlot : MonoBehaviour
             {
                 MainChat.g_Instance.AddChatQueue(
                   _STRING_.GetString(1067) + ":" + _STRING_.GetString(4315)
-                  , TELRELIN.Game.CHAT.TYPE.SYSTEM);
+                  , TELRELIN.Game.CHAT.TYPE.WORLD);
                 return;
             }
         }

@@ -286,7 +286,7 @@ public class SetOptionWnd : BaseWnd
 		SendReverseFlag(CharacterFlag.HideGetJobExpMessage);
 		
 		//表示中なら表示の更新をかける
-		if (MainChat.g_Instance.ChatTypeNow == CHAT.TYPE.SYSTEM)
+		if (MainChat.g_Instance.ChatTypeNow == CHAT.TYPE.WORLD)
 		{
 			MainChat.g_Instance.UpdateDisplay();
 		}
@@ -301,7 +301,7 @@ public class SetOptionWnd : BaseWnd
 		SendReverseFlag(CharacterFlag.HideGetItemMessage);
 
 		//表示中なら表示の更新をかける
-		if (MainChat.g_Instance.ChatTypeNow == CHAT.TYPE.SYSTEM)
+		if (MainChat.g_Instance.ChatTypeNow == CHAT.TYPE.WORLD)
 		{
 			MainChat.g_Instance.UpdateDisplay();
 		}

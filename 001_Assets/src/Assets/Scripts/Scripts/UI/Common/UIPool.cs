@@ -4,8 +4,9 @@ using UnityEngine;
 using TELRELIN.Game.Client;
 
 /// <summary>
-/// A pool of UI units kept for reuse: Push hides a unit, Pop shows one again,
-/// or makes a new one from IBaseUI&lt;T&gt;.LoadPrefab when the pool is empty (null if there is none).
+/// A pool of UI units kept for reuse: Push hides a unit (once: a unit it holds already stays where it is), Pop shows
+/// one again as the last under its parent, as a new one would be, or makes a new one from IBaseUI&lt;T&gt;.LoadPrefab
+/// when the pool is empty (null if there is none).
 /// </summary>
 public class UIPool<T> : MonoBehaviour, IUnitPool<T> where T : Component
 {
@@ -24,6 +25,7 @@ public class UIPool<T> : MonoBehaviour, IUnitPool<T> where T : Component
             if (unit != null)
             {
                 unit.gameObject.SetActive(true);
+                unit.transform.SetAsLastSibling();
                 return unit;
             }
         }
@@ -34,7 +36,7 @@ public class UIPool<T> : MonoBehaviour, IUnitPool<T> where T : Component
 
     public void Push(T unit)
     {
-        if (unit == null)
+        if (unit == null || m_Units.Contains(unit))
             return;
 
         if (m_Units.Count >= m_Count)
