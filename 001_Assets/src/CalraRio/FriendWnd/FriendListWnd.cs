@@ -649,7 +649,7 @@ public class FriendListWnd : BaseWnd
     /// </summary>
     public void SortByBattlePoint()
     {        
-        m_FriendObjList.Sort((x, y) => string.Compare(y.m_BattlePoint.text, x.m_BattlePoint.text, StringComparison.Ordinal));
+        m_FriendObjList.Sort((x, y) => y.m_ClientData.BattleStrength.CompareTo(x.m_ClientData.BattleStrength));
         m_SortOrderLabel.text = _STRING_.GetString(4476);
         StartCoroutine(RearrangePositon());
         CloseFilterArea();		

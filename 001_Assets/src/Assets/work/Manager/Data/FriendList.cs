@@ -204,7 +204,7 @@ public class ChatRoomInviteWnd : BaseWnd
 	public void SortByBattlePoint()
 	{
 		m_FriendObjList.Sort(
-			(x, y) => y.m_BattlePoint.text.CompareTo(x.m_BattlePoint.text)
+			(x, y) => y.m_ClientData.BattleStrength.CompareTo(x.m_ClientData.BattleStrength)
 		);
 		
 		m_SortOrderLabel.text = _STRING_.GetString((uint)FilterSelectString.SORT_BATTLE_POINT);
