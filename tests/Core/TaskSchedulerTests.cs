@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests.Core
 {
-	[Collection("TaskScheduler")]
+	[Collection("GameSettings")]
 	public class TaskSchedulerTests
 	{
 		class LogTask : Task

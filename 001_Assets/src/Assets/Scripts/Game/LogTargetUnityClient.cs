@@ -10,14 +10,14 @@ namespace TELRELIN
             switch (log.Level)
             {
                 case LogLevel.Warning:
-                    UnityEngine.Debug.LogWarning(log);
+                    UnityEngine.Debug.LogWarning(log.Message);
                     break;
                 case LogLevel.Severe:
                 case LogLevel.Error:
-                    UnityEngine.Debug.LogError(log);
+                    UnityEngine.Debug.LogError(log.Message);
                     break;
                 default:
-                    UnityEngine.Debug.Log(log);
+                    UnityEngine.Debug.Log(log.Message);
                     break;
             }
         }

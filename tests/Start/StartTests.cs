@@ -1,0 +1,78 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using GameServer;
+using Newtonsoft.Json;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Start
+{
+	/// <summary>
+	/// The start: the boot scene as the Launcher makes it, the title clicked through (end-user agreement, tap to
+	/// start) and the login served by the game-server stand-in on a loopback port, up to the main screen.
+	/// </summary>
+	[Collection("GameSettings")]
+	public class StartTests : IDisposable
+	{
+		readonly string m_Persistent = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
+		readonly string m_PlayerFile = Path.Combine(AppContext.BaseDirectory, "players.json");
+		readonly Server m_Server;
+
+		public StartTests()
+		{
+			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", m_Persistent);
+			EngineLoop.Reset();
+			m_Server = new Server(m_PlayerFile, 0);
+			m_Server.Start();
+		}
+
+		public void Dispose()
+		{
+			EngineLoop.Reset();
+			m_Server.Stop();
+			Directory.Delete(m_Persistent, true);
+		}
+
+		/// <summary>Runs frames (the network answers on its own threads) until the condition holds.</summary>
+		static void RunUntil(Func<bool> condition)
+		{
+			Stopwatch clock = Stopwatch.StartNew();
+			while (!condition())
+			{
+				Assert.True(clock.Elapsed < TimeSpan.FromSeconds(30), "timed out");
+				EngineLoop.Step();
+				Thread.Sleep(1);
+			}
+		}
+
+		static void Click(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			Assert.NotNull(go);
+			UICamera.Notify(go, "OnClick", null);
+		}
+
+		[Fact]
+		public void TheTitleLogsTheAccountInAndTheMainScreenShowsThePlayer()
+		{
+			Player player = JsonConvert.DeserializeObject<Server.PlayerFile>(File.ReadAllText(m_PlayerFile)).Players[0];
+			PlayerPrefs.SetString("Account", player.Account);
+			BootScene.Build();
+
+			RunUntil(() => GameObject.Find("TitleWnd(Clone)/AgreeMenu") != null);
+			TitleControll.SelectedConnection.wPort = (ushort)m_Server.Port;
+			Assert.Null(GameObject.Find("TitleWnd(Clone)/LoginWnd"));
+
+			Click("TitleWnd(Clone)/AgreeMenu/CheckTickBackground");
+			Click("TitleWnd(Clone)/AgreeMenu/Enter");
+			Click("TitleWnd(Clone)/LoginWnd");
+			RunUntil(() => MainScreenControll.g_Instance != null && MainScreenControll.g_Instance.m_MainName.text != "");
+
+			Assert.True(MainScreenControll.g_Instance.gameObject.activeInHierarchy);
+			Assert.Equal(player.SelfData.pName, MainScreenControll.g_Instance.m_MainName.text);
+			Assert.Equal(player.SelfData.ResourcesData.money.ToString(), MainScreenControll.g_Instance.m_MainCystal.text);
+		}
+	}
+}
