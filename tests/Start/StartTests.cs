@@ -18,12 +18,14 @@ namespace Tests.Start
 	{
 		readonly string m_Persistent = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
 		readonly string m_PlayerFile = Path.Combine(AppContext.BaseDirectory, "players.json");
+		readonly Server.PlayerFile m_File;
 		readonly Server m_Server;
 
 		public StartTests()
 		{
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", m_Persistent);
 			EngineLoop.Reset();
+			m_File = JsonConvert.DeserializeObject<Server.PlayerFile>(File.ReadAllText(m_PlayerFile));
 			m_Server = new Server(m_PlayerFile, 0);
 			m_Server.Start();
 		}
@@ -54,11 +56,10 @@ namespace Tests.Start
 			UICamera.Notify(go, "OnClick", null);
 		}
 
-		[Fact]
-		public void TheTitleLogsTheAccountInAndTheMainScreenShowsThePlayer()
+		/// <summary>Boots with the account, agrees to the end-user agreement (the login is not offered before) and taps to start.</summary>
+		void StartWithAccount(string account)
 		{
-			Player player = JsonConvert.DeserializeObject<Server.PlayerFile>(File.ReadAllText(m_PlayerFile)).Players[0];
-			PlayerPrefs.SetString("Account", player.Account);
+			PlayerPrefs.SetString("Account", account);
 			BootScene.Build();
 
 			RunUntil(() => GameObject.Find("TitleWnd(Clone)/AgreeMenu") != null);
@@ -68,11 +69,34 @@ namespace Tests.Start
 			Click("TitleWnd(Clone)/AgreeMenu/CheckTickBackground");
 			Click("TitleWnd(Clone)/AgreeMenu/Enter");
 			Click("TitleWnd(Clone)/LoginWnd");
-			RunUntil(() => MainScreenControll.g_Instance != null && MainScreenControll.g_Instance.m_MainName.text != "");
+		}
 
+		static void AssertMainScreenShows(string name, long money)
+		{
+			RunUntil(() => MainScreenControll.g_Instance != null && MainScreenControll.g_Instance.m_MainName.text != "");
 			Assert.True(MainScreenControll.g_Instance.gameObject.activeInHierarchy);
-			Assert.Equal(player.SelfData.pName, MainScreenControll.g_Instance.m_MainName.text);
-			Assert.Equal(player.SelfData.ResourcesData.money.ToString(), MainScreenControll.g_Instance.m_MainCystal.text);
+			Assert.Equal(name, MainScreenControll.g_Instance.m_MainName.text);
+			Assert.Equal(money.ToString(), MainScreenControll.g_Instance.m_MainCystal.text);
+		}
+
+		[Fact]
+		public void TheTitleLogsTheAccountInAndTheMainScreenShowsThePlayer()
+		{
+			Player player = m_File.Players[0];
+			StartWithAccount(player.Account);
+			AssertMainScreenShows(player.SelfData.pName, player.SelfData.ResourcesData.money);
+		}
+
+		[Fact]
+		public void AnUnknownAccountMakesACharacterThatThenLogsIn()
+		{
+			StartWithAccount("nobody");
+			RunUntil(() => GameObject.Find("CreateCharacter(Clone)(Clone)/Name") != null);
+			Assert.True(MainScreenControll.g_Instance == null);
+
+			UICamera.Notify(GameObject.Find("CreateCharacter(Clone)(Clone)/Name"), "OnInput", "Mika\n");
+			Click("CreateCharacter(Clone)(Clone)/OK");
+			AssertMainScreenShows("Mika", m_File.NewPlayer.SelfData.ResourcesData.money);
 		}
 	}
 }
