@@ -7,7 +7,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using TELRELIN.Data;
-using TELRELIN.Game.Client;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.NetworkTasks;
@@ -17,8 +16,8 @@ namespace Tests.ItemWnd
 {
 	/// <summary>
 	/// The scene the item windows open in, as the start builds it: the UI root (MainPanel and its Main, Foreground
-	/// and Popup layers, the cameras, DataLoadManager), the frame counter, a new player, the item panel prefab that
-	/// the main screen hands to the item lists, and a map server on loopback that keeps what the client sends.
+	/// and Popup layers, the cameras, DataLoadManager), the option singletons and frame counter, a new player, the main screen's item panel
+	/// prefab that the item lists take, and a map server on loopback that keeps what the client sends.
 	/// </summary>
 	sealed class ItemWndScene : IDisposable
 	{
@@ -44,9 +43,17 @@ namespace Tests.ItemWnd
 			cameras.CameraStage = Child(root, "CameraStage").gameObject.AddComponent<Camera>();
 			root.AddComponent<DataLoadManager>();
 			root.SetActive(true);
-			new GameObject("GameMainObject").AddComponent<FpsCounter>();
-			IBaseUI<NodeItemPanel>.LoadPrefab = duplicate =>
-				Resources.Load<GameObject>("CalraRio/ItemWnd/Components/NodeItemPanel").Duplicate(false).GetComponent<NodeItemPanel>();
+			var game = new GameObject("GameMainObject");
+			game.AddComponent<FunctionOption>();
+			game.AddComponent<FpsCounter>();
+			// the main screen only as the item windows use it (its item panel prefab, the bag's new-item icon), not started
+			var screen = new GameObject("MainScreen");
+			screen.SetActive(false);
+			var main = screen.AddComponent<MainScreenControll>();
+			main.enabled = false;
+			main.m_NodeItemPanelPrefab = Resources.Load<GameObject>("CalraRio/ItemWnd/Components/NodeItemPanel");
+			main.m_NewItemBagIcon = Child(screen, "NewItemBagIcon").gameObject.AddComponent<UISprite>();
+			screen.SetActive(true);
 
 			m_Listener = new TcpListener(IPAddress.Loopback, 0);
 			m_Listener.Start();

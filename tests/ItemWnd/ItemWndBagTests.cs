@@ -1,0 +1,67 @@
+using System.Linq;
+using TELRELIN.Game.ItemSystem;
+using TELRELIN.Network.Protocols;
+using UnityEngine;
+using Xunit;
+using static Tests.ItemWnd.ItemRows;
+
+namespace Tests.ItemWnd
+{
+	[Collection("GameSettings")]
+	public class ItemWndBagTests
+	{
+		static readonly (uint, string)[] Strings =
+		{
+			(4111, "{0}/{1}"), (3801, "All"), (4182, "Weapon"), (4183, "Defense"), (3196, "Etc"), (4181, "No filter"), (3851, "By time"),
+		};
+
+		[Fact]
+		public void CategoryTabsNarrowTheBagAndSellModeTotalsWhatCanBeSold()
+		{
+			using var scene = new ItemWndScene();
+			Load(new[]
+			{
+				Item(1, ItemType.Sword, "sell=\"10\""), Item(2, ItemType.Armor, "sell=\"7\""),
+				Item(3, ItemType.Water, "sell=\"5\""), Item(4, ItemType.Gem, "sell=\"3\""),
+			}, Strings);
+			var locked = Have(2, 2);
+			locked.IsLocked = true;
+			Give(Have(1, 1), locked, Have(3, 3, 4), Have(4, 4));
+
+			var bag = ItemWndBag.Create();
+			bag.SetData();
+			scene.Frames(60);
+			Assert.Equal("[FFFFFF]4/300[-]", bag.m_TextItemCount.text);
+
+			ItemWndScene.Click(bag, "Page01/Tabs/Weapon");
+			scene.Frames(60);
+			Assert.Equal("[FFFFFF]1/300[-]", bag.m_TextItemCount.text);
+			Assert.Equal("k0035", bag.transform.Find("Page01/Tabs/Weapon/Sprite").GetComponent<UISprite>().spriteName);
+
+			ItemWndScene.Click(bag, "Page01/Tabs/All");
+			ItemWndScene.Click(bag, "Page01/Buttons/Sell");
+			scene.Frames(60);
+			Assert.Equal(ItemWndBag.MODE.SELL, bag.m_ModeNow);
+			Tap(bag.m_ItemListBagSell, 3);
+			Tap(bag.m_ItemListBagSell, 1);
+			Tap(bag.m_ItemListBagSell, 2); // locked: cannot be sold
+			Assert.Equal("30", bag.m_SellPriceLabel.text);
+			Assert.Equal("2", bag.m_TotalItemNumLabel.text);
+
+			ItemWndScene.Click(bag, "Page02/Sell");
+			scene.Frames(60);
+			var confirm = bag.m_DefineSellItem;
+			Assert.Equal("30", confirm.m_PriceInfoLabel.text);
+			Assert.Equal(new long[] { 1, 3 }, confirm.SellIitemID.OrderBy(id => id));
+			ItemWndScene.Click(confirm.m_YesButton);
+			Assert.Equal(new long[] { 1, 3 }, Assert.Single(scene.Sent<C2M_SellItem>()).item.OrderBy(id => id));
+		}
+
+		/// <summary>Taps the item's panel in the list.</summary>
+		public static void Tap(NodeItemList list, long uid)
+		{
+			var dip = list.m_Grid.GetComponentsInChildren<DataItemPanel>(true).Single(d => d.m_DBItem.UniqID == uid);
+			ItemWndScene.Click(dip.GetComponentInChildren<NodeItemPanel>());
+		}
+	}
+}
