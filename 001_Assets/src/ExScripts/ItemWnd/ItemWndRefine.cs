@@ -138,7 +138,7 @@ public class ItemWndRefine : BaseWnd
 					int count = 0;
 					foreach (DB_ITEM_DATA item in PlayerParams.Instance.Items.BagItems) {
 						if (item.ItemID == product.id) {
-							count = item.nCount;
+							count += item.nCount;
 							}
 						}
 					m_MaterialCount [i / 2].text = count + "/" + ref_data.uMaterials [i + 1];
