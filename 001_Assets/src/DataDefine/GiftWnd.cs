@@ -50,6 +50,7 @@ public class GiftWnd : BaseWnd
 	{
 		m_PickedList.Clear();
 		SortedAwards = SortGiftList( PlayerParams.Instance.Activitys.m_ActivityAwardList );
+		SortedAwards.RemoveAll(a => a.ExpireTime < PlayerParams.ServerTime || PlayerParams.Instance.Activitys.m_ActivityLogList.ContainsKey(a.UniqID));
 		int GiftCount = SortedAwards.Count;
 		if( GiftCount % Obj_Per_Page == 0 )
 		{
