@@ -53,5 +53,13 @@ namespace TELRELIN.Game.ItemSystem
         [XmlEnum("任務道具")] Quest,
         [XmlEnum("經驗值")] Exp,
         Gold,
+
+        // 功能道具（紋章、仙女名、稱號）
+        FunctionEmblem,
+        FunctionCelestialGirlName,
+        FunctionTitle,
+
+        // 道具篩選窗 (SelectTypeWnd) 的分類
+        Eqp1, Eqp2, Prop1, Prop2, Shower, Skill, Stuff, Merge,
     };
 }

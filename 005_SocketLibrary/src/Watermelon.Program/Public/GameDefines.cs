@@ -450,6 +450,7 @@ namespace TELRELIN.Game
         HideBroadcaseMessage = 1 << 28,
         HideGetItemMessage = 1 << 29,
         HideGetJobExpMessage = 1 << 30,
+        LoginBonusCheck = 1u << 31,
     }
 }
 
@@ -712,6 +713,10 @@ namespace TELRELIN.Game
         Promotion = 30,
         [XmlEnum("正式服")]
         Product = 40,
+        /// <summary>
+        /// 資源全在程式包內 (stage models load from Resources)
+        /// </summary>
+        AssetsPureBinaryReleaseCdnLocation,
     }
 }
 
