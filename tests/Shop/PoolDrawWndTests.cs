@@ -1,0 +1,71 @@
+using System;
+using System.Linq;
+using TELRELIN.Data;
+using TELRELIN.Game.ItemSystem;
+using TELRELIN.Network.Protocols;
+using TELRELIN.Network.Protocols.Structure;
+using Tests.Settings;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Shop
+{
+	/// <summary>
+	/// The pool ("collect the set") draw: draws the points pay for, what each shown item and the whole pool
+	/// have collected, the draw asked of the server, and the server's refusals.
+	/// </summary>
+	[Collection("GameSettings")]
+	public class PoolDrawWndTests
+	{
+		const uint Sword = 100, Shield = 101, Group = 5;
+
+		[Fact]
+		public void PoolShowsItsCollectionAndDrawsWhatThePointsPay()
+		{
+			using (var scene = new ShopScene())
+			{
+				SettingXml.Load(
+					("item", "<item>" + $"<item id=\"{Sword}\" name=\"Sword\" type=\"{(int)ItemType.Sword}\" atlas=\"Data/icon1/icon1\"/>"
+						+ $"<item id=\"{Shield}\" name=\"Shield\" type=\"{(int)ItemType.Shield}\" atlas=\"Data/icon1/icon1\"/>" + "</item>"),
+					("string", "<string><row id=\"4844\" text=\"Collected \"/><row id=\"306\" text=\"points short\"/><row id=\"4849\" text=\"buy points?\"/></string>"));
+				var player = PlayerParams.Instance;
+				player.m_PointManager.AddFreePoints(70);
+				player.PoolDraws.Handle(new M2C_RequestPoolDrawData
+				{
+					Settings = new[] { new DB_POOL_DRAW_GROUP { Id = Group, Price = 30, Settings = new[]
+					{
+						new DB_POOL_DRAW_SETTING { Slot = 0, ItemId = Sword, Count = 2, itemRank = (byte)ItemRank.R },
+						new DB_POOL_DRAW_SETTING { Slot = 1, ItemId = Sword, Count = 1, itemRank = (byte)ItemRank.UR },
+						new DB_POOL_DRAW_SETTING { Slot = 2, ItemId = Shield, Count = 3, itemRank = (byte)ItemRank.N },
+					} } },
+					Records = new[] { new DB_POOL_DRAW_RECORD { GroupId = Group, CollectedSlots = new byte[] { 1, 2, 2 } } },
+				});
+				var news = new DB_GOVERNMENT_DATA { content_short = Sword + "," + Shield, lStartTime = DateTime.Now.AddDays(-1), lEndTime = DateTime.Now.AddDays(9) };
+
+				var wnd = PoolDrawWnd.Create();
+				wnd.SetData(player.PoolDraws.GetSetting(Group), news);
+				EngineLoop.Step();
+
+				Assert.Equal("2", wnd.m_PurchaseRemainLabel.text);                   // 70 points at 30
+				// a shown item counts the slot of its best rank; the pool counts every slot
+				Assert.Equal(new[] { "1/1", "2/3" }, wnd.m_ItemCounts.Take(2).Select(l => l.text));
+				Assert.Equal("Collected 3/6", wnd.m_TotalCount.text);
+
+				UICamera.Notify(wnd.m_DrawButton, "OnClick", null);
+				ShopScene.Yes();
+				Assert.Equal(Group, scene.Sent<C2M_PoolDraw>().Single().Id);
+
+				wnd.ShowResult(new M2C_PoolDraw { Result = PoolDrawResult.PointNotEnough });
+				Assert.Equal("points short", ShopScene.Asks().Last().m_ContentLabel.text);
+
+				player.m_PointManager.DecPoints(50, false);
+				wnd.UpdateRemain();
+				Assert.Equal("0", wnd.m_PurchaseRemainLabel.text);
+				UICamera.Notify(wnd.m_DrawButton, "OnClick", null);
+				EngineLoop.Step();
+				Assert.Equal("buy points?", ShopScene.Asks().Last().m_ContentLabel.text);
+				Assert.Single(scene.Sent<C2M_PoolDraw>());
+			}
+		}
+	}
+}
