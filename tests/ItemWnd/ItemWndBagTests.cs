@@ -1,4 +1,5 @@
 using System.Linq;
+using TELRELIN.Data;
 using TELRELIN.Game.ItemSystem;
 using TELRELIN.Network.Protocols;
 using UnityEngine;
@@ -13,6 +14,7 @@ namespace Tests.ItemWnd
 		static readonly (uint, string)[] Strings =
 		{
 			(4111, "{0}/{1}"), (3801, "All"), (4182, "Weapon"), (4183, "Defense"), (3196, "Etc"), (4181, "No filter"), (3851, "By time"),
+			(5516, "Sold for "), (5517, "."),
 		};
 
 		[Fact]
@@ -55,6 +57,12 @@ namespace Tests.ItemWnd
 			Assert.Equal(new long[] { 1, 3 }, confirm.SellIitemID.OrderBy(id => id));
 			ItemWndScene.Click(confirm.m_YesButton);
 			Assert.Equal(new long[] { 1, 3 }, Assert.Single(scene.Sent<C2M_SellItem>()).item.OrderBy(id => id));
+
+			scene.Receive(new M2C_SellItem { item = new long[] { 1, 3 } });
+			scene.Frames(30);
+			Assert.Equal("Sold for 30.", confirm.m_SellLabel.text);
+			Assert.Equal(ItemWndBag.MODE.NONE, bag.m_ModeNow);
+			Assert.Equal(new long[] { 2, 4 }, PlayerParams.Instance.Items.BagItems.Select(i => i.UniqID).OrderBy(id => id));
 		}
 
 		/// <summary>Taps the item's panel in the list.</summary>

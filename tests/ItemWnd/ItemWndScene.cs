@@ -10,6 +10,8 @@ using TELRELIN.Data;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.NetworkTasks;
+using TELRELIN.Tasks;
+using TELRELIN.Tasks.Base;
 using UnityEngine;
 
 namespace Tests.ItemWnd
@@ -17,10 +19,18 @@ namespace Tests.ItemWnd
 	/// <summary>
 	/// The scene the item windows open in, as the start builds it: the UI root (MainPanel and its Main, Foreground
 	/// and Popup layers, the cameras, DataLoadManager), the option singletons and frame counter, a new player, the main screen's item panel
-	/// prefab that the item lists take, and a map server on loopback that keeps what the client sends.
+	/// prefab that the item lists take, the game's main task for the server's messages, and a map server on loopback
+	/// that keeps what the client sends.
 	/// </summary>
 	sealed class ItemWndScene : IDisposable
 	{
+		/// <summary>The game's main task, which hands the server's messages to the windows; its start (the main screen) left out.</summary>
+		sealed class SceneMainTask : MainTask
+		{
+			public SceneMainTask() : base(50) { }
+			public override void OnAddTask() { }
+		}
+
 		readonly TcpListener m_Listener;
 		readonly TcpEndPoint m_Server;
 		readonly List<ProtocolBase> m_Sent = new List<ProtocolBase>();
@@ -54,6 +64,9 @@ namespace Tests.ItemWnd
 			main.m_NodeItemPanelPrefab = Resources.Load<GameObject>("CalraRio/ItemWnd/Components/NodeItemPanel");
 			main.m_NewItemBagIcon = Child(screen, "NewItemBagIcon").gameObject.AddComponent<UISprite>();
 			screen.SetActive(true);
+
+			TaskScheduler.Instance.Awake();
+			TaskScheduler.Instance.AddTask(new SceneMainTask());
 
 			m_Listener = new TcpListener(IPAddress.Loopback, 0);
 			m_Listener.Start();
