@@ -56,12 +56,13 @@ namespace Tests.ItemWnd
 			var game = new GameObject("GameMainObject");
 			game.AddComponent<FunctionOption>();
 			game.AddComponent<FpsCounter>();
-			// the main screen only as the item windows use it (its item panel prefab, the bag's new-item icon), not started
+			// the main screen only as the item windows use it (its item panel prefabs, the bag's new-item icon), not started
 			var screen = new GameObject("MainScreen");
 			screen.SetActive(false);
 			var main = screen.AddComponent<MainScreenControll>();
 			main.enabled = false;
-			main.m_NodeItemPanelPrefab = Resources.Load<GameObject>("CalraRio/ItemWnd/Components/NodeItemPanel");
+			main.m_NodeItemPanelPrefab = Resources.Load<GameObject>("CalraRio/ItemWnd/NodeItemPanel");
+			main.m_NodeItemPanelDummyPrefab = Resources.Load<GameObject>("CalraRio/ItemWnd/NodeItemPanelDummy");
 			main.m_NewItemBagIcon = Child(screen, "NewItemBagIcon").gameObject.AddComponent<UISprite>();
 			screen.SetActive(true);
 
