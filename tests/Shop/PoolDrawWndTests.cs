@@ -12,7 +12,7 @@ namespace Tests.Shop
 {
 	/// <summary>
 	/// The pool ("collect the set") draw: draws the points pay for, what each shown item and the whole pool
-	/// have collected, the draw asked of the server, and the server's refusals.
+	/// have collected, the draw asked of the server, the item it gives, and the server's refusals.
 	/// </summary>
 	[Collection("GameSettings")]
 	public class PoolDrawWndTests
@@ -55,6 +55,22 @@ namespace Tests.Shop
 				ShopScene.Yes();
 				Assert.Equal(Group, scene.Sent<C2M_PoolDraw>().Single().Id);
 
+				// the server's draw: the slot's item is shown by the draw animation, which offers another draw
+				var record = new DB_POOL_DRAW_RECORD { GroupId = Group, CollectedSlots = new byte[] { 1, 2, 2, 2 } };
+				player.PoolDraws.UpdateRecord(record);
+				wnd.ShowResult(new M2C_PoolDraw { Result = PoolDrawResult.Success, GotSlot = 2, Record = record });
+				Assert.Equal("3/3", wnd.m_ItemCounts[1].text);
+				var anime = StoneDrawAnime.g_Instance;
+				Assert.Equal(new[] { Shield }, anime.m_Arguments.ItemIds);
+				UICamera.Notify(anime.gameObject, "OnClick", null);
+				EngineLoop.Run(0.5f);
+				UICamera.Notify(anime.m_SkipBtn, "OnClick", null);
+				EngineLoop.Step();
+				Assert.True(anime.m_AgainBtn.activeSelf);
+				UICamera.Notify(anime.m_AgainBtn, "OnClick", null);
+				ShopScene.Yes();
+				Assert.Equal(2, scene.Sent<C2M_PoolDraw>().Count);
+
 				wnd.ShowResult(new M2C_PoolDraw { Result = PoolDrawResult.PointNotEnough });
 				Assert.Equal("points short", ShopScene.Asks().Last().m_ContentLabel.text);
 
@@ -64,7 +80,7 @@ namespace Tests.Shop
 				UICamera.Notify(wnd.m_DrawButton, "OnClick", null);
 				EngineLoop.Step();
 				Assert.Equal("buy points?", ShopScene.Asks().Last().m_ContentLabel.text);
-				Assert.Single(scene.Sent<C2M_PoolDraw>());
+				Assert.Equal(2, scene.Sent<C2M_PoolDraw>().Count);
 			}
 		}
 	}

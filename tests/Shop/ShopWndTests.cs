@@ -68,7 +68,7 @@ namespace Tests.Shop
 					("shop", "<shop>" + Shop(10, ShopPaid.InGameMoney, 100) + Shop(11, ShopPaid.ShopPoint, 30)
 						+ Shop(12, ShopPaid.ShopPointNotFreeOnly, 30) + Shop(13, ShopPaid.CostItem, 2, Ticket)
 						+ Shop(_SHOP_.SpecialFirstDrawID, ShopPaid.ShopPoint, 0) + "</shop>"),
-					("item", $"<item><item id=\"{Ticket}\" name=\"Ticket\" type=\"{(int)ItemType.Others}\"/></item>"),
+					("item", $"<item><item id=\"{Ticket}\" name=\"Ticket\" atlas=\"Data/icon1/icon1\" type=\"{(int)ItemType.Others}\"/></item>"),
 					("string", "<string><row id=\"4834\" text=\"{0} {1} of {2}?\"/><row id=\"5517\" text=\"gold\"/><row id=\"4810\" text=\"points\"/>"
 						+ "<row id=\"4849\" text=\"buy points?\"/><row id=\"4850\" text=\"tickets short\"/></string>"));
 				var player = PlayerParams.Instance;
@@ -97,6 +97,15 @@ namespace Tests.Shop
 				Gacha(5, _SHOP_.SpecialFirstDrawID);
 				OpenShop();
 				Assert.Equal(new[] { (uint)_SHOP_.SpecialFirstDrawID }, ShopWnd.g_Instance.m_LotteryObject.Select(o => o.GetComponent<ShopLottery>().m_ShopData.id));
+				// its draw animation offers no second draw
+				Card(_SHOP_.SpecialFirstDrawID).UpdateLottery(new[] { Ticket }, new[] { 1u }, new byte[] { 0 });
+				var anime = StoneDrawAnime.g_Instance;
+				UICamera.Notify(anime.gameObject, "OnClick", null);
+				EngineLoop.Run(0.5f);
+				UICamera.Notify(anime.m_SkipBtn, "OnClick", null);
+				EngineLoop.Step();
+				Assert.False(anime.m_AgainBtn.activeSelf);
+				Assert.True(anime.m_ButtonBack.activeSelf);
 
 				player.CharacterFlag |= CharacterFlag.SpecialFirstDraw;
 				OpenShop();
