@@ -32,7 +32,7 @@ namespace Tests.Social
 		static FriendListWnd OpenFollowing(SocialScene scene, params long[] following)
 		{
 			SettingXml.Load(
-				("string", "<string><row id=\"4474\" text=\"All\"/><row id=\"4471\" text=\"Too many friends\"/>" +
+				("string", "<string><row id=\"4474\" text=\"All\"/><row id=\"4406\" text=\"online\"/><row id=\"4408\" text=\"{0} h ago\"/><row id=\"4410\" text=\"{0}+ d ago\"/><row id=\"4471\" text=\"Too many friends\"/>" +
 					"<row id=\"1070\" text=\"Offline\"/><row id=\"3167\" text=\"Not in that raid\"/></string>"),
 				("job", "<job><job id=\"1\" name=\"Knight\"/><job id=\"2\" name=\"Mage\"/><job id=\"150\" name=\"Boss\"/></job>"));
 			FriendListWnd.g_TypeNow = FriendListWnd.LISTTYPE.TRACK;
@@ -75,6 +75,7 @@ namespace Tests.Social
 			// the last logged out first; offline rows gray
 			Assert.Equal(new[] { "Ann", "Bob", "Cid" }, Rows(wnd));
 			Assert.Equal("3/100", wnd.m_FriendCountLabel.text);
+			Assert.Equal(new[] { "online", "2 h ago", "3+ d ago" }, new[] { "Ann", "Bob", "Cid" }.Select(n => Row(wnd, n).m_LastPlayTime.text));
 			Assert.Equal(Color.white, Row(wnd, "Ann").m_FriendName.color);
 			Assert.Equal(Color.white * Color.gray, Row(wnd, "Cid").m_FriendName.color);
 

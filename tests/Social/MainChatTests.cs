@@ -21,7 +21,7 @@ namespace Tests.Social
 		/// MainChat.Start ends by placing the stage menu's areas (DragDialogArea): the stage menu's prefab
 		/// (CalraRio/MainScreen/StageMenu, the stage area's) is not written yet, so that last step throws.
 		/// </summary>
-		const string StageMenuMissing = "at MainChat.DragDialogArea";
+		internal const string StageMenuMissing = "at MainChat.DragDialogArea";
 
 		static MainChat OpenMainScreen(SocialScene scene)
 		{

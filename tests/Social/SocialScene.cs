@@ -42,6 +42,7 @@ namespace Tests.Social
 			var options = new GameObject("GameMainObject");
 			options.AddComponent<FunctionOption>();
 			options.AddComponent<TestOption>();
+			options.AddComponent<FpsCounter>();
 			var root = new GameObject("UI Root (2D)");
 			root.SetActive(false);
 			var panel = root.AddComponent<MainPanel>();
