@@ -72,7 +72,7 @@ namespace Tests.Social
 
 			// the first tap picks the room, the second opens it
 			SocialScene.Click(row);
-			Assert.Null(ChatRoomWnd.g_Instance);
+			Assert.True(ChatRoomWnd.g_Instance == null);
 			SocialScene.Click(row);
 			scene.Frames(2);
 			var wnd = ChatRoomWnd.g_Instance;
@@ -136,6 +136,50 @@ namespace Tests.Social
 			SocialScene.Click(rows[0]);
 			Assert.Equal("The room is full", SocialScene.Asked());
 			Assert.Single(scene.Sent<C2M_ChatRoomApply>());
+			scene.NoExceptions();
+		}
+
+		[Fact]
+		public void FriendsAreInvitedToARoomWhenOnlineAndNotInItYet()
+		{
+			using var scene = new SocialScene();
+			LoadStrings();
+			DB_CLIENT_DATA Friend(long id, string name, int battle, bool online = true)
+			{
+				var friend = Guy(id, name, 1, online ? (TimeSpan?)null : TimeSpan.FromHours(1));
+				friend.BattleStrength = battle;
+				return friend;
+			}
+			scene.Server.HandleM2C_RequestFriend(new M2C_RequestFriend
+			{
+				Friends = new[] { Friend(2, "Ann", 50), Friend(3, "Bob", 900), Friend(4, "Cid", 1200), Friend(5, "Dan", 70, false), Friend(6, "Eve", 80) },
+				TargetID = new long[] { 2, 3, 5, 6 },
+				TrackID = new long[] { 4, 6 },
+			});
+			scene.Server.HandleM2C_UpdateChatRoom(new M2C_UpdateChatRoom
+			{
+				cResult = 1, ChatRoomData = new DB_ChatRoom_Data { lUniqueID = 10, pName = "Cats", MemberList = new[] { Guy(1, "Me", 1), Guy(2, "Ann", 1) } },
+			});
+			ChatRoomWnd.Create();
+			scene.Frames(1);
+			SocialScene.Click(ChatRoomWnd.g_Instance, "BtnInvite");
+			scene.Frames(1);
+			var wnd = ChatRoomInviteWnd.g_Instance;
+			string[] Rows() => wnd.m_InviteGrid.GetComponentsInChildren<FriendListObj>()
+				.OrderByDescending(r => r.transform.localPosition.y).Select(r => r.m_FriendName.text).ToArray();
+			Assert.Equal(new[] { "Bob", "Cid", "Eve" }, Rows());
+
+			SocialScene.Click(wnd, "BtnSort");
+			SocialScene.Click(wnd, "FilterArea/SortArea/BtnBattle");
+			scene.Frames(2);
+			Assert.Equal(new[] { "Cid", "Bob", "Eve" }, Rows());
+
+			foreach (var row in wnd.m_FriendObjList.Where(r => r.m_FriendName.text != "Bob"))
+				SocialScene.Click(row.m_InviteChatRoomButton);
+			SocialScene.Click(wnd, "BtnSend");
+			var invite = Assert.Single(scene.Sent<C2M_InviteMultiChatRoomMembers>());
+			Assert.Equal(new long[] { 4, 6 }, invite.lPlayerID);
+			Assert.Equal(("Cats", 10L), (invite.pRoomName, invite.lRoomID));
 			scene.NoExceptions();
 		}
 	}
