@@ -80,7 +80,44 @@ namespace Tests.Social
 			scene.NoExceptions();
 		}
 
-		/// <summary>exp.xml with the guild's level thresholds (column exp10), the other columns zero</summary>
+		[Fact]
+		public void AFoundGuildShowsItsOptionsAndIsAppliedToOnce()
+		{
+			using var scene = new SocialScene();
+			SettingXml.Load(
+				("string", Strings((64, "Waiting"), (65, "Join"), (4922, "Mornings"), (4933, "Fight"), (4944, "Wild"), (4977, "Confirm"))),
+				("exp", GuildExp(0, 100, 200)));
+			var wnd = Open(scene);
+			Assert.Single(scene.Sent<C2M_GuildSearch>());
+			DB_GUILD_APPLIED_DATA Guild(long id, string name, bool applied) => new DB_GUILD_APPLIED_DATA
+			{
+				isApplied = applied,
+				guild = new DB_GUILD_DATA { lUniqueID = id, pName = name, cLevel = 2, uMemberNumber = 8, cPlayTime = 1, cPlayStyle = 2, cPlayManner = 3, cJoinRule = 1 },
+			};
+			scene.Server.HandleM2C_GuildSearch(new M2C_GuildSearch { GuildList = new[] { Guild(60, "Dogs", false), Guild(61, "Owls", true) } });
+			scene.Frames(10);
+			var rows = wnd.m_GuildList.GetComponentsInChildren<NodeGuildPanel>();
+			Assert.Equal(new[] { "Dogs 8/20", "Owls 8/20" }, rows.Select(r => r.m_GuildName.text + " " + r.m_GuildMemberAmount.text));
+
+			SocialScene.Click(rows[0]);
+			var detail = GuildDetailWnd.g_Instance;
+			Assert.Equal(new[] { "Mornings", "Fight", "Wild", "Confirm" }, new[] { detail.m_GuildOptionPlayTime, detail.m_GuildOptionPlayStyle, detail.m_GuildOptionPlayManner, detail.m_GuildOptionJoinType }.Select(l => l.text));
+			Assert.Equal(new[] { GuildDetailWnd.GUILD_OPT_BLUE, GuildDetailWnd.GUILD_OPT_GREEN, GuildDetailWnd.GUILD_OPT_RED, GuildDetailWnd.GUILD_OPT_GREEN },
+				new[] { detail.m_GuildOptionPlayTime, detail.m_GuildOptionPlayStyle, detail.m_GuildOptionPlayManner, detail.m_GuildOptionJoinType }.Select(l => l.color));
+			Assert.Equal("Join", detail.m_ButtonText.text);
+			SocialScene.Click(detail, "BtnJoin");
+			Assert.Equal(60, Assert.Single(scene.Sent<C2M_GuildApply>()).lGuildID);
+			scene.Server.HandleM2C_GuildApply(new M2C_GuildApply { lGuildId = 60 });
+			Assert.Equal("Waiting", detail.m_ButtonText.text);
+			SocialScene.Click(detail, "BtnBack");
+			scene.Frames(1);
+
+			SocialScene.Click(rows[1]);
+			Assert.Equal("Waiting", GuildDetailWnd.g_Instance.m_ButtonText.text);
+			scene.NoExceptions();
+		}
+
+		/// <summary>exp.xml with the guild's level thresholds (column exp10) and 10 members a level (exp12), the other columns zero</summary>
 		static string GuildExp(params long[] exp10)
 		{
 			var sb = new StringBuilder("<exp>");
@@ -88,7 +125,7 @@ namespace Tests.Social
 			{
 				sb.Append("<exp level=\"").Append(level).Append('"');
 				for (int i = 0; i <= 20; i++)
-					sb.Append(" exp").Append(i).Append("=\"").Append(i == 10 ? exp10[level - 1] : 0).Append('"');
+					sb.Append(" exp").Append(i).Append("=\"").Append(i == 10 ? exp10[level - 1] : i == 12 ? 10 * level : 0).Append('"');
 				sb.Append("/>");
 			}
 			return sb.Append("</exp>").ToString();

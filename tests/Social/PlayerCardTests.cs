@@ -11,7 +11,7 @@ namespace Tests.Social
 {
 	/// <summary>
 	/// A player's card, opened by tapping his chat line: who he is, and whispering to him or following him from it;
-	/// blacklisted players' lines never reach the chat.
+	/// blacklisted players' lines never reach the chat. The player's own message, as he edits it.
 	/// </summary>
 	[Collection("GameSettings")]
 	public class PlayerCardTests
@@ -68,6 +68,27 @@ namespace Tests.Social
 			SocialScene.Click(card.m_BtnFollowTo);
 			Assert.Equal(2, Assert.Single(scene.Sent<C2M_TrackFriend>()).lTargetID);
 			scene.NoExceptions(MainChatTests.StageMenuMissing);
+		}
+
+		[Fact]
+		public void TheOwnMessageIsEditedAndKeptOnceTheServerTakesIt()
+		{
+			using var scene = new SocialScene();
+			PlayerParams.Instance.m_pMessage = "Hi all";
+			var wnd = EditPlayerMessageWnd.Create();
+			scene.Frames(1);
+			Assert.Equal("Hi all", wnd.m_Input.label.text);
+
+			UICamera.Notify(wnd.m_Input.gameObject, "OnInput", "Hello");
+			SocialScene.Click(wnd, "BtnConfirm");
+			Assert.Equal("Hello", Assert.Single(scene.Sent<C2M_EditPlayerMessage>()).pMessage);
+			scene.Server.HandleM2C_EditPlayerMessage(new M2C_EditPlayerMessage { bSuccess = false, pMessage = "Too long" });
+			Assert.Equal(("Hi all", "Too long"), (PlayerParams.Instance.m_pMessage, SocialScene.Asked()));
+			scene.Server.HandleM2C_EditPlayerMessage(new M2C_EditPlayerMessage { bSuccess = true, pMessage = "Hello" });
+			Assert.Equal("Hello", PlayerParams.Instance.m_pMessage);
+			scene.Frames(1);
+			Assert.True(wnd == null);
+			scene.NoExceptions();
 		}
 	}
 }
