@@ -131,9 +131,14 @@ namespace Tests.Social
 			return sb.Append("</exp>").ToString();
 		}
 
+		static DB_GUILD_DATA Cats()
+		{
+			return new DB_GUILD_DATA { lUniqueID = 50, pName = "Cats", lMasterId = 1, cLevel = 3, lExp = 250, uMemberNumberOnLine = 1, cPlayTime = 1, cPlayStyle = 1, cPlayManner = 1, cJoinRule = 1 };
+		}
+
 		static GuildListWnd OpenOwnGuild(SocialScene scene)
 		{
-			PlayerParams.Instance.Guilds.GuildSetup(new DB_GUILD_DATA { lUniqueID = 50, pName = "Cats", lMasterId = 1, cLevel = 3, lExp = 250, uMemberNumberOnLine = 1 });
+			PlayerParams.Instance.Guilds.GuildSetup(Cats());
 			var wnd = Open(scene);
 			Assert.Equal(50, Assert.Single(scene.Sent<C2M_GuildMemberGet>()).lGuildID);
 			return wnd;
@@ -218,6 +223,60 @@ namespace Tests.Social
 			SocialScene.Click(ItemWndFilter.g_Instance.GetComponentsInChildren<ItemWndFilterBtn>().Single(b => b.LabelText == "Ready"));
 			scene.Frames(1);
 			Assert.Equal(new[] { "Wolves" }, wnd.m_GuildQuestList.GetComponentsInChildren<GuildQuestPanel>().Select(q => q.m_QuestName.text));
+			scene.NoExceptions();
+		}
+
+		[Fact]
+		public void TheMastersSettingsAreSentOnlyWhenChangedAndTheJoinRuleAtOnce()
+		{
+			using var scene = new SocialScene();
+			SettingXml.Load(
+				("string", Strings((98, "Edit"), (4922, "Mornings"), (4932, "Talk"), (4942, "Calm"), (4977, "Confirm"))),
+				("exp", GuildExp(0, 100, 200, 400, 800)));
+			var wnd = OpenOwnGuild(scene);
+			SocialScene.Click(wnd, "MainButtons/Tab3");
+			GuildConfig OpenConfig()
+			{
+				SocialScene.Click(wnd, "MainButtons/BtnMyGuild");
+				Assert.Equal(50, scene.Sent<C2M_GuildGet>().Last().lGuildID);
+				// the server's guild: as last set
+				var set = scene.Sent<C2M_GuildSet>().LastOrDefault();
+				scene.Server.HandleM2C_GuildGet(new M2C_GuildGet { Guild = new DB_GUILD_APPLIED_DATA { guild = set == null ? Cats() : set.guild } });
+				Assert.Equal("Edit", GuildDetailWnd.g_Instance.m_ButtonText.text);
+				SocialScene.Click(GuildDetailWnd.g_Instance, "BtnJoin");
+				scene.Frames(1);
+				return GuildConfig.g_Instance;
+			}
+
+			var config = OpenConfig();
+			Assert.True(GuildDetailWnd.g_Instance == null);
+			Assert.True(config.m_ButtonApplicants.activeSelf);
+			SocialScene.Click(config, "BtnBack");
+			scene.Frames(1);
+			Assert.True(GuildConfig.g_Instance == null);
+			Assert.Empty(scene.Sent<C2M_GuildSet>());
+
+			// a change is sent on leaving, and the window waits for the server
+			config = OpenConfig();
+			SocialScene.Click(config, "BtnShowNo");
+			SocialScene.Click(config, "BtnBack");
+			Assert.Equal(1, Assert.Single(scene.Sent<C2M_GuildSet>()).guild.cShowOnList);
+			scene.Frames(1);
+			Assert.False(GuildConfig.g_Instance == null);
+			scene.Server.HandleM2C_GuildUpdate(new M2C_GuildUpdate { cResult = 4 });
+			scene.Frames(1);
+			Assert.True(GuildConfig.g_Instance == null);
+
+			// the join rule is sent at once
+			config = OpenConfig();
+			SocialScene.Click(config, "BtnApplyAuto");
+			Assert.False(config.m_ButtonApplicants.activeSelf);
+			Assert.Equal(0, scene.Sent<C2M_GuildSet>().Last().guild.cJoinRule);
+			scene.Server.HandleM2C_GuildUpdate(new M2C_GuildUpdate { cResult = 4 });
+			SocialScene.Click(config, "BtnBack");
+			scene.Frames(1);
+			Assert.True(GuildConfig.g_Instance == null);
+			Assert.Equal(2, scene.Sent<C2M_GuildSet>().Count);
 			scene.NoExceptions();
 		}
 	}
