@@ -56,7 +56,11 @@ namespace Tests.Social
 			// the empty field (its gray hint) sends nothing
 			SocialScene.Click(chat, "BtnSend");
 
+			// the area channel needs nothing; the room channel a room
 			Tab(chat, CHAT.TYPE.REGION);
+			Type(chat, "hi area");
+			scene.Frames(10);
+			Tab(chat, CHAT.TYPE.CHATROOM);
 			Type(chat, "hi room");
 			Assert.Equal("Pick a room", SocialScene.Asked());
 			scene.Server.HandleM2C_UpdateChatRoom(new M2C_UpdateChatRoom { cResult = 1, ChatRoomData = new DB_ChatRoom_Data { lUniqueID = 10, pName = "Cats" } });
@@ -79,7 +83,7 @@ namespace Tests.Social
 			SocialScene.Click(chat, "BtnSend");
 
 			var sent = scene.Sent<C2M_Chat>();
-			Assert.Equal(new[] { ("hello", CHAT.TYPE.WORLD, 0L), ("hi room", CHAT.TYPE.REGION, 10L), ("psst", CHAT.TYPE.PRIVATE, 2L) },
+			Assert.Equal(new[] { ("hello", CHAT.TYPE.WORLD, 0L), ("hi area", CHAT.TYPE.REGION, 0L), ("hi room", CHAT.TYPE.CHATROOM, 10L), ("psst", CHAT.TYPE.PRIVATE, 2L) },
 				sent.Select(c => (c.msg, (CHAT.TYPE)c.type, c.extraID)));
 			scene.NoExceptions(StageMenuMissing);
 		}
@@ -119,6 +123,69 @@ namespace Tests.Social
 			chat.UpdateDisplay();
 			scene.Frames(10);
 			Assert.Equal(new[] { "System:Saved", "System:PotionNx3", "System:PotionNx2", "System:PotionNx1", "System:Saved again" }, Lines());
+			scene.NoExceptions(StageMenuMissing);
+		}
+
+		[Fact]
+		public void ARoomIsPickedAmongTheJoinedOnesToShowItsTalkAndAPrivateTalkShowsOnlyThePickedPlayer()
+		{
+			using var scene = new SocialScene();
+			SettingXml.Load(("string", "<string><row id=\"3164\" text=\"All\"/></string>"));
+			var chat = OpenMainScreen(scene);
+			DB_ChatRoom_Data Room(long id, string name, byte state) => new DB_ChatRoom_Data
+			{
+				lUniqueID = id, pName = name,
+				MemberList = new[] { new DB_CLIENT_DATA { login_id = 1, ChatRoomMemberData = new[] { new DB_ChatRoom_Member { lRoomID = id, cState = state } } } },
+			};
+			foreach (var room in new[] { Room(10, "Cats", 1), Room(11, "Dogs", 1), Room(12, "Owls", 0), Room(13, "_g50", 1) })
+				scene.Server.HandleM2C_RequestChatRoomData(new M2C_RequestChatRoomData { ChatRoom = room });
+
+			Tab(chat, CHAT.TYPE.CHATROOM);
+			SocialScene.Click(chat, "InfoArea/BtnSelectTarget");
+			var rooms = SelectChatRoomWnd.g_Instance.m_ChatRoomGrid.GetComponentsInChildren<ChatRoomListObj>();
+			Assert.Equal(new[] { "Cats", "Dogs" }, rooms.Select(r => r.m_ChatRoomName.text));
+			SocialScene.Click(rooms[1]);
+			scene.Server.HandleM2C_Note(new M2C_Note { uNoteID = 99999, bType = (byte)CHAT.TYPE.CHATROOM, extraID = 11, lSenderID = 2, pSender = "Ann", Params = new[] { "too early" } });
+			Assert.Equal(11, PlayerParams.Instance.Chats.NowChatRoomCommonId);
+			Assert.Equal("Dogs", chat.m_ChatInfoTitle.text);
+			Assert.Equal(11, scene.Sent<C2M_RequestChatRoomContent>().Last().roomID);
+			string[] Lines() => chat.m_TableChatLog.GetComponentsInChildren<CommonChatObj>().Select(l => l.m_ChatCaption.text + ":" + l.m_ChatContent.text.Trim()).ToArray();
+			scene.Server.HandleM2C_RequestChatRoomContent(new M2C_RequestChatRoomContent
+			{
+				roomID = 11, Contents = new[] { new DB_ChatRoom_Content { lRoomID = 11, pRoomName = "Dogs", lSenderID = 2, pTalkerName = "Ann", pContent = "woof" } },
+			});
+			scene.Frames(10);
+			scene.Server.HandleM2C_Note(new M2C_Note { uNoteID = 99999, bType = (byte)CHAT.TYPE.CHATROOM, extraID = 11, lSenderID = 3, pSender = "Bob", Params = new[] { "bark" } });
+			scene.Frames(10);
+			Assert.Equal(new[] { "Ann:woof", "Bob:bark" }, Lines());
+
+			DB_CLIENT_DATA Friend(long id, string name) => ChatRoomWindowTests.Guy(id, name, 1);
+			scene.Server.HandleM2C_RequestFriend(new M2C_RequestFriend { Friends = new[] { Friend(2, "Ann"), Friend(3, "Bob") }, TargetID = new long[] { 2, 3 } });
+			Assert.Single(scene.Sent<C2M_RequestAllPrivateChat>());
+			long time = TELRELIN.Utilities.Utility.BigTime(PlayerParams.ServerTime);
+			DB_ChatRecord Said(long from, long to, string who, string text) =>
+				new DB_ChatRecord { lUniqueID = time++, lSenderID = from, lReceiverID = to, TalkerName = who, Content = text, cType = (byte)CHAT.TYPE.PRIVATE };
+			scene.Server.HandleM2C_UpdatePrivateChat(new M2C_UpdatePrivateChat { ChatData = new[] { Said(2, 1, "Ann", "hi"), Said(1, 3, "Me", "yo Bob") } });
+			scene.Server.HandleM2C_UpdatePrivateChatClient(new M2C_UpdatePrivateChatClient { ClientData = new[] { Friend(2, "Ann"), Friend(3, "Bob") } });
+
+			Tab(chat, CHAT.TYPE.PRIVATE);
+			SocialScene.Click(chat, "InfoArea/BtnSelectTarget");
+			var players = SelectPrivateChatWnd.g_Instance.m_Grid.GetComponentsInChildren<CommonFilterObj>();
+			Assert.Equal(new[] { "All", "Ann", "Bob" }, players.Select(p => p.m_FilterText.text));
+			SocialScene.Click(players[1]);
+			scene.Frames(10);
+			Assert.Equal("Ann", chat.m_ChatInfoTitle.text);
+			Assert.Equal(new[] { "Ann:hi" }, Lines());
+
+			// Bob's new line waits until he or everyone is picked
+			scene.Server.HandleM2C_Note(new M2C_Note { uNoteID = 99999, bType = (byte)CHAT.TYPE.PRIVATE, lSenderID = 3, extraID = 1, pSender = "Bob", Params = new[] { "psst" } });
+			scene.Frames(10);
+			Assert.Equal(new[] { "Ann:hi" }, Lines());
+			SocialScene.Click(chat, "InfoArea/BtnSelectTarget");
+			SocialScene.Click(SelectPrivateChatWnd.g_Instance.m_Grid.GetComponentsInChildren<CommonFilterObj>()[0]);
+			scene.Frames(10);
+			Assert.Null(PlayerParams.Instance.Chats.NowPrivateTarget);
+			Assert.Equal(new[] { "Ann:hi", "Me:yo Bob", "Bob:psst" }, Lines());
 			scene.NoExceptions(StageMenuMissing);
 		}
 	}

@@ -103,7 +103,7 @@ public class MainChat : MonoBehaviour
             PetInfo.g_Instance.m_OpenPageButton.transform.localPosition = Menu.m_PotionArea.localPosition;
         }
 
-        if(ChatTypeNow == CHAT.TYPE.REGION || ChatTypeNow == CHAT.TYPE.PRIVATE)
+        if(ChatTypeNow == CHAT.TYPE.CHATROOM || ChatTypeNow == CHAT.TYPE.PRIVATE)
         {
             if(m_DragDialogTotalDelta > -40f)
             {
@@ -311,7 +311,7 @@ public class MainChat : MonoBehaviour
         p.msg = msg;
         p.type = (byte)ChatTypeNow;
 
-        if (ChatTypeNow == CHAT.TYPE.REGION)
+        if (ChatTypeNow == CHAT.TYPE.CHATROOM)
         {
             p.extraID = PlayerChats.NowChatRoomId;
 
@@ -534,7 +534,7 @@ public class MainChat : MonoBehaviour
 
     public void ReloadChatInfo()
     {
-        if (ChatTypeNow == CHAT.TYPE.REGION)
+        if (ChatTypeNow == CHAT.TYPE.CHATROOM)
         {
             var NowChatRoom = PlayerParams.Instance.Chats.NowChatRoom;
 
@@ -634,7 +634,7 @@ public class MainChat : MonoBehaviour
 
     public void OpenSelectChatTarget()
     {
-        if (ChatTypeNow == CHAT.TYPE.REGION)
+        if (ChatTypeNow == CHAT.TYPE.CHATROOM)
         {
             //clickChatTargetbutton
             SelectChatRoomWnd.Create("SwitchChatRoom");
@@ -876,7 +876,7 @@ public class MainChat : MonoBehaviour
         m_ChatInfoTitle.gameObject.SetActive(false);
         m_ChatSelectButtonText.gameObject.SetActive(false);
 
-        if (ChatTypeNow == CHAT.TYPE.REGION || ChatTypeNow == CHAT.TYPE.PRIVATE)
+        if (ChatTypeNow == CHAT.TYPE.CHATROOM || ChatTypeNow == CHAT.TYPE.PRIVATE)
         {
             if (bChatDisplayShrink == false)
             {
@@ -893,7 +893,7 @@ public class MainChat : MonoBehaviour
 
             ReloadChatInfo();
 
-            if (ChatTypeNow == CHAT.TYPE.REGION)
+            if (ChatTypeNow == CHAT.TYPE.CHATROOM)
             {
                 ReloadChatRoomBoard();
                 return true;
