@@ -162,9 +162,8 @@ namespace Tests.Social
 			DB_CLIENT_DATA Friend(long id, string name) => ChatRoomWindowTests.Guy(id, name, 1);
 			scene.Server.HandleM2C_RequestFriend(new M2C_RequestFriend { Friends = new[] { Friend(2, "Ann"), Friend(3, "Bob") }, TargetID = new long[] { 2, 3 } });
 			Assert.Single(scene.Sent<C2M_RequestAllPrivateChat>());
-			long time = TELRELIN.Utilities.Utility.BigTime(PlayerParams.ServerTime);
 			DB_ChatRecord Said(long from, long to, string who, string text) =>
-				new DB_ChatRecord { lUniqueID = time++, lSenderID = from, lReceiverID = to, TalkerName = who, Content = text, cType = (byte)CHAT.TYPE.PRIVATE };
+				new DB_ChatRecord { lUniqueID = TELRELIN.Utilities.Utility.BigTime(PlayerParams.ServerTime), lSenderID = from, lReceiverID = to, TalkerName = who, Content = text, cType = (byte)CHAT.TYPE.PRIVATE };
 			scene.Server.HandleM2C_UpdatePrivateChat(new M2C_UpdatePrivateChat { ChatData = new[] { Said(2, 1, "Ann", "hi"), Said(1, 3, "Me", "yo Bob") } });
 			scene.Server.HandleM2C_UpdatePrivateChatClient(new M2C_UpdatePrivateChatClient { ClientData = new[] { Friend(2, "Ann"), Friend(3, "Bob") } });
 
