@@ -27,6 +27,7 @@ public static class BootScene
 		main.AddComponent<FunctionOption>();
 		main.AddComponent<TestOption>();
 		main.AddComponent<UrlOption>();
+		main.AddComponent<FpsCounter>();
 		main.AddComponent<AudioSource>();
 		main.AddComponent<AudioSource>();
 		main.AddComponent<AudioListener>();

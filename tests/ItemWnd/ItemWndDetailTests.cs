@@ -14,7 +14,7 @@ namespace Tests.ItemWnd
 	{
 		static readonly (uint, string)[] Strings =
 		{
-			(4111, "{0}/{1}"), (4120, "Equipment"), (4130, "Item"), (3701, "HP"), (3804, "Sword"), (3825, "Potion"), (4031, "N"), (4032, "R"),
+			(4111, "{0}/{1}"), (4120, "Equipment"), (4130, "Item"), (3701, "HP"), (3804, "Sword"), (3825, "Potion"), (4034, "UR"),
 			(4132, "Lock"), (4134, "Unlock"),
 		};
 
@@ -36,7 +36,7 @@ namespace Tests.ItemWnd
 			{
 				Item(1, ItemType.Sword, "max_hp=\"100\" element_damage3=\"5\" comment=\"A sword\""), Item(2, ItemType.Water, "comment=\"Heals\""),
 			}, Strings);
-			Give(Equip(1, 1, rank: 1), Have(2, 2, 3));
+			Give(Equip(1, 1, rank: 3), Have(2, 2, 3));
 			var bag = ItemWndBag.Create();
 			bag.SetData();
 			scene.Frames(60);
@@ -45,10 +45,10 @@ namespace Tests.ItemWnd
 			Assert.Equal("Equipment", detail.m_WndCaption.text);
 			Assert.Equal("Item1", detail.m_ItemName.text);
 			Assert.Equal("Sword", detail.m_ItemType.text);
-			Assert.Equal("R", detail.m_ItemRank.text);
+			Assert.Equal("UR", detail.m_ItemRank.text);
 			Assert.Equal("HP", detail.m_EqpHP.text);
-			Assert.Equal("[00AA00]120[-]", detail.m_HPNumber.text); // 100 at rank R's 120%
-			Assert.Equal("6", detail.m_ATK_fire.text);
+			Assert.Equal("[00AA00]200[-]", detail.m_HPNumber.text); // 100 at rank UR's 200%
+			Assert.Equal("10", detail.m_ATK_fire.text);
 			Assert.Equal("Lock", detail.m_BtnLockLable.text);
 			Assert.True(detail.m_BtnEquipe.activeSelf);
 			ItemWndScene.Click(detail.m_BtnLockItem);
