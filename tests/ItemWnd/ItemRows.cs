@@ -48,11 +48,13 @@ namespace Tests.ItemWnd
 			return sb.Append("</exp>").ToString();
 		}
 
-		/// <summary>The items and strings, the item exp table; one job (1: dagger, sword, shield) that the player has at level 1.</summary>
+		/// <summary>The items and strings, the item exp table; one job (1: dagger, sword, shield) that the player has at level 1,
+		/// and the character's base and stat weight rows (jobs 100 and 101).</summary>
 		public static void Load(IEnumerable<string> items, params (uint id, string text)[] strings)
 		{
 			SettingXml.Load(("item", "<item>" + string.Concat(items) + "</item>"), ("string", Strings(strings)), ("exp", Exp()),
-				("job", "<job><job id=\"1\" name=\"Knight\" enable_dagger=\"1\" enable_sword=\"1\" enable_shield=\"1\"/></job>"));
+				("job", "<job><job id=\"1\" name=\"Knight\" enable_dagger=\"1\" enable_sword=\"1\" enable_shield=\"1\"/>"
+					+ "<job id=\"100\" name=\"Basic\" hp_grow_rate100=\"100\"/><job id=\"101\" name=\"Weight\" atk_grow_rate100=\"100\"/></job>"));
 			PlayerParams.Instance.Jobs.LoadData(true, new DB_JOB_DATA { uType = 1, cLevel = 1 });
 			PlayerParams.Instance.Jobs.CurrentType = 1;
 		}
