@@ -38,7 +38,7 @@ namespace Tests.ItemWnd
 			scene.Frames(30);
 			Assert.Equal(new long[] { 2 }, wnd.m_ItemListEqpCh.m_Grid.GetComponentsInChildren<DataItemPanel>().Select(d => d.m_DBItem.UniqID));
 
-			ItemWndBagTests.Tap(wnd.m_ItemListEqpCh, 2);
+			ItemWndScene.Tap(wnd.m_ItemListEqpCh, 2);
 			Assert.Equal(2, Assert.Single(scene.Sent<C2M_UseItem>()).item);
 		}
 	}

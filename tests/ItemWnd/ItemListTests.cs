@@ -4,6 +4,7 @@ using TELRELIN.Game.AttribSystem;
 using TELRELIN.Game.ItemSystem;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.Structure;
+using UnityEngine;
 using Xunit;
 using static Tests.ItemWnd.ItemRows;
 
@@ -102,6 +103,26 @@ namespace Tests.ItemWnd
 			ItemWndScene.Click(list, "Reverse");
 			scene.Frames(30);
 			Assert.Equal(1, Shown(list).Last());
+		}
+	
+		[Fact]
+		public void AnItemChangedOutOfSightKeepsItsNewState()
+		{
+			using var scene = new ItemWndScene();
+			Load(new[] { Item(4, ItemType.Water) }, Strings);
+			Give(Enumerable.Range(1, 15).Select(uid => Have(uid, 4)).ToArray());
+			var list = ItemWndBag.Create().m_ItemListBag;
+			ItemWndBag.g_Instance.SetData();
+			scene.Frames(60);
+			Assert.Null(list.m_Grid.GetComponentsInChildren<DataItemPanel>(true).Single(d => d.m_DBItem.UniqID == 5).GetComponentInChildren<NodeItemPanel>());
+
+			// the server locks an item far down the list, whose panel is not made
+			var locked = Have(5, 4);
+			locked.IsLocked = true;
+			scene.Receive(new TELRELIN.Network.Protocols.M2C_Items { items = new[] { locked } });
+			EngineLoop.Run(4f);
+			Pick(scene, list, "Filter", "Locked");
+			Assert.Equal(new long[] { 5 }, Shown(list));
 		}
 	}
 }

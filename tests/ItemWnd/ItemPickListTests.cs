@@ -30,12 +30,12 @@ namespace Tests.ItemWnd
 			Assert.Equal("Pick", wnd.m_Title.text);
 			Assert.Equal(3, wnd.m_ItemListPicker.GetCountActiveOnly());
 
-			ItemWndBagTests.Tap(wnd.m_ItemListPicker, 1);
-			ItemWndBagTests.Tap(wnd.m_ItemListPicker, 2);
-			ItemWndBagTests.Tap(wnd.m_ItemListPicker, 5);
+			ItemWndScene.Tap(wnd.m_ItemListPicker, 1);
+			ItemWndScene.Tap(wnd.m_ItemListPicker, 2);
+			ItemWndScene.Tap(wnd.m_ItemListPicker, 5);
 			Assert.Equal("[FFFFFF]2/2[-]", wnd.m_TextItemCount.text);
-			ItemWndBagTests.Tap(wnd.m_ItemListPicker, 1);
-			ItemWndBagTests.Tap(wnd.m_ItemListPicker, 5);
+			ItemWndScene.Tap(wnd.m_ItemListPicker, 1);
+			ItemWndScene.Tap(wnd.m_ItemListPicker, 5);
 			Assert.Equal("[FFFFFF]2/2[-]", wnd.m_TextItemCount.text);
 
 			ItemWndScene.Click(wnd, "Confirm");
@@ -52,8 +52,8 @@ namespace Tests.ItemWnd
 			scene.Frames(60);
 			Assert.Equal("[FFFFFF]2/300[-]", wnd.m_TextItemCount.text);
 
-			ItemWndBagTests.Tap(wnd.m_ItemListHotkey, 3);
-			ItemWndBagTests.Tap(wnd.m_ItemListHotkey, 1);
+			ItemWndScene.Tap(wnd.m_ItemListHotkey, 3);
+			ItemWndScene.Tap(wnd.m_ItemListHotkey, 1);
 			Assert.Equal(1, wnd.m_ItemSelected.m_DBItem.UniqID);
 			Assert.Equal(new long[] { 1 }, wnd.m_ItemListHotkey.GetItemListSelected().Select(d => d.m_DBItem.UniqID));
 		}
@@ -72,7 +72,7 @@ namespace Tests.ItemWnd
 			var potion = bag.GetComponentInChildren<SetPotionItem>();
 			Assert.Equal(new long[] { 3 }, potion.m_ItemListPotion.m_Grid.GetComponentsInChildren<DataItemPanel>().Select(d => d.m_DBItem.UniqID));
 
-			ItemWndBagTests.Tap(potion.m_ItemListPotion, 3);
+			ItemWndScene.Tap(potion.m_ItemListPotion, 3);
 			ItemWndScene.Click(potion.m_YesButton);
 			Assert.Equal(3u, GamePrefs.SetHotPotionItemID);
 			Assert.Equal("Item3 set", potion.m_PotionLabel.text);

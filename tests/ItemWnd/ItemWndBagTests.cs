@@ -44,9 +44,9 @@ namespace Tests.ItemWnd
 			ItemWndScene.Click(bag, "Page01/Buttons/Sell");
 			scene.Frames(60);
 			Assert.Equal(ItemWndBag.MODE.SELL, bag.m_ModeNow);
-			Tap(bag.m_ItemListBagSell, 3);
-			Tap(bag.m_ItemListBagSell, 1);
-			Tap(bag.m_ItemListBagSell, 2); // locked: cannot be sold
+			ItemWndScene.Tap(bag.m_ItemListBagSell, 3);
+			ItemWndScene.Tap(bag.m_ItemListBagSell, 1);
+			ItemWndScene.Tap(bag.m_ItemListBagSell, 2); // locked: cannot be sold
 			Assert.Equal("30", bag.m_SellPriceLabel.text);
 			Assert.Equal("2", bag.m_TotalItemNumLabel.text);
 
@@ -63,13 +63,6 @@ namespace Tests.ItemWnd
 			Assert.Equal("Sold for 30.", confirm.m_SellLabel.text);
 			Assert.Equal(ItemWndBag.MODE.NONE, bag.m_ModeNow);
 			Assert.Equal(new long[] { 2, 4 }, PlayerParams.Instance.Items.BagItems.Select(i => i.UniqID).OrderBy(id => id));
-		}
-
-		/// <summary>Taps the item's panel in the list.</summary>
-		public static void Tap(NodeItemList list, long uid)
-		{
-			var dip = list.m_Grid.GetComponentsInChildren<DataItemPanel>(true).Single(d => d.m_DBItem.UniqID == uid);
-			ItemWndScene.Click(dip.GetComponentInChildren<NodeItemPanel>());
 		}
 	}
 }

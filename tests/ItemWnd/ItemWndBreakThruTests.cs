@@ -30,11 +30,11 @@ namespace Tests.ItemWnd
 			// what can still break: not the dagger (no cap to break) nor the sword already broken
 			Assert.Equal(new long[] { 1, 2, 3 }, wnd.m_ItemListEqp.m_Grid.GetComponentsInChildren<DataItemPanel>(true).Select(d => d.m_DBItem.UniqID).OrderBy(id => id));
 
-			ItemWndBagTests.Tap(wnd.m_ItemListEqp, 1);
+			ItemWndScene.Tap(wnd.m_ItemListEqp, 1);
 			scene.Frames(60);
 			// the same sword of the same rank (not the rank-1 one)
 			Assert.Equal(new long[] { 2, 5 }, wnd.m_ItemListMat.m_Grid.GetComponentsInChildren<DataItemPanel>(true).Select(d => d.m_DBItem.UniqID).OrderBy(id => id));
-			ItemWndBagTests.Tap(wnd.m_ItemListMat, 2);
+			ItemWndScene.Tap(wnd.m_ItemListMat, 2);
 			Assert.Equal("200", wnd.m_ItemChosen.m_LableMoneyCost.text);
 			Assert.False(wnd.OnBtnMaterialAdd(PlayerParams.Instance.Items.GetItemByUniqueID(2)));
 

@@ -50,16 +50,16 @@ namespace Tests.ItemWnd
 			// not the target itself, nor a locked or worn item
 			Assert.Equal(new long[] { 2, 3, 11 }, list.m_Grid.GetComponentsInChildren<DataItemPanel>(true).Select(d => d.m_DBItem.UniqID).OrderBy(id => id));
 
-			ItemWndBagTests.Tap(list, 2);
+			ItemWndScene.Tap(list, 2);
 			Assert.Equal("1/20", wnd.m_TextMatSelect.text);
 			Assert.Equal(150, wnd.DataChosen.m_expGet);  // 50 x 2, half more for the same element
-			ItemWndBagTests.Tap(list, 3);
-			ItemWndBagTests.Tap(list, 11);
+			ItemWndScene.Tap(list, 3);
+			ItemWndScene.Tap(list, 11);
 			Assert.Equal(150 + 100 + 10, wnd.DataChosen.m_expGet);
 			Assert.Equal(50 + 50 + 10, wnd.DataChosen.m_moneyCost);
 			Assert.Equal("110", wnd.m_ItemChosen.m_LableMoneyCost.text);
 			Assert.Equal("2", wnd.m_ItemChosen.m_LableLvNext.text);
-			ItemWndBagTests.Tap(list, 3);
+			ItemWndScene.Tap(list, 3);
 			Assert.Equal("2/20", wnd.m_TextMatSelect.text);
 			Assert.Equal(160, wnd.DataChosen.m_expGet);
 
@@ -88,7 +88,7 @@ namespace Tests.ItemWnd
 			scene.Frames(60);
 
 			foreach (var uid in Enumerable.Range(100, 21))
-				ItemWndBagTests.Tap(wnd.m_ItemListMat, uid);
+				ItemWndScene.Tap(wnd.m_ItemListMat, uid);
 			Assert.Equal("20/20", wnd.m_TextMatSelect.text);
 			Assert.Equal(20 * 100, wnd.DataChosen.m_expGet);
 			Assert.Equal(20, wnd.m_ItemListMat.GetItemListSelected().Count);

@@ -27,7 +27,7 @@ namespace Tests.ItemWnd
 
 			var wnd = ItemWndRefine.Create();
 			scene.Frames(60);
-			ItemWndBagTests.Tap(wnd.m_ItemListRefine, 1);
+			ItemWndScene.Tap(wnd.m_ItemListRefine, 1);
 			Assert.Equal("Item5", wnd.m_ProductName.text);
 			Assert.Equal("3/3", wnd.m_MaterialCount[0].text);
 			Assert.Equal("1/2", wnd.m_MaterialCount[1].text);
@@ -37,7 +37,7 @@ namespace Tests.ItemWnd
 			Assert.False(wnd.m_RefineButton.activeSelf);
 
 			Give(Have(20, 4, 2));
-			ItemWndBagTests.Tap(wnd.m_ItemListRefine, 1);
+			ItemWndScene.Tap(wnd.m_ItemListRefine, 1);
 			Assert.True(wnd.m_RefineButton.activeSelf);
 			ItemWndScene.Click(wnd.m_RefineButton);
 			Assert.Equal(1, Assert.Single(scene.Sent<C2M_ItemRefine>()).TargetItemID);

@@ -52,11 +52,11 @@ namespace Tests.ItemWnd
 			var wnd = ItemWndMerge.g_Instance;
 			scene.Frames(60);
 
-			ItemWndBagTests.Tap(wnd.m_ItemListEqp, 1);
+			ItemWndScene.Tap(wnd.m_ItemListEqp, 1);
 			scene.Frames(60);
 			Assert.Equal(1, wnd.DataChosen.m_DBItem.UniqID);
 			foreach (var uid in Enumerable.Range(10, 11))
-				ItemWndBagTests.Tap(wnd.m_ItemListMat, uid);
+				ItemWndScene.Tap(wnd.m_ItemListMat, uid);
 			Assert.Equal("10/10", wnd.m_TextMatSelect.text);
 			Assert.Equal(10 * 15, wnd.DataChosen.m_expGet); // each 10, half more for a weapon of the same element
 			Assert.Equal(10 * 10, wnd.DataChosen.m_moneyCost);
@@ -72,7 +72,7 @@ namespace Tests.ItemWnd
 			scene.Frames(60);
 			Assert.Equal(2, ItemWndMergeEqp.g_Instance.m_ItemListEqp.GetCount());
 
-			ItemWndBagTests.Tap(ItemWndMergeEqp.g_Instance.m_ItemListEqp, 2);
+			ItemWndScene.Tap(ItemWndMergeEqp.g_Instance.m_ItemListEqp, 2);
 			scene.Frames(60);
 			Assert.Equal(2, ItemWndMergeMat.g_Instance.DataChosen.m_DBItem.UniqID);
 			Assert.Equal(new long[] { 1 }, ItemWndMergeMat.g_Instance.m_ItemListMat.m_Grid.GetComponentsInChildren<DataItemPanel>(true).Select(d => d.m_DBItem.UniqID));

@@ -125,6 +125,13 @@ namespace Tests.ItemWnd
 			UICamera.Notify(go, "OnClick", null);
 		}
 
+		/// <summary>Taps the item's panel in the list.</summary>
+		public static void Tap(NodeItemList list, long uid)
+		{
+			var dip = list.m_Grid.GetComponentsInChildren<DataItemPanel>(true).Single(d => d.m_DBItem.UniqID == uid);
+			Click(dip.GetComponentInChildren<NodeItemPanel>());
+		}
+
 		public static void Click(Component c, string path = null)
 		{
 			Click(path == null ? c.gameObject : c.transform.Find(path).gameObject);

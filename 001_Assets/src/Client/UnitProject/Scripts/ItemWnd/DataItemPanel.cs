@@ -252,12 +252,12 @@ public class DataItemPanel : MonoBehaviour, IItemPanel
             return;
         }
 
+        m_DBItem = data;
         if (ItemPanel == null)
         {
             return;
         }
 
-        m_DBItem = data;
         ItemPanel.SetData(data, ItemPanel.Group, ItemPanel.Index);
         ItemPanel.m_NodeItem.UpdateDisplay(false);
     }
