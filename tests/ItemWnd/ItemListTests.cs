@@ -124,5 +124,23 @@ namespace Tests.ItemWnd
 			Pick(scene, list, "Filter", "Locked");
 			Assert.Equal(new long[] { 5 }, Shown(list));
 		}
+
+		[Fact]
+		public void AShortMenuSpreadsItsButtonsDownOneColumn()
+		{
+			using var scene = new ItemWndScene();
+			Load(new[] { Item(1, ItemType.Sword), Item(2, ItemType.Dagger) }, (4111, "{0}/{1}"), (3508, "Equipment"), (3852, "By reinforce"), (3853, "By rank"), (3851, "By time"));
+			Give(Equip(1, 1), Equip(2, 2, rank: 1));
+			var wnd = ItemWndRefine.Create();
+			scene.Frames(30);
+
+			ItemWndScene.Click(wnd.m_ItemListRefine, "Sort");
+			var menu = ItemWndFilter.g_Instance;
+			var buttons = menu.m_FilterBtnAnchor.GetComponentsInChildren<ItemWndFilterBtn>();
+			Assert.Equal(new[] { "By reinforce", "By rank", "By time" }, buttons.Select(b => b.LabelText));
+			Assert.Equal(new[] { 0f, -129f, -258f }, buttons.Select(b => b.transform.position.y - menu.m_FilterBtnAnchor.transform.position.y));
+			ItemWndScene.Click(buttons[1]);
+			Assert.Equal(NodeItemList.ItemSortType.Rank, wnd.m_ItemListRefine.SortType);
+		}
 	}
 }
