@@ -13,7 +13,7 @@ namespace Tests.Shop
 {
 	/// <summary>
 	/// The shop's gacha page: a card for each gacha in its time, the draws each card offers for the currency
-	/// it costs, and the special first draw that is shown alone until the player has had it.
+	/// it costs, the special first draw that is shown alone until the player has had it, and the odds of a gacha.
 	/// </summary>
 	[Collection("GameSettings")]
 	public class ShopWndTests
@@ -110,6 +110,27 @@ namespace Tests.Shop
 				player.CharacterFlag |= CharacterFlag.SpecialFirstDraw;
 				OpenShop();
 				Assert.Equal(new uint[] { 10, 11, 12, 13 }, ShopWnd.g_Instance.m_LotteryObject.Select(o => o.GetComponent<ShopLottery>().m_ShopData.id).OrderBy(id => id));
+			}
+		}
+
+		[Fact]
+		public void LotteryOddsListEachRankThatCanBeDrawn()
+		{
+			using (new ShopScene())
+			{
+				SettingXml.Load(
+					("item", $"<item><item id=\"{Ticket}\" name=\"Ticket\" atlas=\"Data/icon1/icon1\" type=\"{(int)ItemType.Others}\"/></item>"),
+					("string", "<string><row id=\"4031\" text=\"N\"/><row id=\"4032\" text=\"R\"/><row id=\"4033\" text=\"SR\"/><row id=\"4034\" text=\"UR\"/><row id=\"4035\" text=\"GR\"/></string>"));
+
+				ShopLotteryInfo.Create();
+				ShopLotteryInfo.g_Instance.SetData(new TELRELIN.Network.Protocols.M2C_RequestLotteryInfo
+				{
+					NRate = 0.7f, RemainRate = 0.25f, SRRate = 0.05f, NItemID = new[] { Ticket }, RemainItemID = new[] { Ticket }, SRItemID = new[] { Ticket },
+				});
+				EngineLoop.Step();
+
+				// the best rank first; ranks without odds are left out
+				Assert.Equal(new[] { "SR:05.00%", "R:25.00%", "N:70.00%" }, ShopLotteryInfo.g_Instance.RarityButtonLabel.Take(3).Select(l => l.text));
 			}
 		}
 	}
