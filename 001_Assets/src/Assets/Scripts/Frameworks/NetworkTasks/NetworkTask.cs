@@ -93,7 +93,6 @@ public class NetworkTask
 
     public void Disconnect()
     {
-	SendList.Clear();
 	if (EndPoint != null) {
 	    EndPoint.OnConnected -= OnEndPointConnected;
 	    EndPoint.OnConnectFail -= OnEndPointConnectFail;
@@ -341,7 +340,6 @@ public class NetworkTask
 	    EndPoint.OnConnected -= OnEndPointConnected;
 	    EndPoint.OnConnectFail -= OnEndPointConnectFail;
             EndPoint.OnConnected += delegate (ProtocolEndPoint ep) {
-                ConnectStatus = ConnectStatus.Connected;
                 var data = new C2M_Reconnect();
                 data.login_id = PlayerParams.Instance.m_lLoginID;
                 data.patch_type = (byte)(TutorialWnd.Instance != null ? 0 : UrlOption.Instance.PatchBase);

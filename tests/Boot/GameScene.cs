@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using TELRELIN.Network;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Boot
+{
+	/// <summary>
+	/// The boot scene as the player loads it ("UI Root (2D)" with MainPanel, Cameras, DataLoadManager; "GameMainObject"
+	/// with the game and its option singletons), in a fresh engine with its own PlayerPrefs folder.
+	/// </summary>
+	public sealed class GameScene : IDisposable
+	{
+		readonly string m_Folder = Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N"));
+
+		public GameScene()
+		{
+			Directory.CreateDirectory(m_Folder);
+			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", m_Folder);
+			EngineLoop.Reset();
+		}
+
+		public string Folder { get { return m_Folder; } }
+
+		/// <summary>Makes the scene's root objects; their Awake runs at once, their Start with the next frame.</summary>
+		public void Build()
+		{
+			GameObject uiRoot = new GameObject("UI Root (2D)");
+			uiRoot.SetActive(false);
+			MainPanel panel = uiRoot.AddComponent<MainPanel>();
+			panel.Main = Child(uiRoot, "Main").transform;
+			panel.Foreground = Child(uiRoot, "Foreground").transform;
+			panel.Popup = Child(uiRoot, "Popup").transform;
+			Cameras cameras = uiRoot.AddComponent<Cameras>();
+			cameras.CameraClear = Child(uiRoot, "CameraClear").AddComponent<Camera>();
+			cameras.CameraStage = Child(uiRoot, "CameraStage").AddComponent<Camera>();
+			cameras.CameraStageUI = Child(uiRoot, "CameraStageUI").AddComponent<Camera>();
+			cameras.CameraMain = Child(uiRoot, "CameraMain").AddComponent<Camera>();
+			cameras.UICameraStage = cameras.CameraStageUI.gameObject.AddComponent<UICamera>();
+			cameras.UICameraMain = cameras.CameraMain.gameObject.AddComponent<UICamera>();
+			uiRoot.AddComponent<DataLoadManager>();
+
+			GameObject main = new GameObject("GameMainObject");
+			main.SetActive(false);
+			main.AddComponent<FunctionOption>();
+			main.AddComponent<TestOption>();
+			main.AddComponent<UrlOption>();
+			main.AddComponent<AudioSource>();
+			main.AddComponent<AudioSource>();
+			main.AddComponent<GameMainObject>();
+
+			uiRoot.SetActive(true);
+			main.SetActive(true);
+		}
+
+		/// <summary>Runs frames (pumping the server, if any) until the condition holds; fails after five seconds of real time.</summary>
+		public static void RunUntil(Func<bool> done, LoopbackServer server = null)
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (!done())
+			{
+				Assert.True(watch.ElapsedMilliseconds < 5000, "timed out");
+				EngineLoop.Step();
+				if (server != null) server.Pump();
+				Thread.Sleep(1);
+			}
+		}
+
+		static GameObject Child(GameObject parent, string name)
+		{
+			GameObject child = new GameObject(name);
+			child.transform.parent = parent.transform;
+			return child;
+		}
+
+		public void Dispose()
+		{
+			EngineLoop.Reset();
+			try { Directory.Delete(m_Folder, true); } catch (IOException) { }
+		}
+	}
+
+	/// <summary>A map server on loopback: it talks with the newest client, keeps what it sends and answers what the test tells it to.</summary>
+	public sealed class LoopbackServer : IDisposable
+	{
+		readonly TcpListener m_Listener = new TcpListener(IPAddress.Loopback, 0);
+		TcpEndPoint m_Client;
+		public readonly List<ProtocolBase> Received = new List<ProtocolBase>();
+
+		public LoopbackServer() { m_Listener.Start(); }
+
+		public ushort Port { get { return (ushort)((IPEndPoint)m_Listener.LocalEndpoint).Port; } }
+
+		public void Pump()
+		{
+			while (m_Listener.Pending())
+			{
+				m_Client = new TcpEndPoint(m_Listener.AcceptTcpClient());
+				m_Client.BinaryReceived += (sender, e) => Received.Add(ProtocolBase.ParseProtocolData(e.Data));
+			}
+			if (m_Client != null) m_Client.Think();
+		}
+
+		public void Send(ProtocolBase protocol) { m_Client.SendProtocol(protocol); }
+
+		public void Dispose()
+		{
+			if (m_Client != null) { m_Client.Disconnect(); m_Client.Think(); }
+			m_Listener.Stop();
+		}
+	}
+}
