@@ -1,0 +1,80 @@
+using System;
+using System.Linq;
+using TELRELIN.Data;
+using TELRELIN.Game.RewardSystem;
+using TELRELIN.Network.Protocols;
+using TELRELIN.Network.Protocols.Structure;
+using Tests.Settings;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.QuestWindows
+{
+	/// <summary>
+	/// The monthly attendance card: the days logged are stamped, the next one waits for today's login, which the
+	/// window asks for when the last login was before today; the 30-day box names the next multiple of 30.
+	/// </summary>
+	[Collection("GameSettings")]
+	public class AttendanceTests
+	{
+		static WindowScene Open(DateTime lastLogin, int days, int accumulated)
+		{
+			DateTime today = PlayerParams.ServerTime;
+			SettingXml.Load(
+				("string", "<string><string id=\"3227\" text=\"now {0}\"/><string id=\"3228\" text=\"next {0}\"/><string id=\"5517\" text=\"gold\"/></string>"),
+				("month", $"<month><month id=\"{today.Month * 100 + days + 1}\" money=\"100\"/></month>"),
+				("item", "<item/>"),
+				("award", "<award><award id=\"1030\" money=\"300\"/><award id=\"1060\" money=\"600\"/></award>"));
+			var scene = new WindowScene();
+			var options = SingletonMonoBehaviour<FunctionOption>.Instance.Attendances;
+			options.Enable = options.Monthly25DRewards = true;
+			PlayerParams.Instance.Rewards.LoadAwardRecord(new[]
+			{
+				new DB_AWARD_RECORD { AwardType = (byte)AwardFinType.LOGIN_COUNT, UpdateTime = lastLogin.Ticks, Count = days,
+					AccumulationDate = accumulated, UpWeekDayTimes = today.Ticks },
+				new DB_AWARD_RECORD { AwardType = (byte)AwardFinType.KEEP_LOGIN, UpdateTime = today.Ticks, Count = 1 },
+			});
+			return scene;
+		}
+
+		static bool[] Stamps(Attendance wnd)
+		{
+			return wnd.m_DateList.Take(5).Select(d => d.m_SptLock.gameObject.activeSelf).ToArray();
+		}
+
+		[Fact]
+		public void AFirstLoginTodayAsksForTheNextDaysStamp()
+		{
+			using (WindowScene scene = Open(PlayerParams.ServerTime.AddDays(-1), 3, 33))
+			{
+				Assert.True(Attendance.IsReadyToShow());
+				Attendance.Create();
+				scene.Frames(2);
+				Attendance wnd = Attendance.g_Instance;
+
+				Assert.Equal(new[] { true, true, true, false, false }, Stamps(wnd));
+				Assert.Equal(Color.white, wnd.m_DateList[3].m_Icon.color);
+				Assert.Equal(Color.gray, wnd.m_DateList[4].m_Icon.color);
+				Assert.Single(scene.Sent<C2M_LoginGetItem>());
+				Assert.Equal(("now 33", "next 60 600 gold"), (wnd.m_CurrentInfoLabel.text, wnd.m_FutureInfoLabel.text));
+			}
+		}
+
+		[Fact]
+		public void ADayAlreadyStampedAsksForNothingAndAFullThirtyStaysTheNextBox()
+		{
+			using (WindowScene scene = Open(PlayerParams.ServerTime, 3, 30))
+			{
+				Assert.False(Attendance.IsReadyToShow());
+				Attendance.Create();
+				scene.Frames(2);
+				Attendance wnd = Attendance.g_Instance;
+
+				Assert.Equal(new[] { true, true, true, false, false }, Stamps(wnd));
+				Assert.Equal(Color.gray, wnd.m_DateList[3].m_Icon.color);
+				Assert.Empty(scene.Sent<C2M_LoginGetItem>());
+				Assert.Equal(("now 30", "next 30 300 gold"), (wnd.m_CurrentInfoLabel.text, wnd.m_FutureInfoLabel.text));
+			}
+		}
+	}
+}
