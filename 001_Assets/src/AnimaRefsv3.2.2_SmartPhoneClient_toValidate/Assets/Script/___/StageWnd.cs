@@ -409,7 +409,8 @@ public class StageWnd : MonoBehaviour
             AdjustCameraRange();
         };
 
-        if (SingletonMonoBehaviour<UrlOption>.Instance.PatchBase == TELRELIN.Game.ServerEnvironment.AssetsPureBinaryReleaseCdnLocation)
+        var patchBase = SingletonMonoBehaviour<UrlOption>.Instance.PatchBase;
+        if (patchBase == TELRELIN.Game.ServerEnvironment.AssetsPureBinaryReleaseCdnLocation || patchBase == TELRELIN.Game.ServerEnvironment.None)
         {
             var inst = UnityEngine.Resources.LoadAsync<GameObject>(dir);
             yield return inst;
