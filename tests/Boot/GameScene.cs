@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using TELRELIN.Network;
+using TELRELIN.NetworkTasks;
 using UnityEngine;
 using Xunit;
 
@@ -57,6 +58,23 @@ namespace Tests.Boot
 
 			uiRoot.SetActive(true);
 			main.SetActive(true);
+		}
+
+		/// <summary>Builds the scene and runs it until the title has picked its account server (which forgets any map connection).</summary>
+		public void BuildToTitle()
+		{
+			Build();
+			RunUntil(() => TitleControll.g_Instance != null && TitleControll.g_Instance.m_ServerNow.text != string.Empty);
+		}
+
+		/// <summary>Points the map connection at the server; connected, as after the map login, when asked.</summary>
+		public static void MapConnection(LoopbackServer server, bool connected)
+		{
+			TELRELIN.Data.PlayerParams.Instance.m_lLoginID = 77;
+			NetworkTask.Instance.MapConnection = new ServerConnection("127.0.0.1", server.Port, 3f);
+			if (!connected) return;
+			NetworkTask.Instance.Reconnect(NetworkTask.Instance.MapConnection);
+			RunUntil(() => NetworkTask.Instance.ConnectStatus == ConnectStatus.Connected, server);
 		}
 
 		/// <summary>Runs frames (pumping the server, if any) until the condition holds; fails after five seconds of real time.</summary>

@@ -18,28 +18,14 @@ namespace Tests.Boot
 	[Collection("GameSettings")]
 	public class NetworkTaskTests
 	{
-		static void Boot(GameScene scene, LoopbackServer server)
-		{
-			scene.Build();
-			// the title has picked its account server (which forgets any map connection)
-			GameScene.RunUntil(() => TitleControll.g_Instance != null && TitleControll.g_Instance.m_ServerNow.text != string.Empty);
-			PlayerParams.Instance.m_lLoginID = 77;
-			NetworkTask.Instance.MapConnection = new ServerConnection("127.0.0.1", server.Port, 3f);
-		}
-
-		static void Reconnected(LoopbackServer server)
-		{
-			GameScene.RunUntil(() => server.Received.OfType<C2M_Reconnect>().Any(), server);
-			server.Send(new M2C_Reconnect { Success = true });
-		}
-
 		[Fact]
 		public void APacketPostedWhileTheMapConnectionIsDownIsSentOnceTheServerAcceptsTheReconnect()
 		{
 			using (var scene = new GameScene())
 			using (var server = new LoopbackServer())
 			{
-				Boot(scene, server);
+				scene.BuildToTitle();
+				GameScene.MapConnection(server, connected: false);
 
 				NetworkTask.PostPacket(new C2M_UseItem { item = 1 });
 				GameScene.RunUntil(() => server.Received.OfType<C2M_Reconnect>().Any(), server);
@@ -65,14 +51,14 @@ namespace Tests.Boot
 			using (var scene = new GameScene())
 			using (var server = new LoopbackServer())
 			{
-				Boot(scene, server);
+				scene.BuildToTitle();
+				GameScene.MapConnection(server, connected: true);
 				TaskScheduler.Instance.AddTask(new MainTask(50));
 				var guilds = PlayerParams.Instance.Guilds.m_GuildList;
 				M2C_GuildSearch Found(long guild) =>
 					new M2C_GuildSearch { GuildList = new[] { new DB_GUILD_APPLIED_DATA { guild = new DB_GUILD_DATA { lUniqueID = guild } } } };
 
 				NetworkTask.PostPacketCached(new C2M_GuildSearch { pName = "moon" }, ProtocolID.M2C_GuildSearch);
-				Reconnected(server);
 				GameScene.RunUntil(() => server.Received.OfType<C2M_GuildSearch>().Count() == 1, server);
 				server.Send(Found(5));
 				GameScene.RunUntil(() => guilds.ContainsKey(5), server);
