@@ -306,6 +306,7 @@ namespace TELRELIN.Tasks
             {
                 TELRELIN.Tasks.Base.TaskScheduler.Instance.AddTask(MainTask = new MainTask(50));
             }
+            TELRELIN.Tasks.Base.TaskScheduler.Instance.ReleaseTask(TELRELIN.Tasks.Base.TaskType.TITLE);
             MainTask.HandleM2C_SelfData(protocol.SelfData);
 
             if (MainScreenControll.g_Instance == null)
