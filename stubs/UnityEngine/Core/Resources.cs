@@ -38,12 +38,12 @@ namespace UnityEngine
 				});
 				if (text != null || type == typeof(TextAsset)) return text;
 			}
-			if (type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null) return null;
+			if (type.IsAbstract || type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
 			return Cached(type.FullName + ":" + path, () =>
 			{
 				string dir = Path.GetDirectoryName(Path.Combine(EngineLoop.ResourcesRoot, path));
 				if (!Directory.Exists(dir) || Directory.GetFiles(dir, Path.GetFileName(path) + ".*").Length == 0) return null;
-				Object blank = (Object)Activator.CreateInstance(type);
+				Object blank = (Object)Activator.CreateInstance(type, true);
 				blank.name = Path.GetFileName(path);
 				return blank;
 			});
