@@ -90,7 +90,7 @@ namespace Tests.Social
 			using var scene = new SocialScene();
 			SettingXml.Load(
 				("string", "<string><row id=\"1067\" text=\"System\"/></string>"),
-				("item", "<item><item id=\"5\" name=\"Potion\" type=\"" + (byte)TELRELIN.Game.ItemSystem.ItemType.Water + "\"/></item>"));
+				("item", "<item><item id=\"5\" name=\"Potion\" atlas=\"Data/icon1/icon1\" type=\"" + (byte)TELRELIN.Game.ItemSystem.ItemType.Water + "\"/></item>"));
 			var chat = OpenMainScreen(scene);
 			string[] Lines() => chat.m_TableChatLog.GetComponentsInChildren<CommonChatObj>().Select(l => l.m_ChatCaption.text + ":" + l.m_ChatContent.text.Trim()).ToArray();
 			DB_ITEM_DATA Potions(int count) => new DB_ITEM_DATA { UniqID = 1, ItemID = 5, nCount = count, PlayerID = 1 };

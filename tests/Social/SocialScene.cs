@@ -9,6 +9,7 @@ using System.Threading;
 using TELRELIN.Data;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
+using TELRELIN.Network.Protocols.Structure;
 using TELRELIN.NetworkTasks;
 using TELRELIN.Tasks;
 using UnityEngine;
@@ -37,6 +38,7 @@ namespace Tests.Social
 			PlayerParams.Reset();
 			PlayerParams.Instance.m_lLoginID = 1;
 			PlayerParams.Instance.m_pName = "Me";
+			PlayerParams.Instance.EquipManager.GetOrCreateEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET);
 			CommonAskWnd.Clear();
 
 			var options = new GameObject("GameMainObject");
