@@ -136,6 +136,7 @@ namespace Tests.QuestWindows
 			m_Listener.Stop();
 			TaskScheduler.Instance.ReleaseAllTask();
 			TaskScheduler.Instance.LateUpdate();
+			QuestInfo.LockMoving = false;
 			EngineLoop.Reset();
 		}
 	}
