@@ -35,7 +35,8 @@ namespace Tests.QuestWindows
 		readonly TcpEndPoint m_Server;
 		readonly List<ProtocolBase> m_Sent = new List<ProtocolBase>();
 
-		public WindowScene()
+		/// <param name="mainScreen">whether the main screen (as the attendance reads it) is there</param>
+		public WindowScene(bool mainScreen = true)
 		{
 			EngineLoop.Reset();
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "questwnd-" + Guid.NewGuid().ToString("N")));
@@ -58,13 +59,16 @@ namespace Tests.QuestWindows
 			var game = new GameObject("GameMainObject");
 			game.AddComponent<FunctionOption>();
 			game.AddComponent<TestOption>();
-			var screen = new GameObject("MainScreen");
-			screen.SetActive(false);
-			var main = screen.AddComponent<MainScreenControll>();
-			main.enabled = false;
-			main.m_MainMenu = Child(screen, "MainMenu").gameObject;
-			main.m_MainMenu.SetActive(false);
-			screen.SetActive(true);
+			if (mainScreen)
+			{
+				var screen = new GameObject("MainScreen");
+				screen.SetActive(false);
+				var main = screen.AddComponent<MainScreenControll>();
+				main.enabled = false;
+				main.m_MainMenu = Child(screen, "MainMenu").gameObject;
+				main.m_MainMenu.SetActive(false);
+				screen.SetActive(true);
+			}
 
 			TaskScheduler.Instance.AddTask(new SceneMainTask());
 
