@@ -3,7 +3,6 @@ using System.Linq;
 using TELRELIN.Data;
 using TELRELIN.Network.Protocols.Structure;
 using UnityEngine;
-using Tests.Settings;
 using Xunit;
 
 namespace Tests.QuestWindows
