@@ -77,16 +77,18 @@ namespace Tests.Boot
 			RunUntil(() => NetworkTask.Instance.ConnectStatus == ConnectStatus.Connected, server);
 		}
 
-		/// <summary>Runs frames (pumping the server, if any) until the condition holds; fails after five seconds of real time.</summary>
+		/// <summary>Runs frames (pumping the server, if any) until the condition holds, the game's clock never ahead of the real one
+		/// (the sockets work in real time); fails after ten seconds of real time.</summary>
 		public static void RunUntil(Func<bool> done, LoopbackServer server = null)
 		{
 			Stopwatch watch = Stopwatch.StartNew();
+			float start = Time.time;
 			while (!done())
 			{
-				Assert.True(watch.ElapsedMilliseconds < 5000, "timed out");
+				Assert.True(watch.ElapsedMilliseconds < 10000, "timed out");
 				EngineLoop.Step();
 				if (server != null) server.Pump();
-				Thread.Sleep(1);
+				do Thread.Sleep(1); while (Time.time - start > watch.Elapsed.TotalSeconds);
 			}
 		}
 
