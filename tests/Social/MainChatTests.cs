@@ -17,12 +17,6 @@ namespace Tests.Social
 	[Collection("GameSettings")]
 	public class MainChatTests
 	{
-		/// <summary>
-		/// MainChat.Start ends by placing the stage menu's areas (DragDialogArea): the stage menu's prefab
-		/// (CalraRio/MainScreen/StageMenu, the stage area's) is not written yet, so that last step throws.
-		/// </summary>
-		internal const string StageMenuMissing = "at MainChat.DragDialogArea";
-
 		static MainChat OpenMainScreen(SocialScene scene)
 		{
 			MainScreenControll.Create();
@@ -85,7 +79,7 @@ namespace Tests.Social
 			var sent = scene.Sent<C2M_Chat>();
 			Assert.Equal(new[] { ("hello", CHAT.TYPE.WORLD, 0L), ("hi area", CHAT.TYPE.REGION, 0L), ("hi room", CHAT.TYPE.CHATROOM, 10L), ("psst", CHAT.TYPE.PRIVATE, 2L) },
 				sent.Select(c => (c.msg, (CHAT.TYPE)c.type, c.extraID)));
-			scene.NoExceptions(StageMenuMissing);
+			scene.NoExceptions();
 		}
 
 		[Fact]
@@ -123,7 +117,7 @@ namespace Tests.Social
 			chat.UpdateDisplay();
 			scene.Frames(10);
 			Assert.Equal(new[] { "System:Saved", "System:PotionNx3", "System:PotionNx2", "System:PotionNx1", "System:Saved again" }, Lines());
-			scene.NoExceptions(StageMenuMissing);
+			scene.NoExceptions();
 		}
 
 		[Fact]
@@ -185,7 +179,7 @@ namespace Tests.Social
 			scene.Frames(10);
 			Assert.Null(PlayerParams.Instance.Chats.NowPrivateTarget);
 			Assert.Equal(new[] { "Ann:hi", "Me:yo Bob", "Bob:psst" }, Lines());
-			scene.NoExceptions(StageMenuMissing);
+			scene.NoExceptions();
 		}
 	}
 }

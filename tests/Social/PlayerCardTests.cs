@@ -67,7 +67,7 @@ namespace Tests.Social
 			card = OpenCard(scene, ann);
 			SocialScene.Click(card.m_BtnFollowTo);
 			Assert.Equal(2, Assert.Single(scene.Sent<C2M_TrackFriend>()).lTargetID);
-			scene.NoExceptions(MainChatTests.StageMenuMissing);
+			scene.NoExceptions();
 		}
 
 		[Fact]

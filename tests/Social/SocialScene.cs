@@ -74,11 +74,10 @@ namespace Tests.Social
 			if (type == LogType.Exception) Exceptions.Add(text + "\n" + stackTrace);
 		}
 
-		/// <summary>Fails with the exceptions the scripts threw, if any (but those whose trace holds a known text).</summary>
-		public void NoExceptions(string known = null)
+		/// <summary>Fails with the exceptions the scripts threw, if any.</summary>
+		public void NoExceptions()
 		{
-			var thrown = Exceptions.Where(e => known == null || !e.Contains(known)).ToList();
-			Xunit.Assert.True(thrown.Count == 0, string.Join("\n", thrown));
+			Xunit.Assert.True(Exceptions.Count == 0, string.Join("\n", Exceptions));
 		}
 
 		static Transform Child(GameObject parent, string name)
