@@ -181,5 +181,57 @@ namespace Tests.Social
 			Assert.Equal(new[] { "Ann:hi", "Me:yo Bob", "Bob:psst" }, Lines());
 			scene.NoExceptions();
 		}
+
+		[Fact]
+		public void QuickPhrasesAreEditedInTheSettingsAndSentFromTheStageMenu()
+		{
+			using var scene = new SocialScene();
+			SettingXml.Load(("string", "<string>" + string.Concat(Enumerable.Range(0, 12).Select(i => "<row id=\"" + (4550 + i) + "\" text=\"Q" + i + "\"/>")) + "</string>"));
+			QuickChatWnd.Create();
+			scene.Frames(1);
+			var phrases = QuickChatWnd.g_Instance.m_Grid.GetComponentsInChildren<QuickChatObj>();
+			Assert.Equal(Enumerable.Range(0, 12).Select(i => "Q" + i), phrases.Select(p => p.Context.text));
+			SocialScene.Click(phrases[5], "BtnRewrite");
+			UICamera.Notify(phrases[5].Input.gameObject, "OnInput", "Thanks!\n");
+			Assert.Equal("Thanks!", phrases[5].Context.text);
+			SocialScene.Click(QuickChatWnd.g_Instance, "BtnExit");
+
+			var chat = OpenMainScreen(scene);
+			SocialScene.Click(StageMenu.Instance.QuickChatButton);
+			var menu = QuickChatMenu.g_Instance;
+			scene.Frames(1);
+			Assert.Equal(new[] { "Q0", "Q1", "Q2", "Q3" }, menu.m_QuickChats.Select(l => l.text));
+			Assert.Equal((false, true), (menu.m_LeftArrow.activeSelf, menu.m_RightArrow.activeSelf));
+			SocialScene.Click(menu.m_RightArrow);
+			Assert.Equal(new[] { "Q4", "Thanks!", "Q6", "Q7" }, menu.m_QuickChats.Select(l => l.text));
+			Assert.Equal(new[] { "otherPage", "nowPage", "otherPage" }, menu.m_Pages.Select(p => p.spriteName));
+			SocialScene.Click(menu.m_RightArrow);
+			Assert.Equal((true, false), (menu.m_LeftArrow.activeSelf, menu.m_RightArrow.activeSelf));
+			SocialScene.Click(menu.m_LeftArrow);
+
+			SocialScene.Click(menu.m_QuickChatObjs[1]);
+			var sent = Assert.Single(scene.Sent<C2M_Chat>());
+			Assert.Equal(("Thanks!", (byte)CHAT.TYPE.WORLD), (sent.msg, sent.type));
+			scene.Frames(1);
+			Assert.True(QuickChatMenu.g_Instance == null);
+			scene.NoExceptions();
+		}
+
+		[Fact]
+		public void AnEmotionPickedFromTheStageMenuIsSent()
+		{
+			using var scene = new SocialScene();
+			OpenMainScreen(scene);
+			var menu = StageMenu.Instance;
+			SocialScene.Click(menu.EmotionButton);
+			Assert.True(menu.m_EmotionWnd.activeSelf);
+			var emotions = menu.m_EmotionGrid.GetComponentsInChildren<EmotionObj>();
+			Assert.Equal(21, emotions.Length);
+			Assert.Equal(("emotion05", "w19at00004"), (emotions[4].m_Icon.spriteName, EmotionObj.GetEmotion(emotions[4].m_EmotionType)));
+			SocialScene.Click(emotions[4]);
+			Assert.Equal(5, Assert.Single(scene.Sent<C2M_Emotion>()).emotion);
+			Assert.False(menu.m_EmotionWnd.activeSelf);
+			scene.NoExceptions();
+		}
 	}
 }

@@ -35,7 +35,8 @@ namespace Tests.Social
 				"<row id=\"" + id + "\" name=\"" + name + "\" type=\"" + (byte)type + "\" model=\"Data/stage/stage0001\"/>";
 			SettingXml.Load(
 				("stage", "<stage>" + Stage(1, "Town", StageType.CITY) + Stage(2, "Field", StageType.FIELD) + Stage(5, "Trial", StageType.PERSONAL_STAGE) + "</stage>"),
-				("string", "<string><row id=\"3168\" text=\"Can't go there\"/></string>"));
+				("string", "<string><row id=\"3168\" text=\"Can't go there\"/></string>"),
+				("job", "<job/>"), ("item", "<item/>"));
 			scene.Enter(new M2C_StageData { players = new[] { StageScene.Player(StageScene.Self, 10, 20) } });
 			PlayerParams.Instance.StageID = StageScene.StageId;
 			PlayerParams.Instance.m_HP = 100;
