@@ -182,5 +182,49 @@ namespace Tests.Social
 			Assert.Equal(("Cats", 10L), (invite.pRoomName, invite.lRoomID));
 			scene.NoExceptions();
 		}
+
+		[Fact]
+		public void ARoomIsCreatedWithANameOpenedAndLeft()
+		{
+			using var scene = new SocialScene();
+			SettingXml.Load(("string", "<string><row id=\"4445\" text=\"Name it\"/><row id=\"4454\" text=\"Leave {0}?\"/><row id=\"4459\" text=\"Name taken\"/></string>"));
+			FriendListWnd.g_TypeNow = FriendListWnd.LISTTYPE.CHATROOM;
+			FriendListWnd.Create();
+			scene.Frames(2);
+			var wnd = FriendListWnd.g_Instance;
+			var newRoom = wnd.m_AnchorCreateChatRoom.GetComponentInChildren<ChatRoomListObj>();
+
+			SocialScene.Click(newRoom);
+			SocialScene.Click(wnd, "ChatRoomArea/CreateWnd/BtnOK");
+			Assert.Equal("Name it", SocialScene.Asked());
+			Assert.False(wnd.m_CreateaChatRoomWnd.activeSelf);
+			SocialScene.Click(newRoom);
+			UICamera.Notify(wnd.m_ChatRoomNameInput.gameObject, "OnInput", "Birds");
+			SocialScene.Click(wnd, "ChatRoomArea/CreateWnd/BtnOK");
+			Assert.Equal("Birds", Assert.Single(scene.Sent<C2M_CreateChatRoom>()).pName);
+
+			scene.Server.HandleM2C_UpdateChatRoom(new M2C_UpdateChatRoom { cResult = 252 });
+			Assert.Equal("Name taken", SocialScene.Asked());
+			scene.Server.HandleM2C_UpdateChatRoom(new M2C_UpdateChatRoom
+			{
+				cResult = 1, ChatRoomData = new DB_ChatRoom_Data { lUniqueID = 12, pName = "Birds", pStarterName = "Me",
+					MemberList = new[] { new DB_CLIENT_DATA { login_id = 1, name = "Me", ChatRoomMemberData = new[] { new DB_ChatRoom_Member { lRoomID = 12, cState = 1 } } } } },
+			});
+			scene.Frames(1);
+			var room = ChatRoomWnd.g_Instance;
+			Assert.Equal(("Birds", "1/99"), (room.m_RoomName.text, room.m_MemberCount.text));
+
+			SocialScene.Click(room, "BtnQuit");
+			Assert.Equal("Leave Birds?", SocialScene.Asked());
+			SocialScene.Click(SocialScene.LastAsk(), "Yes");
+			var quit = Assert.Single(scene.Sent<C2M_RemoveChatRoomMember>());
+			Assert.Equal((1, 12), (quit.lPlayerID, quit.lRoomID));
+			scene.Server.HandleM2C_RemoveChatRoomMember(new M2C_RemoveChatRoomMember { lPlayerID = 1, lRoomID = 12 });
+			scene.Frames(1);
+			Assert.Empty(PlayerParams.Instance.Chats.m_MyChatRoomList);
+			Assert.Equal(0, PlayerParams.Instance.Chats.NowChatRoomCommonId);
+			Assert.False(FriendListWnd.g_Instance == null);
+			scene.NoExceptions();
+		}
 	}
 }
