@@ -279,5 +279,49 @@ namespace Tests.Social
 			Assert.Equal(2, scene.Sent<C2M_GuildSet>().Count);
 			scene.NoExceptions();
 		}
+
+		[Fact]
+		public void MembersGetTheButtonsOfTheirRankAndApplicantsAreTakenInByTheMaster()
+		{
+			using var scene = new SocialScene();
+			SettingXml.Load(
+				("string", Strings((4959, "Applicants: {0}"), (4962, "Expel {0}?"))),
+				("exp", GuildExp(0, 100, 200, 400, 800)));
+			var wnd = OpenOwnGuild(scene);
+			Assert.Equal(50, Assert.Single(scene.Sent<C2M_GuildApplicantGet>()).lGuildID);
+			DB_CLIENT_DATA Player(long id, string name) => ChatRoomWindowTests.Guy(id, name, 1);
+			DB_GUILDMEMBER_CLIENT_DATA Member(long id, string name, byte type) => new DB_GUILDMEMBER_CLIENT_DATA
+			{
+				client = Player(id, name), GuildMember = new DB_GUILDMEMBER_DATA { login_id = id, lGuildID = 50, cType = type, guildSkills = new DB_GUILDSKILL_DATA[0] },
+			};
+			scene.Server.HandleM2C_GuildMemberGet(new M2C_GuildMemberGet { Members = new[] { Member(1, "Me", 3), Member(2, "Ann", 1) } });
+			scene.Frames(2);
+			FriendListObj Row(string name) => wnd.m_PlayerList.m_FriendListGrid.GetComponentsInChildren<FriendListObj>(true).Single(r => r.m_FriendName.text == name);
+			var me = Row("Me");
+			var ann = Row("Ann");
+			Assert.Equal((true, true, false), (me.m_IconGuildMaster.activeSelf, me.m_ButtonGuildQuit.activeSelf, me.m_ButtonGuildExpel.activeSelf));
+			Assert.Equal((false, false, true, true), (ann.m_IconGuildMaster.activeSelf, ann.m_ButtonGuildQuit.activeSelf, ann.m_ButtonGuildExpel.activeSelf, ann.m_InviteGroupButton.activeSelf));
+			SocialScene.Click(ann);
+			SocialScene.Click(ann.m_ButtonGuildExpel);
+			Assert.Equal("Expel Ann?", SocialScene.Asked());
+			SocialScene.Click(SocialScene.LastAsk(), "Yes");
+			Assert.Equal(2, Assert.Single(scene.Sent<C2M_GuildMemberDelete>()).member_id);
+
+			// applicants: a count, a dot for new ones until their list was seen
+			var applicants = wnd.m_DataApplicants;
+			scene.Server.HandleM2C_GuildApplicantGet(new M2C_GuildApplicantGet { applicants = new[] { new M2C_GUILDAPPLICANT_DATA { client = Player(9, "Zed"), lApplyTime = 1 } } });
+			Assert.Equal(("Applicants: 1", true), (applicants.m_TextShowApplyList.text, applicants.m_HaveNewApply.gameObject.activeSelf));
+			SocialScene.Click(applicants);
+			scene.Frames(1);
+			var zed = GuildApplyWnd.g_Instance.m_PlayerList.m_FriendListGrid.GetComponentsInChildren<FriendListObj>().Single();
+			Assert.Equal(("Zed", true), (zed.m_FriendName.text, zed.m_ButtonGuildApply.activeSelf));
+			SocialScene.Click(zed, "ButtonGuildApply/ButtonGuildAccept");
+			var check = Assert.Single(scene.Sent<C2M_GuildApplyCheck>());
+			Assert.Equal((9L, true), (check.applicant_id, check.bIsAgree));
+			SocialScene.Click(GuildApplyWnd.g_Instance, "BtnBack");
+			SocialScene.Click(wnd, "MainButtons/Tab0");
+			Assert.False(applicants.m_HaveNewApply.gameObject.activeSelf);
+			scene.NoExceptions();
+		}
 	}
 }
