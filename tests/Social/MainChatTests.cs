@@ -233,5 +233,41 @@ namespace Tests.Social
 			Assert.False(menu.m_EmotionWnd.activeSelf);
 			scene.NoExceptions();
 		}
+
+		[Fact]
+		public void TheLoggedTalkSkipsBlockedPlayersAndTheChatAreaKeepsItsDraggedHeight()
+		{
+			using var scene = new SocialScene();
+			var chat = OpenMainScreen(scene);
+			string[] Lines() => chat.m_TableChatLog.GetComponentsInChildren<CommonChatObj>().Select(l => l.m_ChatCaption.text + ":" + l.m_ChatContent.text.Trim()).ToArray();
+			PlayerParams.Instance.Friends.BlackListIDs.Add(3);
+			ChatLog Said(long who, string text) => new ChatLog { SenderID = who, Message = text, SendTime = DateTime.Now };
+			var log = new M2C_RequestMessageLog
+			{
+				WorldMessageLog = new[] { Said(2, "Ann:hello"), Said(3, "Bob:spam") },
+				RegionMessageLog = new[] { Said(4, "Cid:here") },
+			};
+			scene.Server.HandleM2C_RequestMessageLog(log);
+			scene.Server.HandleM2C_RequestMessageLog(log);
+			scene.Frames(10);
+			Assert.Equal(new[] { "Ann:hello" }, Lines());
+			Tab(chat, CHAT.TYPE.REGION);
+			scene.Frames(10);
+			Assert.Equal(new[] { "Cid:here" }, Lines());
+
+			// dragged down past -85 the talk hides; up it stops 600 above where it started
+			float start = chat.m_DialogArea.localPosition.y;
+			UICamera.Notify(chat.m_DragDialogBtn.gameObject, "OnDrag", new Vector2(0, -100));
+			Assert.False(chat.m_ChatDisplayArea.gameObject.activeSelf);
+			UICamera.Notify(chat.m_DragDialogBtn.gameObject, "OnDrag", new Vector2(0, 900));
+			Assert.True(chat.m_ChatDisplayArea.gameObject.activeSelf);
+			Assert.Equal(start + 600, chat.m_DialogArea.localPosition.y, 3);
+
+			UnityEngine.Object.Destroy(MainScreenControll.g_Instance.gameObject);
+			scene.Frames(1);
+			chat = OpenMainScreen(scene);
+			Assert.Equal(start + 600, chat.m_DialogArea.localPosition.y, 3);
+			scene.NoExceptions();
+		}
 	}
 }

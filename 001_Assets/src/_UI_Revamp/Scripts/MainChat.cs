@@ -191,6 +191,7 @@ public class MainChat : MonoBehaviour
 
         m_ChatDisplayVector = m_ChatDisplayArea.clipRange;
 
+        UIEventListener.Get(m_DragDialogBtn.gameObject).onDrag += DragDialogArea;
 
         // 初始記錄 
         float ddtd = PlayerPrefs.GetFloat("DDTD", m_DragDialogTotalDelta);
