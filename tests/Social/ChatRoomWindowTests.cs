@@ -226,5 +226,49 @@ namespace Tests.Social
 			Assert.False(FriendListWnd.g_Instance == null);
 			scene.NoExceptions();
 		}
+
+		[Fact]
+		public void AFriendIsInvitedToARoomWithSpaceThatHeIsNotInAndAnInviteIsTaken()
+		{
+			using var scene = new SocialScene();
+			SettingXml.Load(("string", "<string><row id=\"4457\" text=\"The room is full\"/><row id=\"4482\" text=\"{0} is in {1} already\"/>" +
+				"<row id=\"4483\" text=\"Invite {0} to {1}?\"/></string>"));
+			DB_CLIENT_DATA In(long id, long room, byte state = 1) => new DB_CLIENT_DATA
+			{
+				login_id = id, name = "P" + id, ChatRoomMemberData = new[] { new DB_ChatRoom_Member { lRoomID = room, cState = state } },
+			};
+			DB_ChatRoom_Data Room(long id, string name, params DB_CLIENT_DATA[] others) =>
+				new DB_ChatRoom_Data { lUniqueID = id, pName = name, MemberList = new[] { In(1, id) }.Concat(others).ToArray() };
+			foreach (var room in new[] { Room(10, "Cats", In(2, 10)), Room(11, "Full", Enumerable.Range(100, 98).Select(i => In(i, 11)).ToArray()), Room(12, "Dogs") })
+				scene.Server.HandleM2C_RequestChatRoomData(new M2C_RequestChatRoomData { ChatRoom = room });
+			FriendListWnd.g_TypeNow = FriendListWnd.LISTTYPE.TRACK;
+			FriendListWnd.Create();
+			scene.Frames(1);
+			scene.Server.HandleM2C_RequestFriend(new M2C_RequestFriend { Friends = new[] { Guy(2, "Ann", 1) }, TargetID = new long[] { 2 } });
+			scene.Frames(2);
+
+			var ann = FriendListWnd.g_Instance.m_FriendListGrid.GetComponentsInChildren<FriendListObj>().Single();
+			SocialScene.Click(ann);
+			SocialScene.Click(ann.m_GroupChatButton);
+			var rooms = SelectChatRoomWnd.g_Instance.m_ChatRoomGrid.GetComponentsInChildren<ChatRoomListObj>();
+			Assert.Equal(new[] { "Cats", "Full", "Dogs" }, rooms.Select(r => r.m_ChatRoomName.text));
+			SocialScene.Click(rooms[1]);
+			Assert.Equal("The room is full", SocialScene.Asked());
+			SocialScene.Click(rooms[0]);
+			Assert.Equal("Ann is in Cats already", SocialScene.Asked());
+			SocialScene.Click(rooms[2]);
+			Assert.Equal("Invite Ann to Dogs?", SocialScene.Asked());
+			Assert.Empty(scene.Sent<C2M_InviteChatRoomMember>());
+			SocialScene.Click(SocialScene.LastAsk(), "Yes");
+			var invite = Assert.Single(scene.Sent<C2M_InviteChatRoomMember>());
+			Assert.Equal((2L, 12L, "Dogs"), (invite.lPlayerID, invite.lRoomID, invite.pRoomName));
+
+			scene.Server.HandleM2C_InviteChatRoomMember(new M2C_InviteChatRoomMember { cResult = (byte)M2C_InviteChatRoomMember.RESULT.RECEIVE_INVITE, lRoomID = 30, pMessage = "Join Owls?" });
+			Assert.Equal("Join Owls?", SocialScene.Asked());
+			SocialScene.Click(SocialScene.LastAsk(), "Yes");
+			var join = Assert.Single(scene.Sent<C2M_AddChatRoomMember>());
+			Assert.Equal((1L, 30L), (join.lPlayerID, join.lRoomID));
+			scene.NoExceptions();
+		}
 	}
 }
