@@ -40,7 +40,7 @@ namespace Tests.Social
 			chats.ChatTypeNow = CHAT.TYPE.TEAM;
 			Assert.Equal(2, chats.NowChatRoomId);
 			Assert.Null(chats.NowChatUnit);
-			chats.ChatTypeNow = CHAT.TYPE.REGION;
+			chats.ChatTypeNow = CHAT.TYPE.CHATROOM;
 			Assert.Equal(1, chats.NowChatRoomId);
 			Assert.Equal(1, chats.NowChatRoomCommonId);
 
