@@ -1,20 +1,152 @@
 using System.Linq;
+using TELRELIN.Game.EffectSystem;
 using TELRELIN.Network.Protocols;
+using TELRELIN.Network.Protocols.Structure;
+using UnityEngine;
 using Xunit;
 
 namespace Tests.Stage
 {
+	/// <summary>The stage window: entering, what it shows of the objects on it and what the touches send.</summary>
 	[Collection("GameSettings")]
 	public class StageWndTests
 	{
+		const uint Mob = 11;
+		const uint Magic = 21;
+		const uint HitEffect = 31;
+
+		static StageScene Scene()
+		{
+			return new StageScene(
+				("monster", "<monster><row id=\"" + Mob + "\" name=\"Slime\" model=\"Data/monster/mon0001\" range=\"10\"/></monster>"),
+				("magic", "<magic><row id=\"" + Magic + "\" name=\"Fire\"/></magic>"),
+				// a hit shape that lasts one second around the defender
+				("effect", "<effect><row id=\"" + HitEffect + "\" type=\"" + (byte)EffectType.HitCircleWave + "\" param2=\"3\" param3=\"1000\" param4=\"10\" param5=\"10\" param6=\"20\" param7=\"20\"/></effect>"));
+		}
+
 		[Fact]
 		public void EnteringAStageBuildsItsObjectsAndTellsTheServerItIsReady()
 		{
-			using (var scene = new StageScene())
+			using (var scene = Scene())
 			{
-				StageWnd wnd = scene.Enter(new M2C_StageData { players = new[] { StageScene.Player(StageScene.Self, 10, 20), StageScene.Player(2, 30, 40) } });
+				StageWnd wnd = scene.Enter(new M2C_StageData {
+					players = new[] { StageScene.Player(StageScene.Self, 10, 20), StageScene.Player(2, 30, 40) },
+					monsters = new[] { StageScene.Monster(100, Mob, 50, 60) } });
 
 				Assert.Equal(StageScene.StageId, scene.Sent<C2M_StageReady>().Single().stage);
+				Assert.Same(StageSelf.g_Instance, wnd.GetChar(StageScene.Self));
+				Assert.IsType<StagePlayer>(wnd.GetChar(2));
+				Assert.Equal(new Vector3(50, 0, 60), wnd.GetChar(100).transform.position);
+				scene.NoExceptions();
+			}
+		}
+
+		[Fact]
+		public void ClickingAnEnemyAttacksItAndMakesItTheTarget()
+		{
+			using (var scene = Scene())
+			{
+				var mob = StageScene.Monster(100, Mob, 50, 60);
+				mob.flag = M2C_Char.FLAG_ENEMY;
+				StageWnd wnd = scene.Enter(new M2C_StageData { players = new[] { StageScene.Player(StageScene.Self, 10, 20) }, monsters = new[] { mob } });
+
+				UICamera.Notify(wnd.GetChar(100).gameObject, "OnClick", null);
+
+				Assert.Equal(100, scene.Sent<C2M_NormalAttack>().Single().target);
+				Assert.Same(wnd.GetChar(100), StageSelf.g_Instance.LastCastTarget);
+				scene.NoExceptions();
+			}
+		}
+
+		[Fact]
+		public void TheSameHitOnTheSameSpotShowsTwiceAtMostUntilAShowEnds()
+		{
+			using (var scene = Scene())
+			{
+				StageWnd wnd = scene.Enter(new M2C_StageData {
+					players = new[] { StageScene.Player(StageScene.Self, 10, 20) },
+					monsters = new[] { StageScene.Monster(100, Mob, 50, 60) } });
+				int Shows() => wnd.GetComponentsInChildren<StageEffectManager>().Count(m => m.name.EndsWith("(Hit)"));
+				M2C_StageCharEffect Hit(float x, float z, uint effect = HitEffect) => new M2C_StageCharEffect {
+					magic = Magic, effect = effect, attacker = StageScene.Self, defender = 100, target = new Vector(x, z), cast_pos = new Vector(10, 20) };
+
+				// (100,100) and (110,105) fall in one 16-unit cell, (120,100) in the next
+				wnd.HandleM2C_StageCharEffect(Hit(100, 100));
+				wnd.HandleM2C_StageCharEffect(Hit(110, 105));
+				wnd.HandleM2C_StageCharEffect(Hit(100, 100));
+				scene.Frames();
+				Assert.Equal(2, Shows());
+
+				wnd.HandleM2C_StageCharEffect(Hit(120, 100));
+				scene.Frames();
+				Assert.Equal(3, Shows());
+
+				// when the shows end, the spot shows the hit again
+				scene.Frames(45);
+				Assert.Equal(0, Shows());
+				wnd.HandleM2C_StageCharEffect(Hit(100, 100));
+				scene.Frames();
+				Assert.Equal(1, Shows());
+				scene.NoExceptions();
+			}
+		}
+
+		[Fact]
+		public void OnlyTheNearestPlayersWithinTheDisplayLimitAreShown()
+		{
+			using (var scene = Scene())
+			{
+				GamePrefs.PlayerDisplayLimitIndex = 0;
+				int limit = GamePrefs.PLAYER_LIMIT_DISPLAY_OPTION[0];
+				var players = Enumerable.Range(2, limit + 2).Select(id => StageScene.Player(id, 10 + 10 * id, 20)).ToList();
+				players.Add(StageScene.Player(StageScene.Self, 10, 20));
+				StageWnd wnd = scene.Enter(new M2C_StageData { players = players.ToArray() });
+				scene.Frames();
+
+				var shown = Enumerable.Range(2, limit + 2).Where(id => wnd.GetChar(id).gameObject.activeSelf).ToArray();
+				Assert.Equal(Enumerable.Range(2, limit).ToArray(), shown);
+
+				// the farthest one walks up to the player and is shown, the farthest of the others is not
+				wnd.HandleM2C_Stop(new M2C_Stop { id = limit + 3, pos = new Vector(11, 20) });
+				scene.Frames();
+				Assert.True(wnd.GetChar(limit + 3).gameObject.activeSelf);
+				Assert.False(wnd.GetChar(limit + 1).gameObject.activeSelf);
+				scene.NoExceptions();
+			}
+		}
+
+		[Fact]
+		public void MovesSnapOrWalkAndAStopTurnsTheCharacter()
+		{
+			using (var scene = Scene())
+			{
+				StageWnd wnd = scene.Enter(new M2C_StageData { players = new[] { StageScene.Player(StageScene.Self, 10, 20) }, monsters = new[] { StageScene.Monster(100, Mob, 50, 60) } });
+				StageChar mob = wnd.GetChar(100);
+
+				// no time: at the end at once; 32767: back at the start
+				wnd.HandleM2C_Mobility(new M2C_Mobility { id = 100, msec = 0, from = new Vector(50, 60), to = new Vector(90, 60) });
+				Assert.Equal(new Vector3(90, 0, 60), mob.transform.position);
+				wnd.HandleM2C_Mobility(new M2C_Mobility { id = 100, msec = 32767, from = new Vector(50, 60), to = new Vector(90, 60) });
+				Assert.Equal(new Vector3(50, 0, 60), mob.transform.position);
+				Assert.Null(mob.GetComponent<StageMobility>());
+
+				// a timed move walks
+				wnd.HandleM2C_Mobility(new M2C_Mobility { id = 100, msec = 1000, from = new Vector(50, 60), to = new Vector(90, 60) });
+				Assert.NotNull(mob.GetComponent<StageMobility>());
+				scene.Frames(15);
+				Assert.InRange(mob.transform.position.x, 55f, 85f);
+
+				// a stop puts it down and turns it (the direction comes in thirds of a degree step of 3)
+				wnd.HandleM2C_Stop(new M2C_Stop { id = 100, pos = new Vector(70, 61), dir_div_3 = 30 });
+				Assert.Equal(new Vector3(70, 0, 61), mob.transform.position);
+				scene.Frames();
+				Assert.Null(mob.GetComponent<StageMobility>());
+				Assert.Equal(90, mob.Dir);
+				Assert.Equal(StageChar.DIRECTION.RIGHT, mob.Direction);
+				Assert.True(mob.m_Model.transform.localScale.x < 0);
+				wnd.HandleM2C_Stop(new M2C_Stop { id = 100, pos = new Vector(70, 61), dir_div_3 = 90 });
+				Assert.Equal(StageChar.DIRECTION.LEFT, mob.Direction);
+				Assert.True(mob.m_Model.transform.localScale.x > 0);
 				scene.NoExceptions();
 			}
 		}

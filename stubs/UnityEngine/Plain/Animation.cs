@@ -59,6 +59,8 @@ namespace UnityEngine
 		readonly List<AnimationState> m_States = new List<AnimationState>();
 
 		public AnimationClip clip { get; set; }
+		// The clips a model holds, serialized with it: a prefab names them ("m_Animations": ["path/fp", ...]).
+		AnimationClip[] m_Animations { set { foreach (AnimationClip c in value) if (c != null) AddClip(c, c.name); } }
 		public WrapMode wrapMode { get; set; }
 		public AnimationState this[string name] { get { return m_States.Find(s => s.name == name); } }
 		public bool isPlaying { get { return m_States.Exists(s => s.Playing); } }
