@@ -113,12 +113,12 @@ namespace TELRELIN.Network.Protocols.Structure
         }
 
         /// <summary>
-        /// The unit vector of a direction given in degrees
+        /// The unit vector of a direction given in degrees (0 up the z axis, 90 right along x, as StageChar.Direction reads them)
         /// </summary>
         public static Vector Unit(float degree)
         {
             double rad = degree * Math.PI / 180;
-            return new Vector((float)Math.Cos(rad), (float)Math.Sin(rad));
+            return new Vector((float)Math.Sin(rad), (float)Math.Cos(rad));
         }
 
         /// <summary>
