@@ -36,7 +36,7 @@ namespace Tests.Stage
 				Assert.Equal(300, Size(500, 100, wide));     // zoom-out limit
 				Assert.Equal(30, Size(10, 100, wide));       // zoom-in limit
 				Assert.Equal(40, Size(120, 100, new Vector3(10000, 40, 100)));                      // the stage is lower than the view
-				Assert.Equal(100 / cam.aspect, Size(120, 100, new Vector3(100, 10000, 100)), 3);   // narrower than the view
+				Assert.Equal(50 / cam.aspect, Size(120, 100, new Vector3(50, 10000, 100)), 3);     // narrower than the view
 				scene.NoExceptions();
 			}
 		}

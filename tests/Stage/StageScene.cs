@@ -55,6 +55,7 @@ namespace Tests.Stage
 			cameras.CameraStageUI = Child(uiRoot, "CameraStageUI").AddComponent<Camera>();
 			cameras.CameraMain = Child(uiRoot, "CameraMain").AddComponent<Camera>();
 			cameras.UICameraStage = cameras.CameraStageUI.gameObject.AddComponent<UICamera>();
+			cameras.CameraStageUI.orthographic = true;
 			cameras.UICameraMain = cameras.CameraMain.gameObject.AddComponent<UICamera>();
 			uiRoot.AddComponent<DataLoadManager>();
 			uiRoot.SetActive(true);
@@ -64,6 +65,7 @@ namespace Tests.Stage
 			main.AddComponent<TestOption>();
 			main.AddComponent<UrlOption>();
 			main.AddComponent<GameMainObject>().enabled = false;
+			cameras.AdjustResolutionAndCameraParameters();
 			PlayerParams.Instance.m_lLoginID = Self;
 			PlayerParams.Instance.EquipManager.GetOrCreateEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET);
 			StageMenu.Create(panel.Main.gameObject);
