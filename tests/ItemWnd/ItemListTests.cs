@@ -4,6 +4,7 @@ using TELRELIN.Game.AttribSystem;
 using TELRELIN.Game.ItemSystem;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols.Structure;
+using UnityEngine;
 using Xunit;
 using static Tests.ItemWnd.ItemRows;
 
@@ -102,6 +103,44 @@ namespace Tests.ItemWnd
 			ItemWndScene.Click(list, "Reverse");
 			scene.Frames(30);
 			Assert.Equal(1, Shown(list).Last());
+		}
+	
+		[Fact]
+		public void AnItemChangedOutOfSightKeepsItsNewState()
+		{
+			using var scene = new ItemWndScene();
+			Load(new[] { Item(4, ItemType.Water) }, Strings);
+			Give(Enumerable.Range(1, 15).Select(uid => Have(uid, 4)).ToArray());
+			var list = ItemWndBag.Create().m_ItemListBag;
+			ItemWndBag.g_Instance.SetData();
+			scene.Frames(60);
+			Assert.Null(list.m_Grid.GetComponentsInChildren<DataItemPanel>(true).Single(d => d.m_DBItem.UniqID == 5).GetComponentInChildren<NodeItemPanel>());
+
+			// the server locks an item far down the list, whose panel is not made
+			var locked = Have(5, 4);
+			locked.IsLocked = true;
+			scene.Receive(new TELRELIN.Network.Protocols.M2C_Items { items = new[] { locked } });
+			EngineLoop.Run(4f);
+			Pick(scene, list, "Filter", "Locked");
+			Assert.Equal(new long[] { 5 }, Shown(list));
+		}
+
+		[Fact]
+		public void AShortMenuSpreadsItsButtonsDownOneColumn()
+		{
+			using var scene = new ItemWndScene();
+			Load(new[] { Item(1, ItemType.Sword), Item(2, ItemType.Dagger) }, (4111, "{0}/{1}"), (3508, "Equipment"), (3852, "By reinforce"), (3853, "By rank"), (3851, "By time"));
+			Give(Equip(1, 1), Equip(2, 2, rank: 1));
+			var wnd = ItemWndRefine.Create();
+			scene.Frames(30);
+
+			ItemWndScene.Click(wnd.m_ItemListRefine, "Sort");
+			var menu = ItemWndFilter.g_Instance;
+			var buttons = menu.m_FilterBtnAnchor.GetComponentsInChildren<ItemWndFilterBtn>();
+			Assert.Equal(new[] { "By reinforce", "By rank", "By time" }, buttons.Select(b => b.LabelText));
+			Assert.Equal(new[] { 0f, -129f, -258f }, buttons.Select(b => b.transform.position.y - menu.m_FilterBtnAnchor.transform.position.y));
+			ItemWndScene.Click(buttons[1]);
+			Assert.Equal(NodeItemList.ItemSortType.Rank, wnd.m_ItemListRefine.SortType);
 		}
 	}
 }
