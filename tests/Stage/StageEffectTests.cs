@@ -1,3 +1,4 @@
+using System.Linq;
 using TELRELIN.Game.EffectSystem;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
@@ -15,6 +16,8 @@ namespace Tests.Stage
 		const uint Magic = 21;
 		const uint Lock = 41;
 		const uint LockOnEvent = 42;
+		const uint Shock = 43;
+		const uint Quake = 22;
 
 		static string Row(uint group, EffectType type, string more = "")
 		{
@@ -25,13 +28,15 @@ namespace Tests.Stage
 		{
 			return new StageScene(
 				("monster", "<monster><row id=\"" + Mob + "\" name=\"Slime\" model=\"Data/monster/mon0001\" range=\"10\"/></monster>"),
-				("magic", "<magic><row id=\"" + Magic + "\" name=\"Fire\" effect=\"" + Lock + "\"/></magic>"),
+				("magic", "<magic><row id=\"" + Magic + "\" name=\"Fire\" effect=\"" + Lock + "\"/><row id=\"" + Quake + "\" name=\"Quake\" effect=\"" + Shock + "\"/></magic>"),
 				("effect", "<effect>"
 					// the camera locks 300 ms after the start
 					+ Row(Lock, EffectType.CameraLock, "start_time=\"300\"")
 					// a two-second shape keeps the timeline open; the lock waits for the event "go", then 100 ms
 					+ Row(LockOnEvent, EffectType.HitCircleWave, "param2=\"1\" param3=\"2000\"")
 					+ Row(LockOnEvent, EffectType.CameraLock, "wait_event=\"go\" start_time=\"100\"")
+					// the stage shakes 200 ms, 100 ms after the start
+					+ Row(Shock, EffectType.StageShock, "start_time=\"100\" param1=\"200\" param2=\"8\" param3=\"6\"")
 					+ "</effect>"));
 		}
 
@@ -119,6 +124,27 @@ namespace Tests.Stage
 				Vector3 expected = new Vector3(90, 0, 10).normalized;
 				Assert.Equal(expected.x, forward.x, 3);
 				Assert.Equal(expected.z, forward.z, 3);
+				scene.NoExceptions();
+			}
+		}
+			[Fact]
+		public void AStageShockShakesTheStageAfterItsStartAndThenEndsItsCast()
+		{
+			using (var scene = Scene())
+			{
+				StageWnd wnd = Enter(scene);
+				wnd.HandleM2C_Cast(new M2C_Cast { stop = Stop(), magic = Quake, defender = 100, target = new Vector(50, 60) });
+				int Casts() => wnd.GetComponentsInChildren<StageEffectManager>().Count(m => m.name.EndsWith("(Cast)"));
+
+				scene.Frames(2);
+				Assert.Equal(Vector3.zero, wnd.transform.localPosition);
+				scene.Frames(3);
+				Assert.NotEqual(Vector3.zero, wnd.transform.localPosition);
+				Assert.Equal(1, Casts());
+
+				scene.Frames(30);
+				Assert.Equal(Vector3.zero, wnd.transform.localPosition);
+				Assert.Equal(0, Casts());
 				scene.NoExceptions();
 			}
 		}

@@ -1,0 +1,82 @@
+using System;
+using System.Linq;
+using TELRELIN.Data;
+using TELRELIN.Game.ItemSystem;
+using TELRELIN.GameData;
+using TELRELIN.Network.Protocols;
+using TELRELIN.Network.Protocols.Structure;
+using TELRELIN.Tasks;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Stage
+{
+	/// <summary>Buffs on the stage (the character's look, the player's own buff boxes) and the stage menu's hotkeys.</summary>
+	[Collection("GameSettings")]
+	public class StageBuffAndMenuTests
+	{
+		const uint Ice = 61;
+		const uint Potion = 5;
+
+		[Fact]
+		public void AFreezeBuffFreezesTheCharacterAndShowsItsBoxUntilItIsRemoved()
+		{
+			using (var scene = new StageScene(
+				("buff", "<buff><row id=\"" + Ice + "\" name=\"Ice\" sprite=\"buff_ice\" group=\"7\" rule1=\"" + (int)BuffRuleArguments.Rule.FREEZE + "\"/></buff>")))
+			{
+				StageWnd wnd = scene.Enter(new M2C_StageData { players = new[] { StageScene.Player(StageScene.Self, 10, 20) } });
+				var main = new MainTask(50);
+				StageSelf self = StageSelf.g_Instance;
+				Animation model = self.m_Model;
+				GameObject[] boxes = StageMenu.Instance.GetComponentInChildren<DisplayBuffArea>().m_CoolTime;
+
+				main.HandleM2C_UpdateBuffs(new M2C_UpdateBuffs { Targets = new[] { StageScene.Self },
+					Buffs = new[] { new DB_BUFF_DATA { buff = Ice, expire = PlayerParams.ServerTime.AddMinutes(1).Ticks } } });
+				scene.Frames();
+				Assert.NotNull(self.GetComponent<BuffFreeze>());
+				Assert.NotSame(model, self.m_Model);        // a frozen copy stands in its place
+				Assert.False(model.gameObject.activeSelf);
+				GameObject box = boxes.Single(b => b.activeSelf);
+				Assert.Equal("buff_ice", box.GetComponentInChildren<UISprite>().spriteName);
+
+				main.HandleM2C_RemoveBuff(new M2C_RemoveBuff { target = StageScene.Self, buffs = new[] { Ice } });
+				scene.Frames(12);
+				Assert.Null(self.GetComponent<BuffFreeze>());
+				Assert.Same(model, self.m_Model);
+				Assert.True(model.gameObject.activeSelf);
+				Assert.DoesNotContain(boxes, b => b.activeSelf);
+				scene.NoExceptions();
+			}
+		}
+
+		[Fact]
+		public void TheHealHotkeyUsesTheBestPotionAndTheSetButtonSwitchesEquipmentSets()
+		{
+			using (var scene = new StageScene(
+				("item", "<item>"
+					+ "<item id=\"" + Potion + "\" name=\"Potion\" atlas=\"Data/icon1/icon1\" sprite=\"p1\" type=\"" + (byte)ItemType.Water + "\" param1=\"50\"/>"
+					+ "<item id=\"6\" name=\"Big potion\" atlas=\"Data/icon1/icon1\" sprite=\"p2\" type=\"" + (byte)ItemType.Water + "\" param1=\"500\"/>"
+					+ "</item>")))
+			{
+				scene.Enter(new M2C_StageData { players = new[] { StageScene.Player(StageScene.Self, 10, 20) } });
+				PlayerParams.Instance.Attribute[_ATTRIB_.Index.MAX_HP] = 300;
+				new MainTask(50).HandleM2C_Items(new M2C_Items { items = new[] {
+					new DB_ITEM_DATA { UniqID = 1, ItemID = Potion, nCount = 3, PlayerID = StageScene.Self },
+					new DB_ITEM_DATA { UniqID = 2, ItemID = 6, nCount = 1, PlayerID = StageScene.Self } } });
+				scene.Frames();
+				StageMenu menu = StageMenu.Instance;
+				Assert.True(menu.HealItemHotKey.activeSelf);
+				Assert.Equal("p2", menu.HealItemHotKeyIcon.spriteName);
+				Assert.Equal("1", menu.HealItemHotKeyCount.text);
+
+				UICamera.Notify(menu.HealItemHotKeyCollider.gameObject, "OnClick", null);
+				Assert.Equal(2, scene.Sent<C2M_UseItem>().Single().item);
+
+				PlayerParams.Instance.EquipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET).CurrentSwitchSet = 0;
+				UICamera.Notify(menu.EquipSetButton, "OnClick", null);
+				Assert.Equal(1, scene.Sent<C2M_SwitchEqpset>().Single().SwitchSet);
+				scene.NoExceptions();
+			}
+		}
+	}
+}
