@@ -150,5 +150,22 @@ namespace Tests.Stage
 				scene.NoExceptions();
 			}
 		}
+			[Fact]
+		public void ClickingATalkableAsksTheServerToTalk()
+		{
+			using (var scene = new StageScene(("object", "<object><row stage=\"1\" tag=\"5\" type=\"" + (byte)TELRELIN.Game.StageSyatem.ObjectType.TALKABLE
+				+ "\" name=\"Guide\" prefab=\"Data/npc/npc0001\" x=\"30\" z=\"40\"/></object>")))
+			{
+				StageWnd wnd = scene.Enter(new M2C_StageData {
+					players = new[] { StageScene.Player(StageScene.Self, 10, 20) },
+					talkables = new[] { new M2C_Talkable { id = 900, object_key = (1ul << 32) | (5ul << 24) } } });
+				StageTalkable npc = wnd.GetComponentsInChildren<StageTalkable>().Single();
+				Assert.Equal(new Vector3(30, 0, 40), npc.transform.position);
+
+				UICamera.Notify(npc.gameObject, "OnClick", null);
+				Assert.Equal(900, scene.Sent<C2M_RequestTalk>().Single().id);
+				scene.NoExceptions();
+			}
+		}
 	}
 }
