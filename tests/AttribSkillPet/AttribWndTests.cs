@@ -1,0 +1,53 @@
+using System.Linq;
+using TELRELIN.Data;
+using TELRELIN.Game.AttribSystem;
+using TELRELIN.GameData;
+using TELRELIN.Network.Protocols;
+using TELRELIN.Network.Protocols.Structure;
+using Tests.Settings;
+using Tests.Stage;
+using Xunit;
+
+namespace Tests.AttribSkillPet
+{
+	/// <summary>
+	/// The attribute window's element diagrams: each element's value against the strongest one, a tenth at least.
+	/// </summary>
+	[Collection("GameSettings")]
+	public class AttribWndTests
+	{
+		[Fact]
+		public void ElementHexesScaleEachElementToTheStrongestWithATenthAtLeast()
+		{
+			using var scene = new StageScene(
+				("job", "<job><job id=\"1\" name=\"Knight\" exp=\"0\"/></job>"),
+				("exp", SettingXml.Exp(0, 100, 300)));
+			scene.Enter(new M2C_StageData { players = new[] { StageScene.Player(StageScene.Self, 0, 0) } });
+			var player = PlayerParams.Instance;
+			player.Jobs.LoadData(true, new DB_JOB_DATA { uType = 1, cLevel = 2 });
+			player.Jobs.CurrentType = 1;
+			// damage of Light 40, Fire 20, Air 2, Dark 0, Water 10, Earth 30; no resist
+			var damage = new[] { (Element.Light, 40), (Element.Fire, 20), (Element.Air, 2), (Element.Water, 10), (Element.Earth, 30) };
+			var state = new M2C_UpdateState();
+			state.AttribData.Indexs = damage.Select(d => (int)_ATTRIB_.Index.ELEMENT_DAMAGE_BEGIN + (int)d.Item1).ToArray();
+			state.AttribData.Values = damage.Select(d => d.Item2).ToArray();
+			player.HandleM2C_UpdateState(state);
+
+			var wnd = AttribWnd.Create();
+			scene.Frames(2);
+
+			var hex = wnd.m_hexDiagram;
+			Assert.Equal(new[] { "40", "20", "2", "0", "10", "30" }, new[] { hex.m_NumV1, hex.m_NumV2, hex.m_NumV3, hex.m_NumV4, hex.m_NumV5, hex.m_NumV6 }.Select(l => l.text));
+			Assert.Equal("20", wnd.m_FireAttack.text);
+			// radius 64: Light reaches 64, Fire 32; the shorter side makes the base (half of it) and the height
+			Assert.Equal(48f, hex.m_tri1.m_tri1.transform.localScale.x, 3);
+			Assert.Equal(16f, hex.m_tri1.m_tri2.transform.localScale.x, 3);
+			Assert.Equal(32f * UnityEngine.Mathf.Sin(UnityEngine.Mathf.PI / 3f), hex.m_tri1.m_tri1.transform.localScale.y, 3);
+			// Air (a twentieth) and Dark (none) both stand at a tenth: 6.4
+			Assert.Equal(3.2f, hex.m_tri3.m_tri1.transform.localScale.x, 3);
+			// no resist at all: every corner at a tenth of 64
+			Assert.Equal(3.2f, wnd.m_hexDiagram2.m_tri5.m_tri2.transform.localScale.x, 3);
+			scene.NoExceptions();
+		}
+	}
+}
