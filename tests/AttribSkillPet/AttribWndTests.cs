@@ -16,16 +16,25 @@ namespace Tests.AttribSkillPet
 	[Collection("GameSettings")]
 	public class AttribWndTests
 	{
-		[Fact]
-		public void ElementHexesScaleEachElementToTheStrongestWithATenthAtLeast()
+		/// <summary>A level 2 knight on the stage</summary>
+		static StageScene Scene()
 		{
-			using var scene = new StageScene(
+			var scene = new StageScene(
 				("job", "<job><job id=\"1\" name=\"Knight\" exp=\"0\"/></job>"),
 				("exp", SettingXml.Exp(0, 100, 300)));
 			scene.Enter(new M2C_StageData { players = new[] { StageScene.Player(StageScene.Self, 0, 0) } });
+			PlayerParams.Instance.Jobs.LoadData(true, new DB_JOB_DATA { uType = 1, cLevel = 2 });
+			PlayerParams.Instance.Jobs.CurrentType = 1;
+			// the tab the window opens on, as the title resets it
+			AttribWnd.g_BottomPanelType = AttribWnd.BottomPanelType.Personal;
+			return scene;
+		}
+
+		[Fact]
+		public void ElementHexesScaleEachElementToTheStrongestWithATenthAtLeast()
+		{
+			using var scene = Scene();
 			var player = PlayerParams.Instance;
-			player.Jobs.LoadData(true, new DB_JOB_DATA { uType = 1, cLevel = 2 });
-			player.Jobs.CurrentType = 1;
 			// damage of Light 40, Fire 20, Air 2, Dark 0, Water 10, Earth 30; no resist
 			var damage = new[] { (Element.Light, 40), (Element.Fire, 20), (Element.Air, 2), (Element.Water, 10), (Element.Earth, 30) };
 			var state = new M2C_UpdateState();
@@ -47,6 +56,29 @@ namespace Tests.AttribSkillPet
 			Assert.Equal(3.2f, hex.m_tri3.m_tri1.transform.localScale.x, 3);
 			// no resist at all: every corner at a tenth of 64
 			Assert.Equal(3.2f, wnd.m_hexDiagram2.m_tri5.m_tri2.transform.localScale.x, 3);
+			scene.NoExceptions();
+		}
+
+		[Fact]
+		public void SupportTabUnlocksTheListsSlotsAndLocksTheRestUpToThirty()
+		{
+			using var scene = Scene();
+			PlayerParams.Instance.EquipManager.GetOrCreateEqpset(DB_EQPSET_DATA.SUPP_SHIELD).EqpSuppCountSet(7);
+			var wnd = AttribWnd.Create();
+			scene.Frames(2);
+
+			UICamera.Notify(wnd.m_AnchorBottomTabs.GetComponentInChildren<AttribBottomTabs>().m_Buttons[(int)AttribWnd.BottomPanelType.Support], "OnClick", null);
+			scene.Frames(3);
+			var supp = wnd.GetComponentInChildren<AttribBottomSupp>();
+			var grid = supp.GetComponentInChildren<PanelEqpSupp>().m_Grid;
+			// no weapon list yet: five slots
+			Assert.Equal(5, grid.GetComponentsInChildren<NodeEqpSlot>(true).Length);
+			Assert.Equal(30, grid.transform.childCount);
+
+			UICamera.Notify(supp.m_BtnEqpSuppSh, "OnClick", null);
+			scene.Frames(2);
+			Assert.Equal(7, grid.GetComponentsInChildren<NodeEqpSlot>(true).Length);
+			Assert.Equal(30, grid.transform.childCount);
 			scene.NoExceptions();
 		}
 	}
