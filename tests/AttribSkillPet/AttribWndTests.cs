@@ -4,6 +4,7 @@ using TELRELIN.Game.AttribSystem;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
+using TELRELIN.Tasks;
 using Tests.Settings;
 using Tests.Stage;
 using Xunit;
@@ -20,10 +21,10 @@ namespace Tests.AttribSkillPet
 		static StageScene Scene()
 		{
 			var scene = new StageScene(
-				("job", "<job><job id=\"1\" name=\"Knight\" exp=\"0\"/></job>"),
+				("job", "<job><job id=\"1\" name=\"Knight\" exp=\"0\"/><job id=\"3\" name=\"Mage\" exp=\"0\"/></job>"),
 				("exp", SettingXml.Exp(0, 100, 300)));
 			scene.Enter(new M2C_StageData { players = new[] { StageScene.Player(StageScene.Self, 0, 0) } });
-			PlayerParams.Instance.Jobs.LoadData(true, new DB_JOB_DATA { uType = 1, cLevel = 2 });
+			PlayerParams.Instance.Jobs.LoadData(true, new DB_JOB_DATA { uType = 1, cLevel = 2 }, new DB_JOB_DATA { uType = 3, cLevel = 1 });
 			PlayerParams.Instance.Jobs.CurrentType = 1;
 			// the tab the window opens on, as the title resets it
 			AttribWnd.g_BottomPanelType = AttribWnd.BottomPanelType.Personal;
@@ -79,6 +80,37 @@ namespace Tests.AttribSkillPet
 			scene.Frames(2);
 			Assert.Equal(7, grid.GetComponentsInChildren<NodeEqpSlot>(true).Length);
 			Assert.Equal(30, grid.transform.childCount);
+			scene.NoExceptions();
+		}
+
+		[Fact]
+		public void ChangingJobSendsThePickAndTheReplyTakesWornItemsOutOfTheSupportLists()
+		{
+			using var scene = Scene();
+			var equips = PlayerParams.Instance.EquipManager;
+			equips.GetOrCreateEqpset(DB_EQPSET_DATA.SUPP_WEAPON).CurrentSetItems = new long[] { 11, 12 };
+			equips.GetOrCreateEqpset(DB_EQPSET_DATA.SUPP_SHIELD).CurrentSetItems = new long[] { 21 };
+			var wnd = AttribWnd.Create();
+			scene.Frames(2);
+
+			UICamera.Notify(wnd.transform.Find("ChangeJob").gameObject, "OnClick", null);
+			scene.Frames(3);
+			var mage = wnd.JobPicker.m_JobGrid.GetComponentsInChildren<NodeJobPanelOneRow>(true).Single(r => r.m_JobDataDB.uType == 3);
+			UICamera.Notify(mage.gameObject, "OnClick", null);
+			Assert.Equal(3, Assert.Single(scene.Sent<C2M_ChangeJob>()).job);
+
+			// the server's answer: the mage wears item 12, which the weapon list held
+			equips.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET)[EquipSlot.WEAPON] = 12;
+			var reply = new M2C_ChangeJob { stop = new M2C_Stop(), outlook = new M2C_Outlook { job = 3 } };
+			reply.stop.id = StageScene.Self;
+			reply.stop.pos = new Vector(0, 0);
+			new MainTask(50).HandleM2C_ChangeJob(reply);
+			scene.Frames(5);
+
+			Assert.Equal("Mage", wnd.JobPicker.m_CurrentJobRow.m_JobName.text);
+			var save = Assert.Single(scene.Sent<C2M_EqpsetSave>());
+			Assert.Equal(DB_EQPSET_DATA.SUPP_WEAPON, save.eqpset.cId);
+			Assert.Equal(new long[] { 11 }, save.eqpset.CurrentSetItems);
 			scene.NoExceptions();
 		}
 	}
