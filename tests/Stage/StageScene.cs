@@ -37,9 +37,9 @@ namespace Tests.Stage
 			EngineLoop.Reset();
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "stage-" + Guid.NewGuid().ToString("N")));
 			Application.logMessageReceived += OnLog;
-			SettingXml.Load(new[] { ("stage", settings.Any(s => s.file == "stage") ? settings.First(s => s.file == "stage").xml : "<stage><row id=\"1\" name=\"Town\" type=\"0\" model=\"Data/stage/stage0001\"/></stage>"),
+			SettingXml.Load(new[] { ("stage", "<stage><row id=\"1\" name=\"Town\" type=\"0\" model=\"Data/stage/stage0001\"/></stage>"),
 				("job", "<job><row id=\"1\" name=\"Novice\" default_weapon=\"" + (byte)TELRELIN.Game.ItemSystem.ItemType.Sword + "\"/></job>") }
-				.Concat(settings.Where(s => s.file != "stage")).ToArray());
+				.Where(d => settings.All(s => s.file != d.Item1)).Concat(settings).ToArray());
 
 			GameObject uiRoot = new GameObject("UI Root (2D)");
 			uiRoot.SetActive(false);
