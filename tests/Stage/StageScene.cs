@@ -37,8 +37,9 @@ namespace Tests.Stage
 			EngineLoop.Reset();
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "stage-" + Guid.NewGuid().ToString("N")));
 			Application.logMessageReceived += OnLog;
-			SettingXml.Load(new[] { ("stage", "<stage><row id=\"1\" name=\"Town\" type=\"0\" model=\"Data/stage/stage0001\"/></stage>") }
-				.Concat(settings).ToArray());
+			SettingXml.Load(new[] { ("stage", "<stage><row id=\"1\" name=\"Town\" type=\"0\" model=\"Data/stage/stage0001\"/></stage>"),
+				("job", "<job><row id=\"1\" name=\"Novice\" default_weapon=\"" + (byte)TELRELIN.Game.ItemSystem.ItemType.Sword + "\"/></job>") }
+				.Where(d => settings.All(s => s.file != d.Item1)).Concat(settings).ToArray());
 
 			GameObject uiRoot = new GameObject("UI Root (2D)");
 			uiRoot.SetActive(false);
@@ -54,6 +55,7 @@ namespace Tests.Stage
 			cameras.CameraStageUI = Child(uiRoot, "CameraStageUI").AddComponent<Camera>();
 			cameras.CameraMain = Child(uiRoot, "CameraMain").AddComponent<Camera>();
 			cameras.UICameraStage = cameras.CameraStageUI.gameObject.AddComponent<UICamera>();
+			cameras.CameraStageUI.orthographic = true;
 			cameras.UICameraMain = cameras.CameraMain.gameObject.AddComponent<UICamera>();
 			uiRoot.AddComponent<DataLoadManager>();
 			uiRoot.SetActive(true);
@@ -63,6 +65,7 @@ namespace Tests.Stage
 			main.AddComponent<TestOption>();
 			main.AddComponent<UrlOption>();
 			main.AddComponent<GameMainObject>().enabled = false;
+			cameras.AdjustResolutionAndCameraParameters();
 			PlayerParams.Instance.m_lLoginID = Self;
 			PlayerParams.Instance.EquipManager.GetOrCreateEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET);
 			StageMenu.Create(panel.Main.gameObject);
