@@ -1,7 +1,9 @@
 // Stand-in for the game's account and map servers (not rebuilt): the console program.
-//   GameServer [--port=N] [--players=FILE]
-// It serves until it is stopped (Ctrl+C). The port defaults to the first server of setting/connection.xml, the player file to players.json beside it.
+//   GameServer [--port=N] [--players=FILE] [--settings=DIR]
+// It serves until it is stopped (Ctrl+C). The port defaults to the first server of setting/connection.xml, the player
+// file to players.json beside it, the settings (read as the client reads them) to the setting folder beside it.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -16,15 +18,29 @@ namespace GameServer
 		{
 			CommandLineArgs arguments = new CommandLineArgs(args);
 			string players = arguments.GetLastValue("players") ?? Path.Combine(AppContext.BaseDirectory, "players.json");
+			string settings = arguments.GetLastValue("settings") ?? Path.Combine(AppContext.BaseDirectory, "setting");
+			LoadSettings(settings);
 			string port = arguments.GetLastValue("port");
 			if (port == null)
 			{
-				_CONNECTION_.Load(_GAME_SETTING_.ParseSettingFromXMLFile(Path.Combine(AppContext.BaseDirectory, "setting", "connection.xml")));
+				_CONNECTION_.Load(_GAME_SETTING_.ParseSettingFromXMLFile(Path.Combine(settings, "connection.xml")));
 				port = _CONNECTION_.GetDataListWithinXmlOrder().First(c => c.AddressAvailable).wPort.ToString();
 			}
 			Server server = new Server(players, int.Parse(port));
 			server.Start();
 			Thread.Sleep(Timeout.Infinite);
+		}
+
+		/// <summary>Loads every setting table from the folder's setting files, as the client's SettingLoadWnd does.</summary>
+		static void LoadSettings(string folder)
+		{
+			foreach (_GAME_SETTING_.LoaderArgs loader in _GAME_SETTING_.AllLoaderArgs)
+			{
+				List<Dictionary<string, string>> rows = new List<Dictionary<string, string>>();
+				foreach (string file in loader.Files)
+					rows.AddRange(_GAME_SETTING_.ParseSettingFromXMLFile(Path.Combine(folder, file + ".xml")));
+				loader.Loader(rows);
+			}
 		}
 	}
 }

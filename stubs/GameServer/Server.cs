@@ -3,7 +3,9 @@
 // on to the map server at the same address (A2C_EntryWorld), logs in there (C2M_MapLogin) and gets its player
 // (M2C_MapLogin with M2C_SelfData), then the stage it asks for (C2M_RequestStage -> M2C_StageData). An unknown
 // account gets A2C_NoAccount; C2A_CreateCharacter makes the account from the file's "NewPlayer" (kept in memory).
-// The players come from a plain JSON player file. Requests it has no answer for are logged, not answered.
+// The players come from a plain JSON player file. Each request a job sends is answered with the reply the client
+// waits for, applied to the in-memory player (the partial files Server.<Area>.cs, one per area); requests it has
+// no answer for are logged, not answered.
 // It speaks the project's own transport: TcpEndPoint over each accepted TcpClient, ProtocolBase.ParseProtocolData.
 using System;
 using System.Collections.Generic;
@@ -19,7 +21,7 @@ using TELRELIN.Network.Protocols.Structure;
 
 namespace GameServer
 {
-	public class Server
+	public partial class Server
 	{
 		/// <summary>The player file: the players by account, and the template of a newly created character.</summary>
 		public class PlayerFile
@@ -37,6 +39,7 @@ namespace GameServer
 		readonly string m_PlayerFileText;
 		readonly List<Player> m_Players;
 		readonly List<Session> m_Sessions = new List<Session>();
+		readonly Dictionary<ProtocolID, Action<Session, ProtocolBase>> m_Answers = new Dictionary<ProtocolID, Action<Session, ProtocolBase>>();
 		readonly int m_RequestedPort;
 		TcpListener m_Listener;
 		Thread m_Thread;
@@ -47,6 +50,18 @@ namespace GameServer
 			m_PlayerFileText = File.ReadAllText(playerFile);
 			m_Players = JsonConvert.DeserializeObject<PlayerFile>(m_PlayerFileText).Players;
 			m_RequestedPort = port;
+
+			On<C2A_Login>(Login);
+			On<C2A_CreateCharacter>(CreateCharacter);
+			On<C2M_MapLogin>(MapLogin);
+			On<C2M_Reconnect>(Reconnect);
+			On<C2M_RequestStage>(RequestStage);
+			ItemAnswers();
+			AttributeAnswers();
+			SocialAnswers();
+			QuestAnswers();
+			ShopAnswers();
+			StageAnswers();
 		}
 
 		/// <summary>The port it listens on (the one asked for, or the one given for port 0).</summary>
@@ -70,6 +85,12 @@ namespace GameServer
 			m_Listener.Stop();
 		}
 
+		/// <summary>Answers the request T (by its protocol id) with the given method.</summary>
+		void On<T>(Action<Session, T> answer) where T : ProtocolBase, new()
+		{
+			m_Answers.Add(new T().ID, (session, protocol) => answer(session, (T)protocol));
+		}
+
 		void Run()
 		{
 			while (m_Running)
@@ -78,7 +99,11 @@ namespace GameServer
 					Accept(m_Listener.AcceptTcpClient());
 				foreach (Session session in m_Sessions.ToArray())
 					if (!session.EndPoint.Think())
+					{
 						m_Sessions.Remove(session);
+						if (session.Player != null)
+							session.Player.LastLogoutTime = DateTime.Now;
+					}
 				Thread.Sleep(5);
 			}
 			foreach (Session session in m_Sessions)
@@ -100,28 +125,32 @@ namespace GameServer
 			session.EndPoint.SendProtocol(protocol);
 		}
 
+		/// <summary>Sends the protocol to every session logged in to the map (the player's own included).</summary>
+		void SendAll(ProtocolBase protocol)
+		{
+			foreach (Session session in m_Sessions.Where(s => s.Player != null))
+				Send(session, protocol);
+		}
+
 		void Receive(Session session, ProtocolBase protocol)
 		{
 			if (protocol == null)
 				return;
 			Log("<- {0}", protocol.ID);
-			switch (protocol.ID)
+			Action<Session, ProtocolBase> answer;
+			if (!m_Answers.TryGetValue(protocol.ID, out answer) || (session.Player == null && protocol.ID.ToString().StartsWith("C2M_")
+				&& protocol.ID != ProtocolID.C2M_MapLogin && protocol.ID != ProtocolID.C2M_Reconnect))
 			{
-				case ProtocolID.C2A_Login:
-					Login(session, (C2A_Login)protocol);
-					break;
-				case ProtocolID.C2A_CreateCharacter:
-					CreateCharacter(session, (C2A_CreateCharacter)protocol);
-					break;
-				case ProtocolID.C2M_MapLogin:
-					MapLogin(session, (C2M_MapLogin)protocol);
-					break;
-				case ProtocolID.C2M_RequestStage:
-					RequestStage(session);
-					break;
-				default:
-					Log("no answer for {0} {1}", protocol.ID, protocol);
-					break;
+				Log("no answer for {0} {1}", protocol.ID, protocol);
+				return;
+			}
+			try
+			{
+				answer(session, protocol);
+			}
+			catch (Exception ex)
+			{
+				Log("{0} failed: {1}", protocol.ID, ex);
 			}
 		}
 
@@ -174,16 +203,24 @@ namespace GameServer
 				Send(session, new M2C_MapLogin { FunctionSwitch = new FunctionSwitch(), SelfData = new M2C_SelfData(), group = new DB_GROUP_DATA(), guild = new DB_GUILD_DATA() });
 				return;
 			}
+			session.Player.LastLoginTime = DateTime.Now;
 			Send(session, new M2C_MapLogin {
 				is_succeeded = true,
 				FunctionSwitch = new FunctionSwitch(),
-				SelfData = session.Player.SelfData,
+				SelfData = session.Player.SelfDataNow(),
 				group = new DB_GROUP_DATA(),
-				guild = new DB_GUILD_DATA(),
+				guild = session.Player.Guild ?? new DB_GUILD_DATA(),
 			});
 		}
 
-		void RequestStage(Session session)
+		/// <summary>The client lost its connection and comes back: the same player, nothing new since.</summary>
+		void Reconnect(Session session, C2M_Reconnect reconnect)
+		{
+			session.Player = m_Players.Find(p => p.LoginID == reconnect.login_id);
+			Send(session, new M2C_Reconnect { Success = session.Player != null });
+		}
+
+		void RequestStage(Session session, C2M_RequestStage request)
 		{
 			Player player = session.Player;
 			Send(session, new M2C_StageData {
@@ -192,6 +229,16 @@ namespace GameServer
 				state = player.State,
 				players = new[] { player.ToStagePlayer() },
 			});
+		}
+
+		Player FindPlayer(long loginID)
+		{
+			return m_Players.Find(p => p.LoginID == loginID);
+		}
+
+		Player FindPlayer(string name)
+		{
+			return m_Players.Find(p => p.SelfData.pName == name);
 		}
 
 		static void Log(string format, params object[] args)

@@ -1,0 +1,331 @@
+// Stand-in for the game's account and map servers (not rebuilt): quests, feats, awards and gifts, news and the
+// ranking. Quests follow the shared quest rules (QuestManagerBase: who may catch a quest, when it is finished, what
+// it rewards), feats the shared feat records (FeatRecord, FeatTimeHelper). The news and activities the servers would
+// publish are none: the player file holds no news.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TELRELIN.Game;
+using TELRELIN.Game.ItemSystem;
+using TELRELIN.GameData;
+using TELRELIN.Network.Protocols;
+using TELRELIN.Network.Protocols.Structure;
+using TELRELIN.Utilities;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		void QuestAnswers()
+		{
+			On<C2M_AddQuest>(AddQuest);
+			On<C2M_UpdateQuestState>(UpdateQuestState);
+			On<C2M_ReportQuest>(ReportQuest);
+			On<C2M_DropQuest>(DropQuest);
+			On<C2M_FeatLoad>(FeatLoad);
+			On<C2M_FeatRefresh>(FeatRefresh);
+			On<C2M_FeatsClaim>(FeatsClaim);
+			On<C2M_FeatClaim>((session, claim) => FeatsClaim(session, new C2M_FeatsClaim { feats = new[] { claim } }));
+			On<C2M_FeatUpLoginTime>(FeatUpLoginTime);
+			On<C2M_GetAward>(GetAward);
+			On<C2M_AwardRecord>(AwardRecord);
+			On<C2M_GetActivity>((session, get) => Send(session, new M2C_GetActivity { now = DateTime.Now.Ticks }));
+			On<C2M_Government>((session, get) => Send(session, new M2C_Government { governmentlist = new DB_GOVERNMENT_DATA[0] }));
+			On<C2M_GetGift>(GetGift);
+			On<C2M_CollectAward>(CollectAward);
+			On<C2M_RankingGet>(RankingGet);
+		}
+
+		// quests
+
+		void AddQuest(Session session, C2M_AddQuest add)
+		{
+			Player player = session.Player;
+			_QUEST_ quest = _GAME_SETTING_<uint, _QUEST_>.GetData(add.questId);
+			if (quest == null)
+			{
+				Log("no answer for {0}: no quest {1} in the settings", add.ID, add.questId);
+				return;
+			}
+#pragma warning disable 612, 618
+			M2C_CanCatchQuest can = player.Quests.GetCanCatchQuest(quest);
+#pragma warning restore 612, 618
+			if (can.cResult != M2C_CanCatchQuest.RESULT_SUCCESS_CANCATCH)
+			{
+				Send(session, can);
+				return;
+			}
+			DB_QUEST_DATA current = player.Quests.CurrentMainQuest;
+			if (current != null)
+				player.Quests.QuestAbandon(current.questId);
+			DB_QUEST_DATA data;
+			if (!player.Quests.Quests.TryGetValue(add.questId, out data))
+				data = player.Quests.Quests[add.questId] = new DB_QUEST_DATA { questId = add.questId };
+			data.Reset(DateTime.Now, new DB_ACTIVITY_DATA[0]);
+			player.Quests.CurrentMainQuestAssign(data);
+			Send(session, new M2C_AddQuest { QuestDataDB = data });
+		}
+
+		/// <summary>The client tells the state its current quest has come to (started, done, failed).</summary>
+		void UpdateQuestState(Session session, C2M_UpdateQuestState update)
+		{
+			DB_QUEST_DATA current = session.Player.Quests.CurrentMainQuest;
+			if (current == null)
+			{
+				Log("no answer for {0}: the player has no current quest", update.ID);
+				return;
+			}
+			current.state = (DB_QUEST_DATA.STATE)update.ClientQstState;
+			if (current.state == DB_QUEST_DATA.STATE.STARTED && current.lStartTime == 0)
+				current.StartTime = DateTime.Now;
+		}
+
+		/// <summary>Reports a done quest: its reward for this report, then the quest as reported.</summary>
+		void ReportQuest(Session session, C2M_ReportQuest report)
+		{
+			Player player = session.Player;
+			DB_QUEST_DATA data;
+			if (!player.Quests.Quests.TryGetValue(report.QuestId, out data) || data.QuestData == null || !data.IsOnGoing()
+				|| (data.state != DB_QUEST_DATA.STATE.DONE && !player.Quests.IsFinished(data)))
+			{
+				Log("no answer for {0}: quest {1} is not done", report.ID, report.QuestId);
+				return;
+			}
+			Give(session, player.Quests.GetRewardThisTime(data.QuestData));
+			data.ReportCount++;
+			data.state = DB_QUEST_DATA.STATE.REPORTED;
+			data.finish = DateTime.Now;
+			player.Quests.AddQuestPassed(data.questId);
+			player.Quests.CurrentMainQuestUpdate(data);
+			if (!data.IsKeptInDB())
+				player.Quests.Quests.Remove(data.questId);
+			Send(session, new M2C_QuestReported { QuestDataDB = data, Player = player.State });
+		}
+
+		/// <summary>Drops the quest (the current one when none is named).</summary>
+		void DropQuest(Session session, C2M_DropQuest drop)
+		{
+			Player player = session.Player;
+			uint questId = drop.questID != 0 ? drop.questID
+				: player.Quests.CurrentMainQuest == null ? 0 : player.Quests.CurrentMainQuest.questId;
+			if (!player.Quests.QuestAbandon(questId))
+			{
+				Log("no answer for {0}: quest {1} can't be dropped", drop.ID, questId);
+				return;
+			}
+			Send(session, new M2C_RemoveQuest { QuestId = questId, Player = player.State });
+		}
+
+		/// <summary>Gives the reward: money, free points, job experience to the current job, items; the player gets each change.</summary>
+		void Give(Session session, Reward reward)
+		{
+			Player player = session.Player;
+			if (reward == null)
+				return;
+			List<DB_ITEM_DATA> items = new List<DB_ITEM_DATA>();
+			foreach (KeyValuePair<ItemRankData, int> item in reward.RewardItems)
+				items.AddRange(player.Items.Add(item.Key.ItemID, item.Value, (byte)item.Key.Rank, player.LoginID));
+			if (items.Count > 0)
+				Send(session, new M2C_Items { items = items.ToArray() });
+			if (reward.Money != 0)
+			{
+				player.Money += reward.Money;
+				Send(session, player.SelfData.ResourcesData);
+			}
+			if (reward[WalletType.Free] > 0)
+			{
+				player.Points.PointsAdd(reward[WalletType.Free], WalletType.Free);
+				Send(session, new M2C_PointUpdate { points = player.Points.WalletClone() });
+			}
+			if (reward.JEXP() > 0)
+				AddJobExp(session, player.Jobs.CurrentType, reward.JEXP());
+		}
+
+		// feats
+
+		/// <summary>The player's feat records, each counting this login (FeatRecord.CountUpLogin).</summary>
+		void FeatLoad(Session session, C2M_FeatLoad load)
+		{
+			foreach (DB_FEAT_RECORD record in session.Player.Feats)
+				new FeatRecord(record).CountUpLogin();
+			Send(session, new M2C_FeatLoad { records = session.Player.Feats.ToArray() });
+		}
+
+		/// <summary>Opens a record for each feat group the client found alive without one, and drops the records it
+		/// found invalid. A new record counts the logins and the login time of its steps from now.</summary>
+		void FeatRefresh(Session session, C2M_FeatRefresh refresh)
+		{
+			List<DB_FEAT_RECORD> feats = session.Player.Feats;
+			List<DB_FEAT_RECORD> added = new List<DB_FEAT_RECORD>();
+			foreach (uint group in refresh.AddedGroups)
+			{
+				FeatTimeHelper time = new FeatTimeHelper(group);
+				if (!time.IsAlive)
+					continue;
+				DB_FEAT_RECORD record = new DB_FEAT_RECORD { uGroup = group, lEndTime = Utility.BigTime(time.EndTimeNow) };
+				FeatRecord counting = new FeatRecord(record);
+				foreach (_FEAT_STEP_ step in (_FEAT_.GetGroupFeats(group) ?? new List<_FEAT_>()).SelectMany(f => _FEAT_STEP_.GetFeatSteps(f.id)))
+				{
+					if (step.type == _FEAT_STEP_.TYPE.LOGIN_SUM)
+						counting.SetValue(group, step.CounterKey(), ((long)(DateTime.Now - counting.StartTime).TotalDays << 16) | 1);
+					else if (step.type == _FEAT_STEP_.TYPE.LOGIN_TIME)
+						counting.SetValue(group, step.CounterKey(), 0);
+				}
+				added.Add(counting.ToDB());
+			}
+			List<DB_FEAT_RECORD> removed = feats.Where(r => refresh.InvalidRecords.Contains(r.lEndTime)).ToList();
+			feats.RemoveAll(removed.Contains);
+			feats.AddRange(added);
+			Send(session, new M2C_FeatRefresh { Updates = added.ToArray(), Removed = removed.Select(r => r.uGroup).ToArray() });
+		}
+
+		/// <summary>Claims the feat steps: each feat moves on past the step, and the step's reward items (item, count
+		/// pairs) go to the bag.</summary>
+		void FeatsClaim(Session session, C2M_FeatsClaim claims)
+		{
+			Player player = session.Player;
+			List<A_FEAT_COUNTER> updated = new List<A_FEAT_COUNTER>();
+			List<DB_ITEM_DATA> items = new List<DB_ITEM_DATA>();
+			foreach (C2M_FeatClaim claim in claims.feats)
+			{
+				_FEAT_STEP_ step = _GAME_SETTING_<ulong, _FEAT_STEP_>.GetData(claim.featstep_id);
+				_FEAT_ feat = step == null ? null : _GAME_SETTING_<uint, _FEAT_>.GetData(step.feat_id);
+				DB_FEAT_RECORD record = player.Feats.FirstOrDefault(r => r.lEndTime == claim.lEndTime);
+				if (feat == null || record == null || record.uGroup != feat.uGroup)
+				{
+					Log("no answer for {0}: no feat step {1} in record {2}", claims.ID, claim.featstep_id, claim.lEndTime);
+					continue;
+				}
+				FeatRecord progress = new FeatRecord(record);
+				progress.UpdateProgress(feat, (int)step.step_id, updated);
+				progress.ToDB();
+				for (int i = 0; i + 1 < step.ItemsId.Length; i += 2)
+					items.AddRange(player.Items.Add(step.ItemsId[i], (int)step.ItemsId[i + 1], step.ItemsRank.ElementAtOrDefault(i / 2), player.LoginID));
+			}
+			if (updated.Count > 0)
+				Send(session, new M2C_FeatCounterUpdate { Counters = updated.ToArray() });
+			if (items.Count > 0)
+				Send(session, new M2C_Items { items = items.ToArray() });
+		}
+
+		/// <summary>Counts the login time of the alive records (FeatRecord.CountUpLoginTime).</summary>
+		void FeatUpLoginTime(Session session, C2M_FeatUpLoginTime up)
+		{
+			List<A_FEAT_COUNTER> updated = new List<A_FEAT_COUNTER>();
+			foreach (DB_FEAT_RECORD record in session.Player.Feats)
+			{
+				FeatRecord counting = new FeatRecord(record);
+				if (counting.IsAlive)
+					updated.AddRange(counting.CountUpLoginTime(counting.EndTime));
+			}
+			Send(session, new M2C_FeatCounterUpdate { Counters = updated.ToArray() });
+		}
+
+		// awards and gifts
+
+		void GetAward(Session session, C2M_GetAward get)
+		{
+			Player player = session.Player;
+			Send(session, new M2C_GetAward {
+				Award = new DB_AWARD_DATA[0],
+				ActivityAward = player.Gifts.ToArray(),
+				uInviteNumber = player.SelfData.InviteNumber,
+			});
+		}
+
+		void AwardRecord(Session session, C2M_AwardRecord get)
+		{
+			Send(session, new M2C_AwardReocrd { AwardRecords = session.Player.SelfData.Awards });
+		}
+
+		void GetGift(Session session, C2M_GetGift get)
+		{
+			List<DB_ACTIVITYAWARD_DATA> gifts = session.Player.Gifts;
+			Send(session, new M2C_GetGift { Gifts = gifts.ToArray(), PageNo = get.PageNo, Amount = gifts.Count });
+		}
+
+		/// <summary>Collects the named gifts (all when none is named): their money, free points, job experience and item.</summary>
+		void CollectAward(Session session, C2M_CollectAward collect)
+		{
+			Player player = session.Player;
+			List<DB_ACTIVITYAWARD_DATA> gifts = player.Gifts.Where(g => collect.AwardID.Length == 0 || collect.AwardID.Contains(g.UniqID)).ToList();
+			Reward reward = new Reward();
+			foreach (DB_ACTIVITYAWARD_DATA gift in gifts)
+			{
+				reward[WalletType.Free] += gift.Point;
+				reward.EXP[(int)Reward.EXP_TYPE.JOB] += gift.Exp;
+				if (gift.Item != 0)
+				{
+					ItemRankData item = new ItemRankData(gift.Item, gift.Rank);
+					int count;
+					reward.RewardItems.TryGetValue(item, out count);
+					reward.RewardItems[item] = count + Math.Max(1, (int)gift.cItemCount);
+				}
+			}
+			player.Gifts.RemoveAll(gifts.Contains);
+			Give(session, reward);
+			long money = gifts.Sum(g => (long)g.Money);
+			player.Money += money; // the client adds the reply's money itself
+			reward.Money = money;
+			Send(session, new M2C_CollectAward {
+				Money = money,
+				AwardID = gifts.Select(g => g.UniqID).ToArray(),
+				cType = gifts.Select(g => g.Type).ToArray(),
+				pMessage = reward.BuildCollectAwardMessage(),
+			});
+		}
+
+		// ranking
+
+		/// <summary>The players ranked by the asked value (of the job asked, all for 0): the top ones, or the player
+		/// first and those around him.</summary>
+		void RankingGet(Session session, C2M_RankingGet get)
+		{
+			C2M_RankingGet.QUERY_TYPE type = (C2M_RankingGet.QUERY_TYPE)get.cQuertType;
+			List<M2C_RankingPlayer> ranked = m_Players
+				.Where(p => get.uJobFilter == 0 || p.Jobs.CurrentType == get.uJobFilter)
+				.OrderByDescending(p => RankingValue(p, type))
+				.Select((p, i) => new M2C_RankingPlayer {
+					uOrder = (uint)(i + 1), sName = p.SelfData.pName, uValue = RankingValue(p, type),
+					login_id = p.LoginID, cPlayerIcon = p.SelfData.cPlayerIcon,
+				})
+				.ToList();
+			int range = (int)Math.Max(1, Math.Min(get.uRange, C2M_RankingGet.QUERY_AMOUNT));
+			List<M2C_RankingPlayer> shown;
+			if (get.uOrder == 0)
+			{
+				M2C_RankingPlayer me = ranked.FirstOrDefault(r => r.login_id == session.Player.LoginID);
+				int at = me == null ? 0 : ranked.IndexOf(me);
+				shown = ranked.Skip(Math.Max(0, at - range / 2)).Take(range).Where(r => r != me).ToList();
+				if (me != null)
+					shown.Insert(0, me);
+			}
+			else
+				shown = ranked.Take(range).ToList();
+			Send(session, new M2C_RankingPlayers {
+				uJobFilter = get.uJobFilter,
+				cQuertType = get.cQuertType,
+				topPlayer = ranked.FirstOrDefault() ?? new M2C_RankingPlayer { sName = string.Empty },
+				novaPlayer = new M2C_RankingPlayer { sName = string.Empty },
+				rankingPlayers = shown.ToArray(),
+			});
+		}
+
+		static uint RankingValue(Player player, C2M_RankingGet.QUERY_TYPE type)
+		{
+			_ATTRIB_ attrib = player.Attribute;
+			switch (type)
+			{
+				case C2M_RankingGet.QUERY_TYPE.BATPWR: return (uint)Math.Max(0, attrib.Power);
+				case C2M_RankingGet.QUERY_TYPE.HP: return (uint)Math.Max(0, attrib[_ATTRIB_.Index.MAX_HP]);
+				case C2M_RankingGet.QUERY_TYPE.SP: return (uint)Math.Max(0, attrib[_ATTRIB_.Index.MAX_MP]);
+				case C2M_RankingGet.QUERY_TYPE.PHYATK: return (uint)Math.Max(0, attrib[_ATTRIB_.Index.ATTACK]);
+				case C2M_RankingGet.QUERY_TYPE.PHYDEF: return (uint)Math.Max(0, attrib[_ATTRIB_.Index.DEFEND]);
+				case C2M_RankingGet.QUERY_TYPE.MAGATK: return (uint)Math.Max(0, attrib[_ATTRIB_.Index.MAGIC_ATTACK]);
+				case C2M_RankingGet.QUERY_TYPE.MAGDEF: return (uint)Math.Max(0, attrib[_ATTRIB_.Index.MAGIC_DEFEND]);
+				case C2M_RankingGet.QUERY_TYPE.MONEY: return (uint)Math.Min(uint.MaxValue, Math.Max(0, player.Money));
+				default: return 0;
+			}
+		}
+	}
+}
