@@ -214,6 +214,14 @@ namespace Tests.Social
 			Assert.Equal(("Thanks!", (byte)CHAT.TYPE.WORLD), (sent.msg, sent.type));
 			scene.Frames(1);
 			Assert.True(QuickChatMenu.g_Instance == null);
+
+			// a tap beside the phrases closes the menu as soon as it is let go
+			SocialScene.Click(StageMenu.Instance.QuickChatButton);
+			var blocker = QuickChatMenu.g_Instance.transform.Find("Blocker").gameObject;
+			UICamera.Notify(blocker, "OnPress", true);
+			UICamera.Notify(blocker, "OnPress", false);
+			scene.Frames(6);
+			Assert.True(QuickChatMenu.g_Instance == null);
 			scene.NoExceptions();
 		}
 

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (not rebuilt): builds a prefab template from the plain JSON form that replaces
 // Unity's prefab files here:
 //   { "name": "Wnd", "active": true, "components": { "Type": { "field": value, ... } }, "children": [ ... ] }
+// An object carries one component of each type named; a list of field sets ("Type": [ { ... }, { ... } ]) adds one each.
 // A serialized field (public or [SerializeField], the fields Instantiate copies; else a settable property) of a GameObject/Component type, or an array/List of them,
 // takes a path below the prefab root ("" is the root) or "@path" of another prefab; any other field its literal value
 // (objects set members by name, arrays fill arrays/Lists or a vector's fields in order).
@@ -51,6 +52,12 @@ namespace UnityEngine
 					if (type == null)
 					{
 						Debug.LogError(file + ": no component type " + c.Name);
+						continue;
+					}
+					if (c.Value.ValueKind == JsonValueKind.Array)
+					{
+						foreach (JsonElement each in c.Value.EnumerateArray())
+							pending.Add(new KeyValuePair<Component, JsonElement>(go.AddComponent(type), each));
 						continue;
 					}
 					Component comp = type == typeof(Transform) ? go.transform : null;
