@@ -29,6 +29,12 @@ namespace GameServer
 		public DB_GUILD_DATA Guild;
 		public System.DateTime LastLoginTime;
 		public System.DateTime LastLogoutTime;
+		[JsonIgnore]
+		public CharacterCoverData Cover;
+
+		Vector m_WalkFrom;
+		System.DateTime m_WalkStart;
+		short m_WalkMsec;
 
 		PlayerItems m_Items;
 		EquipManager m_Equips;
@@ -106,6 +112,24 @@ namespace GameServer
 				Jobs.LoadData(false, job);
 			}
 			return job;
+		}
+
+		/// <summary>The player walks from the point to the other in the time (he stands at the end of it).</summary>
+		public void Walk(Vector from, Vector to, short msec)
+		{
+			m_WalkFrom = from;
+			m_WalkStart = System.DateTime.Now;
+			m_WalkMsec = msec;
+			Position = to;
+		}
+
+		/// <summary>Where the player is now, on his way if he walks.</summary>
+		public Vector PositionNow()
+		{
+			double done = m_WalkMsec <= 0 ? 1 : (System.DateTime.Now - m_WalkStart).TotalMilliseconds / m_WalkMsec;
+			if (done >= 1 || m_WalkFrom == null)
+				return Position;
+			return new Vector((float)(m_WalkFrom.x + (Position.x - m_WalkFrom.x) * done), (float)(m_WalkFrom.z + (Position.z - m_WalkFrom.z) * done));
 		}
 
 		/// <summary>The player's character as the others on the stage (and he himself) see it.</summary>

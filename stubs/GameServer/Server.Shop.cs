@@ -1,5 +1,7 @@
 // Stand-in for the game's account and map servers (not rebuilt): points, the shops, exchanges and pool draws.
-// No purchase is ever granted: billing answers unpaid.
+// No purchase is ever granted: billing answers unpaid. Whatever costs points (bought with real money) is not sold,
+// and a store purchase is acknowledged without points; what costs in-game money or items is sold by the settings'
+// rows (_NPCSHOP_, _SHOP_, _EXCHANGE_). The stand-in publishes no pool draws.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,6 +9,7 @@ using TELRELIN.Game;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
+using TELRELIN.Utilities;
 
 namespace GameServer
 {
@@ -17,6 +20,144 @@ namespace GameServer
 			On<C2M_PointUpdate>((session, update) => Send(session, new M2C_PointUpdate { points = session.Player.Points.WalletClone() }));
 			On<C2M_PointRecord>((session, record) => Send(session, new M2C_PointRecord { now = DateTime.Now.Ticks, point_records = session.Player.PointRecords.ToArray() }));
 			On<C2M_RequestPoolDrawData>((session, request) => Send(session, new M2C_RequestPoolDrawData()));
+			On<C2M_PoolDraw>((session, draw) => Send(session, new M2C_PoolDraw { Result = PoolDrawResult.NoData }));
+			On<C2M_ClearPoolDrawRecord>((session, clear) => Send(session, new M2C_ClearPoolDrawRecord { Result = ClearPoolDrawRecordResult.NoRecord }));
+			On<C2M_LinkPurchaseBuyStart>((session, start) => Send(session, new M2C_LinkPurchaseBuyStart()));
+			On<C2M_BuyNPCShopItem>(BuyNPCShopItem);
+			On<C2M_ExchangeShop>(ExchangeShop);
+			On<C2M_BuyShopItem>(BuyShopItem);
+		}
+
+		/// <summary>The message that names what the player received.</summary>
+		static string Received(IEnumerable<DB_ITEM_DATA> items, int count)
+		{
+			Reward reward = new Reward();
+			foreach (DB_ITEM_DATA item in items.Take(1))
+				reward.RewardItems[new ItemRankData(item.ItemID, item.cRank)] = count;
+			return reward.BuildCollectAwardMessage();
+		}
+
+		/// <summary>Buys items of an NPC shop (a _NPCSHOP_ row of the Shop type) for in-game money at the item's price.</summary>
+		void BuyNPCShopItem(Session session, C2M_BuyNPCShopItem buy)
+		{
+			Player player = session.Player;
+			_NPCSHOP_ shop = _NPCSHOP_.GetData(buy.uShopID);
+			int at = shop == null || shop.type != _NPCSHOP_.Type.Shop ? -1 : Array.IndexOf(shop.uParam, buy.uItemID);
+			_ITEM_ item = _ITEM_.GetData(buy.uItemID);
+			if (at < 0 || item == null || buy.nBuyCount <= 0)
+			{
+				Log("no answer for {0}: shop {1} sells no item {2}", buy.ID, buy.uShopID, buy.uItemID);
+				return;
+			}
+			long price = (long)item.nBuyPrice * buy.nBuyCount;
+			uint slots = item.GetStackCount() > 1 ? 1 : (uint)buy.nBuyCount;
+			string refused = player.Money < price ? _STRING_.GetString(451)
+				: player.Items.GetBagItemRemainderSlot() < slots ? _STRING_.GetString(362) : null;
+			if (refused != null)
+			{
+				Send(session, new M2C_BuyNPCShopItem { lMoney = player.Money, pResultMessage = refused });
+				return;
+			}
+			player.Money -= price;
+			List<DB_ITEM_DATA> bought = player.Items.Add(item.id, buy.nBuyCount, shop.cRank[at], player.LoginID);
+			Send(session, new M2C_Items { items = bought.ToArray() });
+			Send(session, new M2C_BuyNPCShopItem { lMoney = player.Money, pResultMessage = Received(bought, buy.nBuyCount) });
+		}
+
+		/// <summary>Exchanges the materials of an _EXCHANGE_ row (of an NPC shop of the Exchange type) for its item.</summary>
+		void ExchangeShop(Session session, C2M_ExchangeShop exchange)
+		{
+			Player player = session.Player;
+			_NPCSHOP_ shop = _NPCSHOP_.GetData(exchange.uShopID);
+			_EXCHANGE_ row = _EXCHANGE_.GetData(exchange.uExchangeID);
+			if (shop == null || shop.type != _NPCSHOP_.Type.Exchange || !shop.uParam.Contains(exchange.uExchangeID) || row == null || _ITEM_.GetData(row.uItem) == null)
+			{
+				Log("no answer for {0}: shop {1} has no exchange {2}", exchange.ID, exchange.uShopID, exchange.uExchangeID);
+				return;
+			}
+			IDictionary<ItemRankData, int> materials = row.GetMaterials();
+			Func<ItemRankData, IEnumerable<DB_ITEM_DATA>> stacks = m => player.Items.BagItems.Where(i => i.ItemID == m.ItemID && i.Rank == m.Rank).ToList();
+			if (materials.Any(m => stacks(m.Key).Sum(i => i.nCount) < -m.Value))
+			{
+				Send(session, new M2C_ExchangeShop { pMessage = _STRING_.GetString(4230) });
+				return;
+			}
+			List<DB_ITEM_DATA> changed = new List<DB_ITEM_DATA>();
+			foreach (KeyValuePair<ItemRankData, int> material in materials)
+			{
+				int count = -material.Value;
+				foreach (DB_ITEM_DATA stack in stacks(material.Key))
+				{
+					int take = Math.Min(count, stack.nCount);
+					changed.Add(player.Items.Take(stack, take));
+					count -= take;
+				}
+			}
+			List<DB_ITEM_DATA> got = player.Items.Add(row.uItem, Math.Max(1, row.nCount), row.cRank, player.LoginID);
+			changed.AddRange(got);
+			Send(session, new M2C_Items { items = changed.ToArray() });
+			Send(session, new M2C_ExchangeShop { pMessage = Received(got, Math.Max(1, row.nCount)) });
+		}
+
+		/// <summary>Buys a shop item (_SHOP_ row) paid with in-game money or an item: it gives its item, or widens the
+		/// bag, the storage or the friend list. What is paid with points is not sold (billing answers unpaid).</summary>
+		void BuyShopItem(Session session, C2M_BuyShopItem buy)
+		{
+			Player player = session.Player;
+			_SHOP_ shop = _SHOP_.GetData(buy.uShopID);
+			if (shop == null || buy.BuyCount == 0)
+			{
+				Log("no answer for {0}: no shop item {1}", buy.ID, buy.uShopID);
+				return;
+			}
+			if (shop.IsPointShop())
+			{
+				Send(session, new M2C_BuyShopItem { pResultMessage = _STRING_.GetString(4833) });
+				return;
+			}
+			if (shop.Effect != ShopEffect.Give_Item && shop.Effect != ShopEffect.Item_Expand && shop.Effect != ShopEffect.Store_Expand && shop.Effect != ShopEffect.Friend_Expand)
+			{
+				Log("no answer for {0}: shop item {1} is a {2}", buy.ID, buy.uShopID, shop.Effect);
+				return;
+			}
+			DB_SHOP_RECORD bought = player.Items.GetShopRecordBySettingID(shop.id);
+			long price = shop.PlaceTheBuyCountToDiscountPrice(bought == null ? 0 : bought.TotalCounter, buy.BuyCount);
+			bool paid = shop.Paid == ShopPaid.InGameMoney ? player.Money >= price : player.Items.CountBagItemsBySettingID(shop.CostItemId) >= price;
+			if (!paid)
+			{
+				Send(session, new M2C_BuyShopItem { pResultMessage = _STRING_.GetString(shop.Paid == ShopPaid.InGameMoney ? 4848u : 4230u) });
+				return;
+			}
+			List<DB_ITEM_DATA> changed = new List<DB_ITEM_DATA>();
+			if (shop.Paid == ShopPaid.InGameMoney)
+				player.Money -= price;
+			else
+				changed.AddRange(TakeBySetting(player, shop.CostItemId, (int)price));
+			DB_SHOP_RECORD record = player.Items.GetOrCreateShopRecordBySettingID(shop.id);
+			record.TotalCounter += buy.BuyCount;
+			record.DailyCounter += buy.BuyCount;
+			record.LastBuyTime = DateTime.Now.Ticks;
+			string message = shop.pName;
+			if (shop.Effect == ShopEffect.Give_Item)
+			{
+				List<DB_ITEM_DATA> got = player.Items.Add(shop.EffectValue, (int)buy.BuyCount, (byte)shop.EffectItemRank, player.LoginID);
+				changed.AddRange(got);
+				message = Received(got, (int)buy.BuyCount);
+			}
+			if (changed.Count > 0)
+				Send(session, new M2C_Items { items = changed.ToArray() });
+			Send(session, new M2C_BuyShopItem {
+				bPointChange = true, m_uPlayerFlag = player.SelfData.uFlag, lMoney = player.Money, pResultMessage = message,
+				ShopRecord = new[] { record }, Points = player.Points.WalletClone(),
+			});
+			if (shop.Effect == ShopEffect.Item_Expand || shop.Effect == ShopEffect.Store_Expand)
+				Send(session, new M2C_ItemExpand { nLimitAdd = (int)(shop.EffectValue * buy.BuyCount) });
+			else if (shop.Effect == ShopEffect.Friend_Expand)
+			{
+				player.FriendsBase.m_FriendLimitEx += shop.EffectValue * buy.BuyCount;
+				player.SelfData.FriendLimitEx = player.FriendsBase.m_FriendLimitEx;
+				Send(session, new M2C_FriendExpand { LimitAdd = shop.EffectValue * buy.BuyCount });
+			}
 		}
 	}
 }

@@ -15,6 +15,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Newtonsoft.Json;
+using TELRELIN.GameData;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
@@ -34,6 +35,8 @@ namespace GameServer
 		{
 			public TcpEndPoint EndPoint;
 			public Player Player;
+			/// <summary>The option the player was shown by the event he talks through, waiting for his choice.</summary>
+			public OptionEventParams Option;
 		}
 
 		readonly string m_PlayerFileText;
@@ -102,7 +105,10 @@ namespace GameServer
 					{
 						m_Sessions.Remove(session);
 						if (session.Player != null)
+						{
 							session.Player.LastLogoutTime = DateTime.Now;
+							LeaveStage(session.Player);
+						}
 					}
 				Thread.Sleep(5);
 			}
@@ -218,17 +224,6 @@ namespace GameServer
 		{
 			session.Player = m_Players.Find(p => p.LoginID == reconnect.login_id);
 			Send(session, new M2C_Reconnect { Success = session.Player != null });
-		}
-
-		void RequestStage(Session session, C2M_RequestStage request)
-		{
-			Player player = session.Player;
-			Send(session, new M2C_StageData {
-				stage = player.Stage,
-				login_id = player.LoginID,
-				state = player.State,
-				players = new[] { player.ToStagePlayer() },
-			});
 		}
 
 		Player FindPlayer(long loginID)
