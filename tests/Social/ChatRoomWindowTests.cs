@@ -72,7 +72,7 @@ namespace Tests.Social
 
 			// the first tap picks the room, the second opens it
 			SocialScene.Click(row);
-			Assert.Null(ChatRoomWnd.g_Instance);
+			Assert.True(ChatRoomWnd.g_Instance == null);
 			SocialScene.Click(row);
 			scene.Frames(2);
 			var wnd = ChatRoomWnd.g_Instance;
@@ -136,6 +136,138 @@ namespace Tests.Social
 			SocialScene.Click(rows[0]);
 			Assert.Equal("The room is full", SocialScene.Asked());
 			Assert.Single(scene.Sent<C2M_ChatRoomApply>());
+			scene.NoExceptions();
+		}
+
+		[Fact]
+		public void FriendsAreInvitedToARoomWhenOnlineAndNotInItYet()
+		{
+			using var scene = new SocialScene();
+			LoadStrings();
+			DB_CLIENT_DATA Friend(long id, string name, int battle, bool online = true)
+			{
+				var friend = Guy(id, name, 1, online ? (TimeSpan?)null : TimeSpan.FromHours(1));
+				friend.BattleStrength = battle;
+				return friend;
+			}
+			scene.Server.HandleM2C_RequestFriend(new M2C_RequestFriend
+			{
+				Friends = new[] { Friend(2, "Ann", 50), Friend(3, "Bob", 900), Friend(4, "Cid", 1200), Friend(5, "Dan", 70, false), Friend(6, "Eve", 80) },
+				TargetID = new long[] { 2, 3, 5, 6 },
+				TrackID = new long[] { 4, 6 },
+			});
+			scene.Server.HandleM2C_UpdateChatRoom(new M2C_UpdateChatRoom
+			{
+				cResult = 1, ChatRoomData = new DB_ChatRoom_Data { lUniqueID = 10, pName = "Cats", MemberList = new[] { Guy(1, "Me", 1), Guy(2, "Ann", 1) } },
+			});
+			ChatRoomWnd.Create();
+			scene.Frames(1);
+			SocialScene.Click(ChatRoomWnd.g_Instance, "BtnInvite");
+			scene.Frames(1);
+			var wnd = ChatRoomInviteWnd.g_Instance;
+			string[] Rows() => wnd.m_InviteGrid.GetComponentsInChildren<FriendListObj>()
+				.OrderByDescending(r => r.transform.localPosition.y).Select(r => r.m_FriendName.text).ToArray();
+			Assert.Equal(new[] { "Bob", "Cid", "Eve" }, Rows());
+
+			SocialScene.Click(wnd, "BtnSort");
+			SocialScene.Click(wnd, "FilterArea/SortArea/BtnBattle");
+			scene.Frames(2);
+			Assert.Equal(new[] { "Cid", "Bob", "Eve" }, Rows());
+
+			foreach (var row in wnd.m_FriendObjList.Where(r => r.m_FriendName.text != "Bob"))
+				SocialScene.Click(row.m_InviteChatRoomButton);
+			SocialScene.Click(wnd, "BtnSend");
+			var invite = Assert.Single(scene.Sent<C2M_InviteMultiChatRoomMembers>());
+			Assert.Equal(new long[] { 4, 6 }, invite.lPlayerID);
+			Assert.Equal(("Cats", 10L), (invite.pRoomName, invite.lRoomID));
+			scene.NoExceptions();
+		}
+
+		[Fact]
+		public void ARoomIsCreatedWithANameOpenedAndLeft()
+		{
+			using var scene = new SocialScene();
+			SettingXml.Load(("string", "<string><row id=\"4445\" text=\"Name it\"/><row id=\"4454\" text=\"Leave {0}?\"/><row id=\"4459\" text=\"Name taken\"/></string>"));
+			FriendListWnd.g_TypeNow = FriendListWnd.LISTTYPE.CHATROOM;
+			FriendListWnd.Create();
+			scene.Frames(2);
+			var wnd = FriendListWnd.g_Instance;
+			var newRoom = wnd.m_AnchorCreateChatRoom.GetComponentInChildren<ChatRoomListObj>();
+
+			SocialScene.Click(newRoom);
+			SocialScene.Click(wnd, "ChatRoomArea/CreateWnd/BtnOK");
+			Assert.Equal("Name it", SocialScene.Asked());
+			Assert.False(wnd.m_CreateaChatRoomWnd.activeSelf);
+			SocialScene.Click(newRoom);
+			UICamera.Notify(wnd.m_ChatRoomNameInput.gameObject, "OnInput", "Birds");
+			SocialScene.Click(wnd, "ChatRoomArea/CreateWnd/BtnOK");
+			Assert.Equal("Birds", Assert.Single(scene.Sent<C2M_CreateChatRoom>()).pName);
+
+			scene.Server.HandleM2C_UpdateChatRoom(new M2C_UpdateChatRoom { cResult = 252 });
+			Assert.Equal("Name taken", SocialScene.Asked());
+			scene.Server.HandleM2C_UpdateChatRoom(new M2C_UpdateChatRoom
+			{
+				cResult = 1, ChatRoomData = new DB_ChatRoom_Data { lUniqueID = 12, pName = "Birds", pStarterName = "Me",
+					MemberList = new[] { new DB_CLIENT_DATA { login_id = 1, name = "Me", ChatRoomMemberData = new[] { new DB_ChatRoom_Member { lRoomID = 12, cState = 1 } } } } },
+			});
+			scene.Frames(1);
+			var room = ChatRoomWnd.g_Instance;
+			Assert.Equal(("Birds", "1/99"), (room.m_RoomName.text, room.m_MemberCount.text));
+
+			SocialScene.Click(room, "BtnQuit");
+			Assert.Equal("Leave Birds?", SocialScene.Asked());
+			SocialScene.Click(SocialScene.LastAsk(), "Yes");
+			var quit = Assert.Single(scene.Sent<C2M_RemoveChatRoomMember>());
+			Assert.Equal((1, 12), (quit.lPlayerID, quit.lRoomID));
+			scene.Server.HandleM2C_RemoveChatRoomMember(new M2C_RemoveChatRoomMember { lPlayerID = 1, lRoomID = 12 });
+			scene.Frames(1);
+			Assert.Empty(PlayerParams.Instance.Chats.m_MyChatRoomList);
+			Assert.Equal(0, PlayerParams.Instance.Chats.NowChatRoomCommonId);
+			Assert.False(FriendListWnd.g_Instance == null);
+			scene.NoExceptions();
+		}
+
+		[Fact]
+		public void AFriendIsInvitedToARoomWithSpaceThatHeIsNotInAndAnInviteIsTaken()
+		{
+			using var scene = new SocialScene();
+			SettingXml.Load(("string", "<string><row id=\"4457\" text=\"The room is full\"/><row id=\"4482\" text=\"{0} is in {1} already\"/>" +
+				"<row id=\"4483\" text=\"Invite {0} to {1}?\"/></string>"));
+			DB_CLIENT_DATA In(long id, long room, byte state = 1) => new DB_CLIENT_DATA
+			{
+				login_id = id, name = "P" + id, ChatRoomMemberData = new[] { new DB_ChatRoom_Member { lRoomID = room, cState = state } },
+			};
+			DB_ChatRoom_Data Room(long id, string name, params DB_CLIENT_DATA[] others) =>
+				new DB_ChatRoom_Data { lUniqueID = id, pName = name, MemberList = new[] { In(1, id) }.Concat(others).ToArray() };
+			foreach (var room in new[] { Room(10, "Cats", In(2, 10)), Room(11, "Full", Enumerable.Range(100, 98).Select(i => In(i, 11)).ToArray()), Room(12, "Dogs") })
+				scene.Server.HandleM2C_RequestChatRoomData(new M2C_RequestChatRoomData { ChatRoom = room });
+			FriendListWnd.g_TypeNow = FriendListWnd.LISTTYPE.TRACK;
+			FriendListWnd.Create();
+			scene.Frames(1);
+			scene.Server.HandleM2C_RequestFriend(new M2C_RequestFriend { Friends = new[] { Guy(2, "Ann", 1) }, TargetID = new long[] { 2 } });
+			scene.Frames(2);
+
+			var ann = FriendListWnd.g_Instance.m_FriendListGrid.GetComponentsInChildren<FriendListObj>().Single();
+			SocialScene.Click(ann);
+			SocialScene.Click(ann.m_GroupChatButton);
+			var rooms = SelectChatRoomWnd.g_Instance.m_ChatRoomGrid.GetComponentsInChildren<ChatRoomListObj>();
+			Assert.Equal(new[] { "Cats", "Full", "Dogs" }, rooms.Select(r => r.m_ChatRoomName.text));
+			SocialScene.Click(rooms[1]);
+			Assert.Equal("The room is full", SocialScene.Asked());
+			SocialScene.Click(rooms[0]);
+			Assert.Equal("Ann is in Cats already", SocialScene.Asked());
+			SocialScene.Click(rooms[2]);
+			Assert.Equal("Invite Ann to Dogs?", SocialScene.Asked());
+			Assert.Empty(scene.Sent<C2M_InviteChatRoomMember>());
+			SocialScene.Click(SocialScene.LastAsk(), "Yes");
+			var invite = Assert.Single(scene.Sent<C2M_InviteChatRoomMember>());
+			Assert.Equal((2L, 12L, "Dogs"), (invite.lPlayerID, invite.lRoomID, invite.pRoomName));
+
+			scene.Server.HandleM2C_InviteChatRoomMember(new M2C_InviteChatRoomMember { cResult = (byte)M2C_InviteChatRoomMember.RESULT.RECEIVE_INVITE, lRoomID = 30, pMessage = "Join Owls?" });
+			Assert.Equal("Join Owls?", SocialScene.Asked());
+			SocialScene.Click(SocialScene.LastAsk(), "Yes");
+			var join = Assert.Single(scene.Sent<C2M_AddChatRoomMember>());
+			Assert.Equal((1L, 30L), (join.lPlayerID, join.lRoomID));
 			scene.NoExceptions();
 		}
 	}
