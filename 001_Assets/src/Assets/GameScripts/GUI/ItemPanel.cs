@@ -338,7 +338,7 @@ public class NodeItemPanel : BaseItemPanel<NodeItemPanel>, IItemPanelFacade
 
     private void SetTemplate()
     {
-        BoxCollider bc = this.gameObject.GetComponentInChildren<BoxCollider>();
+        BoxCollider bc = this.gameObject.GetComponentInChildren<BoxCollider>(true);
         if (GamePrefs.ShowItemInfo)
         {
             bc.center = new Vector3(0, 0, -10);
