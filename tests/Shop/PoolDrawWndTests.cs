@@ -62,10 +62,11 @@ namespace Tests.Shop
 				Assert.Equal("3/3", wnd.m_ItemCounts[1].text);
 				var anime = StoneDrawAnime.g_Instance;
 				Assert.Equal(new[] { Shield }, anime.m_Arguments.ItemIds);
+				// a tap starts it (lightning, the stone falls and bursts), a tap on the item shown ends it
 				UICamera.Notify(anime.gameObject, "OnClick", null);
-				EngineLoop.Run(0.5f);
-				UICamera.Notify(anime.m_SkipBtn, "OnClick", null);
-				EngineLoop.Step();
+				EngineLoop.Run(10f);
+				UICamera.Notify(anime.gameObject, "OnClick", null);
+				EngineLoop.Run(3f);
 				Assert.True(anime.m_AgainBtn.activeSelf);
 				UICamera.Notify(anime.m_AgainBtn, "OnClick", null);
 				ShopScene.Yes();

@@ -416,7 +416,7 @@ public class StoneDrawAnime : BaseWnd
         {
             if (m_EffectNameList.Count == 1)
             {               
-                ParticleSystem[] effectRank = m_EffectObjList.FirstOrDefault(x => x.name == m_EffectNameList[0]).GetComponentsInChildren<ParticleSystem>();
+                ParticleSystem[] effectRank = m_EffectObjList.FirstOrDefault(x => x.name == m_EffectNameList[0]).GetComponentsInChildren<ParticleSystem>(true);
                 effectRank.ElementAtOrDefault(1).startSize = 210;                       //第二個閃光
                 effectRank.ElementAtOrDefault(2).startSize = 240;
             }
