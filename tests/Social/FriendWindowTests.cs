@@ -102,6 +102,14 @@ namespace Tests.Social
 			Assert.Equal("Knight", wnd.m_FilterTypeLabel.text);
 			Assert.False(wnd.m_FilterSelectArea.activeSelf);
 
+			// a tapped row opens its buttons; no longer following one is asked first
+			var ann = Row(wnd, "Ann");
+			SocialScene.Click(ann);
+			Assert.True(ann.m_StopTrackButton.activeInHierarchy);
+			SocialScene.Click(ann.m_StopTrackButton);
+			SocialScene.Click(SocialScene.LastAsk(), "Yes");
+			Assert.Equal(2, Assert.Single(scene.Sent<C2M_StopTrackFriend>()).lTargetID);
+
 			SocialScene.Click(wnd, "Tabs/Tracker");
 			scene.Frames(1);
 			Assert.Equal(new[] { "Ann", "Dan" }, Rows(wnd).OrderBy(n => n));
