@@ -168,6 +168,7 @@ namespace Tests.Social
 			SocialScene.Click(players[1]);
 			scene.Frames(10);
 			Assert.Equal("Ann", chat.m_ChatInfoTitle.text);
+			Assert.True(chat.m_ChatInfoTitle.gameObject.activeInHierarchy); // once the bar has slid up
 			Assert.Equal(new[] { "Ann:hi" }, Lines());
 
 			// Bob's new line waits until he or everyone is picked
