@@ -35,13 +35,14 @@ namespace Tests.Social
 			EngineLoop.Reset();
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "social-" + Guid.NewGuid().ToString("N")));
 			Application.logMessageReceived += OnLog;
+			var options = new GameObject("GameMainObject");
+			options.AddComponent<GameMainObject>().enabled = false;
 			PlayerParams.Reset();
 			PlayerParams.Instance.m_lLoginID = 1;
 			PlayerParams.Instance.m_pName = "Me";
 			PlayerParams.Instance.EquipManager.GetOrCreateEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET);
 			CommonAskWnd.Clear();
 
-			var options = new GameObject("GameMainObject");
 			options.AddComponent<FunctionOption>();
 			options.AddComponent<TestOption>();
 			options.AddComponent<FpsCounter>();
