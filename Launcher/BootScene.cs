@@ -4,7 +4,9 @@ using UnityEngine;
 
 public static class BootScene
 {
-	/// <summary>Makes "UI Root (2D)" (MainPanel, Cameras, DataLoadManager) and "GameMainObject" (the game and its option singletons).</summary>
+	/// <summary>Makes "UI Root (2D)" (MainPanel, Cameras, DataLoadManager) and "GameMainObject" (the game and its option singletons).
+	/// The stage cameras are orthographic (Cameras sizes them by orthographicSize); the stage's touches come through the
+	/// stage camera, on the "Stage" layer the stage takes from it (MagicInfo masks UICameraStage's events by that layer).</summary>
 	public static void Build()
 	{
 		GameObject uiRoot = new GameObject("UI Root (2D)");
@@ -16,9 +18,12 @@ public static class BootScene
 		Cameras cameras = uiRoot.AddComponent<Cameras>();
 		cameras.CameraClear = Child(uiRoot, "CameraClear").AddComponent<Camera>();
 		cameras.CameraStage = Child(uiRoot, "CameraStage").AddComponent<Camera>();
+		cameras.CameraStage.orthographic = true;
+		cameras.CameraStage.gameObject.layer = LayerMask.NameToLayer("Stage");
 		cameras.CameraStageUI = Child(uiRoot, "CameraStageUI").AddComponent<Camera>();
+		cameras.CameraStageUI.orthographic = true;
 		cameras.CameraMain = Child(uiRoot, "CameraMain").AddComponent<Camera>();
-		cameras.UICameraStage = cameras.CameraStageUI.gameObject.AddComponent<UICamera>();
+		cameras.UICameraStage = cameras.CameraStage.gameObject.AddComponent<UICamera>();
 		cameras.UICameraMain = cameras.CameraMain.gameObject.AddComponent<UICamera>();
 		uiRoot.AddComponent<DataLoadManager>();
 

@@ -1,7 +1,9 @@
 // The start: the console is the screen and the mouse. Lines read from standard input:
 //   click <path>          NGUI's click on the object (UICamera.Notify(go, "OnClick", null))
+//   click <path> <x> <y> <z>  a touch on a stage object (the ground) at that world point: NGUI's UICamera keeps the hit
+//                         (UICamera.lastHit: the object's collider, the point), then sends OnPress true, OnPress false, OnClick
 //   type <path> <text>    typing into the object's UIInput, then Enter (UICamera.Notify(go, "OnInput", text + "\n"))
-//   dump [path]           the active hierarchy (from the object), with label texts and sprite names
+//   dump [path]           the active hierarchy (from the object), with label texts, sprite names and where stage objects stand (x, z)
 //   wait <seconds>        the next lines wait that long while the game runs on
 //   quit
 // A path is what GameObject.Find takes: "Name" or "Name/Child/..." from any active object of that name.
@@ -36,7 +38,7 @@ public static class ScreenConsole
 				return 0f;
 			case "wait":
 				float seconds;
-				if (float.TryParse(rest, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds)) return seconds;
+				if (Number(rest, out seconds)) return seconds;
 				output.WriteLine("wait <seconds>");
 				return 0f;
 			case "quit":
@@ -49,8 +51,25 @@ public static class ScreenConsole
 
 	public static void Click(string path, TextWriter output)
 	{
+		string[] words = path.Split(' ');
+		float x, y, z;
+		if (words.Length > 3 && Number(words[words.Length - 3], out x) && Number(words[words.Length - 2], out y) && Number(words[words.Length - 1], out z))
+		{
+			GameObject hit = Find(string.Join(" ", words, 0, words.Length - 3), output);
+			if (hit == null) return;
+			UICamera.lastHit = new RaycastHit { collider = hit.GetComponent<Collider>(), point = new Vector3(x, y, z) };
+			UICamera.Notify(hit, "OnPress", true);
+			UICamera.Notify(hit, "OnPress", false);
+			UICamera.Notify(hit, "OnClick", null);
+			return;
+		}
 		GameObject go = Find(path, output);
 		if (go != null) UICamera.Notify(go, "OnClick", null);
+	}
+
+	static bool Number(string text, out float value)
+	{
+		return float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value);
 	}
 
 	public static void Type(string path, string text, TextWriter output)
@@ -85,6 +104,7 @@ public static class ScreenConsole
 		if (label != null) sb.Append("  \"").Append(label.text).Append('"');
 		UISprite sprite = t.GetComponent<UISprite>();
 		if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName)) sb.Append("  [").Append(sprite.spriteName).Append(']');
+		if (t.GetComponent<StageObj>() != null) sb.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "  ({0:0.#}, {1:0.#})", t.position.x, t.position.z);
 		sb.AppendLine();
 		for (int i = 0; i < t.childCount; i++)
 			Dump(t.GetChild(i), depth + 1, sb);

@@ -54,7 +54,7 @@ namespace Tests.Stage
 			cameras.CameraStage.orthographicSize = 100;
 			cameras.CameraStageUI = Child(uiRoot, "CameraStageUI").AddComponent<Camera>();
 			cameras.CameraMain = Child(uiRoot, "CameraMain").AddComponent<Camera>();
-			cameras.UICameraStage = cameras.CameraStageUI.gameObject.AddComponent<UICamera>();
+			cameras.UICameraStage = cameras.CameraStage.gameObject.AddComponent<UICamera>();
 			cameras.CameraStageUI.orthographic = true;
 			cameras.UICameraMain = cameras.CameraMain.gameObject.AddComponent<UICamera>();
 			uiRoot.AddComponent<DataLoadManager>();

@@ -59,6 +59,59 @@ namespace Tests.Stage
 		}
 
 		[Fact]
+		public void TappingTheGroundAsksToWalkThereOnce()
+		{
+			using (var scene = Scene())
+			{
+				StageWnd wnd = scene.Enter(new M2C_StageData { players = new[] { StageScene.Player(StageScene.Self, 10, 20) } });
+
+				// NGUI's touch on the ground: the hit kept, then press and release (the release right after the press is no second move)
+				UICamera.lastHit = new RaycastHit { collider = wnd.m_Collider, point = new Vector3(70, 0, -30) };
+				UICamera.Notify(wnd.m_Collider.gameObject, "OnPress", true);
+				UICamera.Notify(wnd.m_Collider.gameObject, "OnPress", false);
+
+				C2M_RequestMove move = scene.Sent<C2M_RequestMove>().Single();
+				Assert.Equal(70, move.to.x);
+				Assert.Equal(-30, move.to.z);
+				scene.NoExceptions();
+			}
+		}
+
+		[Fact]
+		public void AWarpReplacesTheStageAndEachStageKeepsItsCameraSize()
+		{
+			using (var scene = new StageScene(("stage", "<stage><row id=\"1\" name=\"Town\" type=\"0\" model=\"Data/stage/stage0001\"/>"
+				+ "<row id=\"2\" name=\"Field\" type=\"1\" model=\"Data/stage/stage0001\"/></stage>")))
+			{
+				StageWnd town = scene.Enter(new M2C_StageData { players = new[] { StageScene.Player(StageScene.Self, 10, 20) } });
+				StageWnd Warp(uint stage)
+				{
+					StageWnd wnd = StageWnd.Create(new M2C_StageData { stage = stage, login_id = StageScene.Self, players = new[] { StageScene.Player(StageScene.Self, 10, 20) } });
+					for (int i = 0; i < 200 && !wnd.Ready; i++)
+						scene.Frames();
+					return wnd;
+				}
+				scene.Frames();
+				Cameras.Instance.TargetStageCameraSize = 40;
+				scene.Frames();
+
+				StageWnd field = Warp(2);
+				Assert.True(town == null);
+				Assert.Same(field, StageWnd.Instance);
+				Assert.Equal("Field#2", field.name);
+				Assert.Equal(2u, scene.Sent<C2M_StageReady>().Last().stage);
+				Assert.Same(StageSelf.g_Instance, field.GetChar(StageScene.Self));
+				Cameras.Instance.TargetStageCameraSize = 30;
+				scene.Frames();
+
+				Warp(1);
+				Assert.Equal(40, Cameras.Instance.TargetStageCameraSize);
+				Assert.Equal(30, PlayerPrefs.GetFloat("camera_size_in_stage2"));
+				scene.NoExceptions();
+			}
+		}
+
+		[Fact]
 		public void TheSameHitOnTheSameSpotShowsTwiceAtMostUntilAShowEnds()
 		{
 			using (var scene = Scene())
