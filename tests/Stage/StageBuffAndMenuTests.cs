@@ -50,6 +50,34 @@ namespace Tests.Stage
 		}
 
 		[Fact]
+		public void ASkillHotkeyCastsItsSkillOnTheMonsterAttackedLast()
+		{
+			const uint Slash = 7;
+			using (var scene = new StageScene(
+				("monster", "<monster><row id=\"11\" name=\"Slime\" model=\"Data/monster/mon0001\" range=\"10\"/></monster>"),
+				("magic", "<magic><row id=\"1001\" group=\"" + Slash + "\" level=\"1\" name=\"Slash\" target=\"" + (byte)TELRELIN.Game.MagicSystem.MagicTarget.ENEMY
+					+ "\" atlas=\"Data/icon1/icon1\" sprite=\"m7\"/></magic>")))
+			{
+				var mob = StageScene.Monster(100, 11, 50, 60);
+				mob.flag = M2C_Char.FLAG_ENEMY;
+				StageWnd wnd = scene.Enter(new M2C_StageData { players = new[] { StageScene.Player(StageScene.Self, 10, 20) }, monsters = new[] { mob } });
+				PlayerParams.Instance.EquipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET).SetHotkeysInSet(0, new[] {
+					new DB_HOTKEY_DATA { cIndex = 0, Type = DB_HOTKEY_DATA.HOTKEY_TYPE.SKILL, lId = Slash } });
+				StageMenu.Instance.m_PanelHotkey.UpdateHotkeyDisplay();
+				scene.Frames();
+				GameObject key = StageMenu.Instance.m_PanelHotkey.m_ButtonHotkeys[0].gameObject;
+
+				// the monster attacked last is the skill's target
+				UICamera.Notify(wnd.GetChar(100).gameObject, "OnClick", null);
+				UICamera.Notify(key, "OnClick", null);
+				C2M_CastTarget cast = scene.Sent<C2M_CastTarget>().Single();
+				Assert.Equal(1001u, cast.magic);
+				Assert.Equal(100, cast.target);
+				scene.NoExceptions();
+			}
+		}
+
+		[Fact]
 		public void TheHealHotkeyUsesTheBestPotionAndTheSetButtonSwitchesEquipmentSets()
 		{
 			using (var scene = new StageScene(
