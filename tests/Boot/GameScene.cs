@@ -41,9 +41,12 @@ namespace Tests.Boot
 			Cameras cameras = uiRoot.AddComponent<Cameras>();
 			cameras.CameraClear = Child(uiRoot, "CameraClear").AddComponent<Camera>();
 			cameras.CameraStage = Child(uiRoot, "CameraStage").AddComponent<Camera>();
+			cameras.CameraStage.orthographic = true;
+			cameras.CameraStage.gameObject.layer = LayerMask.NameToLayer("Stage");
 			cameras.CameraStageUI = Child(uiRoot, "CameraStageUI").AddComponent<Camera>();
+			cameras.CameraStageUI.orthographic = true;
 			cameras.CameraMain = Child(uiRoot, "CameraMain").AddComponent<Camera>();
-			cameras.UICameraStage = cameras.CameraStageUI.gameObject.AddComponent<UICamera>();
+			cameras.UICameraStage = cameras.CameraStage.gameObject.AddComponent<UICamera>();
 			cameras.UICameraMain = cameras.CameraMain.gameObject.AddComponent<UICamera>();
 			uiRoot.AddComponent<DataLoadManager>();
 
