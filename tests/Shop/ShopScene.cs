@@ -10,6 +10,8 @@ using TELRELIN.Data;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.NetworkTasks;
+using TELRELIN.Tasks;
+using TELRELIN.Tasks.Base;
 using UnityEngine;
 using Xunit;
 
@@ -18,10 +20,16 @@ namespace Tests.Shop
 	/// <summary>
 	/// The scene the shop windows open in, built as the boot scene is: the option singletons, the UI root with
 	/// MainPanel and DataLoadManager, a fresh player, and a NetworkTask connected to a loopback peer that
-	/// records what the client sends.
+	/// records what the client sends. The game's main task handles the server's messages (its start is left out).
 	/// </summary>
 	sealed class ShopScene : IDisposable
 	{
+		sealed class SceneMainTask : MainTask
+		{
+			public SceneMainTask() : base(50) { }
+			public override void OnAddTask() { }
+		}
+
 		readonly TcpListener m_Listener;
 		readonly TcpEndPoint m_Server;
 		readonly List<ProtocolBase> m_Received = new List<ProtocolBase>();
@@ -44,6 +52,8 @@ namespace Tests.Shop
 			panel.Foreground = Child(root, "Foreground");
 			panel.Popup = Child(root, "Popup");
 			root.AddComponent<DataLoadManager>();
+
+			TaskScheduler.Instance.AddTask(new SceneMainTask());
 
 			m_Listener = new TcpListener(IPAddress.Loopback, 0);
 			m_Listener.Start();
@@ -85,6 +95,13 @@ namespace Tests.Shop
 			return m_Received.OfType<T>().ToList();
 		}
 
+		/// <summary>A message of the map server: it reaches the windows through the client's dispatcher.</summary>
+		public void Receive(ProtocolBase protocol)
+		{
+			NetworkTask.Instance.Dispatch(protocol);
+			EngineLoop.Step();
+		}
+
 		/// <summary>The ask/yes-no windows open on the popup layer, the newest last.</summary>
 		public static List<CommonAskWnd> Asks()
 		{
@@ -104,6 +121,8 @@ namespace Tests.Shop
 			m_Server.Disconnect();
 			m_Server.Think();
 			m_Listener.Stop();
+			TaskScheduler.Instance.ReleaseAllTask();
+			TaskScheduler.Instance.LateUpdate();
 			EngineLoop.Reset();
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", null);
 			if (Directory.Exists(m_Prefs)) Directory.Delete(m_Prefs, true);

@@ -4,6 +4,7 @@ using TELRELIN.Data;
 using TELRELIN.Game;
 using TELRELIN.Game.ItemSystem;
 using TELRELIN.GameData;
+using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
 using Tests.Settings;
 using UnityEngine;
@@ -62,7 +63,7 @@ namespace Tests.Shop
 		[Fact]
 		public void CardsOfferTheDrawsTheirCurrencyPaysAndTheFirstDrawComesAlone()
 		{
-			using (new ShopScene())
+			using (var scene = new ShopScene())
 			{
 				SettingXml.Load(
 					("shop", "<shop>" + Shop(10, ShopPaid.InGameMoney, 100) + Shop(11, ShopPaid.ShopPoint, 30)
@@ -94,11 +95,25 @@ namespace Tests.Shop
 				Assert.Equal("2 Ticket of 5?", Draw(13, false));
 				Assert.Equal("tickets short", Draw(13, true));
 
+				// the server's draw goes to the card on show (the first): its animation shows the items and draws as many again
+				scene.Receive(new M2C_BuyShopItem { DrawItemXIDs = new[] { Ticket, Ticket }, DrawItemCounts = new[] { 1u, 1u }, cDrawItemRank = new byte[] { 0, 1 } });
+				var drawn = StoneDrawAnime.g_Instance;
+				Assert.Equal(new[] { Ticket, Ticket }, drawn.m_Arguments.ItemIds);
+				UICamera.Notify(drawn.gameObject, "OnClick", null);
+				EngineLoop.Run(0.5f);
+				UICamera.Notify(drawn.m_SkipBtn, "OnClick", null);
+				UICamera.Notify(drawn.m_AgainBtn, "OnClick", null);
+				Assert.Equal("200 gold of 1000?", ShopScene.Asks().Last().m_ContentLabel.text);
+				ShopScene.Yes();
+				var again = scene.Sent<C2M_BuyShopItem>().Single();
+				Assert.Equal((10u, 2u), (again.uShopID, again.BuyCount));
+				UnityEngine.Object.Destroy(drawn.gameObject);
+
 				Gacha(5, _SHOP_.SpecialFirstDrawID);
 				OpenShop();
 				Assert.Equal(new[] { (uint)_SHOP_.SpecialFirstDrawID }, ShopWnd.g_Instance.m_LotteryObject.Select(o => o.GetComponent<ShopLottery>().m_ShopData.id));
 				// its draw animation offers no second draw
-				Card(_SHOP_.SpecialFirstDrawID).UpdateLottery(new[] { Ticket }, new[] { 1u }, new byte[] { 0 });
+				scene.Receive(new M2C_BuyShopItem { DrawItemXIDs = new[] { Ticket }, DrawItemCounts = new[] { 1u }, cDrawItemRank = new byte[] { 0 } });
 				var anime = StoneDrawAnime.g_Instance;
 				UICamera.Notify(anime.gameObject, "OnClick", null);
 				EngineLoop.Run(0.5f);
