@@ -271,7 +271,7 @@ namespace GameServer
 				Money = money,
 				AwardID = gifts.Select(g => g.UniqID).ToArray(),
 				cType = gifts.Select(g => g.Type).ToArray(),
-				pMessage = reward.BuildCollectAwardMessage(),
+				pMessage = reward.BuildCollectAwardMessage().TrimStart(),
 			});
 		}
 

@@ -34,7 +34,7 @@ namespace GameServer
 			Reward reward = new Reward();
 			foreach (DB_ITEM_DATA item in items.Take(1))
 				reward.RewardItems[new ItemRankData(item.ItemID, item.cRank)] = count;
-			return reward.BuildCollectAwardMessage();
+			return reward.BuildCollectAwardMessage().TrimStart();
 		}
 
 		/// <summary>Buys items of an NPC shop (a _NPCSHOP_ row of the Shop type) for in-game money at the item's price.</summary>
