@@ -27,6 +27,7 @@ namespace GameServer
 		public List<long> TargetIDs = new List<long>();
 		public List<long> BlackListIDs = new List<long>();
 		public DB_GUILD_DATA Guild;
+		public DB_GUILDMEMBER_DATA GuildMember;
 		public System.DateTime LastLoginTime;
 		public System.DateTime LastLogoutTime;
 		[JsonIgnore]

@@ -62,6 +62,7 @@ namespace GameServer
 			ItemAnswers();
 			AttributeAnswers();
 			SocialAnswers();
+			GuildAnswers();
 			QuestAnswers();
 			ShopAnswers();
 			StageAnswers();

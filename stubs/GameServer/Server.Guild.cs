@@ -1,0 +1,316 @@
+// Stand-in for the game's account and map servers (not rebuilt): the guilds of the players in memory. A guild is made
+// by a player (its master), found by name and play style, joined on application (at once where its join rule is
+// automatic, else when the master agrees), left, and handed on. The guild's log is not kept.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TELRELIN.Network;
+using TELRELIN.Network.Protocols;
+using TELRELIN.Network.Protocols.Structure;
+using TELRELIN.Utilities;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		const byte GuildNameTaken = 252, GuildNameFree = 3, GuildChanged = 4, GuildExiled = 249;
+
+		class Guild
+		{
+			public DB_GUILD_DATA Data;
+			public readonly List<M2C_GUILDAPPLICANT_DATA> Applicants = new List<M2C_GUILDAPPLICANT_DATA>();
+		}
+
+		List<Guild> m_Guilds;
+
+		void GuildAnswers()
+		{
+			// the guilds of the player file: one guild for each guild id its players name
+			m_Guilds = m_Players.Where(p => p.Guild != null).GroupBy(p => p.Guild.lUniqueID).Select(g => new Guild { Data = g.First().Guild }).ToList();
+			foreach (Player player in m_Players.Where(p => p.Guild != null))
+			{
+				player.Guild = GuildOf(player).Data;
+				if (player.GuildMember == null)
+					player.GuildMember = MemberData(player, player.Guild.lMasterId == player.LoginID ? DB_GUILDMEMBER_DATA.TYPE.MASTER : DB_GUILDMEMBER_DATA.TYPE.REGULAR);
+			}
+
+			On<C2M_GuildExistCheck>((session, check) => Send(session, new M2C_GuildUpdate { cResult = GuildNamed(check.pInputName) == null ? GuildNameFree : GuildNameTaken }));
+			On<C2M_GuildCreate>(GuildCreate);
+			On<C2M_GuildGet>(GuildGet);
+			On<C2M_GuildSearch>(GuildSearch);
+			On<C2M_GuildApply>(GuildApply);
+			On<C2M_GuildApplicantGet>(GuildApplicantGet);
+			On<C2M_GuildApplyCheck>(GuildApplyCheck);
+			On<C2M_GuildMemberGet>(GuildMemberGet);
+			On<C2M_GuildMemberDelete>(GuildMemberDelete);
+			On<C2M_GuildQuit>(GuildQuit);
+			On<C2M_GuildMasterChange>(GuildMasterChange);
+			On<C2M_GuildSet>(GuildSet);
+			On<C2M_GuildSetNotice>(GuildSetNotice);
+			On<C2M_GuildLogGet>((session, get) => Send(session, new M2C_GuildLogGet()));
+		}
+
+		Guild GuildOf(Player player)
+		{
+			return player.Guild == null ? null : m_Guilds.Find(g => g.Data.lUniqueID == player.Guild.lUniqueID);
+		}
+
+		Guild GuildNamed(string name)
+		{
+			return m_Guilds.Find(g => string.Equals(g.Data.pName, name, StringComparison.OrdinalIgnoreCase));
+		}
+
+		IEnumerable<Player> Members(Guild guild)
+		{
+			return m_Players.Where(p => p.Guild != null && p.Guild.lUniqueID == guild.Data.lUniqueID);
+		}
+
+		/// <summary>The guild as the lists show it, with its member counts now.</summary>
+		DB_GUILD_DATA Counted(Guild guild)
+		{
+			guild.Data.uMemberNumber = (uint)Members(guild).Count();
+			guild.Data.uMemberNumberOnLine = (uint)Members(guild).Count(p => Online(p).Any());
+			return guild.Data;
+		}
+
+		static DB_GUILDMEMBER_DATA MemberData(Player player, DB_GUILDMEMBER_DATA.TYPE type)
+		{
+			return new DB_GUILDMEMBER_DATA {
+				login_id = player.LoginID, lGuildID = player.Guild.lUniqueID, cType = (byte)type,
+				lTimeJoin = DateTime.Now.Ticks, UpdateTime = DateTime.Now, guildSkills = new DB_GUILDSKILL_DATA[0],
+			};
+		}
+
+		DB_GUILDMEMBER_CLIENT_DATA MemberOf(Player player)
+		{
+			return new DB_GUILDMEMBER_CLIENT_DATA { GuildMember = player.GuildMember, client = ClientOf(player) };
+		}
+
+		void Join(Player player, Guild guild, DB_GUILDMEMBER_DATA.TYPE type)
+		{
+			foreach (Guild other in m_Guilds)
+				other.Applicants.RemoveAll(a => a.client.login_id == player.LoginID);
+			player.Guild = guild.Data;
+			player.GuildMember = MemberData(player, type);
+		}
+
+		void Leave(Player player)
+		{
+			player.Guild = null;
+			player.GuildMember = null;
+		}
+
+		void SendMembers(Guild guild, ProtocolBase protocol)
+		{
+			foreach (Player member in Members(guild))
+				foreach (Session session in Online(member))
+					Send(session, protocol);
+		}
+
+		bool IsMaster(Player player)
+		{
+			return player.GuildMember != null && player.GuildMember.cType == (byte)DB_GUILDMEMBER_DATA.TYPE.MASTER;
+		}
+
+		void GuildCreate(Session session, C2M_GuildCreate create)
+		{
+			Player player = session.Player;
+			if (player.Guild != null || string.IsNullOrEmpty(create.pName) || GuildNamed(create.pName) != null)
+			{
+				Send(session, new M2C_GuildUpdate { cResult = GuildNameTaken });
+				return;
+			}
+			Guild guild = new Guild { Data = new DB_GUILD_DATA {
+				lUniqueID = Utility.BigTime(), pName = create.pName, uPic = create.uPic, lMasterId = player.LoginID,
+				cPlayTime = create.cPlayTime, cPlayStyle = create.cPlayStyle, cPlayManner = create.cPlayManner, cJoinRule = create.cJoinRule,
+				lCreateTime = DateTime.Now,
+			} };
+			m_Guilds.Add(guild);
+			Join(player, guild, DB_GUILDMEMBER_DATA.TYPE.MASTER);
+			Send(session, new M2C_GuildCreate { Guild = Counted(guild) });
+		}
+
+		/// <summary>The player's own guild.</summary>
+		void GuildGet(Session session, C2M_GuildGet get)
+		{
+			Guild guild = GuildOf(session.Player);
+			if (guild == null)
+			{
+				Log("no answer for {0}: the player is in no guild", get.ID);
+				return;
+			}
+			Send(session, new M2C_GuildGet { Guild = new DB_GUILD_APPLIED_DATA { guild = Counted(guild) } });
+		}
+
+		/// <summary>The guilds whose name holds the text and whose play time, style, manner and join rule match those asked (0, or ALL for the rule, matches any).</summary>
+		void GuildSearch(Session session, C2M_GuildSearch search)
+		{
+			string name = search.pName ?? string.Empty;
+			long me = session.Player.LoginID;
+			Send(session, new M2C_GuildSearch {
+				GuildList = m_Guilds.Where(g => g.Data.pName.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0
+						&& (search.cPlayTime == 0 || search.cPlayTime == g.Data.cPlayTime)
+						&& (search.cPlayStyle == 0 || search.cPlayStyle == g.Data.cPlayStyle)
+						&& (search.cPlayManner == 0 || search.cPlayManner == g.Data.cPlayManner)
+						&& (search.cJoinType == (byte)DB_GUILD_DATA.JOIN_RULE.ALL || search.cJoinType == g.Data.cJoinRule))
+					.Select(g => new DB_GUILD_APPLIED_DATA { guild = Counted(g), isApplied = g.Applicants.Any(a => a.client.login_id == me) })
+					.ToArray(),
+			});
+		}
+
+		/// <summary>Applies to the guild: joins it at once where its rule is automatic, else waits for its master.</summary>
+		void GuildApply(Session session, C2M_GuildApply apply)
+		{
+			Player player = session.Player;
+			Guild guild = m_Guilds.Find(g => g.Data.lUniqueID == apply.lGuildID);
+			if (guild == null || player.Guild != null)
+			{
+				Log("no answer for {0}: no guild {1}, or the player is in one", apply.ID, apply.lGuildID);
+				return;
+			}
+			if (guild.Data.cJoinRule == (byte)DB_GUILD_DATA.JOIN_RULE.AUTO_JOIN)
+			{
+				Join(player, guild, DB_GUILDMEMBER_DATA.TYPE.REGULAR);
+				Send(session, new M2C_GuildGet { Guild = new DB_GUILD_APPLIED_DATA { guild = Counted(guild) } });
+				SendMembers(guild, new M2C_GuildApplyAccept { NewMember = MemberOf(player) });
+				return;
+			}
+			M2C_GUILDAPPLICANT_DATA applicant = new M2C_GUILDAPPLICANT_DATA { lApplyTime = DateTime.Now.Ticks, client = ClientOf(player) };
+			guild.Applicants.RemoveAll(a => a.client.login_id == player.LoginID);
+			guild.Applicants.Add(applicant);
+			Send(session, new M2C_GuildApply { lGuildId = guild.Data.lUniqueID });
+			foreach (Player master in Members(guild).Where(IsMaster))
+				foreach (Session other in Online(master))
+					Send(other, new M2C_GuildApplicantAdd { applicant = applicant });
+		}
+
+		void GuildApplicantGet(Session session, C2M_GuildApplicantGet get)
+		{
+			Guild guild = GuildOf(session.Player);
+			Send(session, new M2C_GuildApplicantGet { applicants = guild == null ? new M2C_GUILDAPPLICANT_DATA[0] : guild.Applicants.ToArray() });
+		}
+
+		/// <summary>The master takes the applicant in, or turns him away.</summary>
+		void GuildApplyCheck(Session session, C2M_GuildApplyCheck check)
+		{
+			Guild guild = GuildOf(session.Player);
+			Player applicant = FindPlayer(check.applicant_id);
+			if (guild == null || !IsMaster(session.Player) || applicant == null || !guild.Applicants.Any(a => a.client.login_id == applicant.LoginID))
+			{
+				Log("no answer for {0}: {1} did not apply to the player's guild", check.ID, check.applicant_id);
+				return;
+			}
+			if (!check.bIsAgree || applicant.Guild != null)
+			{
+				guild.Applicants.RemoveAll(a => a.client.login_id == applicant.LoginID);
+				Send(session, new M2C_GuildApplyDeny { applicant_id = applicant.LoginID, cResult = 1 });
+				return;
+			}
+			Join(applicant, guild, DB_GUILDMEMBER_DATA.TYPE.REGULAR);
+			foreach (Session other in Online(applicant))
+				Send(other, new M2C_GuildGet { Guild = new DB_GUILD_APPLIED_DATA { guild = Counted(guild) } });
+			SendMembers(guild, new M2C_GuildApplyAccept { NewMember = MemberOf(applicant) });
+		}
+
+		void GuildMemberGet(Session session, C2M_GuildMemberGet get)
+		{
+			Guild guild = GuildOf(session.Player);
+			Send(session, new M2C_GuildMemberGet { Members = guild == null ? new DB_GUILDMEMBER_CLIENT_DATA[0] : Members(guild).Select(MemberOf).ToArray() });
+		}
+
+		/// <summary>The master sends a member out of the guild.</summary>
+		void GuildMemberDelete(Session session, C2M_GuildMemberDelete delete)
+		{
+			Guild guild = GuildOf(session.Player);
+			Player member = FindPlayer(delete.member_id);
+			if (guild == null || !IsMaster(session.Player) || member == null || member == session.Player || GuildOf(member) != guild)
+			{
+				Log("no answer for {0}: {1} can't be sent out", delete.ID, delete.member_id);
+				return;
+			}
+			Leave(member);
+			SendMembers(guild, new M2C_GuildMemberDelete { member_id = member.LoginID });
+			foreach (Session other in Online(member))
+				Send(other, new M2C_GuildUpdate { cResult = GuildExiled });
+		}
+
+		/// <summary>The player leaves his guild; a master leaving hands the guild to its longest member, the last one ends it.</summary>
+		void GuildQuit(Session session, C2M_GuildQuit quit)
+		{
+			Player player = session.Player;
+			Guild guild = GuildOf(player);
+			if (guild == null)
+			{
+				Log("no answer for {0}: the player is in no guild", quit.ID);
+				return;
+			}
+			bool master = IsMaster(player);
+			Leave(player);
+			Send(session, new M2C_GuildQuit { bIsSuccess = true });
+			Player heir = Members(guild).OrderBy(p => p.GuildMember.lTimeJoin).FirstOrDefault();
+			if (heir == null)
+				m_Guilds.Remove(guild);
+			else
+			{
+				SendMembers(guild, new M2C_GuildMemberDelete { member_id = player.LoginID });
+				if (master)
+					HandGuild(guild, heir);
+			}
+		}
+
+		void HandGuild(Guild guild, Player heir)
+		{
+			foreach (Player member in Members(guild).Where(IsMaster))
+				member.GuildMember.cType = (byte)DB_GUILDMEMBER_DATA.TYPE.REGULAR;
+			heir.GuildMember.cType = (byte)DB_GUILDMEMBER_DATA.TYPE.MASTER;
+			guild.Data.lMasterId = heir.LoginID;
+			SendMembers(guild, new M2C_GuildMasterChange { member_id = heir.LoginID });
+		}
+
+		void GuildMasterChange(Session session, C2M_GuildMasterChange change)
+		{
+			Guild guild = GuildOf(session.Player);
+			Player heir = FindPlayer(change.member_id);
+			if (guild == null || !IsMaster(session.Player) || heir == null || GuildOf(heir) != guild)
+			{
+				Log("no answer for {0}: {1} can't be made master", change.ID, change.member_id);
+				return;
+			}
+			HandGuild(guild, heir);
+		}
+
+		/// <summary>The master changes the guild's settings (picture, play style, join rule, listing, introduction).</summary>
+		void GuildSet(Session session, C2M_GuildSet set)
+		{
+			Guild guild = GuildOf(session.Player);
+			if (guild == null || !IsMaster(session.Player))
+			{
+				Log("no answer for {0}: the player masters no guild", set.ID);
+				return;
+			}
+			DB_GUILD_DATA data = guild.Data;
+			data.uPic = set.guild.uPic;
+			data.cPlayTime = set.guild.cPlayTime;
+			data.cPlayStyle = set.guild.cPlayStyle;
+			data.cPlayManner = set.guild.cPlayManner;
+			data.cJoinRule = set.guild.cJoinRule;
+			data.cShowOnList = set.guild.cShowOnList;
+			data.pIntroduction = set.guild.pIntroduction ?? string.Empty;
+			if (data.cJoinRule == (byte)DB_GUILD_DATA.JOIN_RULE.AUTO_JOIN)
+				guild.Applicants.Clear();
+			Send(session, new M2C_GuildUpdate { cResult = GuildChanged });
+		}
+
+		void GuildSetNotice(Session session, C2M_GuildSetNotice set)
+		{
+			Guild guild = GuildOf(session.Player);
+			if (guild == null || !IsMaster(session.Player))
+			{
+				Log("no answer for {0}: the player masters no guild", set.ID);
+				return;
+			}
+			guild.Data.pNotice = set.notice ?? string.Empty;
+			Send(session, new M2C_GuildUpdate { cResult = GuildChanged });
+		}
+	}
+}
