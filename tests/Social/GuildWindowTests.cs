@@ -231,13 +231,13 @@ namespace Tests.Social
 		{
 			using var scene = new SocialScene();
 			SettingXml.Load(
-				("string", Strings((98, "Edit"), (4922, "Mornings"), (4932, "Talk"), (4942, "Calm"), (4977, "Confirm"))),
+				("string", Strings((52, "Recruit"), (98, "Edit"), (4922, "Mornings"), (4932, "Talk"), (4942, "Calm"), (4976, "Auto"), (4977, "Confirm"))),
 				("exp", GuildExp(0, 100, 200, 400, 800)));
 			var wnd = OpenOwnGuild(scene);
 			SocialScene.Click(wnd, "MainButtons/Tab3");
 			GuildConfig OpenConfig()
 			{
-				SocialScene.Click(wnd, "MainButtons/BtnMyGuild");
+				SocialScene.Click(wnd, "Areas/Others/BtnMyGuild");
 				Assert.Equal(50, scene.Sent<C2M_GuildGet>().Last().lGuildID);
 				// the server's guild: as last set
 				var set = scene.Sent<C2M_GuildSet>().LastOrDefault();
@@ -277,6 +277,23 @@ namespace Tests.Social
 			scene.Frames(1);
 			Assert.True(GuildConfig.g_Instance == null);
 			Assert.Equal(2, scene.Sent<C2M_GuildSet>().Count);
+
+			// the recruit message and the notice are typed in the input window
+			void TypeInAsk(string text)
+			{
+				var input = MainPanel.Instance.GetComponentsInChildren<CommonInputWnd>().Last();
+				UICamera.Notify(input.transform.Find("Input").gameObject, "OnInput", text);
+				SocialScene.Click(input, "OK");
+			}
+			config = OpenConfig();
+			SocialScene.Click(config, "BtnRecruit");
+			TypeInAsk("Come along");
+			Assert.Equal("Come along", config.m_TextGuildRecruit.text);
+			SocialScene.Click(config, "BtnBack");
+			Assert.Equal("Come along", scene.Sent<C2M_GuildSet>().Last().guild.pIntroduction);
+			SocialScene.Click(wnd, "Areas/Others/BtnNotice");
+			TypeInAsk("Meet at nine");
+			Assert.Equal("Meet at nine", Assert.Single(scene.Sent<C2M_GuildSetNotice>()).notice);
 			scene.NoExceptions();
 		}
 
