@@ -32,6 +32,15 @@ namespace GameServer
 		public System.DateTime LastLogoutTime;
 		[JsonIgnore]
 		public CharacterCoverData Cover;
+		[JsonIgnore]
+		public DB_GROUP_DATA Group;
+		[JsonIgnore]
+		public long GroupInviter;
+		[JsonIgnore]
+		public bool AutoGroup = true;
+		public byte DropPriority = 2;
+		[JsonIgnore]
+		public HashSet<long> ChatRoomInvites = new HashSet<long>();
 
 		Vector m_WalkFrom;
 		System.DateTime m_WalkStart;
@@ -157,6 +166,9 @@ namespace GameServer
 				CurrentJobLevel = Jobs.CurrentJobLevel,
 				guildId = GuildID,
 				sAccount = Account,
+				group_id = GroupID,
+				bAutoGroup = AutoGroup,
+				GroupDropPriority = DropPriority,
 			};
 		}
 
@@ -179,7 +191,7 @@ namespace GameServer
 
 		public uint StageID { get { return Stage; } }
 
-		public long GroupID { get { return 0; } }
+		public long GroupID { get { return Group == null ? 0 : Group.group_id; } }
 
 		public long GuildID { get { return Guild == null ? 0 : Guild.lUniqueID; } }
 

@@ -1,6 +1,7 @@
 // Stand-in for the game's account and map servers (not rebuilt): the item requests (use, sell, lock, storage,
 // merge, refine) and the equipment sets, applied to the player's items on the shared rules and answered with the
 // item updates the client's item windows wait for.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using TELRELIN.Game;
@@ -20,6 +21,7 @@ namespace GameServer
 			On<C2M_LockItem>(LockItem);
 			On<C2M_ItemStorage>(ItemStorage);
 			On<C2M_ItemRefine>(ItemRefine);
+			On<C2M_ItemMerge>(ItemMerge);
 			On<C2M_EqpsetSave>(EqpsetSave);
 			On<C2M_EqpsetLoad>(EqpsetLoad);
 			On<C2M_SwitchEqpset>(SwitchEqpset);
@@ -157,6 +159,44 @@ namespace GameServer
 			Send(session, new M2C_Items { items = moved.ToArray() });
 		}
 
+		/// <summary>Merges the sacrifices into the equipment: reinforcing feeds it their reinforce experience (half as much
+		/// again from a weapon of its element) up to its reinforce limit, for their reinforce cost; breaking through takes one
+		/// equipment of the same item and rank, for its break cost. Each sacrifice gives one of its stack.</summary>
+		void ItemMerge(Session session, C2M_ItemMerge merge)
+		{
+			Player player = session.Player;
+			DB_ITEM_DATA target = player.Items.GetBagItemByUniqueID(merge.TargetItemID);
+			DB_EQUIP_ITEM_DATA equip = target == null ? null : DB_EQUIP_ITEM_DATA.Load(target);
+			List<DB_ITEM_DATA> sacrifices = merge.SacrificeItemID.Distinct().Select(player.Items.GetBagItemByUniqueID).ToList();
+			bool breaking = merge.ItemMixType == (byte)C2M_ItemMerge.MixType.BREAK;
+			if (equip == null || sacrifices.Count == 0 || sacrifices.Any(i => i == null || i.ItemData == null || i == target || i.IsLocked || player.EquipManager.IsContain(i))
+				|| (breaking && (equip.IsBreakMax(target) || sacrifices.Count != 1 || sacrifices[0].ItemID != target.ItemID || sacrifices[0].cRank != target.cRank)))
+			{
+				Log("no answer for {0}: {1} can't take these sacrifices", merge.ID, merge.TargetItemID);
+				return;
+			}
+			long cost = breaking ? sacrifices[0].GetBreakMoneyCost() : sacrifices.Sum(i => i.GetReinforceMoneyCost());
+			if (player.Money < cost)
+			{
+				Send(session, new M2C_ItemMerge { pMessage = _STRING_.GetString(451), MergeItem = target });
+				return;
+			}
+			if (breaking)
+				equip.BreakThru++;
+			else
+			{
+				equip.EXP += sacrifices.Sum(i => (long)(i.GetReinforceExpGain() * (i.ItemData.IsWeapon() && i.ItemData.cMainElement == target.ItemData.cMainElement ? 1.5f : 1f)));
+				equip.reinforce = (byte)Math.Min(_EXP_.g_ItemExp.FindLevel(equip.EXP) - 1, equip.CalcMaxReinforceLevel(target) - 1);
+			}
+			target.pCustom = equip.ToString();
+			player.Money -= cost;
+			List<DB_ITEM_DATA> left = sacrifices.Select(i => player.Items.Take(i, 1)).Where(i => i.nCount > 0).ToList();
+			if (left.Count > 0)
+				Send(session, new M2C_Items { items = left.ToArray() });
+			Send(session, player.SelfData.ResourcesData);
+			Send(session, new M2C_ItemMerge { isSuccess = true, pMessage = string.Empty, MergeItem = target, DeleterItems = sacrifices.Select(i => i.UniqID).ToArray() });
+		}
+
 		/// <summary>Refines the item by its _REFINE_ row: pays the price and the materials (item, count pairs), and on
 		/// success (by the row's rate) turns the item into the product; the message names what the item is now.</summary>
 		void ItemRefine(Session session, C2M_ItemRefine refine)
@@ -197,7 +237,7 @@ namespace GameServer
 			{
 				if (count <= 0)
 					break;
-				int take = System.Math.Min(count, stack.nCount);
+				int take = Math.Min(count, stack.nCount);
 				changed.Add(player.Items.Take(stack, take));
 				count -= take;
 			}

@@ -1,5 +1,5 @@
 // Stand-in for the game's account and map servers (not rebuilt): chat and friends among the players of the player
-// file. Chat goes to those it is meant for that are logged in (everyone, the stage, the private partner), and the
+// file. Chat goes to those it is meant for that are logged in (everyone, the stage, the party, a chat room, the private partner), and the
 // world and stage chat is kept as the log a newly logged-in client asks for. Friends follow the shared friend lists
 // (FriendManagerBase: tracked, tracking, black list).
 using System;
@@ -50,7 +50,7 @@ namespace GameServer
 
 		// chat
 
-		/// <summary>Chat to the world, the stage, or one player; chat rooms and teams are not kept here.</summary>
+		/// <summary>Chat to the world, the stage, the party, a chat room, or one player.</summary>
 		void Chat(Session session, C2M_Chat chat)
 		{
 			Player player = session.Player;
@@ -88,8 +88,21 @@ namespace GameServer
 					foreach (Session other in Online(partner).Concat(Online(player)).Distinct())
 						Send(other, note);
 					break;
+				case CHAT.TYPE.TEAM:
+					if (player.Group == null)
+					{
+						Log("no answer for {0}: the player is in no party", chat.ID);
+						return;
+					}
+					foreach (Session other in Partners(player.Group).SelectMany(Online))
+						Send(other, note);
+					break;
+				case CHAT.TYPE.CHATROOM:
+				case CHAT.TYPE.UNION:
+					ChatInRoom(session, chat, note);
+					break;
 				default:
-					Log("no answer for {0} of type {1}: no chat rooms or teams here", chat.ID, type);
+					Log("no answer for {0} of type {1}", chat.ID, type);
 					break;
 			}
 		}

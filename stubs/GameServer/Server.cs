@@ -63,6 +63,8 @@ namespace GameServer
 			AttributeAnswers();
 			SocialAnswers();
 			GuildAnswers();
+			PartyAnswers();
+			ChatRoomAnswers();
 			QuestAnswers();
 			ShopAnswers();
 			StageAnswers();
@@ -215,7 +217,7 @@ namespace GameServer
 				is_succeeded = true,
 				FunctionSwitch = new FunctionSwitch(),
 				SelfData = session.Player.SelfDataNow(),
-				group = new DB_GROUP_DATA(),
+				group = session.Player.Group ?? new DB_GROUP_DATA(),
 				guild = session.Player.Guild ?? new DB_GUILD_DATA(),
 			});
 		}
