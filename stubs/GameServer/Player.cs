@@ -147,8 +147,8 @@ namespace GameServer
 		{
 			M2C_Player player = new M2C_Player { name = SelfData.pName, outlook = Outlook };
 			player.mobility.id = LoginID;
-			player.mobility.from = Position;
-			player.mobility.to = Position;
+			player.mobility.from = PositionNow();
+			player.mobility.to = PositionNow();
 			return player;
 		}
 

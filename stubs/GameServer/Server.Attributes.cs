@@ -22,6 +22,7 @@ namespace GameServer
 			On<C2M_ResetOutlook>(ResetOutlook);
 			On<C2M_SetNudeOutlook>(SetNudeOutlook);
 			On<C2M_ModifyCharacterFlag>(ModifyCharacterFlag);
+			On<C2M_SetEquipSkillReplace>(SetEquipSkillReplace);
 		}
 
 		/// <summary>No skill is cast on the stand-in, so none cools down.</summary>
@@ -147,6 +148,24 @@ namespace GameServer
 			player.SelfData.uFlag = (uint)flag;
 			Send(session, new M2C_ModifyCharacterFlag { flag = player.SelfData.uFlag });
 			SendOutlook(session);
+		}
+
+		/// <summary>Turns the skill replacement of an equipment (its _EQUIP_SKILL_REPLACE_ row) on or off.</summary>
+		void SetEquipSkillReplace(Session session, C2M_SetEquipSkillReplace set)
+		{
+			_EQUIP_SKILL_REPLACE_ row = _GAME_SETTING_<uint, _EQUIP_SKILL_REPLACE_>.GetData(set.ItmeId);
+			if (row == null)
+			{
+				Log("no answer for {0}: item {1} replaces no skill", set.ID, set.ItmeId);
+				return;
+			}
+			DB_EQUIP_SKILL_REPLACE_DATA data = session.Player.SelfData.EquipSkillReplace;
+			data.ItemIds = set.Select ? data.ItemIds.Union(new[] { set.ItmeId }).ToArray() : data.ItemIds.Where(id => id != set.ItmeId).ToArray();
+			Send(session, new M2C_UpdateEquipSkillReplace {
+				Data = data,
+				OriginalMagicGroup = set.Select ? row.OriginalMagicGroup : row.TargetMagicGroup,
+				TargetMagicGroup = set.Select ? row.TargetMagicGroup : row.OriginalMagicGroup,
+			});
 		}
 
 		void ModifyCharacterFlag(Session session, C2M_ModifyCharacterFlag modify)

@@ -7,7 +7,9 @@ using System.Collections.Generic;
 using System.Linq;
 using TELRELIN.Game;
 using TELRELIN.Game.ItemSystem;
+using TELRELIN.Game.RewardSystem;
 using TELRELIN.GameData;
+using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
 using TELRELIN.Utilities;
@@ -22,6 +24,12 @@ namespace GameServer
 			On<C2M_UpdateQuestState>(UpdateQuestState);
 			On<C2M_ReportQuest>(ReportQuest);
 			On<C2M_DropQuest>(DropQuest);
+			On<C2M_QuestBeforeCatchEvent>((session, before) => QuestEvent(session, before.ID, before.questId, q => q.uTakePreMsg));
+			On<C2M_QuestDoneEvent>((session, done) => QuestEvent(session, done.ID, CurrentQuestId(session.Player), q => q.uFinishMsg));
+			On<C2M_QuestWarpToTarget>(QuestWarpToTarget);
+			On<C2M_AddQuestByPlayer>(AddQuestByPlayer);
+			On<C2M_QuestGetAll>((session, get) => Send(session, new M2C_UpdateQuests {
+				QuestDataDB = session.Player.Quests.Quests.Values.Where(q => q.QuestData != null && q.QuestData.IsGuildQuest()).ToArray() }));
 			On<C2M_FeatLoad>(FeatLoad);
 			On<C2M_FeatRefresh>(FeatRefresh);
 			On<C2M_FeatsClaim>(FeatsClaim);
@@ -34,6 +42,8 @@ namespace GameServer
 			On<C2M_GetGift>(GetGift);
 			On<C2M_CollectAward>(CollectAward);
 			On<C2M_RankingGet>(RankingGet);
+			On<C2M_KeepLogin>(KeepLogin);
+			On<C2M_LoginGetItem>(LoginGetItem);
 		}
 
 		// quests
@@ -114,6 +124,52 @@ namespace GameServer
 				return;
 			}
 			Send(session, new M2C_RemoveQuest { QuestId = questId, Player = player.State });
+		}
+
+		static uint CurrentQuestId(Player player)
+		{
+			return player.Quests.CurrentMainQuest == null ? 0 : player.Quests.CurrentMainQuest.questId;
+		}
+
+		/// <summary>Runs the quest's event (the talk before it is caught, or the one when it is done).</summary>
+		void QuestEvent(Session session, ProtocolID request, uint questId, Func<_QUEST_, uint> eventOf)
+		{
+			_QUEST_ quest = _GAME_SETTING_<uint, _QUEST_>.GetData(questId);
+			if (quest == null || eventOf(quest) == 0)
+			{
+				Log("no answer for {0}: quest {1} has no such event", request, questId);
+				return;
+			}
+			RunEvents(session, eventOf(quest));
+		}
+
+		/// <summary>Takes the player to the stage of his current quest's demand.</summary>
+		void QuestWarpToTarget(Session session, C2M_QuestWarpToTarget warp)
+		{
+			DB_QUEST_DATA current = session.Player.Quests.CurrentMainQuest;
+			_QUESTDEMAND_ demand = current == null || current.QuestData == null ? null : current.QuestData.GetDemand(warp.cDemandIndex);
+			if (demand == null || demand.WarpStageId == 0)
+			{
+				Log("no answer for {0}: the current quest has no stage for demand {1}", warp.ID, warp.cDemandIndex);
+				return;
+			}
+			ChangeStage(session, demand.WarpStageId, demand.TagId);
+		}
+
+		/// <summary>The player reached another player he warped to for his quest: he is offered that quest.</summary>
+		void AddQuestByPlayer(Session session, C2M_AddQuestByPlayer add)
+		{
+			Player other = FindPlayer(add.loginId);
+			DB_QUEST_DATA data;
+			M2C_AddQuestByPlayer.RESULT result = other == null || !other.Quests.Quests.TryGetValue(add.questId, out data) ? M2C_AddQuestByPlayer.RESULT.ERROR_PLAYER_MISSING
+				: session.Player.Quests.Quests.TryGetValue(add.questId, out data) && data.IsOnGoing() ? M2C_AddQuestByPlayer.RESULT.ERROR_HAVE_QUEST
+				: M2C_AddQuestByPlayer.RESULT.SUCCESS;
+			if (result != M2C_AddQuestByPlayer.RESULT.SUCCESS)
+			{
+				Log("no answer for {0}: {1}", add.ID, result);
+				return;
+			}
+			Send(session, new M2C_AddQuestByPlayer { cResult = (byte)result, questId = add.questId });
 		}
 
 		/// <summary>Gives the reward: money, free points, job experience to the current job, items; the player gets each change.</summary>
@@ -273,6 +329,66 @@ namespace GameServer
 				cType = gifts.Select(g => g.Type).ToArray(),
 				pMessage = reward.BuildCollectAwardMessage().TrimStart(),
 			});
+		}
+
+		// attendance
+
+		DB_AWARD_RECORD AwardRecord(Player player, AwardFinType type)
+		{
+			return player.SelfData.Awards.FirstOrDefault(a => a.AwardType == (byte)type);
+		}
+
+		/// <summary>The day's claim of the consecutive logins (once a day): the day after the last claim goes on with the
+		/// run, a later day starts it again; the run's day gives the item of its _AWARD_ row.</summary>
+		void KeepLogin(Session session, C2M_KeepLogin keep)
+		{
+			Player player = session.Player;
+			DB_AWARD_RECORD record = AwardRecord(player, AwardFinType.KEEP_LOGIN);
+			_AWARD_ award = record == null ? null : _GAME_SETTING_<uint, _AWARD_>.GetData((uint)record.AwardID);
+			if (award == null || new DateTime(record.UpdateTime).Date >= DateTime.Today)
+			{
+				Log("no answer for {0}: no consecutive login award to claim today", keep.ID);
+				return;
+			}
+			record.Count = new DateTime(record.UpdateTime).Date == DateTime.Today.AddDays(-1) && record.Count < award.Item.Length ? record.Count + 1 : 1;
+			record.UpdateTime = DateTime.Now.Ticks;
+			Reward reward = new Reward();
+			int day = record.Count - 1;
+			reward.RewardItems[new ItemRankData(award.Item[day], award.cRank.ElementAtOrDefault(day))] = (int)Math.Max(1, award.ItemNum.ElementAtOrDefault(day));
+			Give(session, reward);
+			Send(session, new M2C_AwardReocrd { AwardRecords = player.SelfData.Awards });
+			Send(session, new M2C_KeepLogin { LoginItemNum = record.Count });
+		}
+
+		/// <summary>The day's claim of the month's logins (once a day, up to its 25 days): the day's _MONTH_ row gives its
+		/// money, free points and item.</summary>
+		void LoginGetItem(Session session, C2M_LoginGetItem get)
+		{
+			Player player = session.Player;
+			DB_AWARD_RECORD record = AwardRecord(player, AwardFinType.LOGIN_COUNT);
+			if (record == null || new DateTime(record.UpdateTime).Date >= DateTime.Today)
+			{
+				Log("no answer for {0}: no month login award to claim today", get.ID);
+				return;
+			}
+			bool monthly = record.Count < _MONTH_.MONTH_MAX_GET_NUMBER;
+			record.AccumulationDate++;
+			record.UpdateTime = DateTime.Now.Ticks;
+			if (monthly)
+			{
+				record.Count++;
+				_MONTH_ day = _GAME_SETTING_<uint, _MONTH_>.GetData((uint)record.Count);
+				if (day != null)
+				{
+					Reward reward = new Reward { Money = day.Money };
+					reward[WalletType.Free] = day.Point;
+					if (day.Item != 0)
+						reward.RewardItems[new ItemRankData(day.Item, day.cRank)] = (int)Math.Max(1, day.Number);
+					Give(session, reward);
+				}
+			}
+			Send(session, new M2C_AwardReocrd { AwardRecords = player.SelfData.Awards });
+			Send(session, new M2C_LoginGetItem { m_LoginFlag = monthly, m_AccumulationFlag = record.AccumulationDate % 30 == 0 });
 		}
 
 		// ranking
