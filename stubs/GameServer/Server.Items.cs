@@ -27,6 +27,8 @@ namespace GameServer
 			On<C2M_SwitchEqpset>(SwitchEqpset);
 		}
 
+		/// <summary>Uses the item: an equipment is worn (in its slot of the actual set), a potion heals its first parameter of
+		/// HP, an experience item gives the chosen job its second parameter of experience.</summary>
 		void UseItem(Session session, C2M_UseItem use)
 		{
 			Player player = session.Player;
@@ -46,7 +48,7 @@ namespace GameServer
 			switch (setting.type)
 			{
 				case ItemType.Water:
-					player.Heal(setting.uParam[0], setting.uParam[1]);
+					player.Heal(setting.uParam[0], 0);
 					Send(session, new M2C_Items { items = new[] { player.Items.Take(item, 1) } });
 					Send(session, player.State);
 					break;
