@@ -27,10 +27,20 @@ namespace GameServer
 		public List<long> TargetIDs = new List<long>();
 		public List<long> BlackListIDs = new List<long>();
 		public DB_GUILD_DATA Guild;
+		public DB_GUILDMEMBER_DATA GuildMember;
 		public System.DateTime LastLoginTime;
 		public System.DateTime LastLogoutTime;
 		[JsonIgnore]
 		public CharacterCoverData Cover;
+		[JsonIgnore]
+		public DB_GROUP_DATA Group;
+		[JsonIgnore]
+		public long GroupInviter;
+		[JsonIgnore]
+		public bool AutoGroup = true;
+		public byte DropPriority = 2;
+		[JsonIgnore]
+		public HashSet<long> ChatRoomInvites = new HashSet<long>();
 
 		Vector m_WalkFrom;
 		System.DateTime m_WalkStart;
@@ -156,6 +166,9 @@ namespace GameServer
 				CurrentJobLevel = Jobs.CurrentJobLevel,
 				guildId = GuildID,
 				sAccount = Account,
+				group_id = GroupID,
+				bAutoGroup = AutoGroup,
+				GroupDropPriority = DropPriority,
 			};
 		}
 
@@ -178,7 +191,7 @@ namespace GameServer
 
 		public uint StageID { get { return Stage; } }
 
-		public long GroupID { get { return 0; } }
+		public long GroupID { get { return Group == null ? 0 : Group.group_id; } }
 
 		public long GuildID { get { return Guild == null ? 0 : Guild.lUniqueID; } }
 
