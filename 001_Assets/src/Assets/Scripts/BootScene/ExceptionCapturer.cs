@@ -96,7 +96,7 @@ public class ExceptionCapturer : MonoBehaviour
 
 			string content = null;
 			Func<string, string> read = ReadFile;
-			var asyncRead = read.BeginInvoke(filePath, r => content = read.EndInvoke(r), null);
+			var asyncRead = System.Threading.Tasks.Task.Run(() => content = read(filePath)); // delegate BeginInvoke is not supported on .NET
 			yield return new WaitUntil(() => asyncRead.IsCompleted);
 
 			if (string.IsNullOrEmpty(content)) {
@@ -109,7 +109,7 @@ public class ExceptionCapturer : MonoBehaviour
 			OnSendReport(content);
 
 			Action<string> delete = DeleteFile;
-			var asyncDelete = delete.BeginInvoke(filePath, null, null);
+			var asyncDelete = System.Threading.Tasks.Task.Run(() => delete(filePath));
 			yield return new WaitUntil(() => asyncDelete.IsCompleted);
 		}
 
