@@ -113,5 +113,72 @@ namespace Tests.AttribSkillPet
 			Assert.Equal(new long[] { 11 }, save.eqpset.CurrentSetItems);
 			scene.NoExceptions();
 		}
+
+		[Fact]
+		public void VisualTabShowsEachLookFlagAndEveryToggleSendsAllFour()
+		{
+			using var scene = Scene();
+			PlayerParams.Instance.CharacterFlag = TELRELIN.Game.CharacterFlag.NudeHead;
+			var wnd = AttribWnd.Create();
+			scene.Frames(2);
+
+			UICamera.Notify(wnd.m_AnchorBottomTabs.GetComponentInChildren<AttribBottomTabs>().m_Buttons[(int)AttribWnd.BottomPanelType.Visual], "OnClick", null);
+			scene.Frames(2);
+			var visual = wnd.GetComponentInChildren<AttribBottomVisual>();
+			string Label(UnityEngine.GameObject button) => button.GetComponentInChildren<UILabel>().text;
+			Assert.Equal(new[] { "ON", "OFF", "ON", "ON" }, new[] { visual.m_NudeFaceBtn, visual.m_NudeHeadBtn, visual.m_NudeSuitBtn, visual.m_NudeBackBtn }.Select(Label));
+
+			UICamera.Notify(visual.m_NudeFaceBtn, "OnClick", null);
+			Assert.Equal("OFF", Label(visual.m_NudeFaceBtn));
+			var sent = Assert.Single(scene.Sent<C2M_SetNudeOutlook>());
+			Assert.Equal(new[] { true, true, false, false }, new[] { sent.NudeFaceFlag, sent.NudeHeadFlag, sent.NudeSuitFlag, sent.NudeBackFlag });
+			scene.NoExceptions();
+		}
+
+		[Fact]
+		public void CaptureTakesTheCoverSendsItAndGivesTheButtonBack()
+		{
+			using var scene = Scene();
+			var wnd = AttribWnd.Create();
+			scene.Frames(2);
+
+			UICamera.Notify(wnd.m_Capture, "OnClick", null);
+			Assert.False(wnd.m_Capture.activeSelf);
+			UICamera.Notify(wnd.GetComponentInChildren<CharacterCoverCapture>().Ok, "OnClick", null);
+			scene.Frames(60);
+
+			Assert.Equal(StageScene.Self, Assert.Single(scene.Sent<C2M_UpdateCharacterCover>()).CoverData.PlayerID);
+			Assert.Null(wnd.GetComponentInChildren<CharacterCoverCapture>());
+			Assert.True(wnd.m_Capture.activeSelf);
+			scene.NoExceptions();
+		}
+
+		[Fact]
+		public void EquipmentSkillsListTheWornItemsWhoseBuffExists()
+		{
+			const uint Dagger = 901, Shield = 902;
+			using var scene = Scene();
+			SettingXml.Load(
+				("item", $"<item><item id=\"{Dagger}\" name=\"Dagger\" atlas=\"Atlas/ui_main/ui_main\" type=\"{(byte)TELRELIN.Game.ItemSystem.ItemType.Dagger}\" skill1=\"301\"/>"
+					+ $"<item id=\"{Shield}\" name=\"Shield\" atlas=\"Atlas/ui_main/ui_main\" type=\"{(byte)TELRELIN.Game.ItemSystem.ItemType.Shield}\" skill1=\"302\"/></item>"),
+				("buff", "<buff><buff id=\"301\" name=\"Quick Stab\" comment=\"Stabs twice.\"/></buff>"));
+			// the item icons scale by the frame rate the start's GameMainObject counts
+			UnityEngine.GameObject.Find("GameMainObject").AddComponent<FpsCounter>();
+			var player = PlayerParams.Instance;
+			player.Items.LoadItem(new[] { new DB_ITEM_DATA { UniqID = 11, ItemID = Dagger, nCount = 1 }, new DB_ITEM_DATA { UniqID = 12, ItemID = Shield, nCount = 1 } });
+			var worn = player.EquipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET);
+			worn[EquipSlot.WEAPON] = 11;
+			worn[EquipSlot.SHIELD] = 12;
+
+			EquipSkill.Create();
+			scene.Frames(2);
+
+			// the shield's buff 302 has no setting row: it gets no comment
+			var comment = Assert.Single(EquipSkill.g_Instance.m_Table.GetComponentsInChildren<EquipSkillComment>(true));
+			var labels = comment.GetComponentsInChildren<UILabel>(true);
+			Assert.Equal("Quick Stab", labels.Single(l => l.name == "SkillName").text);
+			Assert.EndsWith(": \nStabs twice.", labels.Single(l => l.name == "SkilComment").text);
+			scene.NoExceptions();
+		}
 	}
 }

@@ -147,5 +147,38 @@ namespace Tests.AttribSkillPet
 			scene.Frames(1);
 			Assert.Null(SkillUpgradeInfo.g_Instance);
 		}
+
+		[Fact]
+		public void TheReplaceTabTurnsTheWornItemsSkillReplacementOnAndOff()
+		{
+			using var scene = new ItemWndScene();
+			Knight(0, 0);
+			const uint Dagger = 901, TwinSlash = 40;
+			SettingXml.Load(
+				("item", $"<item><item id=\"{Dagger}\" name=\"Dagger\" atlas=\"Atlas/ui_main/ui_main\" type=\"{(byte)TELRELIN.Game.ItemSystem.ItemType.Dagger}\"/></item>"),
+				("equip_skill_replace", $"<equip_skill_replace><equip_skill_replace id=\"{Dagger}\" original_magic_group=\"{Slash}\" target_magic_group=\"{TwinSlash}\"/></equip_skill_replace>"),
+				("magic", "<magic>" + Magic(1001, Slash, 1, MagicTarget.ENEMY) + Magic(4001, TwinSlash, 1, MagicTarget.ENEMY) + "</magic>"));
+			PlayerParams.Instance.Items.LoadItem(new[] { new DB_ITEM_DATA { UniqID = 78, ItemID = Dagger, nCount = 1 } });
+			PlayerParams.Instance.EquipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET)[EquipSlot.WEAPON] = 78;
+			SkillWnd.Create();
+			var wnd = SkillWnd.g_Instance;
+			scene.Frames(2);
+			EquipSkillReplace Weapon() => wnd.m_SkillListGrid.GetComponentsInChildren<EquipSkillReplace>(true).Single(r => r.EquipSlot == EquipSlot.WEAPON);
+
+			ItemWndScene.Click(wnd.EquipReplaceTab.gameObject);
+			scene.Frames(2);
+			Assert.Equal("m4001", Weapon().m_SkillName.text);
+			Assert.Equal("intensify01", Weapon().m_ReplaceButtonBackground.spriteName);
+			ItemWndScene.Click(Weapon().m_ReplaceButton);
+			var on = Assert.Single(scene.Sent<C2M_SetEquipSkillReplace>());
+			Assert.Equal(Dagger, on.ItmeId);
+			Assert.True(on.Select);
+
+			scene.Receive(new M2C_UpdateEquipSkillReplace { Data = new DB_EQUIP_SKILL_REPLACE_DATA { ItemIds = new[] { Dagger } } });
+			scene.Frames(2);
+			Assert.Equal("intensify04", Weapon().m_ReplaceButtonBackground.spriteName);
+			ItemWndScene.Click(Weapon().m_ReplaceButton);
+			Assert.False(scene.Sent<C2M_SetEquipSkillReplace>()[1].Select);
+		}
 	}
 }
