@@ -1,10 +1,12 @@
 // Stand-in for the game's account and map servers (not rebuilt): chat rooms. A player makes a room (a name the shared
 // chat rules allow), others find it by name and apply, its maker takes them in or turns them away, members invite
-// friends (who accept), leave, and talk; each room keeps what was said in it.
+// friends (who accept), leave, and talk; each room keeps what was said in it. Each guild has its room (the special
+// name CHAT.GuildChatRoomName), its members the guild's: the guild's chat.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using TELRELIN.Game;
+using TELRELIN.GameData;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
@@ -14,8 +16,6 @@ namespace GameServer
 {
 	public partial class Server
 	{
-		const int ChatRoomMembers = 50, ChatRoomContents = 100;
-
 		class ChatRoom
 		{
 			public long ID;
@@ -60,6 +60,22 @@ namespace GameServer
 			};
 		}
 
+		/// <summary>The guild's room, its members the guild's members now (it ends with the last of them).</summary>
+		ChatRoom GuildRoom(Guild guild)
+		{
+			string name = CHAT.GuildChatRoomName(guild.Data.lUniqueID);
+			ChatRoom room = m_ChatRooms.Find(r => r.Name == name);
+			if (room == null)
+				m_ChatRooms.Add(room = new ChatRoom { ID = Utility.BigTime(), Name = name });
+			room.Members.Clear();
+			foreach (Player member in Members(guild))
+				room.Members[member] = DB_ChatRoom_Member.STATE_NORMAL;
+			room.Starter = FindPlayer(guild.Data.lMasterId) ?? room.Members.Keys.FirstOrDefault();
+			if (room.Members.Count == 0)
+				m_ChatRooms.Remove(room);
+			return room;
+		}
+
 		void SendRoom(ChatRoom room, ProtocolBase protocol)
 		{
 			foreach (Session session in room.Members.Keys.SelectMany(Online).ToList())
@@ -68,9 +84,12 @@ namespace GameServer
 
 		void CreateChatRoom(Session session, C2M_CreateChatRoom create)
 		{
-			if (!CHAT.IsValidChatRoomName(create.pName))
+			byte refused = !CHAT.IsValidChatRoomName(create.pName) ? M2C_UpdateChatRoom.RESULT_FAIL_CREATE_NAME_DENIED
+				: m_ChatRooms.Count(r => r.Members.ContainsKey(session.Player)) >= CHAT.CHATROOM_MAX_COUNT_PER_PLAYER ? M2C_UpdateChatRoom.RESULT_FAIL_MAX_COUNT
+				: M2C_UpdateChatRoom.RESULT_SUCCESS_CREATE;
+			if (refused != M2C_UpdateChatRoom.RESULT_SUCCESS_CREATE)
 			{
-				Send(session, new M2C_UpdateChatRoom { cResult = M2C_UpdateChatRoom.RESULT_FAIL_CREATE_NAME_DENIED });
+				Send(session, new M2C_UpdateChatRoom { cResult = refused });
 				return;
 			}
 			ChatRoom room = new ChatRoom { ID = Utility.BigTime(), Name = create.pName, Starter = session.Player };
@@ -97,12 +116,12 @@ namespace GameServer
 			Send(session, new M2C_RequestChatRoomContent { roomID = room.ID, Contents = room.Contents.ToArray() });
 		}
 
-		/// <summary>The rooms whose name holds the word (all for none).</summary>
+		/// <summary>The rooms whose name holds the word (all for none), the guilds' rooms left out.</summary>
 		void ChatRoomSearch(Session session, C2M_ChatRoomSearch search)
 		{
 			string word = search.Keyword ?? string.Empty;
 			Send(session, new M2C_ChatRoomSearch {
-				SearchResult = m_ChatRooms.Where(r => r.Name.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0)
+				SearchResult = m_ChatRooms.Where(r => !CHAT.IsSpecialChatRoomName(r.Name) && r.Name.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0)
 					.Select(r => new DB_ChatRoom_Data_Simple {
 						lUniqueID = r.ID, cIcon = r.Starter.SelfData.cPlayerIcon, pName = r.Name, pStarterName = r.Starter.SelfData.pName,
 						nMemberNum = r.Members.Count, Last_Chat_Time = r.LastChat, lStarterLoginId = r.Starter.LoginID,
@@ -114,7 +133,7 @@ namespace GameServer
 		void ChatRoomApply(Session session, C2M_ChatRoomApply apply)
 		{
 			ChatRoom room = ChatRoomOf(apply.RoomID);
-			if (room == null || room.Members.Count >= ChatRoomMembers)
+			if (room == null || room.Members.Count >= CHAT.CHATROOM_MAX_MEMBER)
 			{
 				Send(session, new M2C_UpdateChatRoom { cResult = room == null ? M2C_UpdateChatRoom.RESULT_FAIL_NO_CHATROOM : M2C_UpdateChatRoom.RESULT_FAIL_REACH_MAX_MEMBER });
 				return;
@@ -131,7 +150,7 @@ namespace GameServer
 			Player member = FindPlayer(add.lPlayerID);
 			bool allowed = room != null && member != null
 				&& (member == session.Player ? member.ChatRoomInvites.Contains(room.ID) : room.Starter == session.Player && room.Members.ContainsKey(member));
-			if (!allowed || (!room.Members.ContainsKey(member) && room.Members.Count >= ChatRoomMembers))
+			if (!allowed || (!room.Members.ContainsKey(member) && room.Members.Count >= CHAT.CHATROOM_MAX_MEMBER))
 			{
 				Log("no answer for {0}: {1} can't be taken into room {2}", add.ID, add.lPlayerID, add.lRoomID);
 				return;
@@ -167,20 +186,22 @@ namespace GameServer
 			Player invitee = FindPlayer(playerID);
 			if (room == null || invitee == null || !room.Members.ContainsKey(session.Player))
 			{
-				Send(session, new M2C_InviteChatRoomMember { cResult = (byte)M2C_InviteChatRoomMember.RESULT.ERROR, lRoomID = roomID });
+				Send(session, new M2C_InviteChatRoomMember { cResult = (byte)M2C_InviteChatRoomMember.RESULT.ERROR, lRoomID = roomID, pMessage = _STRING_.GetString(264) });
 				return;
 			}
 			if (room.Members.ContainsKey(invitee) || !Online(invitee).Any())
 			{
+				bool member = room.Members.ContainsKey(invitee);
 				Send(session, new M2C_InviteChatRoomMember {
-					cResult = (byte)(room.Members.ContainsKey(invitee) ? M2C_InviteChatRoomMember.RESULT.FAIL_ALREADY_MEMBER : M2C_InviteChatRoomMember.RESULT.FAIL_OFF_LINE),
-					lRoomID = room.ID, pMessage = invitee.SelfData.pName,
+					cResult = (byte)(member ? M2C_InviteChatRoomMember.RESULT.FAIL_ALREADY_MEMBER : M2C_InviteChatRoomMember.RESULT.FAIL_OFF_LINE),
+					lRoomID = room.ID, pMessage = member ? _STRING_.Format(4482, invitee.SelfData.pName, room.Name) : _STRING_.GetString(1070),
 				});
 				return;
 			}
 			invitee.ChatRoomInvites.Add(room.ID);
+			// the invitee is asked as one who applies is (string 4453: join the room?)
 			foreach (Session other in Online(invitee))
-				Send(other, new M2C_InviteChatRoomMember { cResult = (byte)M2C_InviteChatRoomMember.RESULT.RECEIVE_INVITE, lRoomID = room.ID, pMessage = room.Name });
+				Send(other, new M2C_InviteChatRoomMember { cResult = (byte)M2C_InviteChatRoomMember.RESULT.RECEIVE_INVITE, lRoomID = room.ID, pMessage = _STRING_.Format(4453, room.Name) });
 		}
 
 		/// <summary>Chat said in a room: kept with it and told to its members.</summary>
@@ -197,7 +218,7 @@ namespace GameServer
 				lUniqueID = Utility.BigTime(), lRoomID = room.ID, pRoomName = room.Name, lSenderID = session.Player.LoginID,
 				pTalkerName = session.Player.SelfData.pName, cIcon = session.Player.SelfData.cPlayerIcon, pContent = chat.msg,
 			});
-			if (room.Contents.Count > ChatRoomContents)
+			if (room.Contents.Count > CHAT.MAX_LINE)
 				room.Contents.RemoveAt(0);
 			SendRoom(room, note);
 		}

@@ -1,9 +1,11 @@
 // Stand-in for the game's account and map servers (not rebuilt): the guilds of the players in memory. A guild is made
 // by a player (its master), found by name and play style, joined on application (at once where its join rule is
-// automatic, else when the master agrees), left, and handed on. The guild's log is not kept.
+// automatic, else when the master agrees), left, and handed on; its chat room follows its members. The guild's log is
+// not kept.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TELRELIN.GameData;
 using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
@@ -33,6 +35,7 @@ namespace GameServer
 				if (player.GuildMember == null)
 					player.GuildMember = MemberData(player, player.Guild.lMasterId == player.LoginID ? DB_GUILDMEMBER_DATA.TYPE.MASTER : DB_GUILDMEMBER_DATA.TYPE.REGULAR);
 			}
+			m_Guilds.ForEach(g => GuildRoom(g));
 
 			On<C2M_GuildExistCheck>((session, check) => Send(session, new M2C_GuildUpdate { cResult = GuildNamed(check.pInputName) == null ? GuildNameFree : GuildNameTaken }));
 			On<C2M_GuildCreate>(GuildCreate);
@@ -48,6 +51,7 @@ namespace GameServer
 			On<C2M_GuildSet>(GuildSet);
 			On<C2M_GuildSetNotice>(GuildSetNotice);
 			On<C2M_GuildLogGet>((session, get) => Send(session, new M2C_GuildLogGet()));
+			On<C2M_QuestGetAll>(GuildQuests);
 		}
 
 		Guild GuildOf(Player player)
@@ -92,12 +96,19 @@ namespace GameServer
 				other.Applicants.RemoveAll(a => a.client.login_id == player.LoginID);
 			player.Guild = guild.Data;
 			player.GuildMember = MemberData(player, type);
+			ChatRoom room = GuildRoom(guild);
+			SendRoom(room, new M2C_UpdateChatRoom { cResult = M2C_UpdateChatRoom.RESULT_SUCCESS_UPDATE_MEMBER, ChatRoomData = RoomData(room) });
 		}
 
 		void Leave(Player player)
 		{
+			Guild guild = GuildOf(player);
 			player.Guild = null;
 			player.GuildMember = null;
+			ChatRoom room = GuildRoom(guild);
+			M2C_RemoveChatRoomMember removed = new M2C_RemoveChatRoomMember { lRoomID = room.ID, lPlayerID = player.LoginID };
+			foreach (Session session in room.Members.Keys.Concat(new[] { player }).SelectMany(Online).ToList())
+				Send(session, removed);
 		}
 
 		void SendMembers(Guild guild, ProtocolBase protocol)
@@ -299,6 +310,43 @@ namespace GameServer
 			if (data.cJoinRule == (byte)DB_GUILD_DATA.JOIN_RULE.AUTO_JOIN)
 				guild.Applicants.Clear();
 			Send(session, new M2C_GuildUpdate { cResult = GuildChanged });
+		}
+
+		/// <summary>Why the player can't use the guild skill now (null when he can): he is in no guild, the guild's level is
+		/// short of the skill's, the skill's daily uses are spent, or the guild's level allows no more guild skills at work.</summary>
+		string GuildSkillRefused(Player player, _MAGIC_ magic)
+		{
+			Guild guild = GuildOf(player);
+			DB_GUILDSKILL_DATA used = guild == null ? null : player.GuildMember.guildSkills.FirstOrDefault(g => g.uGroup == magic.uGroup);
+			return guild == null ? "the player is in no guild"
+				: guild.Data.cLevel < magic.cClassLevelNeed ? "the guild's level is short of it"
+				: used != null && used.iCounter >= DB_GUILDSKILL_DATA.DAILY_USE_MAX ? "its uses of the day are spent"
+				: player.MagicsBase.CountCooldownGuildSkill() >= _EXP_.g_GuildSkillNumber.GetExp(guild.Data.cLevel) ? "the guild has as many skills at work as it may"
+				: null;
+		}
+
+		/// <summary>The guild skill is used: one of its daily uses is counted on the member, who is told.</summary>
+		void GuildSkillUsed(Session session, _MAGIC_ magic)
+		{
+			DB_GUILDMEMBER_DATA member = session.Player.GuildMember;
+			DB_GUILDSKILL_DATA used = member.guildSkills.FirstOrDefault(g => g.uGroup == magic.uGroup);
+			if (used == null)
+				member.guildSkills = member.guildSkills.Concat(new[] { used = new DB_GUILDSKILL_DATA { uGroup = magic.uGroup } }).ToArray();
+			used.iCounter++;
+			Send(session, new M2C_CastTargetGuild { guildSkill = used });
+		}
+
+		/// <summary>The guild's quests (those of the settings) as the member has them; a member gets those he has not yet.</summary>
+		void GuildQuests(Session session, C2M_QuestGetAll get)
+		{
+			PlayerQuests quests = session.Player.Quests;
+			if (session.Player.Guild != null)
+				foreach (uint id in _QUEST_.g_GuildQuest.Values.SelectMany(ids => ids).Where(id => !quests.Quests.ContainsKey(id)))
+				{
+					DB_QUEST_DATA quest = quests.Quests[id] = new DB_QUEST_DATA { questId = id };
+					quest.Reset(DateTime.Now, new DB_ACTIVITY_DATA[0]);
+				}
+			Send(session, new M2C_UpdateQuests { QuestDataDB = quests.Quests.Values.Where(q => q.QuestData != null && q.QuestData.IsGuildQuest()).ToArray() });
 		}
 
 		void GuildSetNotice(Session session, C2M_GuildSetNotice set)

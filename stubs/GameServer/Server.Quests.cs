@@ -28,8 +28,6 @@ namespace GameServer
 			On<C2M_QuestDoneEvent>((session, done) => QuestEvent(session, done.ID, CurrentQuestId(session.Player), q => q.uFinishMsg));
 			On<C2M_QuestWarpToTarget>(QuestWarpToTarget);
 			On<C2M_AddQuestByPlayer>(AddQuestByPlayer);
-			On<C2M_QuestGetAll>((session, get) => Send(session, new M2C_UpdateQuests {
-				QuestDataDB = session.Player.Quests.Quests.Values.Where(q => q.QuestData != null && q.QuestData.IsGuildQuest()).ToArray() }));
 			On<C2M_FeatLoad>(FeatLoad);
 			On<C2M_FeatRefresh>(FeatRefresh);
 			On<C2M_FeatsClaim>(FeatsClaim);

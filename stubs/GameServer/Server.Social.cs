@@ -1,7 +1,7 @@
 // Stand-in for the game's account and map servers (not rebuilt): chat and friends among the players of the player
 // file. Chat goes to those it is meant for that are logged in (everyone, the stage, the party, a chat room, the private partner), and the
 // world and stage chat is kept as the log a newly logged-in client asks for. Friends follow the shared friend lists
-// (FriendManagerBase: tracked, tracking, black list).
+// (FriendManagerBase: targets, the ones a player follows; trackers, the ones following him; black list).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,12 +39,14 @@ namespace GameServer
 			return m_Sessions.Where(s => s.Player == player);
 		}
 
-		/// <summary>The player as the others see him in lists, online or since when not.</summary>
+		/// <summary>The player as the others see him in lists: online (logged out before he logged in) or since when not
+		/// (one who never logged in is out since long ago).</summary>
 		DB_CLIENT_DATA ClientOf(Player player)
 		{
 			DB_CLIENT_DATA client = player.ToClientData();
 			client.LastLoginTime = player.LastLoginTime;
-			client.LastLogoutTime = Online(player).Any() ? DateTime.MinValue : player.LastLogoutTime;
+			client.LastLogoutTime = Online(player).Any() ? DateTime.MinValue
+				: player.LastLogoutTime > player.LastLoginTime ? player.LastLogoutTime : player.LastLoginTime.AddTicks(1);
 			return client;
 		}
 
@@ -150,7 +152,8 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>The player tracks the target: he gets the target as tracked, the target (when online) him as tracking.</summary>
+		/// <summary>The player follows the target: the target joins the player's targets (the ones he follows), the
+		/// player the target's trackers (the ones following him); each gets the list that grew.</summary>
 		void TrackFriend(Session session, C2M_TrackFriend track)
 		{
 			Player player = session.Player;
@@ -159,23 +162,24 @@ namespace GameServer
 			M2C_TrackFriend.RESULT result =
 				target == null ? M2C_TrackFriend.RESULT.DATA_ERROR
 				: target == player ? M2C_TrackFriend.RESULT.FAIL_TARGET_SELF
-				: friends.TrackFriendIDs.Contains(target.LoginID) ? M2C_TrackFriend.RESULT.FAIL_ALREADY_TRACKED
+				: friends.TargetFriendIDs.Contains(target.LoginID) ? M2C_TrackFriend.RESULT.FAIL_ALREADY_TRACKED
 				: friends.BlackListIDs.Contains(target.LoginID) ? M2C_TrackFriend.RESULT.FAIL_IN_YOUR_BLACKLIST
-				: friends.TrackFriendIDs.Count >= FriendManagerBase.DefaultFriendLimit + friends.m_FriendLimitEx ? M2C_TrackFriend.RESULT.FAIL_MAX_TRACKER
-				: M2C_TrackFriend.RESULT.SUCCESS_UPDATE_TRAKCER;
-			if (result != M2C_TrackFriend.RESULT.SUCCESS_UPDATE_TRAKCER)
+				: friends.TargetFriendIDs.Count >= player.GetFriendLimit() ? M2C_TrackFriend.RESULT.FAIL_MAX_TARGET
+				: M2C_TrackFriend.RESULT.SUCCESS_UPDATE_TARGET;
+			if (result != M2C_TrackFriend.RESULT.SUCCESS_UPDATE_TARGET)
 			{
 				Send(session, new M2C_TrackFriend { cResult = (byte)result, Friend = target == null ? new DB_CLIENT_DATA() : ClientOf(target) });
 				return;
 			}
-			friends.TrackFriendIDs.Add(target.LoginID);
-			target.FriendsBase.TargetFriendIDs.Add(player.LoginID);
+			friends.TargetFriendIDs.Add(target.LoginID);
+			target.FriendsBase.TrackFriendIDs.Add(player.LoginID);
 			Send(session, new M2C_TrackFriend { cResult = (byte)result, Friend = ClientOf(target) });
 			foreach (Session other in Online(target))
-				Send(other, new M2C_TrackFriend { cResult = (byte)M2C_TrackFriend.RESULT.SUCCESS_UPDATE_TARGET, Friend = ClientOf(player) });
+				Send(other, new M2C_TrackFriend { cResult = (byte)M2C_TrackFriend.RESULT.SUCCESS_UPDATE_TRAKCER, Friend = ClientOf(player) });
 		}
 
-		/// <summary>The player stops tracking the target (or takes him off his black list); the target stops being tracked by him.</summary>
+		/// <summary>The player stops following the target (or takes him off his black list): he gets it as the tracker
+		/// (the client takes the target off all his lists), the target (when online) as the one followed no more.</summary>
 		void StopTrackFriend(Session session, C2M_StopTrackFriend stop)
 		{
 			Player player = session.Player;
@@ -185,9 +189,9 @@ namespace GameServer
 				Send(session, new M2C_StopTrackFriend { cResult = (byte)M2C_StopTrackFriend.RESULT.DATA_ERROR });
 				return;
 			}
-			player.FriendsBase.TrackFriendIDs.Remove(target.LoginID);
+			player.FriendsBase.TargetFriendIDs.Remove(target.LoginID);
 			player.FriendsBase.BlackListIDs.Remove(target.LoginID);
-			target.FriendsBase.TargetFriendIDs.Remove(player.LoginID);
+			target.FriendsBase.TrackFriendIDs.Remove(player.LoginID);
 			Send(session, new M2C_StopTrackFriend { cResult = (byte)M2C_StopTrackFriend.RESULT.SUCCESS_UPDATE_TRAKCER, Friend = ClientOf(target) });
 			foreach (Session other in Online(target))
 				Send(other, new M2C_StopTrackFriend { cResult = (byte)M2C_StopTrackFriend.RESULT.SUCCESS_UPDATE_TARGET, Friend = ClientOf(player) });
@@ -207,6 +211,7 @@ namespace GameServer
 			{
 				friends.BlackListIDs.Add(target.LoginID);
 				friends.TargetFriendIDs.Remove(target.LoginID);
+				target.FriendsBase.TrackFriendIDs.Remove(player.LoginID);
 			}
 			Send(session, new M2C_AddBlackList { cResult = (byte)result, Friend = target == null ? new DB_CLIENT_DATA() : ClientOf(target) });
 		}
@@ -221,12 +226,12 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>The other players the player neither tracks nor has black-listed.</summary>
+		/// <summary>The other players the player neither follows nor has black-listed.</summary>
 		void RequestMate(Session session, C2M_RequestMate request)
 		{
 			FriendManagerBase friends = session.Player.FriendsBase;
 			Send(session, new M2C_RequestMate {
-				ClientDatas = m_Players.Where(p => p != session.Player && !friends.TrackFriendIDs.Contains(p.LoginID) && !friends.BlackListIDs.Contains(p.LoginID))
+				ClientDatas = m_Players.Where(p => p != session.Player && !friends.TargetFriendIDs.Contains(p.LoginID) && !friends.BlackListIDs.Contains(p.LoginID))
 					.Select(ClientOf).ToArray(),
 			});
 		}
