@@ -41,6 +41,8 @@ namespace GameServer
 		public byte DropPriority = 2;
 		[JsonIgnore]
 		public HashSet<long> ChatRoomInvites = new HashSet<long>();
+		[JsonIgnore]
+		public List<DB_BUFF_DATA> Buffs = new List<DB_BUFF_DATA>();
 
 		Vector m_WalkFrom;
 		System.DateTime m_WalkStart;
@@ -145,7 +147,7 @@ namespace GameServer
 		/// <summary>The player's character as the others on the stage (and he himself) see it.</summary>
 		public M2C_Player ToStagePlayer()
 		{
-			M2C_Player player = new M2C_Player { name = SelfData.pName, outlook = Outlook };
+			M2C_Player player = new M2C_Player { name = SelfData.pName, outlook = Outlook, buffs = Buffs.ToArray() };
 			player.mobility.id = LoginID;
 			player.mobility.from = PositionNow();
 			player.mobility.to = PositionNow();

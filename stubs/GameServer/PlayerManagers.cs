@@ -1,6 +1,8 @@
 // Stand-in for the game's account and map servers (not rebuilt): the player's jobs, skills, friends and quests as
-// the map server keeps them, on the project's shared rules (the *ManagerBase classes of the game library).
+// the map server keeps them, on the project's shared rules (the *ManagerBase classes of the game library); the skills
+// keep their cooldowns.
 using TELRELIN.Game;
+using TELRELIN.Network.Protocols.Structure;
 
 namespace GameServer
 {
@@ -11,6 +13,11 @@ namespace GameServer
 
 	public class PlayerMagics : MagicManagerBase
 	{
+		/// <summary>The skill group cools down until the cooldown's end.</summary>
+		public void Cooldown(DB_COOLDOWN_DATA cooldown)
+		{
+			m_CooldownMagics[cooldown.id] = cooldown;
+		}
 	}
 
 	public class PlayerFriends : FriendManagerBase

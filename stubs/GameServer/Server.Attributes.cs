@@ -25,10 +25,10 @@ namespace GameServer
 			On<C2M_SetEquipSkillReplace>(SetEquipSkillReplace);
 		}
 
-		/// <summary>No skill is cast on the stand-in, so none cools down.</summary>
+		/// <summary>The skills that cool down still.</summary>
 		void SkillCoolDownGet(Session session, C2M_SkillCoolDownGet get)
 		{
-			Send(session, new M2C_SkillCoolDownGet());
+			Send(session, new M2C_SkillCoolDownGet { CooldownMagics = session.Player.MagicsBase.AllCooldownData.ToArray() });
 		}
 
 		/// <summary>Adds job experience; the level follows the job's experience table (up to the job's limit).</summary>

@@ -1,6 +1,6 @@
-// Stand-in for the game's account and map servers (not rebuilt): the stage the player stands on. There is no combat
-// and no AI: the stage keeps where the players stand and walk, what they visited, its talkable objects and the
-// monsters its spawn points place (_OBJECT_ rows). Talking runs the object's event group the plain way: the rows the
+// Stand-in for the game's account and map servers (not rebuilt): the stage the player stands on. There is no AI: the
+// stage keeps where the players stand and walk, what they visited, its talkable objects and the monsters its spawn
+// points place (_OBJECT_ GEN rows, the first parameter the monster; the fighting is Server.Combat.cs). Talking runs the object's event group the plain way: the rows the
 // client shows (dialogs, options, windows) go out in one M2C_Dialog, an option waits for the player's choice, a map
 // change moves him; the rest of the event script (conditions, rewards) is not run here, each such row is logged.
 using System;
@@ -55,31 +55,23 @@ namespace GameServer
 			return _OBJECT_.RangeData(stage).Where(o => o.bEnabled && o.cType == type);
 		}
 
-		/// <summary>The stage the player stands on, with its objects and the players there; they see him come.</summary>
+		/// <summary>The stage the player stands on, with its objects, monsters and the players there; they see him come (and
+		/// the monsters that stand again).</summary>
 		void RequestStage(Session session, C2M_RequestStage request)
 		{
 			Player player = session.Player;
+			List<Monster> placed = PlaceMonsters(player.Stage);
 			Send(session, new M2C_StageData {
 				stage = player.Stage,
 				login_id = player.LoginID,
 				state = player.State,
 				talkables = StageObjects(player.Stage, ObjectType.TALKABLE).Select(o => new M2C_Talkable { id = (long)o.uKey, object_key = o.uKey }).ToArray(),
 				colliders = StageObjects(player.Stage, ObjectType.COLLIDER).Select(o => new M2C_Collider { id = (long)o.uKey, object_key = o.uKey }).ToArray(),
-				monsters = StageObjects(player.Stage, ObjectType.GEN).Where(o => _GAME_SETTING_<uint, _MONSTER_>.GetData((uint)o.nParam1) != null).Select(MonsterOf).ToArray(),
+				monsters = MonstersOn(player.Stage).Select(MonsterOf).ToArray(),
 				players = OnStage(player.Stage).Select(s => s.Player).Concat(new[] { player }).Distinct().Select(p => p.ToStagePlayer()).ToArray(),
 			});
 			foreach (Session other in OnStage(player.Stage).Where(s => s.Player != player))
-				Send(other, new M2C_MoveSegment { stage = player.Stage, players = new[] { player.ToStagePlayer() } });
-		}
-
-		/// <summary>The monster a spawn point (a GEN row, its first parameter the monster) places, standing at the point as an enemy.</summary>
-		static M2C_Monster MonsterOf(_OBJECT_ spawn)
-		{
-			M2C_Monster monster = new M2C_Monster { monster = (uint)spawn.nParam1, flag = M2C_Char.FLAG_ENEMY };
-			monster.mobility.id = (long)spawn.uKey;
-			monster.mobility.from = spawn.pos;
-			monster.mobility.to = spawn.pos;
-			return monster;
+				Send(other, new M2C_MoveSegment { stage = player.Stage, players = new[] { player.ToStagePlayer() }, monsters = placed.Select(MonsterOf).ToArray() });
 		}
 
 		/// <summary>The player leaves his stage: those still there see him go.</summary>

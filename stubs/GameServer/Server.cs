@@ -68,6 +68,7 @@ namespace GameServer
 			QuestAnswers();
 			ShopAnswers();
 			StageAnswers();
+			CombatAnswers();
 		}
 
 		/// <summary>The port it listens on (the one asked for, or the one given for port 0).</summary>
@@ -113,6 +114,7 @@ namespace GameServer
 							LeaveStage(session.Player);
 						}
 					}
+				ExpireBuffs();
 				Thread.Sleep(5);
 			}
 			foreach (Session session in m_Sessions)
