@@ -132,7 +132,8 @@ namespace GameServer
 			string refused = magic == null ? "no magic " + magicId
 				: player.State.MP < magic.nCostMP ? "the MP is short"
 				: player.MagicsBase.AtCooldown(magic.uGroup) ? "the skill cools down"
-				: pos == null && targets.Count == 0 ? "no target " + target : null;
+				: pos == null && targets.Count == 0 ? "no target " + target
+				: magic.IsGuildSkill ? GuildSkillRefused(player, magic) : null;
 			if (refused != null)
 			{
 				Log("no answer for a cast of magic {0}: {1}", magicId, refused);
@@ -157,6 +158,8 @@ namespace GameServer
 				((PlayerMagics)player.MagicsBase).Cooldown(cooldown);
 				Send(session, new M2C_MagicCoolDown { CDs = new[] { cooldown } });
 			}
+			if (magic.IsGuildSkill)
+				GuildSkillUsed(session, magic);
 			ApplyRules(session, magic, targets);
 		}
 
