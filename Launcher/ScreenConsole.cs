@@ -1,7 +1,13 @@
 // The start: the console is the screen and the mouse. Lines read from standard input:
-//   click <path>          NGUI's click on the object (UICamera.Notify(go, "OnClick", null))
+//   click <path> [x y z]  a tap on the object, as NGUI sends it: OnPress(true), OnPress(false), OnClick (UICamera.Notify);
+//                         UICamera.lastHit is the object's collider at the point given (else the object's position)
+//   press <path> [x y z]  the finger goes down on the object (OnPress(true)); a long press is press, wait, release
+//   drag <path> <dx> <dy> the pressed finger moves (OnDrag with the delta in pixels)
+//   release <path>        the finger comes up (OnPress(false), then OnClick unless it was dragged)
+//   slide <path> <value>  the object's UISlider moved to the value (0..1)
 //   type <path> <text>    typing into the object's UIInput, then Enter (UICamera.Notify(go, "OnInput", text + "\n"))
-//   dump [path]           the active hierarchy (from the object), with label texts and sprite names
+//   dump [path]           the active hierarchy (from the object), with label texts, sprite names and slider values;
+//                         a widget that is switched off (not drawn) is marked "(off)"
 //   wait <seconds>        the next lines wait that long while the game runs on
 //   quit
 // A path is what GameObject.Find takes: "Name" or "Name/Child/..." from any active object of that name.
@@ -25,7 +31,11 @@ public static class ScreenConsole
 			case "":
 				return 0f;
 			case "click":
-				Click(rest, output);
+			case "press":
+			case "drag":
+			case "release":
+			case "slide":
+				Touch(command, rest, output);
 				return 0f;
 			case "type":
 				int split = rest.IndexOf(' ');
@@ -42,15 +52,66 @@ public static class ScreenConsole
 			case "quit":
 				return -1f;
 			default:
-				output.WriteLine("unknown command: " + command + " (click, type, dump, wait, quit)");
+				output.WriteLine("unknown command: " + command + " (click, press, drag, release, slide, type, dump, wait, quit)");
 				return 0f;
 		}
 	}
 
-	public static void Click(string path, TextWriter output)
+	/// <summary>click, press, drag, release or slide: the path, then the numbers the command takes.</summary>
+	public static void Touch(string command, string rest, TextWriter output)
 	{
+		string[] words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		int count = command == "drag" ? 2 : command == "slide" ? 1 : command == "release" ? 0 : 3;
+		float[] numbers = new float[count];
+		int first = words.Length;
+		for (int i = words.Length - 1; i >= 0 && words.Length - i <= count; i--)
+			if (float.TryParse(words[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float n)) first = i;
+			else break;
+		if (words.Length - first != count && (count != 3 || words.Length != first))
+		{
+			output.WriteLine(command + (count == 3 ? " <path> [x y z]" : count == 2 ? " <path> <dx> <dy>" : count == 1 ? " <path> <value>" : " <path>"));
+			return;
+		}
+		for (int i = first; i < words.Length; i++) numbers[i - first] = float.Parse(words[i], System.Globalization.CultureInfo.InvariantCulture);
+		string path = string.Join(" ", words, 0, first);
 		GameObject go = Find(path, output);
-		if (go != null) UICamera.Notify(go, "OnClick", null);
+		if (go == null) return;
+		switch (command)
+		{
+			case "click":
+			case "press":
+				RaycastHit hit = new RaycastHit();
+				hit.collider = go.GetComponent<Collider>();
+				hit.point = words.Length - first == 3 ? new Vector3(numbers[0], numbers[1], numbers[2]) : go.transform.position;
+				UICamera.lastHit = hit;
+				UICamera.currentTouch = new UICamera.MouseOrTouch();
+				UICamera.Notify(go, "OnPress", true);
+				if (command == "click") Release(go);
+				break;
+			case "drag":
+				if (UICamera.currentTouch == null) UICamera.currentTouch = new UICamera.MouseOrTouch();
+				UICamera.currentTouch.delta = new Vector2(numbers[0], numbers[1]);
+				UICamera.currentTouch.pos += UICamera.currentTouch.delta;
+				UICamera.currentTouch.totalDelta += UICamera.currentTouch.delta;
+				UICamera.Notify(go, "OnDrag", UICamera.currentTouch.delta);
+				break;
+			case "release":
+				Release(go);
+				break;
+			case "slide":
+				UISlider slider = go.GetComponent<UISlider>();
+				if (slider == null) output.WriteLine("no slider at " + path);
+				else slider.sliderValue = numbers[0];
+				break;
+		}
+	}
+
+	static void Release(GameObject go)
+	{
+		bool dragged = UICamera.currentTouch != null && UICamera.currentTouch.totalDelta.magnitude > 4f;
+		UICamera.Notify(go, "OnPress", false);
+		if (!dragged) UICamera.Notify(go, "OnClick", null);
+		UICamera.currentTouch = null;
 	}
 
 	public static void Type(string path, string text, TextWriter output)
@@ -85,6 +146,10 @@ public static class ScreenConsole
 		if (label != null) sb.Append("  \"").Append(label.text).Append('"');
 		UISprite sprite = t.GetComponent<UISprite>();
 		if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName)) sb.Append("  [").Append(sprite.spriteName).Append(']');
+		UISlider slider = t.GetComponent<UISlider>();
+		if (slider != null) sb.Append("  = ").Append(slider.sliderValue.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
+		UIWidget widget = t.GetComponent<UIWidget>();
+		if (widget != null && !widget.enabled) sb.Append("  (off)");
 		sb.AppendLine();
 		for (int i = 0; i < t.childCount; i++)
 			Dump(t.GetChild(i), depth + 1, sb);
