@@ -27,11 +27,13 @@ public static class Program
 		}) { IsBackground = true };
 		reader.Start();
 
+		bool quitting = false;
+		Application.quitting += () => quitting = true;
 		BootScene.Build();
 
 		Stopwatch clock = Stopwatch.StartNew();
 		double nextFrame = 0, resumeAt = 0;
-		while (true)
+		while (!quitting)
 		{
 			string line;
 			while (clock.Elapsed.TotalSeconds >= resumeAt && lines.TryTake(out line))

@@ -5,6 +5,7 @@
 //   drag <path> <dx> <dy> the pressed finger moves (OnDrag with the delta in pixels)
 //   release <path>        the finger comes up (OnPress(false), then OnClick unless it was dragged)
 //   slide <path> <value>  the object's UISlider moved to the value (0..1)
+//   key <name>            a key of the device pressed (escape: the phone's back key)
 //   type <path> <text>    typing into the object's UIInput, then Enter (UICamera.Notify(go, "OnInput", text + "\n"))
 //   dump [path]           the active hierarchy (from the object), with label texts, sprite names and slider values;
 //                         a widget that is switched off (not drawn) is marked "(off)"
@@ -41,6 +42,11 @@ public static class ScreenConsole
 				int split = rest.IndexOf(' ');
 				Type(split < 0 ? rest : rest.Substring(0, split), split < 0 ? string.Empty : rest.Substring(split + 1), output);
 				return 0f;
+			case "key":
+				KeyCode key;
+				if (Enum.TryParse(rest, true, out key)) Input.PressKey(key);
+				else output.WriteLine("key <" + string.Join("|", Enum.GetNames(typeof(KeyCode))).ToLowerInvariant() + ">");
+				return 0f;
 			case "dump":
 				output.Write(Dump(rest));
 				return 0f;
@@ -52,7 +58,7 @@ public static class ScreenConsole
 			case "quit":
 				return -1f;
 			default:
-				output.WriteLine("unknown command: " + command + " (click, press, drag, release, slide, type, dump, wait, quit)");
+				output.WriteLine("unknown command: " + command + " (click, press, drag, release, slide, key, type, dump, wait, quit)");
 				return 0f;
 		}
 	}

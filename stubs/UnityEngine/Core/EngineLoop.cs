@@ -50,6 +50,7 @@ namespace UnityEngine
 			CallAll("LateUpdate");
 			RunCoroutines(Coroutine.Wait.EndOfFrame);
 			RunDestroys();
+			Input.EndFrame();
 		}
 
 		public static void Step(int frames)

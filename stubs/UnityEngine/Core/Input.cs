@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (not rebuilt): UnityEngine.Input with no device behind it:
-// no touches, keys or mouse buttons (clicks come through NGUI's UICamera.Notify instead).
+// no touches or mouse buttons (clicks come through NGUI's UICamera.Notify instead); a key is down for the one
+// frame after the host presses it (PressKey).
 namespace UnityEngine
 {
 	public enum KeyCode { None = 0, Escape = 27 }
@@ -20,8 +21,15 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static bool GetMouseButton(int button) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetKeyDown(KeyCode key) { return false; }
+		public static bool GetKeyDown(KeyCode key) { return key != KeyCode.None && key == s_KeyDown; }
 
-		internal static void Reset() { multiTouchEnabled = true; }
+		static KeyCode s_KeyDown;
+
+		/// <summary>Not a Unity API: the host presses a key; GetKeyDown gives it during the next frame.</summary>
+		public static void PressKey(KeyCode key) { s_KeyDown = key; }
+
+		internal static void EndFrame() { s_KeyDown = KeyCode.None; }
+
+		internal static void Reset() { multiTouchEnabled = true; s_KeyDown = KeyCode.None; }
 	}
 }
