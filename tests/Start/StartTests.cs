@@ -88,6 +88,48 @@ namespace Tests.Start
 		}
 
 		[Fact]
+		public void TheStageMenuOpensTheMainMenuWhoseWindowsCloseBackToTheStage()
+		{
+			Player player = m_File.Players[0];
+			StartWithAccount(player.Account);
+			AssertMainScreenShows(player.SelfData.pName, player.SelfData.ResourcesData.money);
+			RunUntil(() => StageSelf.g_Instance != null && StageMenu.Instance != null);
+
+			Click("StageMenu(Clone)/Menu");
+			Assert.True(MainScreenControll.g_Instance.m_MainMenu.activeSelf);
+			Assert.False(StageMenu.Instance.gameObject.activeInHierarchy);
+			Assert.NotNull(AttribWnd.g_Instance);
+
+			Click("MainScreen(Clone)/MainMenu/Set");
+			RunUntil(() => SetWndNew.g_Instance != null && AttribWnd.g_Instance == null);
+			Click("SetWndNew(Clone)(Clone)/Grid/Channel");
+			RunUntil(() => GameObject.Find("ThreadWnd(Clone)(Clone)/Grid/0/Label") != null);
+			Assert.Equal("Channel#0", GameObject.Find("ThreadWnd(Clone)(Clone)/Grid/0/Label").GetComponent<UILabel>().text);
+
+			Click("ThreadWnd(Clone)(Clone)/Exit");
+			RunUntil(() => ThreadWnd.g_Instance == null);
+			Assert.False(MainScreenControll.g_Instance.m_MainMenu.activeSelf);
+			Assert.True(StageMenu.Instance.gameObject.activeInHierarchy);
+		}
+
+		[Fact]
+		public void TheBackKeyOnTheStageAsksToLeaveItAndYesGoesBackToTheTitle()
+		{
+			Player player = m_File.Players[0];
+			StartWithAccount(player.Account);
+			AssertMainScreenShows(player.SelfData.pName, player.SelfData.ResourcesData.money);
+			RunUntil(() => StageWnd.Instance != null);
+
+			Input.PressKey(KeyCode.Escape);
+			RunUntil(() => GameObject.Find("CommonYesNoWnd(Clone)(Clone)/Yes") != null);
+			Assert.Equal(TELRELIN.GameData._STRING_.GetString(687), GameObject.Find("CommonYesNoWnd(Clone)(Clone)/Content").GetComponent<UILabel>().text);
+
+			Click("CommonYesNoWnd(Clone)(Clone)/Yes");
+			RunUntil(() => TitleControll.g_Instance != null && MainScreenControll.g_Instance == null);
+			Assert.True(StageWnd.Instance == null);
+		}
+
+		[Fact]
 		public void AnUnknownAccountMakesACharacterThatThenLogsIn()
 		{
 			StartWithAccount("nobody");
