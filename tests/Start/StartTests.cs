@@ -130,6 +130,25 @@ namespace Tests.Start
 		}
 
 		[Fact]
+		public void TheStylistsWindowChangesTheHairToThePickedStyle()
+		{
+			Player player = m_File.Players[0];
+			StartWithAccount(player.Account);
+			RunUntil(() => StageSelf.g_Instance != null && GameObject.Find("Stylist #1-4") != null);
+
+			Click("Stylist #1-4");
+			RunUntil(() => SetOutlookWnd.g_Instance != null);
+			Assert.Equal("Short Hair", SetOutlookWnd.g_Instance.m_HairStyleName.text);
+			Click("SetOutlookWnd(Clone)(Clone)/01_SelectHairArea/Right");
+			Assert.Equal("Long Hair", SetOutlookWnd.g_Instance.m_HairStyleName.text);
+
+			Click("SetOutlookWnd(Clone)(Clone)/Confirm");
+			Click("CommonYesNoWnd(Clone)(Clone)/Yes");
+			RunUntil(() => StageSelf.g_Instance.m_Outlook.hair == 2003);
+			Assert.True(SetOutlookWnd.g_Instance == null);
+		}
+
+		[Fact]
 		public void AnUnknownAccountMakesACharacterThatThenLogsIn()
 		{
 			StartWithAccount("nobody");

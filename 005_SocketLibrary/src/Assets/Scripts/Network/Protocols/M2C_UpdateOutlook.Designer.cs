@@ -62,8 +62,8 @@ namespace TELRELIN.Network.Protocols{
 		public override void PackMembers(ref BinaryPacker p)
 		{
 			base.PackMembers(ref p);
-			p.PackProtocolBase(stop);
-			p.PackProtocolBase(outlook);
+			p.PackProtocolBase(stop, false);
+			p.PackProtocolBase(outlook, false);
 		}
 
 		/// <summary>
