@@ -7,7 +7,8 @@
 //   slide <path> <value>  the object's UISlider moved to the value (0..1)
 //   key <name>            a key of the device pressed (escape: the phone's back key)
 //   type <path> <text>    typing into the object's UIInput, then Enter (UICamera.Notify(go, "OnInput", text + "\n"))
-//   dump [path]           the active hierarchy (from the object), with label texts, sprite names and slider values;
+//   dump [path]           the active hierarchy (from the object), with label texts, sprite names, slider values and
+//                         where stage objects stand (x, z);
 //                         a widget that is switched off (not drawn) is marked "(off)"
 //   wait <seconds>        the next lines wait that long while the game runs on
 //   quit
@@ -152,6 +153,7 @@ public static class ScreenConsole
 		if (label != null) sb.Append("  \"").Append(label.text).Append('"');
 		UISprite sprite = t.GetComponent<UISprite>();
 		if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName)) sb.Append("  [").Append(sprite.spriteName).Append(']');
+		if (t.GetComponent<StageObj>() != null) sb.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "  ({0:0.#}, {1:0.#})", t.position.x, t.position.z);
 		UISlider slider = t.GetComponent<UISlider>();
 		if (slider != null) sb.Append("  = ").Append(slider.sliderValue.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
 		UIWidget widget = t.GetComponent<UIWidget>();

@@ -62,6 +62,9 @@ namespace GameServer
 			ItemAnswers();
 			AttributeAnswers();
 			SocialAnswers();
+			GuildAnswers();
+			PartyAnswers();
+			ChatRoomAnswers();
 			QuestAnswers();
 			ShopAnswers();
 			StageAnswers();
@@ -214,7 +217,7 @@ namespace GameServer
 				is_succeeded = true,
 				FunctionSwitch = new FunctionSwitch(),
 				SelfData = session.Player.SelfDataNow(),
-				group = new DB_GROUP_DATA(),
+				group = session.Player.Group ?? new DB_GROUP_DATA(),
 				guild = session.Player.Guild ?? new DB_GUILD_DATA(),
 			});
 		}

@@ -168,6 +168,7 @@ namespace Tests.Social
 			SocialScene.Click(players[1]);
 			scene.Frames(10);
 			Assert.Equal("Ann", chat.m_ChatInfoTitle.text);
+			Assert.True(chat.m_ChatInfoTitle.gameObject.activeInHierarchy); // once the bar has slid up
 			Assert.Equal(new[] { "Ann:hi" }, Lines());
 
 			// Bob's new line waits until he or everyone is picked
@@ -213,6 +214,14 @@ namespace Tests.Social
 			var sent = Assert.Single(scene.Sent<C2M_Chat>());
 			Assert.Equal(("Thanks!", (byte)CHAT.TYPE.WORLD), (sent.msg, sent.type));
 			scene.Frames(1);
+			Assert.True(QuickChatMenu.g_Instance == null);
+
+			// a tap beside the phrases closes the menu as soon as it is let go
+			SocialScene.Click(StageMenu.Instance.QuickChatButton);
+			var blocker = QuickChatMenu.g_Instance.transform.Find("Blocker").gameObject;
+			UICamera.Notify(blocker, "OnPress", true);
+			UICamera.Notify(blocker, "OnPress", false);
+			scene.Frames(6);
 			Assert.True(QuickChatMenu.g_Instance == null);
 			scene.NoExceptions();
 		}

@@ -134,9 +134,9 @@ namespace Tests.Start
 		{
 			Player player = m_File.Players[0];
 			StartWithAccount(player.Account);
-			RunUntil(() => StageSelf.g_Instance != null && GameObject.Find("Stylist #1-4") != null);
+			RunUntil(() => StageSelf.g_Instance != null && GameObject.Find("Stylist #1-5") != null);
 
-			Click("Stylist #1-4");
+			Click("Stylist #1-5");
 			RunUntil(() => SetOutlookWnd.g_Instance != null);
 			Assert.Equal("Short Hair", SetOutlookWnd.g_Instance.m_HairStyleName.text);
 			Click("SetOutlookWnd(Clone)(Clone)/01_SelectHairArea/Right");
