@@ -80,7 +80,44 @@ namespace Tests.Social
 			scene.NoExceptions();
 		}
 
-		/// <summary>exp.xml with the guild's level thresholds (column exp10), the other columns zero</summary>
+		[Fact]
+		public void AFoundGuildShowsItsOptionsAndIsAppliedToOnce()
+		{
+			using var scene = new SocialScene();
+			SettingXml.Load(
+				("string", Strings((64, "Waiting"), (65, "Join"), (4922, "Mornings"), (4933, "Fight"), (4944, "Wild"), (4977, "Confirm"))),
+				("exp", GuildExp(0, 100, 200)));
+			var wnd = Open(scene);
+			Assert.Single(scene.Sent<C2M_GuildSearch>());
+			DB_GUILD_APPLIED_DATA Guild(long id, string name, bool applied) => new DB_GUILD_APPLIED_DATA
+			{
+				isApplied = applied,
+				guild = new DB_GUILD_DATA { lUniqueID = id, pName = name, cLevel = 2, uMemberNumber = 8, cPlayTime = 1, cPlayStyle = 2, cPlayManner = 3, cJoinRule = 1 },
+			};
+			scene.Server.HandleM2C_GuildSearch(new M2C_GuildSearch { GuildList = new[] { Guild(60, "Dogs", false), Guild(61, "Owls", true) } });
+			scene.Frames(10);
+			var rows = wnd.m_GuildList.GetComponentsInChildren<NodeGuildPanel>();
+			Assert.Equal(new[] { "Dogs 8/20", "Owls 8/20" }, rows.Select(r => r.m_GuildName.text + " " + r.m_GuildMemberAmount.text));
+
+			SocialScene.Click(rows[0]);
+			var detail = GuildDetailWnd.g_Instance;
+			Assert.Equal(new[] { "Mornings", "Fight", "Wild", "Confirm" }, new[] { detail.m_GuildOptionPlayTime, detail.m_GuildOptionPlayStyle, detail.m_GuildOptionPlayManner, detail.m_GuildOptionJoinType }.Select(l => l.text));
+			Assert.Equal(new[] { GuildDetailWnd.GUILD_OPT_BLUE, GuildDetailWnd.GUILD_OPT_GREEN, GuildDetailWnd.GUILD_OPT_RED, GuildDetailWnd.GUILD_OPT_GREEN },
+				new[] { detail.m_GuildOptionPlayTime, detail.m_GuildOptionPlayStyle, detail.m_GuildOptionPlayManner, detail.m_GuildOptionJoinType }.Select(l => l.color));
+			Assert.Equal("Join", detail.m_ButtonText.text);
+			SocialScene.Click(detail, "BtnJoin");
+			Assert.Equal(60, Assert.Single(scene.Sent<C2M_GuildApply>()).lGuildID);
+			scene.Server.HandleM2C_GuildApply(new M2C_GuildApply { lGuildId = 60 });
+			Assert.Equal("Waiting", detail.m_ButtonText.text);
+			SocialScene.Click(detail, "BtnBack");
+			scene.Frames(1);
+
+			SocialScene.Click(rows[1]);
+			Assert.Equal("Waiting", GuildDetailWnd.g_Instance.m_ButtonText.text);
+			scene.NoExceptions();
+		}
+
+		/// <summary>exp.xml with the guild's level thresholds (column exp10) and 10 members a level (exp12), the other columns zero</summary>
 		static string GuildExp(params long[] exp10)
 		{
 			var sb = new StringBuilder("<exp>");
@@ -88,15 +125,20 @@ namespace Tests.Social
 			{
 				sb.Append("<exp level=\"").Append(level).Append('"');
 				for (int i = 0; i <= 20; i++)
-					sb.Append(" exp").Append(i).Append("=\"").Append(i == 10 ? exp10[level - 1] : 0).Append('"');
+					sb.Append(" exp").Append(i).Append("=\"").Append(i == 10 ? exp10[level - 1] : i == 12 ? 10 * level : 0).Append('"');
 				sb.Append("/>");
 			}
 			return sb.Append("</exp>").ToString();
 		}
 
+		static DB_GUILD_DATA Cats()
+		{
+			return new DB_GUILD_DATA { lUniqueID = 50, pName = "Cats", lMasterId = 1, cLevel = 3, lExp = 250, uMemberNumberOnLine = 1, cPlayTime = 1, cPlayStyle = 1, cPlayManner = 1, cJoinRule = 1 };
+		}
+
 		static GuildListWnd OpenOwnGuild(SocialScene scene)
 		{
-			PlayerParams.Instance.Guilds.GuildSetup(new DB_GUILD_DATA { lUniqueID = 50, pName = "Cats", lMasterId = 1, cLevel = 3, lExp = 250, uMemberNumberOnLine = 1 });
+			PlayerParams.Instance.Guilds.GuildSetup(Cats());
 			var wnd = Open(scene);
 			Assert.Equal(50, Assert.Single(scene.Sent<C2M_GuildMemberGet>()).lGuildID);
 			return wnd;
@@ -181,6 +223,104 @@ namespace Tests.Social
 			SocialScene.Click(ItemWndFilter.g_Instance.GetComponentsInChildren<ItemWndFilterBtn>().Single(b => b.LabelText == "Ready"));
 			scene.Frames(1);
 			Assert.Equal(new[] { "Wolves" }, wnd.m_GuildQuestList.GetComponentsInChildren<GuildQuestPanel>().Select(q => q.m_QuestName.text));
+			scene.NoExceptions();
+		}
+
+		[Fact]
+		public void TheMastersSettingsAreSentOnlyWhenChangedAndTheJoinRuleAtOnce()
+		{
+			using var scene = new SocialScene();
+			SettingXml.Load(
+				("string", Strings((98, "Edit"), (4922, "Mornings"), (4932, "Talk"), (4942, "Calm"), (4977, "Confirm"))),
+				("exp", GuildExp(0, 100, 200, 400, 800)));
+			var wnd = OpenOwnGuild(scene);
+			SocialScene.Click(wnd, "MainButtons/Tab3");
+			GuildConfig OpenConfig()
+			{
+				SocialScene.Click(wnd, "MainButtons/BtnMyGuild");
+				Assert.Equal(50, scene.Sent<C2M_GuildGet>().Last().lGuildID);
+				// the server's guild: as last set
+				var set = scene.Sent<C2M_GuildSet>().LastOrDefault();
+				scene.Server.HandleM2C_GuildGet(new M2C_GuildGet { Guild = new DB_GUILD_APPLIED_DATA { guild = set == null ? Cats() : set.guild } });
+				Assert.Equal("Edit", GuildDetailWnd.g_Instance.m_ButtonText.text);
+				SocialScene.Click(GuildDetailWnd.g_Instance, "BtnJoin");
+				scene.Frames(1);
+				return GuildConfig.g_Instance;
+			}
+
+			var config = OpenConfig();
+			Assert.True(GuildDetailWnd.g_Instance == null);
+			Assert.True(config.m_ButtonApplicants.activeSelf);
+			SocialScene.Click(config, "BtnBack");
+			scene.Frames(1);
+			Assert.True(GuildConfig.g_Instance == null);
+			Assert.Empty(scene.Sent<C2M_GuildSet>());
+
+			// a change is sent on leaving, and the window waits for the server
+			config = OpenConfig();
+			SocialScene.Click(config, "BtnShowNo");
+			SocialScene.Click(config, "BtnBack");
+			Assert.Equal(1, Assert.Single(scene.Sent<C2M_GuildSet>()).guild.cShowOnList);
+			scene.Frames(1);
+			Assert.False(GuildConfig.g_Instance == null);
+			scene.Server.HandleM2C_GuildUpdate(new M2C_GuildUpdate { cResult = 4 });
+			scene.Frames(1);
+			Assert.True(GuildConfig.g_Instance == null);
+
+			// the join rule is sent at once
+			config = OpenConfig();
+			SocialScene.Click(config, "BtnApplyAuto");
+			Assert.False(config.m_ButtonApplicants.activeSelf);
+			Assert.Equal(0, scene.Sent<C2M_GuildSet>().Last().guild.cJoinRule);
+			scene.Server.HandleM2C_GuildUpdate(new M2C_GuildUpdate { cResult = 4 });
+			SocialScene.Click(config, "BtnBack");
+			scene.Frames(1);
+			Assert.True(GuildConfig.g_Instance == null);
+			Assert.Equal(2, scene.Sent<C2M_GuildSet>().Count);
+			scene.NoExceptions();
+		}
+
+		[Fact]
+		public void MembersGetTheButtonsOfTheirRankAndApplicantsAreTakenInByTheMaster()
+		{
+			using var scene = new SocialScene();
+			SettingXml.Load(
+				("string", Strings((4959, "Applicants: {0}"), (4962, "Expel {0}?"))),
+				("exp", GuildExp(0, 100, 200, 400, 800)));
+			var wnd = OpenOwnGuild(scene);
+			Assert.Equal(50, Assert.Single(scene.Sent<C2M_GuildApplicantGet>()).lGuildID);
+			DB_CLIENT_DATA Player(long id, string name) => ChatRoomWindowTests.Guy(id, name, 1);
+			DB_GUILDMEMBER_CLIENT_DATA Member(long id, string name, byte type) => new DB_GUILDMEMBER_CLIENT_DATA
+			{
+				client = Player(id, name), GuildMember = new DB_GUILDMEMBER_DATA { login_id = id, lGuildID = 50, cType = type, guildSkills = new DB_GUILDSKILL_DATA[0] },
+			};
+			scene.Server.HandleM2C_GuildMemberGet(new M2C_GuildMemberGet { Members = new[] { Member(1, "Me", 3), Member(2, "Ann", 1) } });
+			scene.Frames(2);
+			FriendListObj Row(string name) => wnd.m_PlayerList.m_FriendListGrid.GetComponentsInChildren<FriendListObj>(true).Single(r => r.m_FriendName.text == name);
+			var me = Row("Me");
+			var ann = Row("Ann");
+			Assert.Equal((true, true, false), (me.m_IconGuildMaster.activeSelf, me.m_ButtonGuildQuit.activeSelf, me.m_ButtonGuildExpel.activeSelf));
+			Assert.Equal((false, false, true, true), (ann.m_IconGuildMaster.activeSelf, ann.m_ButtonGuildQuit.activeSelf, ann.m_ButtonGuildExpel.activeSelf, ann.m_InviteGroupButton.activeSelf));
+			SocialScene.Click(ann);
+			SocialScene.Click(ann.m_ButtonGuildExpel);
+			Assert.Equal("Expel Ann?", SocialScene.Asked());
+			SocialScene.Click(SocialScene.LastAsk(), "Yes");
+			Assert.Equal(2, Assert.Single(scene.Sent<C2M_GuildMemberDelete>()).member_id);
+
+			// applicants: a count, a dot for new ones until their list was seen
+			var applicants = wnd.m_DataApplicants;
+			scene.Server.HandleM2C_GuildApplicantGet(new M2C_GuildApplicantGet { applicants = new[] { new M2C_GUILDAPPLICANT_DATA { client = Player(9, "Zed"), lApplyTime = 1 } } });
+			Assert.Equal(("Applicants: 1", true), (applicants.m_TextShowApplyList.text, applicants.m_HaveNewApply.gameObject.activeSelf));
+			SocialScene.Click(applicants);
+			scene.Frames(1);
+			var zed = GuildApplyWnd.g_Instance.m_PlayerList.m_FriendListGrid.GetComponentsInChildren<FriendListObj>().Single();
+			Assert.Equal(("Zed", true), (zed.m_FriendName.text, zed.m_ButtonGuildApply.activeSelf));
+			SocialScene.Click(zed, "ButtonGuildApply/ButtonGuildAccept");
+			var check = Assert.Single(scene.Sent<C2M_GuildApplyCheck>());
+			Assert.Equal((9L, true), (check.applicant_id, check.bIsAgree));
+			SocialScene.Click(GuildApplyWnd.g_Instance, "BtnBack");
+			SocialScene.Click(wnd, "MainButtons/Tab0");
+			Assert.False(applicants.m_HaveNewApply.gameObject.activeSelf);
 			scene.NoExceptions();
 		}
 	}
