@@ -4,6 +4,8 @@ using TELRELIN.Game.ItemSystem;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
+using Tests.Settings;
+using Tests.Stage;
 using Xunit;
 using static Tests.ItemWnd.ItemRows;
 
@@ -40,6 +42,29 @@ namespace Tests.ItemWnd
 
 			ItemWndScene.Tap(wnd.m_ItemListEqpCh, 2);
 			Assert.Equal(2, Assert.Single(scene.Sent<C2M_UseItem>()).item);
+		}
+
+		[Fact]
+		public void TappingAnEquipmentSlotOfTheAttributeWindowChangesThatSlot()
+		{
+			using var scene = new StageScene(("item", "<item>" + Item(1, ItemType.Sword) + Item(2, ItemType.Shield) + "</item>"),
+				("job", "<job><job id=\"1\" name=\"Knight\" exp=\"0\"/></job>"), ("exp", SettingXml.Exp(0, 100)));
+			scene.Enter(new M2C_StageData { players = new[] { StageScene.Player(StageScene.Self, 0, 0) } });
+			PlayerParams.Instance.Jobs.LoadData(true, new DB_JOB_DATA { uType = 1, cLevel = 1 });
+			PlayerParams.Instance.Jobs.CurrentType = 1;
+			Give(Equip(1, 1), Equip(2, 2));
+			var worn = PlayerParams.Instance.EquipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET);
+			worn[EquipSlot.WEAPON] = 1;
+			worn[EquipSlot.SHIELD] = 2;
+			// the frame counter the boot scene's GameMainObject holds (the slots' icons read it)
+			new UnityEngine.GameObject("Fps").AddComponent<FpsCounter>();
+			var attrib = AttribWnd.Create(false);
+			scene.Frames(2);
+
+			// the change window opens at once (its list fills in later frames)
+			UICamera.Notify(attrib.EquipmentGrid.transform.Find("SHIELD").gameObject, "OnClick", null);
+			Assert.Equal(EquipSlot.SHIELD, EquipChangeWnd.g_ChangeType);
+			Assert.Equal(2, EquipChangeWnd.g_Instance.m_NowEquipObj.m_DBItem.UniqID);
 		}
 	}
 }

@@ -46,11 +46,13 @@ namespace Tests.ItemWnd
 		{
 			using var scene = new ItemWndScene();
 			Load(Items, (4174, "{0}/{1}"));
-			Give(Enumerable.Range(10, 11).Select(uid => Equip(uid, 2)).Append(Equip(1, 1)).ToArray());
+			// and a potion, which the equipment lists hide (the panel made for its hidden row must not throw)
+			Give(Enumerable.Range(10, 11).Select(uid => Equip(uid, 2)).Append(Equip(1, 1)).Append(Have(3, 3)).ToArray());
 			GamePrefs.ShowItemInfo = false;
 			ItemWndScene.Click(ItemWndRoot.Create(), "Merge");
 			var wnd = ItemWndMerge.g_Instance;
 			scene.Frames(60);
+			scene.NoExceptions();
 
 			ItemWndScene.Tap(wnd.m_ItemListEqp, 1);
 			scene.Frames(60);

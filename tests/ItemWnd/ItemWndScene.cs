@@ -34,10 +34,13 @@ namespace Tests.ItemWnd
 		readonly TcpListener m_Listener;
 		readonly TcpEndPoint m_Server;
 		readonly List<ProtocolBase> m_Sent = new List<ProtocolBase>();
+		/// <summary>Exceptions the scripts threw (Unity only logs them).</summary>
+		readonly List<string> m_Exceptions = new List<string>();
 
 		public ItemWndScene()
 		{
 			EngineLoop.Reset();
+			Application.logMessageReceived += OnLog;
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "itemwnd-" + Guid.NewGuid().ToString("N")));
 			PlayerParams.Reset();
 			PlayerParams.Instance.m_lLoginID = 1;
@@ -96,6 +99,16 @@ namespace Tests.ItemWnd
 			}
 		}
 
+		void OnLog(string text, string stackTrace, LogType type)
+		{
+			if (type == LogType.Exception) m_Exceptions.Add(text + "\n" + stackTrace);
+		}
+
+		public void NoExceptions()
+		{
+			Xunit.Assert.True(m_Exceptions.Count == 0, string.Join("\n", m_Exceptions));
+		}
+
 		/// <summary>Runs frames of the player loop.</summary>
 		public void Frames(int n = 1)
 		{
@@ -139,6 +152,7 @@ namespace Tests.ItemWnd
 
 		public void Dispose()
 		{
+			Application.logMessageReceived -= OnLog;
 			m_Server.Disconnect();
 			m_Server.Think();
 			m_Listener.Stop();
