@@ -1,3 +1,4 @@
+using System.Linq;
 using TELRELIN.Data;
 using TELRELIN.Game.ItemSystem;
 using TELRELIN.Network.Protocols;
@@ -41,6 +42,11 @@ namespace Tests.ItemWnd
 			Assert.True(wnd.m_RefineButton.activeSelf);
 			ItemWndScene.Click(wnd.m_RefineButton);
 			Assert.Equal(1, Assert.Single(scene.Sent<C2M_ItemRefine>()).TargetItemID);
+
+			// the server's reply: the sword is now the product; the list shows it
+			scene.Receive(new M2C_Items { items = new[] { Equip(1, 5) } });
+			scene.Frames(60);
+			Assert.Equal(5u, wnd.m_ItemListRefine.m_Grid.GetComponentsInChildren<DataItemPanel>(true).Single(d => d.m_DBItem.UniqID == 1).m_DBItem.ItemID);
 		}
 	}
 }

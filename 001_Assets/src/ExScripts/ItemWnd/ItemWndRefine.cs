@@ -65,6 +65,7 @@ public class ItemWndRefine : BaseWnd
 		m_MaxItemNum = PlayerParams.Instance.Items.GetBagItemSlotLimit ();
 		m_ItemListRefine.SetData (NodeItemList.ItemSortType.EqpRank, false, NodeItemList.ItemFilterType.EQP,
 			TELRELIN.Game.Client.ITEM.UI_GROUP.REFINE);
+		m_ItemListRefine.UpdateData ();
 		SetItemCount ((uint)m_ItemListRefine.GetCount (), m_MaxItemNum);
 		// 恢复强化的时候的选中状态
 		if (m_PreSelectID != 0) {
@@ -83,7 +84,7 @@ public class ItemWndRefine : BaseWnd
 		{
 		yield return new WaitForEndOfFrame ();
 		for (int i = 0; i < m_ItemListRefine.m_Grid.gameObject.transform.childCount; i++) {
-			NodeItemPanel aPanel = m_ItemListRefine.m_Grid.gameObject.transform.GetChild (i).gameObject.GetComponent<NodeItemPanel> ();
+			NodeItemPanel aPanel = m_ItemListRefine.m_Grid.gameObject.transform.GetChild (i).gameObject.GetComponentInChildren<NodeItemPanel> ();
 			if (aPanel != null && aPanel.m_DBItem.UniqID == m_PreSelectID) {
 				aPanel.ItemPanelOnClickActions (aPanel.gameObject);
 				break;
