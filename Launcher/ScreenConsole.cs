@@ -7,8 +7,8 @@
 //   slide <path> <value>  the object's UISlider moved to the value (0..1)
 //   key <name>            a key of the device pressed (escape: the phone's back key)
 //   type <path> <text>    typing into the object's UIInput, then Enter (UICamera.Notify(go, "OnInput", text + "\n"))
-//   dump [path]           the active hierarchy (from the object), with label texts, sprite names and slider values;
-//                         a widget that is switched off (not drawn) is marked "(off)"
+//   dump [path]           the active hierarchy (from the object), with label texts, sprite names, slider values and
+//                         where stage objects stand (x, z); a widget that is switched off (not drawn) is marked "(off)"
 //   wait <seconds>        the next lines wait that long while the game runs on
 //   quit
 // A path is what GameObject.Find takes: "Name" or "Name/Child/..." from any active object of that name.
@@ -52,7 +52,7 @@ public static class ScreenConsole
 				return 0f;
 			case "wait":
 				float seconds;
-				if (float.TryParse(rest, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds)) return seconds;
+				if (Number(rest, out seconds)) return seconds;
 				output.WriteLine("wait <seconds>");
 				return 0f;
 			case "quit":
@@ -120,6 +120,11 @@ public static class ScreenConsole
 		UICamera.currentTouch = null;
 	}
 
+	static bool Number(string text, out float value)
+	{
+		return float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value);
+	}
+
 	public static void Type(string path, string text, TextWriter output)
 	{
 		GameObject go = Find(path, output);
@@ -156,6 +161,7 @@ public static class ScreenConsole
 		if (slider != null) sb.Append("  = ").Append(slider.sliderValue.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
 		UIWidget widget = t.GetComponent<UIWidget>();
 		if (widget != null && !widget.enabled) sb.Append("  (off)");
+		if (t.GetComponent<StageObj>() != null) sb.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "  ({0:0.#}, {1:0.#})", t.position.x, t.position.z);
 		sb.AppendLine();
 		for (int i = 0; i < t.childCount; i++)
 			Dump(t.GetChild(i), depth + 1, sb);
