@@ -64,5 +64,31 @@ namespace Tests.ItemWnd
 			Assert.Equal(ItemWndBag.MODE.NONE, bag.m_ModeNow);
 			Assert.Equal(new long[] { 2, 4 }, PlayerParams.Instance.Items.BagItems.Select(i => i.UniqID).OrderBy(id => id));
 		}
+
+		[Fact]
+		public void SelectAllPicksTheKindsAndRanksTickedAmongWhatCanBeSold()
+		{
+			using var scene = new ItemWndScene();
+			Load(new[]
+			{
+				Item(1, ItemType.Sword, "sell=\"10\""), Item(3, ItemType.Water, "sell=\"5\""), Item(4, ItemType.Gem, "sell=\"3\""),
+			}, Strings);
+			var locked = Have(5, 4);
+			locked.IsLocked = true;
+			// a rank N and a rank R sword, a potion, a gem and a locked gem
+			Give(Equip(1, 1), Equip(2, 1, 1), Have(3, 3), Have(4, 4, 2), locked);
+			var bag = ItemWndBag.Create();
+			bag.SetData();
+			scene.Frames(60);
+			ItemWndScene.Click(bag, "Page01/Buttons/Sell");
+			scene.Frames(60);
+
+			// weapons, armor, others and rank N are ticked: no potion, nothing locked or of rank R
+			ItemWndScene.Click(bag, "Page02/SelectAll");
+			ItemWndScene.Click(SelectTypeWnd.g_Instance, "Ok");
+			scene.Frames(30);
+			Assert.Equal(new long[] { 1, 4 }, bag.m_DefineSellItem.SellIitemID.OrderBy(id => id));
+			Assert.Equal("16", bag.m_DefineSellItem.m_PriceInfoLabel.text);
+		}
 	}
 }
