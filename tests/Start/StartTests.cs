@@ -134,9 +134,9 @@ namespace Tests.Start
 		{
 			Player player = m_File.Players[0];
 			StartWithAccount(player.Account);
-			RunUntil(() => StageSelf.g_Instance != null && GameObject.Find("Stylist #1-6") != null);
+			RunUntil(() => StageSelf.g_Instance != null && GameObject.Find("Stylist #1-8") != null);
 
-			Click("Stylist #1-6");
+			Click("Stylist #1-8");
 			RunUntil(() => SetOutlookWnd.g_Instance != null);
 			Assert.Equal("Short Hair", SetOutlookWnd.g_Instance.m_HairStyleName.text);
 			Click("SetOutlookWnd(Clone)(Clone)/01_SelectHairArea/Right");
