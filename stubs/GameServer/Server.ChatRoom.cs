@@ -148,9 +148,12 @@ namespace GameServer
 		{
 			ChatRoom room = ChatRoomOf(add.lRoomID);
 			Player member = FindPlayer(add.lPlayerID);
-			bool allowed = room != null && member != null
-				&& (member == session.Player ? member.ChatRoomInvites.Contains(room.ID) : room.Starter == session.Player && room.Members.ContainsKey(member));
-			if (!allowed || (!room.Members.ContainsKey(member) && room.Members.Count >= CHAT.CHATROOM_MAX_MEMBER))
+			if (room == null || (member != null && !room.Members.ContainsKey(member) && room.Members.Count >= CHAT.CHATROOM_MAX_MEMBER))
+			{
+				Send(session, new M2C_UpdateChatRoom { cResult = room == null ? M2C_UpdateChatRoom.RESULT_FAIL_NO_CHATROOM : M2C_UpdateChatRoom.RESULT_FAIL_REACH_MAX_MEMBER });
+				return;
+			}
+			if (member == null || !(member == session.Player ? member.ChatRoomInvites.Contains(room.ID) : room.Starter == session.Player && room.Members.ContainsKey(member)))
 			{
 				Log("no answer for {0}: {1} can't be taken into room {2}", add.ID, add.lPlayerID, add.lRoomID);
 				return;
