@@ -11,7 +11,8 @@
 //                         where stage objects stand (x, z); a widget that is switched off (not drawn) is marked "(off)"
 //   wait <seconds>        the next lines wait that long while the game runs on
 //   quit
-// A path is what GameObject.Find takes: "Name" or "Name/Child/..." from any active object of that name.
+// A path is what GameObject.Find takes: "Name" or "Name/Child/..." from any active object of that name; "Name[2]" is the
+// second active one of that name under the same parent (the dump names them so).
 using System;
 using System.IO;
 using System.Text;
@@ -39,8 +40,11 @@ public static class ScreenConsole
 				Touch(command, rest, output);
 				return 0f;
 			case "type":
-				int split = rest.IndexOf(' ');
-				Type(split < 0 ? rest : rest.Substring(0, split), split < 0 ? string.Empty : rest.Substring(split + 1), output);
+				// the path may hold spaces ("UI Root (2D)/..."): the longest leading words that name an object
+				int split = rest.Length;
+				while (split > 0 && FindPath(rest.Substring(0, split)) == null) split = rest.LastIndexOf(' ', split - 1);
+				if (split <= 0) split = rest.IndexOf(' ') < 0 ? rest.Length : rest.IndexOf(' ');
+				Type(rest.Substring(0, split), split < rest.Length ? rest.Substring(split + 1) : string.Empty, output);
 				return 0f;
 			case "key":
 				KeyCode key;
@@ -142,7 +146,7 @@ public static class ScreenConsole
 		}
 		else
 		{
-			GameObject go = GameObject.Find(path);
+			GameObject go = FindPath(path);
 			if (go == null) sb.AppendLine("no active object at " + path);
 			else Dump(go.transform, 0, sb);
 		}
@@ -153,6 +157,8 @@ public static class ScreenConsole
 	{
 		if (!t.gameObject.activeInHierarchy) return;
 		sb.Append(' ', depth * 2).Append(t.name);
+		int same = SameNameBefore(t);
+		if (same > 0) sb.Append('[').Append(same + 1).Append(']');
 		UILabel label = t.GetComponent<UILabel>();
 		if (label != null) sb.Append("  \"").Append(label.text).Append('"');
 		UISprite sprite = t.GetComponent<UISprite>();
@@ -169,8 +175,40 @@ public static class ScreenConsole
 
 	static GameObject Find(string path, TextWriter output)
 	{
-		GameObject go = GameObject.Find(path);
+		GameObject go = FindPath(path);
 		if (go == null) output.WriteLine("no active object at " + path);
 		return go;
+	}
+
+	/// <summary>GameObject.Find, where a "Name[n]" step takes the n-th active child of that name.</summary>
+	static GameObject FindPath(string path)
+	{
+		if (path.IndexOf('[') < 0) return GameObject.Find(path);
+		string[] steps = path.Split('/');
+		GameObject go = GameObject.Find(steps[0]);
+		for (int i = 1; go != null && i < steps.Length; i++)
+		{
+			string name = steps[i];
+			int n = 1, open = name.LastIndexOf('[');
+			if (open > 0 && name.EndsWith("]") && int.TryParse(name.Substring(open + 1, name.Length - open - 2), out n)) name = name.Substring(0, open);
+			Transform parent = go.transform;
+			go = null;
+			for (int c = 0; c < parent.childCount && go == null; c++)
+			{
+				Transform child = parent.GetChild(c);
+				if (child.name == name && child.gameObject.activeInHierarchy && --n == 0) go = child.gameObject;
+			}
+		}
+		return go;
+	}
+
+	/// <summary>How many active siblings of the same name stand before the object.</summary>
+	static int SameNameBefore(Transform t)
+	{
+		int count = 0;
+		if (t.parent == null) return 0;
+		for (int c = 0; c < t.parent.childCount && t.parent.GetChild(c) != t; c++)
+			if (t.parent.GetChild(c).name == t.name && t.parent.GetChild(c).gameObject.activeInHierarchy) count++;
+		return count;
 	}
 }
