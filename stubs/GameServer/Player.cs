@@ -1,6 +1,6 @@
 // Stand-in for the game's account and map servers (not rebuilt): one player of the player file, as the map
 // server keeps him: his account, the self data sent at map login, where and how he stands on the stage, and the
-// records the map server keeps beside the self data (feats, point records, gifts, friends, guild). The self data
+// records the map server keeps beside the self data (feats, point records, gifts, pool draws, friends, guild). The self data
 // is loaded into the shared game rules (ICharacter and its managers) on first use, and written back for each login.
 using System.Collections.Generic;
 using System.Linq;
@@ -23,6 +23,7 @@ namespace GameServer
 		public List<DB_FEAT_RECORD> Feats = new List<DB_FEAT_RECORD>();
 		public List<DB_POINT_RECORD> PointRecords = new List<DB_POINT_RECORD>();
 		public List<DB_ACTIVITYAWARD_DATA> Gifts = new List<DB_ACTIVITYAWARD_DATA>();
+		public List<DB_POOL_DRAW_RECORD> PoolDrawRecords = new List<DB_POOL_DRAW_RECORD>();
 		public List<long> TrackIDs = new List<long>();
 		public List<long> TargetIDs = new List<long>();
 		public List<long> BlackListIDs = new List<long>();

@@ -1,7 +1,8 @@
 // Stand-in for the game's account and map servers (not rebuilt): the console program.
 //   GameServer [--port=N] [--players=FILE] [--settings=DIR]
 // It serves until it is stopped (Ctrl+C). The port defaults to the first server of setting/connection.xml, the player
-// file to players.json beside it, the settings (read as the client reads them) to the setting folder beside it.
+// file to players.json beside it (the news are news.json beside the player file), the settings (read as the client
+// reads them) to the setting folder beside it.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,7 +1,7 @@
 // Stand-in for the game's account and map servers (not rebuilt): quests, feats, awards and gifts, news and the
 // ranking. Quests follow the shared quest rules (QuestManagerBase: who may catch a quest, when it is finished, what
-// it rewards), feats the shared feat records (FeatRecord, FeatTimeHelper). The news and activities the servers would
-// publish are none: the player file holds no news.
+// it rewards), feats the shared feat records (FeatRecord, FeatTimeHelper). The news are the news file's; the
+// activities the servers would publish are none.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,7 +38,7 @@ namespace GameServer
 			On<C2M_GetAward>(GetAward);
 			On<C2M_AwardRecord>(AwardRecord);
 			On<C2M_GetActivity>((session, get) => Send(session, new M2C_GetActivity { now = DateTime.Now.Ticks }));
-			On<C2M_Government>((session, get) => Send(session, new M2C_Government { governmentlist = new DB_GOVERNMENT_DATA[0] }));
+			On<C2M_Government>((session, get) => Send(session, new M2C_Government { governmentlist = m_News.Government.ToArray() }));
 			On<C2M_GetGift>(GetGift);
 			On<C2M_CollectAward>(CollectAward);
 			On<C2M_RankingGet>(RankingGet);
@@ -360,8 +360,8 @@ namespace GameServer
 			Send(session, new M2C_KeepLogin { LoginItemNum = record.Count });
 		}
 
-		/// <summary>The day's claim of the month's logins (once a day, up to its 25 days): the day's _MONTH_ row gives its
-		/// money, free points and item.</summary>
+		/// <summary>The day's claim of the month's logins (once a day, up to its 25 days): the day's _MONTH_ row (month * 100
+		/// + day, as the attendance window reads it) gives its money, free points and item.</summary>
 		void LoginGetItem(Session session, C2M_LoginGetItem get)
 		{
 			Player player = session.Player;
@@ -377,7 +377,7 @@ namespace GameServer
 			if (monthly)
 			{
 				record.Count++;
-				_MONTH_ day = _GAME_SETTING_<uint, _MONTH_>.GetData((uint)record.Count);
+				_MONTH_ day = _GAME_SETTING_<uint, _MONTH_>.GetData((uint)(DateTime.Today.Month * 100 + record.Count));
 				if (day != null)
 				{
 					Reward reward = new Reward { Money = day.Money };

@@ -1,11 +1,14 @@
-// Stand-in for the game's account and map servers (not rebuilt): points, the shops, exchanges and pool draws.
-// No purchase is ever granted: billing answers unpaid. Whatever costs points (bought with real money) is not sold,
-// and a store purchase is acknowledged without points; what costs in-game money or items is sold by the settings'
-// rows (_NPCSHOP_, _SHOP_, _EXCHANGE_). The stand-in publishes no pool draws.
+// Stand-in for the game's account and map servers (not rebuilt): points, the shops, exchanges, lotteries and pool
+// draws. No purchase is ever granted: billing answers unpaid. Whatever costs points (bought with real money) is not
+// sold, a pool draw neither, and a store purchase is acknowledged without points; what costs in-game money or items is
+// sold by the settings' rows (_NPCSHOP_, _SHOP_, _EXCHANGE_). A lottery shop (a _SHOP_ row of the Lottery effect, its
+// first effect parameter the draw group) draws items from the _DRAWCARD_ rows of its group, by their one-draw weights
+// (ten-draw weights for ten at once); the pool draws are the news file's.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using TELRELIN.Game;
+using TELRELIN.Game.ItemSystem;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
@@ -19,9 +22,12 @@ namespace GameServer
 		{
 			On<C2M_PointUpdate>((session, update) => Send(session, new M2C_PointUpdate { points = session.Player.Points.WalletClone() }));
 			On<C2M_PointRecord>((session, record) => Send(session, new M2C_PointRecord { now = DateTime.Now.Ticks, point_records = session.Player.PointRecords.ToArray() }));
-			On<C2M_RequestPoolDrawData>((session, request) => Send(session, new M2C_RequestPoolDrawData()));
-			On<C2M_PoolDraw>((session, draw) => Send(session, new M2C_PoolDraw { Result = PoolDrawResult.NoData }));
-			On<C2M_ClearPoolDrawRecord>((session, clear) => Send(session, new M2C_ClearPoolDrawRecord { Result = ClearPoolDrawRecordResult.NoRecord }));
+			On<C2M_RequestPoolDrawData>((session, request) => Send(session, new M2C_RequestPoolDrawData {
+				Settings = m_News.PoolDraws.ToArray(), Records = session.Player.PoolDrawRecords.ToArray() }));
+			On<C2M_PoolDraw>(PoolDraw);
+			On<C2M_ClearPoolDrawRecord>(ClearPoolDrawRecord);
+			On<C2M_ShopRecommend>(ShopRecommend);
+			On<C2M_RequestLotteryInfo>(RequestLotteryInfo);
 			On<C2M_LinkPurchaseBuyStart>((session, start) => Send(session, new M2C_LinkPurchaseBuyStart()));
 			On<C2M_BuyNPCShopItem>(BuyNPCShopItem);
 			On<C2M_ExchangeShop>(ExchangeShop);
@@ -115,7 +121,8 @@ namespace GameServer
 				Send(session, new M2C_BuyShopItem { pResultMessage = _STRING_.GetString(4833) });
 				return;
 			}
-			if (shop.Effect != ShopEffect.Give_Item && shop.Effect != ShopEffect.Item_Expand && shop.Effect != ShopEffect.Store_Expand && shop.Effect != ShopEffect.Friend_Expand)
+			if (shop.Effect != ShopEffect.Give_Item && shop.Effect != ShopEffect.Item_Expand && shop.Effect != ShopEffect.Store_Expand
+				&& shop.Effect != ShopEffect.Friend_Expand && shop.Effect != ShopEffect.Lottery)
 			{
 				Log("no answer for {0}: shop item {1} is a {2}", buy.ID, buy.uShopID, shop.Effect);
 				return;
@@ -138,17 +145,33 @@ namespace GameServer
 			record.DailyCounter += buy.BuyCount;
 			record.LastBuyTime = DateTime.Now.Ticks;
 			string message = shop.pName;
+			List<int> drawn = new List<int>();
 			if (shop.Effect == ShopEffect.Give_Item)
 			{
 				List<DB_ITEM_DATA> got = player.Items.Add(shop.EffectValue, (int)buy.BuyCount, (byte)shop.EffectItemRank, player.LoginID);
 				changed.AddRange(got);
 				message = Received(got, (int)buy.BuyCount);
 			}
+			else if (shop.Effect == ShopEffect.Lottery)
+			{
+				int[] rows = DrawRows(shop.EffectValue).ToArray();
+				int[] weights = rows.Select(r => (buy.BuyCount >= 10 ? _DRAWCARD_.g_TenDraw : _DRAWCARD_.g_OneDraw).nProbs[r]).ToArray();
+				for (int i = 0; i < buy.BuyCount && rows.Length > 0; i++)
+				{
+					int at = Utility.CumulativeDistribution(weights, 0);
+					int row = rows[at < rows.Length ? at : 0];
+					drawn.Add(row);
+					changed.AddRange(player.Items.Add((uint)_DRAWCARD_.g_Item.nProbs[row], 1, (byte)_DRAWCARD_.g_Rank.nProbs[row], player.LoginID));
+				}
+			}
 			if (changed.Count > 0)
 				Send(session, new M2C_Items { items = changed.ToArray() });
 			Send(session, new M2C_BuyShopItem {
 				bPointChange = true, m_uPlayerFlag = player.SelfData.uFlag, lMoney = player.Money, pResultMessage = message,
 				ShopRecord = new[] { record }, Points = player.Points.WalletClone(),
+				DrawItemXIDs = drawn.Select(r => (uint)_DRAWCARD_.g_Item.nProbs[r]).ToArray(),
+				DrawItemCounts = drawn.Select(r => 1u).ToArray(),
+				cDrawItemRank = drawn.Select(r => (byte)_DRAWCARD_.g_Rank.nProbs[r]).ToArray(),
 			});
 			if (shop.Effect == ShopEffect.Item_Expand || shop.Effect == ShopEffect.Store_Expand)
 				Send(session, new M2C_ItemExpand { nLimitAdd = (int)(shop.EffectValue * buy.BuyCount) });
@@ -158,6 +181,80 @@ namespace GameServer
 				player.SelfData.FriendLimitEx = player.FriendsBase.m_FriendLimitEx;
 				Send(session, new M2C_FriendExpand { LimitAdd = shop.EffectValue * buy.BuyCount });
 			}
+		}
+
+		/// <summary>The _DRAWCARD_ rows (their indexes) of the draw group that give an item.</summary>
+		static IEnumerable<int> DrawRows(uint group)
+		{
+			if (_DRAWCARD_.g_Group == null)
+				return Enumerable.Empty<int>();
+			return Enumerable.Range(0, _DRAWCARD_.g_Group.nProbs.Length)
+				.Where(r => _DRAWCARD_.g_Group.nProbs[r] == group && _DRAWCARD_.g_Type.nProbs[r] == (int)_DRAWCARD_.Type.ITEM);
+		}
+
+		/// <summary>The gacha card's items (the news entry's item ids) with their ranks in the shop's draws, and the news
+		/// entry's draw options.</summary>
+		void ShopRecommend(Session session, C2M_ShopRecommend recommend)
+		{
+			_SHOP_ shop = _SHOP_.GetData(recommend.InfoShopID);
+			DB_GOVERNMENT_DATA news = m_News.Government.FirstOrDefault(n => n.type == (byte)DB_GOVERNMENT_DATA.TYPE.GACHA && n.uPic == recommend.InfoShopID);
+			if (shop == null || news == null)
+			{
+				Log("no answer for {0}: no gacha news of shop {1}", recommend.ID, recommend.InfoShopID);
+				return;
+			}
+			int[] rows = DrawRows(shop.EffectValue).ToArray();
+			Send(session, new M2C_ShopRecommend {
+				InfoShopID = recommend.InfoShopID,
+				ItemId = recommend.DrawId,
+				ItemRank = recommend.DrawId.Select(id => rows.Where(r => _DRAWCARD_.g_Item.nProbs[r] == id).Select(r => _DRAWCARD_.g_Rank.nProbs[r]).DefaultIfEmpty().Max()).ToArray(),
+				DeawOption = news.DeawOption.Concat(new int[3]).Take(3).ToArray(),
+			});
+		}
+
+		/// <summary>The lottery's items by rank, each rank with its share of the one-draw weights.</summary>
+		void RequestLotteryInfo(Session session, C2M_RequestLotteryInfo request)
+		{
+			_SHOP_ shop = _SHOP_.GetData(request.uShopID);
+			int[] rows = shop == null ? new int[0] : DrawRows(shop.EffectValue).ToArray();
+			if (rows.Length == 0)
+			{
+				Log("no answer for {0}: shop {1} draws nothing", request.ID, request.uShopID);
+				return;
+			}
+			float total = rows.Sum(r => Math.Max(0, _DRAWCARD_.g_OneDraw.nProbs[r]));
+			Func<ItemRank, int[]> ofRank = rank => rows.Where(r => _DRAWCARD_.g_Rank.nProbs[r] == (int)rank).ToArray();
+			Func<ItemRank, float> rate = rank => total <= 0 ? 0 : ofRank(rank).Sum(r => Math.Max(0, _DRAWCARD_.g_OneDraw.nProbs[r])) / total;
+			Func<ItemRank, uint[]> items = rank => ofRank(rank).Select(r => (uint)_DRAWCARD_.g_Item.nProbs[r]).Distinct().ToArray();
+			Send(session, new M2C_RequestLotteryInfo {
+				NRate = rate(ItemRank.N), RemainRate = rate(ItemRank.R), SRRate = rate(ItemRank.SR), URRate = rate(ItemRank.UR), GRRate = rate(ItemRank.GR),
+				NItemID = items(ItemRank.N), RemainItemID = items(ItemRank.R), SRItemID = items(ItemRank.SR), URItemID = items(ItemRank.UR), GRItemID = items(ItemRank.GR),
+			});
+		}
+
+		/// <summary>A pool draw is paid with points: not sold (billing answers unpaid), unless the pool is collected.</summary>
+		void PoolDraw(Session session, C2M_PoolDraw draw)
+		{
+			DB_POOL_DRAW_GROUP group = m_News.PoolDraws.FirstOrDefault(g => g.Id == draw.Id);
+			DB_POOL_DRAW_RECORD record = session.Player.PoolDrawRecords.FirstOrDefault(r => r.GroupId == draw.Id);
+			Send(session, new M2C_PoolDraw {
+				Result = group == null ? PoolDrawResult.NoData
+					: record != null && record.CollectedSlots.Length >= group.Settings.Sum(s => s.Count) ? PoolDrawResult.AllSlotAlreadyCollected
+					: PoolDrawResult.PointNotEnough,
+				Record = record ?? new DB_POOL_DRAW_RECORD { GroupId = draw.Id, CharacterId = session.Player.LoginID },
+			});
+		}
+
+		/// <summary>Clears what the player has collected of the pool.</summary>
+		void ClearPoolDrawRecord(Session session, C2M_ClearPoolDrawRecord clear)
+		{
+			DB_POOL_DRAW_RECORD record = session.Player.PoolDrawRecords.FirstOrDefault(r => r.GroupId == clear.Id);
+			if (record != null)
+				record.CollectedSlots = new byte[0];
+			Send(session, new M2C_ClearPoolDrawRecord {
+				Result = record == null ? ClearPoolDrawRecordResult.NoRecord : ClearPoolDrawRecordResult.Success,
+				Record = record ?? new DB_POOL_DRAW_RECORD { GroupId = clear.Id },
+			});
 		}
 	}
 }

@@ -1,11 +1,12 @@
 // Stand-in for the game's account and map servers (not rebuilt). One loopback port serves both roles, as
 // A2C_EntryWorld carries the map server's address: the client logs in to the account server (C2A_Login), is sent
 // on to the map server at the same address (A2C_EntryWorld), logs in there (C2M_MapLogin) and gets its player
-// (M2C_MapLogin with M2C_SelfData), then the stage it asks for (C2M_RequestStage -> M2C_StageData). An unknown
-// account gets A2C_NoAccount; C2A_CreateCharacter makes the account from the file's "NewPlayer" (kept in memory).
-// The players come from a plain JSON player file. Each request a job sends is answered with the reply the client
-// waits for, applied to the in-memory player (the partial files Server.<Area>.cs, one per area); requests it has
-// no answer for are logged, not answered.
+// (M2C_MapLogin with M2C_SelfData and the file's function switches), then the stage it asks for (C2M_RequestStage ->
+// M2C_StageData). An unknown account gets A2C_NoAccount; C2A_CreateCharacter makes the account from the file's
+// "NewPlayer" (kept in memory).
+// The players come from a plain JSON player file, the news and pool draws from news.json beside it. Each request a
+// job sends is answered with the reply the client waits for, applied to the in-memory player (the partial files
+// Server.<Area>.cs, one per area); requests it has no answer for are logged, not answered.
 // It speaks the project's own transport: TcpEndPoint over each accepted TcpClient, ProtocolBase.ParseProtocolData.
 using System;
 using System.Collections.Generic;
@@ -24,11 +25,21 @@ namespace GameServer
 {
 	public partial class Server
 	{
-		/// <summary>The player file: the players by account, and the template of a newly created character.</summary>
+		/// <summary>The player file: the function switches the map server sends at login, the players by account, and the
+		/// template of a newly created character.</summary>
 		public class PlayerFile
 		{
+			public FunctionSwitch FunctionSwitch = new FunctionSwitch();
 			public Player NewPlayer = new Player();
 			public List<Player> Players = new List<Player>();
+		}
+
+		/// <summary>The news file beside the player file: the news the servers publish (gacha cards among them, a gacha's
+		/// uPic its shop, a pool draw's its group) and the pool draws' groups.</summary>
+		public class NewsFile
+		{
+			public List<DB_GOVERNMENT_DATA> Government = new List<DB_GOVERNMENT_DATA>();
+			public List<DB_POOL_DRAW_GROUP> PoolDraws = new List<DB_POOL_DRAW_GROUP>();
 		}
 
 		class Session
@@ -41,6 +52,8 @@ namespace GameServer
 
 		readonly string m_PlayerFileText;
 		readonly List<Player> m_Players;
+		readonly FunctionSwitch m_FunctionSwitch;
+		readonly NewsFile m_News;
 		readonly List<Session> m_Sessions = new List<Session>();
 		readonly Dictionary<ProtocolID, Action<Session, ProtocolBase>> m_Answers = new Dictionary<ProtocolID, Action<Session, ProtocolBase>>();
 		readonly int m_RequestedPort;
@@ -51,7 +64,11 @@ namespace GameServer
 		public Server(string playerFile, int port)
 		{
 			m_PlayerFileText = File.ReadAllText(playerFile);
-			m_Players = JsonConvert.DeserializeObject<PlayerFile>(m_PlayerFileText).Players;
+			PlayerFile file = JsonConvert.DeserializeObject<PlayerFile>(m_PlayerFileText);
+			m_Players = file.Players;
+			m_FunctionSwitch = file.FunctionSwitch;
+			string news = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(playerFile)), "news.json");
+			m_News = File.Exists(news) ? JsonConvert.DeserializeObject<NewsFile>(File.ReadAllText(news)) : new NewsFile();
 			m_RequestedPort = port;
 
 			On<C2A_Login>(Login);
@@ -214,10 +231,15 @@ namespace GameServer
 				Send(session, new M2C_MapLogin { FunctionSwitch = new FunctionSwitch(), SelfData = new M2C_SelfData(), group = new DB_GROUP_DATA(), guild = new DB_GUILD_DATA() });
 				return;
 			}
+			// the day's first login has its login bonus to check (the attendance and news pop-ups)
+			if (session.Player.LastLoginTime.Date < DateTime.Today)
+				session.Player.CharacterFlag |= TELRELIN.Game.CharacterFlag.LoginBonusCheck;
+			else
+				session.Player.CharacterFlag &= ~TELRELIN.Game.CharacterFlag.LoginBonusCheck;
 			session.Player.LastLoginTime = DateTime.Now;
 			Send(session, new M2C_MapLogin {
 				is_succeeded = true,
-				FunctionSwitch = new FunctionSwitch(),
+				FunctionSwitch = m_FunctionSwitch,
 				SelfData = session.Player.SelfDataNow(),
 				group = session.Player.Group ?? new DB_GROUP_DATA(),
 				guild = session.Player.Guild ?? new DB_GUILD_DATA(),
