@@ -39,6 +39,8 @@ namespace GameServer
 			On<C2M_AwardRecord>(AwardRecord);
 			On<C2M_GetActivity>((session, get) => Send(session, new M2C_GetActivity { now = DateTime.Now.Ticks }));
 			On<C2M_Government>((session, get) => Send(session, new M2C_Government { governmentlist = m_News.Government.ToArray() }));
+			On<C2M_News_Act>(NewsAct);
+			On<C2M_CurrentQuestProgressUpdate>((session, update) => session.Player.Quests.QuestDemandIndexUpdate());
 			On<C2M_GetGift>(GetGift);
 			On<C2M_CollectAward>(CollectAward);
 			On<C2M_RankingGet>(RankingGet);
@@ -195,6 +197,22 @@ namespace GameServer
 			}
 			if (reward.JEXP() > 0)
 				AddJobExp(session, player.Jobs.CurrentType, reward.JEXP());
+		}
+
+		/// <summary>The act of a news entry (its pUrl): "MAP,stage[,tag]" takes the player there, "EVT,group" runs the event
+		/// group.</summary>
+		void NewsAct(Session session, C2M_News_Act act)
+		{
+			DB_GOVERNMENT_DATA news = m_News.Government.FirstOrDefault(n => n.id == act.lNewsId);
+			string[] tokens = news == null ? new string[0] : news.pUrl.Split(',');
+			uint value = 0;
+			byte tag = 0;
+			if (tokens.Length < 2 || !uint.TryParse(tokens[1], out value) || (tokens.Length > 2 && !byte.TryParse(tokens[2], out tag)))
+				Log("no answer for {0}: news {1} has no act", act.ID, act.lNewsId);
+			else if (tokens[0] == "MAP")
+				ChangeStage(session, value, tag);
+			else if (tokens[0] == "EVT")
+				RunEvents(session, value);
 		}
 
 		// feats
