@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TELRELIN.Game;
 using TELRELIN.Game.AttribSystem;
+using TELRELIN.Game.MagicSystem;
 using TELRELIN.Game.StageSyatem;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
@@ -118,6 +119,8 @@ namespace GameServer
 		{
 			Player player = session.Player;
 			_MAGIC_ magic = _GAME_SETTING_<uint, _MAGIC_>.GetData(magicId);
+			if (pos == null && target == 0 && magic != null && magic.target == MagicTarget.POS)
+				pos = player.PositionNow(); // a ground skill shot from the hotkeys lands where the caster stands
 			List<object> targets = new List<object>();
 			Monster monster;
 			Session other = m_Sessions.FirstOrDefault(s => s.Player != null && s.Player.LoginID == target && s.Player.Stage == player.Stage);
