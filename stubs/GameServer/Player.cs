@@ -1,5 +1,5 @@
 // Stand-in for the game's account and map servers (not rebuilt): one player of the player file, as the map
-// server keeps him: his account, the self data sent at map login, where and how he stands on the stage, and the
+// server keeps him: his account, the self data sent at map login, where and how he stands on the stage, the pet he has out, and the
 // records the map server keeps beside the self data (feats, point records, gifts, pool draws, friends, guild). The self data
 // is loaded into the shared game rules (ICharacter and its managers) on first use, and written back for each login.
 using System.Collections.Generic;
@@ -19,6 +19,9 @@ namespace GameServer
 		public Vector Position = new Vector();
 		public M2C_Outlook Outlook = new M2C_Outlook();
 		public M2C_UpdateState State = new M2C_UpdateState();
+		/// <summary>The pet that is out (none: null): its id its pet card's, its HP, MP, experience and repletion (the rest
+		/// is filled from the card and the settings, Server.Pets.cs).</summary>
+		public M2C_PetAttrib Pet;
 		public M2C_SelfData SelfData = new M2C_SelfData();
 		public List<DB_FEAT_RECORD> Feats = new List<DB_FEAT_RECORD>();
 		public List<DB_POINT_RECORD> PointRecords = new List<DB_POINT_RECORD>();

@@ -47,6 +47,8 @@ namespace GameServer
 			Send(session, new M2C_UpdateJob { job = job, AddExp = exp });
 		}
 
+		/// <summary>The player takes the job (made at level 1 if new to him): he gets the job, everyone his new look, and he
+		/// his state after it (MainTask.HandleM2C_ChangeJob: UpdateJob and UpdateState follow a change).</summary>
 		void ChangeJob(Session session, C2M_ChangeJob change)
 		{
 			Player player = session.Player;
@@ -60,6 +62,7 @@ namespace GameServer
 			player.EquipManager.GetOrCreateEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET).uJob = change.job;
 			Send(session, new M2C_UpdateJob { job = player.JobOf(change.job) });
 			SendAll(new M2C_ChangeJob { stop = StopOf(player), outlook = player.Outlook });
+			Send(session, player.State);
 		}
 
 		/// <summary>Raises the skill group one level, paying what _MAGIC_UPGRADE_COST_ asks of the player's job.</summary>

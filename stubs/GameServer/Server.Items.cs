@@ -28,7 +28,8 @@ namespace GameServer
 		}
 
 		/// <summary>Uses the item: an equipment is worn (in its slot of the actual set), a potion heals its first parameter of
-		/// HP, an experience item gives the chosen job its second parameter of experience.</summary>
+		/// HP, an experience item gives the chosen job its second parameter of experience, a pet card or pet food goes to the
+		/// pet (Server.Pets.cs).</summary>
 		void UseItem(Session session, C2M_UseItem use)
 		{
 			Player player = session.Player;
@@ -55,6 +56,12 @@ namespace GameServer
 				case ItemType.Exp:
 					Send(session, new M2C_Items { items = new[] { player.Items.Take(item, 1) } });
 					AddJobExp(session, (uint)use.Target, setting.uParam[1]);
+					break;
+				case ItemType.Pet:
+					UsePetCard(session, item);
+					break;
+				case ItemType.PetFood:
+					FeedPet(session, item);
 					break;
 				default:
 					Log("no answer for {0} of a {1} item", use.ID, setting.type);

@@ -1,8 +1,10 @@
 // Stand-in for the game's account and map servers (not rebuilt): the stage the player stands on. There is no AI: the
 // stage keeps where the players stand and walk, what they visited, its talkable objects and the monsters its spawn
-// points place (_OBJECT_ GEN rows, the first parameter the monster; the fighting is Server.Combat.cs). Talking runs the object's event group the plain way: the rows the
-// client shows (dialogs, options, windows) go out in one M2C_Dialog, an option waits for the player's choice, a map
-// change moves him; the rest of the event script (conditions, rewards) is not run here, each such row is logged.
+// points place (_OBJECT_ GEN rows, the first parameter the monster; the fighting is Server.Combat.cs). Talking runs the
+// object's event group, entering a stage its enter events, the plain way: the rows the client shows (dialogs, options,
+// windows) go out in one M2C_Dialog, an option waits for the player's choice, a map change moves him (after he has read
+// the dialog), a character flag condition branches and a tutorial row starts the tutorial; the rest of the event script
+// (other conditions, rewards) is not run here, each such row is logged.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,7 +33,8 @@ namespace GameServer
 			On<C2M_ChangeMapServer>((session, change) => RequestStage(session, null));
 			On<C2M_RequestTalk>(RequestTalk);
 			On<C2M_Option>(Option);
-			On<C2M_DialogDiscard>((session, discard) => session.Option = null);
+			On<C2M_Dialog>(Dialog);
+			On<C2M_DialogDiscard>((session, discard) => { session.Option = null; session.Rest = null; });
 			On<C2M_UpdateCharacterCover>((session, update) => session.Player.Cover = update.CoverData);
 			On<C2M_RequestCharacterCover>(RequestCharacterCover);
 			On<C2M_ScoringGame>(ScoringGame);
@@ -61,24 +64,34 @@ namespace GameServer
 		{
 			Player player = session.Player;
 			List<Monster> placed = PlaceMonsters(player.Stage);
+			List<Player> here = OnStage(player.Stage).Select(s => s.Player).Concat(new[] { player }).Distinct().ToList();
 			Send(session, new M2C_StageData {
 				stage = player.Stage,
 				login_id = player.LoginID,
 				state = player.State,
+				pet_attrib = player.Pet == null ? new M2C_PetAttrib[0] : new[] { PetAttribOf(player) },
 				talkables = StageObjects(player.Stage, ObjectType.TALKABLE).Select(o => new M2C_Talkable { id = (long)o.uKey, object_key = o.uKey }).ToArray(),
 				colliders = StageObjects(player.Stage, ObjectType.COLLIDER).Select(o => new M2C_Collider { id = (long)o.uKey, object_key = o.uKey }).ToArray(),
 				monsters = MonstersOn(player.Stage).Select(MonsterOf).ToArray(),
-				players = OnStage(player.Stage).Select(s => s.Player).Concat(new[] { player }).Distinct().Select(p => p.ToStagePlayer()).ToArray(),
+				players = here.Select(p => p.ToStagePlayer()).ToArray(),
+				pets = here.Where(PetOut).Select(StagePetOf).ToArray(),
 			});
 			foreach (Session other in OnStage(player.Stage).Where(s => s.Player != player))
-				Send(other, new M2C_MoveSegment { stage = player.Stage, players = new[] { player.ToStagePlayer() }, monsters = placed.Select(MonsterOf).ToArray() });
+				Send(other, new M2C_MoveSegment {
+					stage = player.Stage,
+					players = new[] { player.ToStagePlayer() },
+					monsters = placed.Select(MonsterOf).ToArray(),
+					pets = PetOut(player) ? new[] { StagePetOf(player) } : new M2C_Pet[0],
+				});
+			foreach (int group in _GAME_SETTING_<uint, _STAGE_>.GetData(player.Stage).EnterEvents.Where(g => g > 0))
+				RunEvents(session, (uint)group);
 		}
 
-		/// <summary>The player leaves his stage: those still there see him go.</summary>
+		/// <summary>The player leaves his stage: those still there see him (and his pet) go.</summary>
 		void LeaveStage(Player player)
 		{
 			foreach (Session other in OnStage(player.Stage).Where(s => s.Player != player))
-				Send(other, new M2C_MoveSegment { stage = player.Stage, removed = new[] { player.LoginID } });
+				Send(other, new M2C_MoveSegment { stage = player.Stage, removed = PetOut(player) ? new[] { player.LoginID, player.Pet.id } : new[] { player.LoginID } });
 		}
 
 		/// <summary>The client has the stage up: a stage the player had not visited is now visited.</summary>
@@ -213,25 +226,59 @@ namespace GameServer
 			RunEvents(session, (uint)next);
 		}
 
+		/// <summary>The player has read the dialog shown: the rest of its event script runs.</summary>
+		void Dialog(Session session, C2M_Dialog dialog)
+		{
+			if (session.Rest == null)
+			{
+				Log("no answer for {0}: group {1} has nothing left to run", dialog.ID, dialog.start_group);
+				return;
+			}
+			RunRows(session, dialog.start_group, session.Rest);
+		}
+
 		void RunEvents(Session session, uint group)
 		{
+			RunRows(session, group, _EVENT_.Range(group));
+		}
+
+		/// <summary>Runs the rows of an event script. The rows the client shows go out in one M2C_Dialog; an option waits for
+		/// the player's choice; a map change after shown rows waits till he has read them (C2M_Dialog), else he is moved; a
+		/// character flag condition goes on with the group it names for the flag set or not (0: the next row); a tutorial
+		/// row starts the tutorial.</summary>
+		void RunRows(Session session, uint group, List<_EVENT_> rows)
+		{
 			List<_EVENT_> shown = new List<_EVENT_>();
-			foreach (_EVENT_ row in _EVENT_.Range(group))
+			session.Option = null;
+			session.Rest = null;
+			for (int i = 0; i < rows.Count && session.Option == null && session.Rest == null; i++)
 			{
+				_EVENT_ row = rows[i];
 				if (ShownByClient(row.EventType))
 				{
 					shown.Add(row);
 					if (row.EventType == _EVENT_.Type.Option)
-					{
 						session.Option = (OptionEventParams)row.Params;
-						break;
-					}
 				}
+				else if (row.EventType == _EVENT_.Type.ChangeMap && shown.Count > 0)
+					session.Rest = rows.Skip(i).ToList();
 				else if (row.EventType == _EVENT_.Type.ChangeMap)
 				{
 					ChangeMapEventParams change = (ChangeMapEventParams)row.Params;
 					ChangeStage(session, change.Stage, change.Tag);
 				}
+				else if (row.EventType == _EVENT_.Type.CondCharacterFlag)
+				{
+					CondCharacterFlagEventParams cond = (CondCharacterFlagEventParams)row.Params;
+					int next = (session.Player.CharacterFlag & cond.Flag) == cond.Flag ? cond.EventSet : cond.EventNotSet;
+					if (next > 0)
+					{
+						group = (uint)next;
+						rows = rows.Take(i + 1).Concat(_EVENT_.Range(group)).ToList();
+					}
+				}
+				else if (row.EventType == _EVENT_.Type.Tutorial)
+					Send(session, new M2C_StartTutorial { TutotialID = ((TutorialEventParams)row.Params).Tutorial });
 				else
 					Log("no answer for event {0}: a {1} event is not run by the stand-in", row.id, row.EventType);
 			}
@@ -240,7 +287,7 @@ namespace GameServer
 			Send(session, new M2C_Dialog {
 				start_group = group,
 				dialogs = shown.Select(e => e.key).ToArray(),
-				IsComplete = session.Option == null,
+				IsComplete = session.Option == null && session.Rest == null,
 				stage_id = session.Player.Stage,
 			});
 		}

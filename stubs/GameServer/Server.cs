@@ -48,6 +48,8 @@ namespace GameServer
 			public Player Player;
 			/// <summary>The option the player was shown by the event he talks through, waiting for his choice.</summary>
 			public OptionEventParams Option;
+			/// <summary>The rest of the event script, waiting till he has read the dialog shown (his C2M_Dialog).</summary>
+			public List<_EVENT_> Rest;
 		}
 
 		readonly string m_PlayerFileText;
@@ -86,6 +88,7 @@ namespace GameServer
 			ShopAnswers();
 			StageAnswers();
 			CombatAnswers();
+			PetAnswers();
 		}
 
 		/// <summary>The port it listens on (the one asked for, or the one given for port 0).</summary>
