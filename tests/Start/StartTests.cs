@@ -159,5 +159,41 @@ namespace Tests.Start
 			Click("CreateCharacter(Clone)(Clone)/OK");
 			AssertMainScreenShows("Mika", m_File.NewPlayer.SelfData.ResourcesData.money);
 		}
+
+		/// <summary>Runs frames until the tutorial step has put its target on the object (and the target has started).</summary>
+		static void RunUntilTutorialTargets(string path)
+		{
+			RunUntil(() => GameObject.Find(path) != null && GameObject.Find(path).GetComponent<TutorialTarget>() != null);
+			EngineLoop.Step(2);
+		}
+
+		[Fact]
+		public void ANewCharacterIsWalkedThroughTheTutorialWhoseEndSticks()
+		{
+			StartWithAccount("nobody");
+			RunUntil(() => GameObject.Find("CreateCharacter(Clone)(Clone)/Name") != null);
+			UICamera.Notify(GameObject.Find("CreateCharacter(Clone)(Clone)/Name"), "OnInput", "Mika\n");
+			Click("CreateCharacter(Clone)(Clone)/OK");
+			RunUntil(() => TutorialWnd.Instance != null && GameObject.Find("TutorialWnd(Clone)(Clone)/SummaryText(Clone)") != null);
+			Assert.StartsWith("Welcome", GameObject.Find("TutorialWnd(Clone)(Clone)/SummaryText(Clone)").GetComponent<UILabel>().text);
+
+			Click("TutorialWnd(Clone)(Clone)");
+			RunUntilTutorialTargets("Maid #1-1");
+			Click("Maid #1-1");
+			RunUntil(() => DialogWnd.g_Instance != null && TutorialWnd.Instance.m_Index == 2);
+			Click("DialogWnd(Clone)(Clone)/Next");
+			RunUntilTutorialTargets("QuestList(Clone)(Clone)/List/Panel/Grid/00000/Collider");
+			Click("QuestList(Clone)(Clone)/List/Panel/Grid/00000/Collider");
+			RunUntil(() => TutorialWnd.Instance == null
+				&& (TELRELIN.Data.PlayerParams.Instance.CharacterFlag & TELRELIN.Game.CharacterFlag.CompleteTutorial) != 0);
+
+			GameMainObject.Instance.ResetToTitle();
+			RunUntil(() => GameObject.Find("TitleWnd(Clone)/LoginWnd") != null);
+			TitleControll.SelectedConnection.wPort = (ushort)m_Server.Port;
+			Click("TitleWnd(Clone)/LoginWnd");
+			RunUntil(() => StageWnd.Instance != null && StageWnd.Instance.Ready);
+			EngineLoop.Step(30);
+			Assert.True(TutorialWnd.Instance == null);
+		}
 	}
 }
