@@ -105,6 +105,12 @@ public class NetworkTask
     public void Reconnect(ServerConnection server)
     {
         ResetConnection();
+        Connect(server);
+    }
+
+    // the endpoint's handlers are in place before it connects: its connect callback runs on another thread
+    private void Connect(ServerConnection server)
+    {
         ConnectStatus = ConnectStatus.Connecting;
 	Logger.Instance.Notice("Connect: {0}:{1}", server.Host, server.Port);
         EndPoint.Connect(server.Host, server.Port);
@@ -336,7 +342,7 @@ public class NetworkTask
 	}
 
 	if (connectNeeded && MapConnection != null) {
-	    Reconnect(MapConnection);
+	    ResetConnection();
 	    EndPoint.OnConnected -= OnEndPointConnected;
 	    EndPoint.OnConnectFail -= OnEndPointConnectFail;
             EndPoint.OnConnected += delegate (ProtocolEndPoint ep) {
@@ -349,6 +355,7 @@ public class NetworkTask
                 ConnectStatus = ConnectStatus.Disconnected;
                 OnConnectFailRelogin = TitleTask.C2A_Login();
             };
+	    Connect(MapConnection);
 	}
     }
     
