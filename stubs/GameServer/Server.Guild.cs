@@ -1,7 +1,7 @@
 // Stand-in for the game's account and map servers (not rebuilt): the guilds of the players in memory. A guild is made
 // by a player (its master), found by name and play style, joined on application (at once where its join rule is
-// automatic, else when the master agrees), left, and handed on; its chat room follows its members. The guild's log is
-// not kept.
+// automatic, else when the master agrees), left, and handed on; its chat room follows its members. Its log keeps who
+// founded, joined, left, was sent out, took the lead and changed the notice.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +21,7 @@ namespace GameServer
 		{
 			public DB_GUILD_DATA Data;
 			public readonly List<M2C_GUILDAPPLICANT_DATA> Applicants = new List<M2C_GUILDAPPLICANT_DATA>();
+			public readonly List<DB_GUILD_LOG> Logs = new List<DB_GUILD_LOG>();
 		}
 
 		List<Guild> m_Guilds;
@@ -50,7 +51,7 @@ namespace GameServer
 			On<C2M_GuildMasterChange>(GuildMasterChange);
 			On<C2M_GuildSet>(GuildSet);
 			On<C2M_GuildSetNotice>(GuildSetNotice);
-			On<C2M_GuildLogGet>((session, get) => Send(session, new M2C_GuildLogGet()));
+			On<C2M_GuildLogGet>(GuildLogGet);
 			On<C2M_QuestGetAll>(GuildQuests);
 		}
 
@@ -90,8 +91,23 @@ namespace GameServer
 			return new DB_GUILDMEMBER_CLIENT_DATA { GuildMember = player.GuildMember, client = ClientOf(player) };
 		}
 
+		/// <summary>Keeps in the guild's log what the player did.</summary>
+		static void Record(Guild guild, Player player, string action)
+		{
+			long id = Math.Max(Utility.BigTime(), guild.Logs.Count == 0 ? 0 : guild.Logs[guild.Logs.Count - 1].lUniqueID + 1);
+			guild.Logs.Add(new DB_GUILD_LOG { lUniqueID = id, lGuildID = guild.Data.lUniqueID, pName = player.SelfData.pName, pAction = action, lTime = DateTime.Now });
+		}
+
+		/// <summary>The guild's log after the last one the client has (all of it for 0).</summary>
+		void GuildLogGet(Session session, C2M_GuildLogGet get)
+		{
+			Guild guild = GuildOf(session.Player);
+			Send(session, new M2C_GuildLogGet { logs = guild == null ? new DB_GUILD_LOG[0] : guild.Logs.Where(l => l.lUniqueID > get.lLastLogId).ToArray() });
+		}
+
 		void Join(Player player, Guild guild, DB_GUILDMEMBER_DATA.TYPE type)
 		{
+			Record(guild, player, type == DB_GUILDMEMBER_DATA.TYPE.MASTER ? "founded the guild" : "joined the guild");
 			foreach (Guild other in m_Guilds)
 				other.Applicants.RemoveAll(a => a.client.login_id == player.LoginID);
 			player.Guild = guild.Data;
@@ -240,6 +256,7 @@ namespace GameServer
 				return;
 			}
 			Leave(member);
+			Record(guild, member, "was sent out of the guild");
 			SendMembers(guild, new M2C_GuildMemberDelete { member_id = member.LoginID });
 			foreach (Session other in Online(member))
 				Send(other, new M2C_GuildUpdate { cResult = GuildExiled });
@@ -257,6 +274,7 @@ namespace GameServer
 			}
 			bool master = IsMaster(player);
 			Leave(player);
+			Record(guild, player, "left the guild");
 			Send(session, new M2C_GuildQuit { bIsSuccess = true });
 			Player heir = Members(guild).OrderBy(p => p.GuildMember.lTimeJoin).FirstOrDefault();
 			if (heir == null)
@@ -275,6 +293,7 @@ namespace GameServer
 				member.GuildMember.cType = (byte)DB_GUILDMEMBER_DATA.TYPE.REGULAR;
 			heir.GuildMember.cType = (byte)DB_GUILDMEMBER_DATA.TYPE.MASTER;
 			guild.Data.lMasterId = heir.LoginID;
+			Record(guild, heir, "became the guild master");
 			SendMembers(guild, new M2C_GuildMasterChange { member_id = heir.LoginID });
 		}
 
@@ -290,7 +309,7 @@ namespace GameServer
 			HandGuild(guild, heir);
 		}
 
-		/// <summary>The master changes the guild's settings (picture, play style, join rule, listing, introduction).</summary>
+		/// <summary>The master changes the guild's settings (picture, play style, join rule, listing, introduction, room and maid).</summary>
 		void GuildSet(Session session, C2M_GuildSet set)
 		{
 			Guild guild = GuildOf(session.Player);
@@ -307,6 +326,8 @@ namespace GameServer
 			data.cJoinRule = set.guild.cJoinRule;
 			data.cShowOnList = set.guild.cShowOnList;
 			data.pIntroduction = set.guild.pIntroduction ?? string.Empty;
+			data.uRoom = set.guild.uRoom;
+			data.cMaid = set.guild.cMaid;
 			if (data.cJoinRule == (byte)DB_GUILD_DATA.JOIN_RULE.AUTO_JOIN)
 				guild.Applicants.Clear();
 			Send(session, new M2C_GuildUpdate { cResult = GuildChanged });
@@ -358,6 +379,7 @@ namespace GameServer
 				return;
 			}
 			guild.Data.pNotice = set.notice ?? string.Empty;
+			Record(guild, session.Player, "changed the notice");
 			Send(session, new M2C_GuildUpdate { cResult = GuildChanged });
 		}
 	}
