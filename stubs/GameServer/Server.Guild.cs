@@ -127,9 +127,9 @@ namespace GameServer
 				Send(session, removed);
 		}
 
-		void SendMembers(Guild guild, ProtocolBase protocol)
+		void SendMembers(Guild guild, ProtocolBase protocol, Player except = null)
 		{
-			foreach (Player member in Members(guild))
+			foreach (Player member in Members(guild).Where(m => m != except))
 				foreach (Session session in Online(member))
 					Send(session, protocol);
 		}
@@ -199,7 +199,7 @@ namespace GameServer
 			{
 				Join(player, guild, DB_GUILDMEMBER_DATA.TYPE.REGULAR);
 				Send(session, new M2C_GuildGet { Guild = new DB_GUILD_APPLIED_DATA { guild = Counted(guild) } });
-				SendMembers(guild, new M2C_GuildApplyAccept { NewMember = MemberOf(player) });
+				SendMembers(guild, new M2C_GuildApplyAccept { NewMember = MemberOf(player) }, player);
 				return;
 			}
 			M2C_GUILDAPPLICANT_DATA applicant = new M2C_GUILDAPPLICANT_DATA { lApplyTime = DateTime.Now.Ticks, client = ClientOf(player) };
@@ -236,7 +236,7 @@ namespace GameServer
 			Join(applicant, guild, DB_GUILDMEMBER_DATA.TYPE.REGULAR);
 			foreach (Session other in Online(applicant))
 				Send(other, new M2C_GuildGet { Guild = new DB_GUILD_APPLIED_DATA { guild = Counted(guild) } });
-			SendMembers(guild, new M2C_GuildApplyAccept { NewMember = MemberOf(applicant) });
+			SendMembers(guild, new M2C_GuildApplyAccept { NewMember = MemberOf(applicant) }, applicant);
 		}
 
 		void GuildMemberGet(Session session, C2M_GuildMemberGet get)

@@ -298,6 +298,29 @@ namespace Tests.Social
 		}
 
 		[Fact]
+		public void TheGuildLogListsTheNewestFirstAndAsksOnlyAfterWhatItHas()
+		{
+			using var scene = new SocialScene();
+			SettingXml.Load(("exp", GuildExp(0, 100, 200, 400, 800)));
+			var wnd = OpenOwnGuild(scene);
+			SocialScene.Click(wnd, "MainButtons/Tab3");
+			Assert.Equal(0, Assert.Single(scene.Sent<C2M_GuildLogGet>()).lLastLogId);
+			DB_GUILD_LOG Log(long id, string name, string action) => new DB_GUILD_LOG { lUniqueID = id, lGuildID = 50, pName = name, pAction = action, lTime = new DateTime(2026, 12, 10, 22, 40 + (int)id, 0) };
+			scene.Server.HandleM2C_GuildLogGet(new M2C_GuildLogGet { logs = new[] { Log(1, "Ann", "founded the guild"), Log(2, "Bob", "joined the guild") } });
+			scene.Frames(5);
+			string[] Rows() => wnd.m_GuildLogList.GetComponentsInChildren<GuildLogPanel>().Select(r => r.m_PlayerName.text + " " + r.m_PlayerAction.text + " " + r.m_Time.text).ToArray();
+			Assert.Equal(new[] { "Bob joined the guild 12/10 22:42", "Ann founded the guild 12/10 22:41" }, Rows());
+
+			SocialScene.Click(wnd, "MainButtons/Tab3");
+			Assert.Equal(1, scene.Sent<C2M_GuildLogGet>().Last().lLastLogId);
+			scene.Server.HandleM2C_GuildLogGet(new M2C_GuildLogGet { logs = new[] { Log(2, "Bob", "joined the guild"), Log(3, "Ann", "changed the notice") } });
+			scene.Frames(5);
+			Assert.Equal(3, Rows().Length);
+			Assert.StartsWith("Ann changed the notice", Rows()[0]);
+			scene.NoExceptions();
+		}
+
+		[Fact]
 		public void MembersGetTheButtonsOfTheirRankAndApplicantsAreTakenInByTheMaster()
 		{
 			using var scene = new SocialScene();
