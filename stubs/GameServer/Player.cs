@@ -59,6 +59,7 @@ namespace GameServer
 		PlayerFriends m_Friends;
 		PlayerQuests m_Quests;
 		PointManager m_Points;
+		_ATTRIB_ m_Worn;
 
 		void Load()
 		{
@@ -67,6 +68,7 @@ namespace GameServer
 			m_Items = new PlayerItems(SelfData.Items, SelfData.ShopRecord);
 			m_Equips = new EquipManager(m_Items);
 			m_Equips.LoadEquipSetList(SelfData.EqpsetList);
+			m_Worn = m_Equips.CollectEquipSetAttributes(true, DB_EQPSET_DATA.ACTUAL_EQPSET);
 			m_Jobs = new PlayerJobs(m_Equips);
 			m_Jobs.LoadData(true, SelfData.JobList);
 			m_Jobs.CurrentType = SelfData.uJob;
@@ -183,6 +185,16 @@ namespace GameServer
 		{
 			State.HP = System.Math.Min(State.HP + hp, Max(_ATTRIB_.Index.MAX_HP, State.HP));
 			State.MP = System.Math.Min(State.MP + mp, Max(_ATTRIB_.Index.MAX_MP, State.MP));
+		}
+
+		/// <summary>The state's attributes follow the equipment worn now: what the equipment worn before gave is taken off,
+		/// what the worn equipment gives is added.</summary>
+		public void WearEquipAttributes()
+		{
+			Load();
+			_ATTRIB_ worn = m_Equips.CollectEquipSetAttributes(true, DB_EQPSET_DATA.ACTUAL_EQPSET);
+			State.AttribData = AttribData.FromSetting(Attribute + m_Worn * -1 + worn);
+			m_Worn = worn;
 		}
 
 		int Max(_ATTRIB_.Index index, int current)

@@ -91,11 +91,13 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>The actual equipment set changed: the player gets it, and everyone his new look.</summary>
+		/// <summary>The actual equipment set changed: the player gets it and his attributes with it, everyone his new look.</summary>
 		void SendEquips(Session session)
 		{
 			Player player = session.Player;
 			Send(session, new M2C_UpdateEquip { equips = player.EquipManager.GetOrCreateEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET) });
+			player.WearEquipAttributes();
+			Send(session, player.State);
 			SendOutlook(session);
 		}
 
