@@ -151,7 +151,7 @@ namespace GameServer
 		/// <summary>The player's character as the others on the stage (and he himself) see it.</summary>
 		public M2C_Player ToStagePlayer()
 		{
-			M2C_Player player = new M2C_Player { name = SelfData.pName, outlook = Outlook, buffs = Buffs.ToArray() };
+			M2C_Player player = new M2C_Player { name = SelfData.pName, outlook = Outlook, buffs = Buffs.ToArray(), flag = State.HP > 0 ? (byte)0 : M2C_Char.FLAG_DEAD };
 			player.mobility.id = LoginID;
 			player.mobility.from = PositionNow();
 			player.mobility.to = PositionNow();
