@@ -57,13 +57,13 @@ namespace Tests.Start
 		}
 
 		/// <summary>Boots with the account, agrees to the end-user agreement (the login is not offered before) and taps to start.</summary>
-		void StartWithAccount(string account)
+		void StartWithAccount(string account, Server server = null)
 		{
 			PlayerPrefs.SetString("Account", account);
 			BootScene.Build();
 
 			RunUntil(() => GameObject.Find("TitleWnd(Clone)/AgreeMenu") != null);
-			TitleControll.SelectedConnection.wPort = (ushort)m_Server.Port;
+			TitleControll.SelectedConnection.wPort = (ushort)(server ?? m_Server).Port;
 			Assert.Null(GameObject.Find("TitleWnd(Clone)/LoginWnd"));
 
 			Click("TitleWnd(Clone)/AgreeMenu/CheckTickBackground");
@@ -127,6 +127,76 @@ namespace Tests.Start
 			Click("CommonYesNoWnd(Clone)(Clone)/Yes");
 			RunUntil(() => TitleControll.g_Instance != null && MainScreenControll.g_Instance == null);
 			Assert.True(StageWnd.Instance == null);
+		}
+
+		[Fact]
+		public void AGoblinAttackedUntilItFallsLeavesTheStageAndItsMoneyAndExperienceReachTheMainScreen()
+		{
+			Player player = m_File.Players[0];
+			StartWithAccount(player.Account);
+			AssertMainScreenShows(player.SelfData.pName, player.SelfData.ResourcesData.money);
+			StageMonster goblin = null;
+			RunUntil(() => (goblin = Goblin()) != null);
+			long id = goblin.id;
+			long money = goblin.m_MonsterData.nMoney;
+			string exp = MainScreenControll.g_Instance.m_ClassNextExp.text;
+
+			// each blow shows its damage over the goblin and the next follows, until it falls and leaves the stage
+			var shown = new System.Collections.Generic.HashSet<UILabel>();
+			UICamera.Notify(goblin.gameObject, "OnClick", null);
+			RunUntil(() =>
+			{
+				if (StageWnd.Instance.GetChar(id) == null)
+					return true;
+				foreach (UILabel jump in goblin.GetComponentsInChildren<UILabel>())
+					if (jump.name.StartsWith("JumpHP") && shown.Add(jump))
+					{
+						Assert.Matches("^[0-9]+$", jump.text);
+						UICamera.Notify(goblin.gameObject, "OnClick", null);
+					}
+				return false;
+			});
+			Assert.NotEmpty(shown);
+			RunUntil(() => MainScreenControll.g_Instance.m_ClassNextExp.text != exp);
+			Assert.Equal((player.SelfData.ResourcesData.money + money).ToString(), MainScreenControll.g_Instance.m_MainCystal.text);
+		}
+
+		static StageMonster Goblin()
+		{
+			StageMonster found = null;
+			if (StageWnd.Instance != null && StageWnd.Instance.Ready)
+				StageWnd.Instance.ForEach<StageMonster>(m => { if (m.m_bEnemy) found = m; });
+			return found;
+		}
+
+		[Fact]
+		public void APlayerStandingDeadIsOfferedTheReviveThatFillsHisHp()
+		{
+			var file = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(m_PlayerFile));
+			file["Players"][0]["State"]["HP"] = 0;
+			Directory.CreateDirectory(m_Persistent);
+			string dead = Path.Combine(m_Persistent, "players.json");
+			File.WriteAllText(dead, file.ToString());
+			Server server = new Server(dead, 0);
+			server.Start();
+			try
+			{
+				StartWithAccount(m_File.Players[0].Account, server);
+				RunUntil(() => ReviveWnd.g_Instance != null && ReviveWnd.g_Instance.gameObject.activeInHierarchy);
+				int max = m_File.Players[0].State.AttribData.Values[0];
+				Assert.Equal("HP 0/" + max, MainScreenControll.g_Instance.m_HPText.text);
+				// the revive where he fell, priced by the shop's revive row, is offered beside the free one (he has points)
+				Assert.Equal(new[] { "RevivePointRevive", "PayToRevive" },
+					System.Linq.Enumerable.Select(ReviveWnd.g_Instance.GetComponentsInChildren<UIButtonMessage>(), b => b.functionName));
+
+				Click("ReviveWnd(Clone)(Clone)/Options/Option(Clone)/Button");
+				RunUntil(() => ReviveWnd.g_Instance == null);
+				Assert.Equal("HP " + max + "/" + max, MainScreenControll.g_Instance.m_HPText.text);
+			}
+			finally
+			{
+				server.Stop();
+			}
 		}
 
 		[Fact]
