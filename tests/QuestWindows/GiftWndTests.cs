@@ -60,8 +60,8 @@ namespace Tests.QuestWindows
 				GiftObj[] page = Shown(wnd);
 				foreach (GiftObj gift in page.Take(2))
 				{
-					gift.StartTimer();
-					gift.StopTimer();
+					UICamera.Notify(gift.gameObject, "OnPress", true);
+					UICamera.Notify(gift.gameObject, "OnPress", false);
 					scene.Frames(5);
 				}
 				Assert.True(page[0].m_Pointer.activeSelf);

@@ -9,7 +9,7 @@ namespace Tests.QuestWindows
 {
 	/// <summary>
 	/// The mob album: a known monster shows its kills and how far it is analysed, kills over the monster's
-	/// kill count, floored and capped at 100%.
+	/// kill count, floored and capped at 100%; its detail tab shows its comment.
 	/// </summary>
 	[Collection("GameSettings")]
 	public class MobAlbumWndTests
@@ -41,6 +41,10 @@ namespace Tests.QuestWindows
 				WindowScene.Click(Row(2).m_Collider);
 				scene.Frames();
 				Assert.Equal("100%", wnd.m_MobAnalyze.text);
+				WindowScene.Click(Row(1).m_Collider);
+				WindowScene.Click(wnd, "BtnDetail");
+				Assert.True(wnd.m_PanelDetail.activeSelf);
+				Assert.Equal("soft", wnd.m_MobDetail.text);
 			}
 		}
 	}
