@@ -269,6 +269,11 @@ namespace GameServer
 				}
 			player.EquipManager.SetEqpset(set);
 			Send(session, new M2C_EqpsetSave { eqpset = set });
+			if (set.cId == DB_EQPSET_DATA.ACTUAL_EQPSET || set.cId == DB_EQPSET_DATA.SUPP_WEAPON || set.cId == DB_EQPSET_DATA.SUPP_SHIELD)
+			{
+				player.WearEquipAttributes();
+				Send(session, player.State);
+			}
 			if (set.cId == DB_EQPSET_DATA.ACTUAL_EQPSET || set.cId == DB_EQPSET_DATA.VISUAL_EQPSET)
 				SendOutlook(session);
 		}
