@@ -4,7 +4,8 @@
 // object's event group, entering a stage its enter events, the plain way: the rows the client shows (dialogs, options,
 // windows) go out in one M2C_Dialog, an option waits for the player's choice, a map change moves him (after he has read
 // the dialog), a character flag condition branches and a tutorial row starts the tutorial; the rest of the event script
-// (other conditions, rewards) is not run here, each such row is logged.
+// (other conditions, rewards) is not run here, each such row is logged. A player entering a stage is shown there to his
+// partners and followers (M2C_UpdateClientData).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -85,6 +86,10 @@ namespace GameServer
 				});
 			foreach (int group in _GAME_SETTING_<uint, _STAGE_>.GetData(player.Stage).EnterEvents.Where(g => g > 0))
 				RunEvents(session, (uint)group);
+			// his partners and followers see where he is now (the party's stage names, the warp to him)
+			IEnumerable<Player> knowing = (player.Group == null ? new Player[0] : Partners(player.Group)).Concat(player.FriendsBase.TrackFriendIDs.Select(FindPlayer));
+			foreach (Session other in knowing.Where(p => p != null && p != player).Distinct().SelectMany(Online))
+				Send(other, new M2C_UpdateClientData { client = ClientOf(player) });
 		}
 
 		/// <summary>The player leaves his stage: those still there see him (and his pet) go.</summary>
