@@ -1,9 +1,11 @@
 // Stand-in for the game's account and map servers (not rebuilt): points, the shops, exchanges, lotteries and pool
-// draws. No purchase is ever granted: billing answers unpaid. Whatever costs points (bought with real money) is not
-// sold, a pool draw neither, and a store purchase is acknowledged without points; what costs in-game money or items is
+// draws. No purchase is ever granted: billing answers unpaid, so points are never bought here and a store purchase is
+// acknowledged without points. What costs points the player already holds is spent with the shared PointManager
+// (IsPointsEnough / PointsUse; a ShopPointNotFreeOnly price takes no free points); what costs in-game money or items is
 // sold by the settings' rows (_NPCSHOP_, _SHOP_, _EXCHANGE_). A lottery shop (a _SHOP_ row of the Lottery effect, its
 // first effect parameter the draw group) draws items from the _DRAWCARD_ rows of its group, by their one-draw weights
-// (ten-draw weights for ten at once); the pool draws are the news file's.
+// (ten-draw weights for ten at once); the pool draws are the news file's: a draw, at the group's price, picks an
+// uncollected slot by its weight, records it as collected and gives its item.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -105,8 +107,8 @@ namespace GameServer
 			Send(session, new M2C_ExchangeShop { pMessage = Received(got, Math.Max(1, row.nCount)) });
 		}
 
-		/// <summary>Buys a shop item (_SHOP_ row) paid with in-game money or an item: it gives its item, or widens the
-		/// bag, the storage or the friend list. What is paid with points is not sold (billing answers unpaid).</summary>
+		/// <summary>Buys a shop item (_SHOP_ row) paid with points the player holds, in-game money or an item: it gives its
+		/// item, or widens the bag, the storage or the friend list.</summary>
 		void BuyShopItem(Session session, C2M_BuyShopItem buy)
 		{
 			Player player = session.Player;
@@ -114,11 +116,6 @@ namespace GameServer
 			if (shop == null || buy.BuyCount == 0)
 			{
 				Log("no answer for {0}: no shop item {1}", buy.ID, buy.uShopID);
-				return;
-			}
-			if (shop.IsPointShop())
-			{
-				Send(session, new M2C_BuyShopItem { pResultMessage = _STRING_.GetString(4833) });
 				return;
 			}
 			if (shop.Effect != ShopEffect.Give_Item && shop.Effect != ShopEffect.Item_Expand && shop.Effect != ShopEffect.Store_Expand
@@ -129,14 +126,18 @@ namespace GameServer
 			}
 			DB_SHOP_RECORD bought = player.Items.GetShopRecordBySettingID(shop.id);
 			long price = shop.PlaceTheBuyCountToDiscountPrice(bought == null ? 0 : bought.TotalCounter, buy.BuyCount);
-			bool paid = shop.Paid == ShopPaid.InGameMoney ? player.Money >= price : player.Items.CountBagItemsBySettingID(shop.CostItemId) >= price;
+			bool nonFreeOnly = shop.Paid == ShopPaid.ShopPointNotFreeOnly;
+			bool paid = shop.IsPointShop() ? player.Points.IsPointsEnough(price, nonFreeOnly)
+				: shop.Paid == ShopPaid.InGameMoney ? player.Money >= price : player.Items.CountBagItemsBySettingID(shop.CostItemId) >= price;
 			if (!paid)
 			{
-				Send(session, new M2C_BuyShopItem { pResultMessage = _STRING_.GetString(shop.Paid == ShopPaid.InGameMoney ? 4848u : 4230u) });
+				Send(session, new M2C_BuyShopItem { pResultMessage = _STRING_.GetString(shop.IsPointShop() ? 306u : shop.Paid == ShopPaid.InGameMoney ? 4848u : 4230u) });
 				return;
 			}
 			List<DB_ITEM_DATA> changed = new List<DB_ITEM_DATA>();
-			if (shop.Paid == ShopPaid.InGameMoney)
+			if (shop.IsPointShop())
+				player.Points.PointsUse(price, nonFreeOnly);
+			else if (shop.Paid == ShopPaid.InGameMoney)
 				player.Money -= price;
 			else
 				changed.AddRange(TakeBySetting(player, shop.CostItemId, (int)price));
@@ -232,17 +233,34 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>A pool draw is paid with points: not sold (billing answers unpaid), unless the pool is collected.</summary>
+		/// <summary>A pool draw, paid with the group's price in points (no discount, no special first draw): an
+		/// uncollected slot drawn by its weight is recorded as collected and gives its item.</summary>
 		void PoolDraw(Session session, C2M_PoolDraw draw)
 		{
+			Player player = session.Player;
 			DB_POOL_DRAW_GROUP group = m_News.PoolDraws.FirstOrDefault(g => g.Id == draw.Id);
-			DB_POOL_DRAW_RECORD record = session.Player.PoolDrawRecords.FirstOrDefault(r => r.GroupId == draw.Id);
-			Send(session, new M2C_PoolDraw {
-				Result = group == null ? PoolDrawResult.NoData
-					: record != null && record.CollectedSlots.Length >= group.Settings.Sum(s => s.Count) ? PoolDrawResult.AllSlotAlreadyCollected
-					: PoolDrawResult.PointNotEnough,
-				Record = record ?? new DB_POOL_DRAW_RECORD { GroupId = draw.Id, CharacterId = session.Player.LoginID },
-			});
+			DB_POOL_DRAW_RECORD record = player.PoolDrawRecords.FirstOrDefault(r => r.GroupId == draw.Id)
+				?? new DB_POOL_DRAW_RECORD { GroupId = draw.Id, CharacterId = player.LoginID };
+			DB_POOL_DRAW_SETTING[] open = group == null ? new DB_POOL_DRAW_SETTING[0]
+				: group.Settings.Where(s => record.GetSlotCollectedCount(s.Slot) < s.Count).ToArray();
+			PoolDrawResult result = group == null ? PoolDrawResult.NoData
+				: open.Length == 0 ? PoolDrawResult.AllSlotAlreadyCollected
+				: !player.Points.IsPointsEnough(group.Price, false) ? PoolDrawResult.PointNotEnough
+				: PoolDrawResult.Success;
+			if (result != PoolDrawResult.Success)
+			{
+				Send(session, new M2C_PoolDraw { Result = result, Record = record });
+				return;
+			}
+			int at = Utility.CumulativeDistribution(open.Select(s => (int)s.Prob).ToArray(), 0);
+			DB_POOL_DRAW_SETTING got = open[at < open.Length ? at : 0];
+			player.Points.PointsUse(group.Price, false);
+			record.CollectSlot(got.Slot, 1);
+			if (!player.PoolDrawRecords.Contains(record))
+				player.PoolDrawRecords.Add(record);
+			Send(session, new M2C_Items { items = player.Items.Add(got.ItemId, 1, got.itemRank, player.LoginID).ToArray() });
+			Send(session, new M2C_PointUpdate { points = player.Points.WalletClone() });
+			Send(session, new M2C_PoolDraw { Result = result, GotSlot = got.Slot, Record = record });
 		}
 
 		/// <summary>Clears what the player has collected of the pool.</summary>

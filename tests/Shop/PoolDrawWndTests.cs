@@ -1,5 +1,9 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Threading;
+using GameServer;
 using TELRELIN.Data;
 using TELRELIN.Game.ItemSystem;
 using TELRELIN.Network.Protocols;
@@ -82,6 +86,70 @@ namespace Tests.Shop
 				EngineLoop.Step();
 				Assert.Equal("buy points?", ShopScene.Asks().Last().m_ContentLabel.text);
 				Assert.Equal(2, scene.Sent<C2M_PoolDraw>().Count);
+			}
+		}
+
+		/// <summary>Runs frames (the network answers on its own threads) until the condition holds.</summary>
+		static void RunUntil(Func<bool> condition)
+		{
+			var clock = Stopwatch.StartNew();
+			while (!condition())
+			{
+				Assert.True(clock.Elapsed < TimeSpan.FromSeconds(30), "timed out");
+				EngineLoop.Step();
+				Thread.Sleep(1);
+			}
+		}
+
+		static void Click(string path)
+		{
+			UICamera.Notify(GameObject.Find(path), "OnClick", null);
+		}
+
+		[Fact]
+		public void TheDemoPlayerDrawsThePoolFromTheShopWithTheFreePointsItHolds()
+		{
+			var prefs = Path.Combine(Path.GetTempPath(), "pool-draw-" + Guid.NewGuid().ToString("N"));
+			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", prefs);
+			EngineLoop.Reset();
+			var server = new Server(Path.Combine(AppContext.BaseDirectory, "players.json"), 0);
+			server.Start();
+			try
+			{
+				PlayerPrefs.SetString("Account", "demo");
+				BootScene.Build();
+				RunUntil(() => GameObject.Find("TitleWnd(Clone)/AgreeMenu") != null);
+				TitleControll.SelectedConnection.wPort = (ushort)server.Port;
+				Click("TitleWnd(Clone)/AgreeMenu/CheckTickBackground");
+				Click("TitleWnd(Clone)/AgreeMenu/Enter");
+				Click("TitleWnd(Clone)/LoginWnd");
+				RunUntil(() => StageSelf.g_Instance != null && StageMenu.Instance != null && PlayerParams.Instance.PoolDraws.GetSetting(1) != null);
+				Assert.Equal(50, PlayerParams.Instance.m_PointManager.GetFreePoint());
+
+				Click("StageMenu(Clone)/Menu");
+				Click("MainScreen(Clone)/MainMenu/Shop");
+				RunUntil(() => ShopWnd.g_Instance != null && ShopWnd.g_Instance.m_LotteryObject.Any(o => o.GetComponent<PoolDrawWnd>() != null));
+				var wnd = ShopWnd.g_Instance.m_LotteryObject.Select(o => o.GetComponent<PoolDrawWnd>()).Single(w => w != null);
+				Assert.Equal("Collected 1/6", wnd.m_TotalCount.text);
+				UICamera.Notify(ShopWnd.g_Instance.m_RightBtn, "OnClick", null);                   // the pool's page is the second
+				EngineLoop.Step();
+				UICamera.Notify(wnd.m_DrawButton, "OnClick", null);
+				ShopScene.Yes();
+
+				// 30 of the 50 points pay for an uncollected slot, whose item the draw animation shows
+				RunUntil(() => StoneDrawAnime.g_Instance != null);
+				Assert.Equal(20, PlayerParams.Instance.m_PointManager.GetTotalPoint());
+				Assert.Equal("20", wnd.m_CostTypeRemainValueLabel.text);
+				Assert.Equal("Collected 2/6", wnd.m_TotalCount.text);
+				var record = PlayerParams.Instance.PoolDraws.GetRecord(1);
+				Assert.Equal(new[] { PlayerParams.Instance.PoolDraws.GetSetting(1)[record.CollectedSlots.Last()].ItemId }, StoneDrawAnime.g_Instance.m_Arguments.ItemIds);
+			}
+			finally
+			{
+				EngineLoop.Reset();
+				server.Stop();
+				Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", null);
+				if (Directory.Exists(prefs)) Directory.Delete(prefs, true);
 			}
 		}
 	}
