@@ -71,20 +71,24 @@ namespace GameServer
 				Log("no answer for a pet card: item {0} holds no pet of the settings", card.ItemID);
 				return;
 			}
-			if (PetOut(player))
-				SendStage(player.Stage, new M2C_MoveSegment { stage = player.Stage, removed = new[] { player.Pet.id } });
+			long back = PetOut(player) ? player.Pet.id : 0;
 			player.Pet = null;
-			if (same)
-				return;
-			player.Pet = new M2C_PetAttrib { id = card.UniqID };
-			M2C_PetAttrib pet = PetAttribOf(player);
-			_EXP_ exp = _GAME_SETTING_<uint, _EXP_>.GetData(pet.PetData.uExp);
-			pet.exp = exp == null ? 0 : exp.GetExp(pet.level);
-			pet.hp = pet.max_hp;
-			pet.mp = pet.max_mp;
-			pet.repletion = 100;
-			Send(session, pet);
-			SendStage(player.Stage, new M2C_MoveSegment { stage = player.Stage, pets = new[] { StagePetOf(player) } });
+			if (!same)
+			{
+				// the new pet's attributes come first: the client drops its pet window with the pet whose attributes it holds
+				player.Pet = new M2C_PetAttrib { id = card.UniqID };
+				M2C_PetAttrib pet = PetAttribOf(player);
+				_EXP_ exp = _GAME_SETTING_<uint, _EXP_>.GetData(pet.PetData.uExp);
+				pet.exp = exp == null ? 0 : exp.GetExp(pet.level);
+				pet.hp = pet.max_hp;
+				pet.mp = pet.max_mp;
+				pet.repletion = 100;
+				Send(session, pet);
+			}
+			if (back != 0)
+				SendStage(player.Stage, new M2C_MoveSegment { stage = player.Stage, removed = new[] { back } });
+			if (!same)
+				SendStage(player.Stage, new M2C_MoveSegment { stage = player.Stage, pets = new[] { StagePetOf(player) } });
 		}
 
 		/// <summary>Pet food used: the pet out eats one, its repletion up by the food's feed value (at most 100).</summary>
