@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using TELRELIN.Data;
+using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
 using UnityEngine;
 using Xunit;
@@ -10,7 +11,7 @@ namespace Tests.QuestWindows
 	/// <summary>
 	/// The news: entries tagged as marquee go to the marquee (the ended ones nowhere), in id order; the news list
 	/// shows the news in time that are neither reserved, pop-up, gacha nor captioned as marquee, placed by the
-	/// order list when there is one.
+	/// order list when there is one; a news' detail acts on it (a map news asks the server to take the player there).
 	/// </summary>
 	[Collection("GameSettings")]
 	public class NewsListTests
@@ -54,6 +55,28 @@ namespace Tests.QuestWindows
 				NewsCaption[] shown = NewsList.g_Instance.m_TableNews.GetComponentsInChildren<NewsPanel>()
 					.OrderBy(p => p.name).Select(p => p.m_NewsCaption).ToArray();
 				Assert.Equal(new[] { "B", "A" }, shown.Select(c => c.m_NewsTitle.text));
+			}
+		}
+
+		[Fact]
+		public void ANewsDetailsActionAsksForItsMapAndCloses()
+		{
+			using (var scene = new WindowScene())
+			{
+				var smith = News(300, "smith");
+				smith.pUrl = "MAP,1,3";
+				smith.pActButton = "Go";
+				new GameObject("News").AddComponent<NewsBannerManager>().LoadGovernment(new[] { smith });
+				NewsList.Create();
+				scene.Frames(3);
+
+				WindowScene.Click(NewsList.g_Instance.m_TableNews.GetComponentInChildren<NewsPanel>().m_Background.gameObject);
+				scene.Frames(2);
+				Assert.Equal("Go", NewsDetail.g_Instance.m_NewsButtonName.text);
+				WindowScene.Click(NewsDetail.g_Instance, "Action");
+				scene.Frames(2);
+				Assert.Equal(300, Assert.Single(scene.Sent<C2M_News_Act>()).lNewsId);
+				Assert.True(NewsDetail.g_Instance == null);
 			}
 		}
 	}
