@@ -44,6 +44,8 @@ namespace GameServer
 			On<C2M_RankingGet>(RankingGet);
 			On<C2M_KeepLogin>(KeepLogin);
 			On<C2M_LoginGetItem>(LoginGetItem);
+			On<C2M_DayBallotInfo>(DayBallotInfo);
+			On<C2M_BallotItem>(BallotItem);
 		}
 
 		// quests
@@ -405,6 +407,56 @@ namespace GameServer
 			}
 			Send(session, new M2C_AwardReocrd { AwardRecords = player.SelfData.Awards });
 			Send(session, new M2C_LoginGetItem { m_LoginFlag = monthly, m_AccumulationFlag = record.AccumulationDate % 30 == 0 });
+		}
+
+		/// <summary>The _DRAWCARD_ rows (their indexes) of a day's wheel: its shop's draw group, every kind of prize.</summary>
+		static int[] WheelRows(_SHOP_ shop)
+		{
+			if (shop == null || _DRAWCARD_.g_Group == null)
+				return new int[0];
+			return Enumerable.Range(0, _DRAWCARD_.g_Group.nProbs.Length).Where(r => _DRAWCARD_.g_Group.nProbs[r] == shop.EffectValue).ToArray();
+		}
+
+		/// <summary>The prizes of a day's wheel (an item counts one; money and points their amount, the item column).</summary>
+		void DayBallotInfo(Session session, C2M_DayBallotInfo info)
+		{
+			int[] rows = WheelRows(_SHOP_.GetData(info.InfoShopID));
+			Send(session, new M2C_DayBallotInfo {
+				Type = rows.Select(r => (uint)_DRAWCARD_.g_Type.nProbs[r]).ToArray(),
+				ItemID = rows.Select(r => (uint)_DRAWCARD_.g_Item.nProbs[r]).ToArray(),
+				ItemRank = rows.Select(r => _DRAWCARD_.g_Rank.nProbs[r]).ToArray(),
+				Number = rows.Select(r => _DRAWCARD_.g_Type.nProbs[r] == (int)_DRAWCARD_.Type.ITEM ? 1u : (uint)_DRAWCARD_.g_Item.nProbs[r]).ToArray(),
+			});
+		}
+
+		/// <summary>The day's spin of the wheel (once a day, on today's wheel): a prize drawn by its one-draw weight is
+		/// given, the month login record keeps the day of the spin.</summary>
+		void BallotItem(Session session, C2M_BallotItem ballot)
+		{
+			Player player = session.Player;
+			DB_AWARD_RECORD record = AwardRecord(player, AwardFinType.LOGIN_COUNT);
+			_SHOP_ shop = _SHOP_.GetData(ballot.uShopID);
+			int[] rows = WheelRows(shop);
+			if (record == null || rows.Length == 0 || shop.id - 700 != (uint)DateTime.Today.DayOfWeek || new DateTime(record.UpWeekDayTimes).Date >= DateTime.Today)
+			{
+				Log("no answer for {0}: no wheel to spin today in shop {1}", ballot.ID, ballot.uShopID);
+				Send(session, new M2C_BallotItem { Index = -1 });
+				return;
+			}
+			int at = Utility.CumulativeDistribution(rows.Select(r => _DRAWCARD_.g_OneDraw.nProbs[r]).ToArray(), 0);
+			int index = at < rows.Length ? at : 0, row = rows[index];
+			record.UpWeekDayTimes = DateTime.Now.Ticks;
+			Reward reward = new Reward();
+			int amount = _DRAWCARD_.g_Item.nProbs[row];
+			if (_DRAWCARD_.g_Type.nProbs[row] == (int)_DRAWCARD_.Type.MONEY)
+				reward.Money = amount;
+			else if (_DRAWCARD_.g_Type.nProbs[row] == (int)_DRAWCARD_.Type.POINT)
+				reward[WalletType.Free] = amount;
+			else
+				reward.RewardItems[new ItemRankData((uint)amount, (byte)_DRAWCARD_.g_Rank.nProbs[row])] = 1;
+			Give(session, reward);
+			Send(session, new M2C_AwardReocrd { AwardRecords = player.SelfData.Awards });
+			Send(session, new M2C_BallotItem { Index = index, Type = (uint)_DRAWCARD_.g_Type.nProbs[row] });
 		}
 
 		// ranking

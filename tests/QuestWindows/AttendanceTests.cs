@@ -12,7 +12,8 @@ namespace Tests.QuestWindows
 {
 	/// <summary>
 	/// The monthly attendance card: the days logged are stamped, the next one waits for today's login, which the
-	/// window asks for when the last login was before today; the 30-day box names the next multiple of 30.
+	/// window asks for when the last login was before today; the 30-day box names the next multiple of 30. The daily
+	/// wheel shows the prizes of the day's shop and spins only on today's wheel.
 	/// </summary>
 	[Collection("GameSettings")]
 	public class AttendanceTests
@@ -74,6 +75,53 @@ namespace Tests.QuestWindows
 				Assert.Equal(Color.gray, wnd.m_DateList[3].m_Icon.color);
 				Assert.Empty(scene.Sent<C2M_LoginGetItem>());
 				Assert.Equal(("now 30", "next 30 300 gold"), (wnd.m_CurrentInfoLabel.text, wnd.m_FutureInfoLabel.text));
+			}
+		}
+
+		[Fact]
+		public void TheWheelShowsTheDaysPrizesAndSpinsOnlyTodaysWheel()
+		{
+			DateTime today = PlayerParams.ServerTime;
+			SettingXml.Load(("string", "<string><string id=\"3239\" text=\"Spin\"/><string id=\"3241\" text=\"Not today\"/></string>"),
+				("item", "<item/>"),
+				("shop", "<shop>" + string.Concat(Enumerable.Range(700, 7).Select(id => $"<shop id=\"{id}\" effect=\"5\" effect_param1=\"2\"/>")) + "</shop>"));
+			using (var scene = new WindowScene())
+			{
+				var options = SingletonMonoBehaviour<FunctionOption>.Instance.Attendances;
+				options.Enable = options.DailyWheelLottery = true;
+				PlayerParams.Instance.Rewards.LoadAwardRecord(new[]
+				{
+					new DB_AWARD_RECORD { AwardType = (byte)AwardFinType.LOGIN_COUNT, UpdateTime = today.Ticks, UpWeekDayTimes = today.AddDays(-1).Ticks },
+					new DB_AWARD_RECORD { AwardType = (byte)AwardFinType.KEEP_LOGIN, UpdateTime = today.Ticks, Count = 1 },
+				});
+				Assert.True(Attendance.IsReadyToShow());
+				Attendance.Create();
+				scene.Frames(2);
+				uint todays = 700 + (uint)today.DayOfWeek;
+				Assert.Equal(todays, Assert.Single(scene.Sent<C2M_DayBallotInfo>()).InfoShopID);
+				var prizes = new M2C_DayBallotInfo { Type = Enumerable.Repeat(1u, 8).ToArray(), Number = Enumerable.Range(1, 8).Select(i => (uint)i * 100).ToArray(),
+					ItemID = new uint[8], ItemRank = new int[8] };
+				scene.Receive(prizes);
+				scene.Frames();
+				DayBallot wheel = Attendance.g_Instance.m_BallotScript;
+				Assert.Equal(new[] { "100", "800" }, new[] { wheel.m_SprGetNum[0].text, wheel.m_SprGetNum[7].text });
+				Assert.Equal("Spin", wheel.m_GoBtnLabel.text);
+
+				GameObject other = today.DayOfWeek == DayOfWeek.Sunday ? wheel.m_DayBtnRight : wheel.m_DayBtnLeft;
+				WindowScene.Click(other);
+				scene.Frames();
+				scene.Receive(prizes);
+				scene.Frames();
+				Assert.Equal("Not today", wheel.m_GoBtnLabel.text);
+				WindowScene.Click(wheel.m_GoBtnSpr.gameObject);
+				Assert.Empty(scene.Sent<C2M_BallotItem>());
+
+				WindowScene.Click(other == wheel.m_DayBtnLeft ? wheel.m_DayBtnRight : wheel.m_DayBtnLeft);
+				scene.Frames();
+				scene.Receive(prizes);
+				scene.Frames();
+				WindowScene.Click(wheel.m_GoBtnSpr.gameObject);
+				Assert.Equal(todays, Assert.Single(scene.Sent<C2M_BallotItem>()).uShopID);
 			}
 		}
 	}
