@@ -12,8 +12,9 @@ namespace Tests.QuestWindows
 {
 	/// <summary>
 	/// The monthly attendance card: the days logged are stamped, the next one waits for today's login, which the
-	/// window asks for when the last login was before today; the 30-day box names the next multiple of 30. The daily
-	/// wheel shows the prizes of the day's shop and spins only on today's wheel.
+	/// window asks for when the last login was before today; the 30-day box names the next multiple of 30. The
+	/// consecutive-login page claims today's day once and stamps it; the daily wheel shows the prizes of the day's
+	/// shop and spins only on today's wheel.
 	/// </summary>
 	[Collection("GameSettings")]
 	public class AttendanceTests
@@ -75,6 +76,42 @@ namespace Tests.QuestWindows
 				Assert.Equal(Color.gray, wnd.m_DateList[3].m_Icon.color);
 				Assert.Empty(scene.Sent<C2M_LoginGetItem>());
 				Assert.Equal(("now 30", "next 30 300 gold"), (wnd.m_CurrentInfoLabel.text, wnd.m_FutureInfoLabel.text));
+			}
+		}
+
+		[Fact]
+		public void TheConsecutiveLoginClaimsTodayOnceAndStampsTheDay()
+		{
+			DateTime today = PlayerParams.ServerTime;
+			SettingXml.Load(("item", "<item><item id=\"1\" name=\"Potion\" atlas=\"Data/icon1/icon1\"/></item>"),
+				("award", "<award><award id=\"1\" fintype=\"2\" item=\"1;1;1\" items_number=\"1;2;3\"/></award>"));
+			using (var scene = new WindowScene())
+			{
+				var options = SingletonMonoBehaviour<FunctionOption>.Instance.Attendances;
+				options.Enable = options.Keep10DRewards = true;
+				PlayerParams.Instance.Rewards.LoadAwardRecord(new[]
+				{
+					new DB_AWARD_RECORD { AwardType = (byte)AwardFinType.LOGIN_COUNT, UpdateTime = today.Ticks, UpWeekDayTimes = today.Ticks },
+					new DB_AWARD_RECORD { AwardType = (byte)AwardFinType.KEEP_LOGIN, AwardID = 1, UpdateTime = today.AddDays(-1).Ticks, Count = 0 },
+				});
+				Assert.True(Attendance.IsReadyToShow());
+				Attendance.Create();
+				scene.Frames(2);
+				Attendance wnd = Attendance.g_Instance;
+				Assert.False(wnd.m_ContinuousLock[0].gameObject.activeSelf);
+
+				WindowScene.Click(wnd.m_ReceiveBtn);
+				WindowScene.Click(wnd.m_ReceiveBtn);
+				Assert.Single(scene.Sent<C2M_KeepLogin>());
+				scene.Receive(new M2C_AwardReocrd { AwardRecords = new[]
+				{
+					new DB_AWARD_RECORD { AwardType = (byte)AwardFinType.LOGIN_COUNT, UpdateTime = today.Ticks, UpWeekDayTimes = today.Ticks },
+					new DB_AWARD_RECORD { AwardType = (byte)AwardFinType.KEEP_LOGIN, AwardID = 1, UpdateTime = today.Ticks, Count = 1 },
+				} });
+				scene.Receive(new M2C_KeepLogin { LoginItemNum = 1 });
+				scene.Frames(60);
+				Assert.True(wnd.m_ContinuousLock[0].gameObject.activeSelf);
+				Assert.False(wnd.m_ContinuousLock[1].gameObject.activeSelf);
 			}
 		}
 
