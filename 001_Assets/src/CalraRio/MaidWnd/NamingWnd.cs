@@ -44,6 +44,10 @@ public class NamingWnd : BaseWnd
         if (protocol.LoginID == PlayerParams.Instance.m_lLoginID)
         {
             PlayerParams.Instance.m_pName = protocol.Name;
+            if (MainScreenControll.g_Instance != null)
+            {
+                MainScreenControll.g_Instance.LoadSelfData();
+            }
         }
         Destroy(gameObject);
     }
