@@ -379,7 +379,8 @@ namespace GameServer
 		}
 
 		/// <summary>The day's claim of the month's logins (once a day, up to its 25 days): the day's _MONTH_ row (month * 100
-		/// + day, as the attendance window reads it) gives its money, free points and item.</summary>
+		/// + day, as the attendance window reads it) gives its money, free points and item; each 30th login its
+		/// accumulation award.</summary>
 		void LoginGetItem(Session session, C2M_LoginGetItem get)
 		{
 			Player player = session.Player;
@@ -404,6 +405,16 @@ namespace GameServer
 						reward.RewardItems[new ItemRankData(day.Item, day.cRank)] = (int)Math.Max(1, day.Number);
 					Give(session, reward);
 				}
+			}
+			// every 30th login gives the accumulation award of that count (_AWARD_ 1000 + count, as the window names it)
+			_AWARD_ accumulation = record.AccumulationDate % 30 == 0 ? _GAME_SETTING_<uint, _AWARD_>.GetData((uint)(1000 + record.AccumulationDate)) : null;
+			if (accumulation != null)
+			{
+				Reward reward = new Reward { Money = accumulation.Money };
+				reward[WalletType.Free] = accumulation.Point;
+				for (int i = 0; i < accumulation.Item.Length; i++)
+					reward.RewardItems[new ItemRankData(accumulation.Item[i], accumulation.cRank.ElementAtOrDefault(i))] = (int)Math.Max(1, accumulation.ItemNum.ElementAtOrDefault(i));
+				Give(session, reward);
 			}
 			Send(session, new M2C_AwardReocrd { AwardRecords = player.SelfData.Awards });
 			Send(session, new M2C_LoginGetItem { m_LoginFlag = monthly, m_AccumulationFlag = record.AccumulationDate % 30 == 0 });
