@@ -13,7 +13,7 @@ namespace Tests.Social
 	/// <summary>
 	/// The friend window: whom the player follows and who follows him, filtered by job and sorted by last logout,
 	/// battle strength or friend code; following stops at the friend limit; a party invite needs the friend online,
-	/// and a warp into a party raid needs the same party.
+	/// and a warp into a party raid needs the same party; the social button counts the unread mail.
 	/// </summary>
 	[Collection("GameSettings")]
 	public class FriendWindowTests
@@ -168,6 +168,24 @@ namespace Tests.Social
 			Assert.Equal(4u, PlayerParams.Instance.WarpToWhere);
 			scene.Frames(1);
 			Assert.True(FriendListWnd.g_Instance == null);
+			scene.NoExceptions();
+		}
+
+		[Fact]
+		public void TheSocialButtonCountsTheUnreadMailUntilItIsRead()
+		{
+			using var scene = new SocialScene();
+			MainScreenControll.g_Instance = null; // a main screen of an earlier scene is gone
+			var read = new DB_MAIL_DATA { UniqID = 2 };
+			read.Read = true;
+			scene.Server.HandleM2C_SelfData(new M2C_SelfData { login_id = 1, pName = "Me", MailData = new[] { new DB_MAIL_DATA { UniqID = 1 }, read },
+				EqpsetList = new[] { DB_EQPSET_DATA.NewEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET) } });
+			scene.Frames(2);
+			var screen = MainScreenControll.g_Instance;
+			Assert.Equal((true, "1"), (screen.m_NewFriend.gameObject.activeSelf, screen.m_NewFriend.text));
+
+			scene.Server.HandleM2C_ReadMail(new M2C_ReadMail { UniqID = 1 });
+			Assert.False(screen.m_NewFriend.gameObject.activeSelf);
 			scene.NoExceptions();
 		}
 	}
