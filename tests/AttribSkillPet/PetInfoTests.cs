@@ -94,8 +94,12 @@ namespace Tests.AttribSkillPet
 			Assert.InRange(wnd.m_CountdownSprite.fillAmount, 0.024f, 0.025f);
 			Assert.False(wnd.m_OpenPageButton.GetComponent<UnityEngine.Collider>().enabled);
 
-			PlayerParams.ServerTime = revive.AddSeconds(-30.5);
-			scene.Frames(60);
+			// the server's clock runs in real time: it is held 30.5 s before the revive until the countdown's next tick
+			for (int i = 0; i < 600 && wnd.m_PageBtnLabel.text == "1m"; i++)
+			{
+				PlayerParams.ServerTime = revive.AddSeconds(-30.5);
+				scene.Frames();
+			}
 			Assert.Equal("30s", wnd.m_PageBtnLabel.text);
 			Assert.Empty(scene.Sent<C2M_UseItem>());
 
