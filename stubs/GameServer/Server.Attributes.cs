@@ -31,10 +31,12 @@ namespace GameServer
 			Send(session, new M2C_SkillCoolDownGet { CooldownMagics = session.Player.MagicsBase.AllCooldownData.ToArray() });
 		}
 
-		/// <summary>Adds job experience; the level follows the job's experience table (up to the job's limit).</summary>
+		/// <summary>Adds job experience; the level follows the job's experience table (up to the job's limit). A level
+		/// gained shows its effect on the player to everyone on the stage.</summary>
 		void AddJobExp(Session session, uint type, long exp)
 		{
 			DB_JOB_DATA job = session.Player.JobOf(type);
+			byte level = job.cLevel;
 			job.lExp += exp;
 			_JOB_ setting = _GAME_SETTING_<uint, _JOB_>.GetData(type);
 			_EXP_ table = setting == null ? null : _EXP_.GetData(setting.uExp);
@@ -45,6 +47,8 @@ namespace GameServer
 					job.cLevel = setting.LevelLimit;
 			}
 			Send(session, new M2C_UpdateJob { job = job, AddExp = exp });
+			if (job.cLevel > level)
+				SendStage(session.Player.Stage, new M2C_Effect { stop = StopOf(session.Player), effect = _EFFECT_.JobLevelUp });
 		}
 
 		/// <summary>The player takes the job (made at level 1 if new to him): he gets the job, everyone his new look, and he

@@ -129,36 +129,61 @@ namespace Tests.Start
 			Assert.True(StageWnd.Instance == null);
 		}
 
+		/// <summary>A server of the player file whose demo player is changed (the file is written in the test's folder).</summary>
+		Server ServerWithDemo(Action<Newtonsoft.Json.Linq.JToken> change)
+		{
+			var file = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(m_PlayerFile));
+			change(file["Players"][0]);
+			Directory.CreateDirectory(m_Persistent);
+			string path = Path.Combine(m_Persistent, "players.json");
+			File.WriteAllText(path, file.ToString());
+			Server server = new Server(path, 0);
+			server.Start();
+			return server;
+		}
+
 		[Fact]
 		public void AGoblinAttackedUntilItFallsLeavesTheStageAndItsMoneyAndExperienceReachTheMainScreen()
 		{
 			Player player = m_File.Players[0];
-			StartWithAccount(player.Account);
-			AssertMainScreenShows(player.SelfData.pName, player.SelfData.ResourcesData.money);
-			StageMonster goblin = null;
-			RunUntil(() => (goblin = Goblin()) != null);
-			long id = goblin.id;
-			long money = goblin.m_MonsterData.nMoney;
-			string exp = MainScreenControll.g_Instance.m_ClassNextExp.text;
-
-			// each blow shows its damage over the goblin and the next follows, until it falls and leaves the stage
-			var shown = new System.Collections.Generic.HashSet<UILabel>();
-			UICamera.Notify(goblin.gameObject, "OnClick", null);
-			RunUntil(() =>
+			// one experience short of the job's next level (setting/exp.xml: level 4 from 400)
+			Server server = ServerWithDemo(demo => demo["SelfData"]["JobList"][0]["lExp"] = 399);
+			try
 			{
-				if (StageWnd.Instance.GetChar(id) == null)
-					return true;
-				foreach (UILabel jump in goblin.GetComponentsInChildren<UILabel>())
-					if (jump.name.StartsWith("JumpHP") && shown.Add(jump))
-					{
-						Assert.Matches("^[0-9]+$", jump.text);
-						UICamera.Notify(goblin.gameObject, "OnClick", null);
-					}
-				return false;
-			});
-			Assert.NotEmpty(shown);
-			RunUntil(() => MainScreenControll.g_Instance.m_ClassNextExp.text != exp);
-			Assert.Equal((player.SelfData.ResourcesData.money + money).ToString(), MainScreenControll.g_Instance.m_MainCystal.text);
+				StartWithAccount(player.Account, server);
+				AssertMainScreenShows(player.SelfData.pName, player.SelfData.ResourcesData.money);
+				StageMonster goblin = null;
+				RunUntil(() => (goblin = Goblin()) != null);
+				long id = goblin.id;
+				long money = goblin.m_MonsterData.nMoney;
+				Assert.Equal("CLV.3", MainScreenControll.g_Instance.m_ClassLevel.text);
+
+				// each blow shows its damage over the goblin and the next follows, until it falls and leaves the stage
+				var shown = new System.Collections.Generic.HashSet<UILabel>();
+				UICamera.Notify(goblin.gameObject, "OnClick", null);
+				RunUntil(() =>
+				{
+					if (StageWnd.Instance.GetChar(id) == null)
+						return true;
+					foreach (UILabel jump in goblin.GetComponentsInChildren<UILabel>())
+						if (jump.name.StartsWith("JumpHP") && shown.Add(jump))
+						{
+							Assert.Matches("^[0-9]+$", jump.text);
+							UICamera.Notify(goblin.gameObject, "OnClick", null);
+						}
+					return false;
+				});
+				Assert.NotEmpty(shown);
+
+				// its experience makes the job's level, whose light stands on the player
+				RunUntil(() => GameObject.Find("effect" + TELRELIN.GameData._EFFECT_.JobLevelUp + "/sys_light3y(Clone)(Clone)") != null);
+				Assert.Equal("CLV.4", MainScreenControll.g_Instance.m_ClassLevel.text);
+				Assert.Equal((player.SelfData.ResourcesData.money + money).ToString(), MainScreenControll.g_Instance.m_MainCystal.text);
+			}
+			finally
+			{
+				server.Stop();
+			}
 		}
 
 		static StageMonster Goblin()
@@ -172,13 +197,7 @@ namespace Tests.Start
 		[Fact]
 		public void APlayerStandingDeadIsOfferedTheReviveThatFillsHisHp()
 		{
-			var file = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(m_PlayerFile));
-			file["Players"][0]["State"]["HP"] = 0;
-			Directory.CreateDirectory(m_Persistent);
-			string dead = Path.Combine(m_Persistent, "players.json");
-			File.WriteAllText(dead, file.ToString());
-			Server server = new Server(dead, 0);
-			server.Start();
+			Server server = ServerWithDemo(demo => demo["State"]["HP"] = 0);
 			try
 			{
 				StartWithAccount(m_File.Players[0].Account, server);
