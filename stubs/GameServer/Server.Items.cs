@@ -91,11 +91,13 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>The actual equipment set changed: the player gets it, and everyone his new look.</summary>
+		/// <summary>The actual equipment set changed: the player gets it and his attributes with it, everyone his new look.</summary>
 		void SendEquips(Session session)
 		{
 			Player player = session.Player;
 			Send(session, new M2C_UpdateEquip { equips = player.EquipManager.GetOrCreateEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET) });
+			player.WearEquipAttributes();
+			Send(session, player.State);
 			SendOutlook(session);
 		}
 
@@ -267,6 +269,11 @@ namespace GameServer
 				}
 			player.EquipManager.SetEqpset(set);
 			Send(session, new M2C_EqpsetSave { eqpset = set });
+			if (set.cId == DB_EQPSET_DATA.ACTUAL_EQPSET || set.cId == DB_EQPSET_DATA.SUPP_WEAPON || set.cId == DB_EQPSET_DATA.SUPP_SHIELD)
+			{
+				player.WearEquipAttributes();
+				Send(session, player.State);
+			}
 			if (set.cId == DB_EQPSET_DATA.ACTUAL_EQPSET || set.cId == DB_EQPSET_DATA.VISUAL_EQPSET)
 				SendOutlook(session);
 		}
