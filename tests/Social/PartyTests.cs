@@ -15,7 +15,7 @@ namespace Tests.Social
 	/// <summary>
 	/// The party beside the stage menu: partners on this stage show their HP and MP, the others the stage they are on;
 	/// the way to a leader on another stage is offered, and taken only where the warp rules allow; only the leader
-	/// may kick, hand over the lead or disband.
+	/// may kick, hand over the lead or disband. A player's talk pops up over his head on the stage until it fades.
 	/// </summary>
 	[Collection("GameSettings")]
 	public class PartyTests
@@ -71,6 +71,21 @@ namespace Tests.Social
 			SocialScene.Click(party.m_ToLeaderButton);
 			Assert.Equal("Can't go there", SocialScene.Asked());
 			Assert.Single(scene.Sent<C2M_ChangeMapToSelectPlayer>());
+			scene.NoExceptions();
+		}
+
+		[Fact]
+		public void AStagePlayersTalkPopsUpOverHisHeadUntilItFades()
+		{
+			PlayerParams.Reset();
+			using var scene = new StageScene();
+			SettingXml.Load(("stage", "<stage><row id=\"1\" name=\"Town\" type=\"0\" model=\"Data/stage/stage0001\"/></stage>"), ("job", "<job/>"), ("item", "<item/>"));
+			var stage = scene.Enter(new M2C_StageData { players = new[] { StageScene.Player(StageScene.Self, 10, 20), StageScene.Player(2, 30, 20) } });
+			stage.PopupChat(2, " Hello ");
+			var bubble = stage.GetChar(2).GetComponentInChildren<PlayerChatBubble>();
+			Assert.Equal("Hello", bubble.m_Message.text);
+			scene.Frames(600);
+			Assert.Null(stage.GetChar(2).GetComponentInChildren<PlayerChatBubble>());
 			scene.NoExceptions();
 		}
 	}
