@@ -29,38 +29,10 @@ namespace Tests.Boot
 
 		public string Folder { get { return m_Folder; } }
 
-		/// <summary>Makes the scene's root objects; their Awake runs at once, their Start with the next frame.</summary>
+		/// <summary>Makes the scene's root objects as the Launcher does; their Awake runs at once, their Start with the next frame.</summary>
 		public void Build()
 		{
-			GameObject uiRoot = new GameObject("UI Root (2D)");
-			uiRoot.SetActive(false);
-			MainPanel panel = uiRoot.AddComponent<MainPanel>();
-			panel.Main = Child(uiRoot, "Main").transform;
-			panel.Foreground = Child(uiRoot, "Foreground").transform;
-			panel.Popup = Child(uiRoot, "Popup").transform;
-			Cameras cameras = uiRoot.AddComponent<Cameras>();
-			cameras.CameraClear = Child(uiRoot, "CameraClear").AddComponent<Camera>();
-			cameras.CameraStage = Child(uiRoot, "CameraStage").AddComponent<Camera>();
-			cameras.CameraStage.orthographic = true;
-			cameras.CameraStage.gameObject.layer = LayerMask.NameToLayer("Stage");
-			cameras.CameraStageUI = Child(uiRoot, "CameraStageUI").AddComponent<Camera>();
-			cameras.CameraStageUI.orthographic = true;
-			cameras.CameraMain = Child(uiRoot, "CameraMain").AddComponent<Camera>();
-			cameras.UICameraStage = cameras.CameraStage.gameObject.AddComponent<UICamera>();
-			cameras.UICameraMain = cameras.CameraMain.gameObject.AddComponent<UICamera>();
-			uiRoot.AddComponent<DataLoadManager>();
-
-			GameObject main = new GameObject("GameMainObject");
-			main.SetActive(false);
-			main.AddComponent<FunctionOption>();
-			main.AddComponent<TestOption>();
-			main.AddComponent<UrlOption>();
-			main.AddComponent<AudioSource>();
-			main.AddComponent<AudioSource>();
-			main.AddComponent<GameMainObject>();
-
-			uiRoot.SetActive(true);
-			main.SetActive(true);
+			BootScene.Build();
 		}
 
 		/// <summary>Builds the scene and runs it until the title has picked its account server (which forgets any map connection).</summary>
@@ -95,12 +67,6 @@ namespace Tests.Boot
 			}
 		}
 
-		static GameObject Child(GameObject parent, string name)
-		{
-			GameObject child = new GameObject(name);
-			child.transform.parent = parent.transform;
-			return child;
-		}
 
 		public void Dispose()
 		{
