@@ -1,9 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using TELRELIN.Network;
 using TELRELIN.NetworkTasks;
@@ -16,18 +13,12 @@ namespace Tests.Boot
 	/// The boot scene as the player loads it ("UI Root (2D)" with MainPanel, Cameras, DataLoadManager; "GameMainObject"
 	/// with the game and its option singletons), in a fresh engine with its own PlayerPrefs folder.
 	/// </summary>
-	public sealed class GameScene : IDisposable
+	public sealed class GameScene : SceneBase
 	{
-		readonly string m_Folder = Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N"));
-
-		public GameScene()
+		public GameScene() : base("boot")
 		{
-			Directory.CreateDirectory(m_Folder);
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", m_Folder);
-			EngineLoop.Reset();
+			Directory.CreateDirectory(Folder);
 		}
-
-		public string Folder { get { return m_Folder; } }
 
 		/// <summary>Makes the scene's root objects as the Launcher does; their Awake runs at once, their Start with the next frame.</summary>
 		public void Build()
@@ -65,43 +56,6 @@ namespace Tests.Boot
 				if (server != null) server.Pump();
 				do Thread.Sleep(1); while (Time.time - start > watch.Elapsed.TotalSeconds);
 			}
-		}
-
-
-		public void Dispose()
-		{
-			EngineLoop.Reset();
-			try { Directory.Delete(m_Folder, true); } catch (IOException) { }
-		}
-	}
-
-	/// <summary>A map server on loopback: it talks with the newest client, keeps what it sends and answers what the test tells it to.</summary>
-	public sealed class LoopbackServer : IDisposable
-	{
-		readonly TcpListener m_Listener = new TcpListener(IPAddress.Loopback, 0);
-		TcpEndPoint m_Client;
-		public readonly List<ProtocolBase> Received = new List<ProtocolBase>();
-
-		public LoopbackServer() { m_Listener.Start(); }
-
-		public ushort Port { get { return (ushort)((IPEndPoint)m_Listener.LocalEndpoint).Port; } }
-
-		public void Pump()
-		{
-			while (m_Listener.Pending())
-			{
-				m_Client = new TcpEndPoint(m_Listener.AcceptTcpClient());
-				m_Client.BinaryReceived += (sender, e) => Received.Add(ProtocolBase.ParseProtocolData(e.Data));
-			}
-			if (m_Client != null) m_Client.Think();
-		}
-
-		public void Send(ProtocolBase protocol) { m_Client.SendProtocol(protocol); }
-
-		public void Dispose()
-		{
-			if (m_Client != null) { m_Client.Disconnect(); m_Client.Think(); }
-			m_Listener.Stop();
 		}
 	}
 }

@@ -1,16 +1,7 @@
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using TELRELIN.Data;
-using TELRELIN.Network;
 using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
-using TELRELIN.NetworkTasks;
 using Tests.Settings;
 using UnityEngine;
 
@@ -22,43 +13,31 @@ namespace Tests.Stage
 	/// loopback that keeps what the client sends. Enter() hands M2C_StageData to StageWnd as MainTask does and runs
 	/// frames until the stage is ready. Exceptions the scripts throw (Unity only logs them) are kept in Exceptions.
 	/// </summary>
-	sealed class StageScene : IDisposable
+	sealed class StageScene : SceneBase
 	{
 		public const long Self = 1;
 		public const uint StageId = 1;
 
-		readonly TcpListener m_Listener;
-		readonly TcpEndPoint m_Server;
-		readonly List<ProtocolBase> m_Sent = new List<ProtocolBase>();
-		public readonly List<string> Exceptions = new List<string>();
-
-		public StageScene(params (string file, string xml)[] settings)
+		public StageScene(params (string file, string xml)[] settings) : base("stage")
 		{
-			EngineLoop.Reset();
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "stage-" + Guid.NewGuid().ToString("N")));
-			Application.logMessageReceived += OnLog;
 			SettingXml.Load(new[] { ("stage", "<stage><row id=\"1\" name=\"Town\" type=\"0\" model=\"Data/stage/stage0001\"/></stage>"),
 				("job", "<job><row id=\"1\" name=\"Novice\" default_weapon=\"" + (byte)TELRELIN.Game.ItemSystem.ItemType.Sword + "\"/></job>") }
 				.Where(d => settings.All(s => s.file != d.Item1)).Concat(settings).ToArray());
 
-			GameObject uiRoot = new GameObject("UI Root (2D)");
-			uiRoot.SetActive(false);
-			MainPanel panel = uiRoot.AddComponent<MainPanel>();
-			panel.Main = Child(uiRoot, "Main").transform;
-			panel.Foreground = Child(uiRoot, "Foreground").transform;
-			panel.Popup = Child(uiRoot, "Popup").transform;
-			Cameras cameras = uiRoot.AddComponent<Cameras>();
-			cameras.CameraClear = Child(uiRoot, "CameraClear").AddComponent<Camera>();
-			cameras.CameraStage = Child(uiRoot, "CameraStage").AddComponent<Camera>();
-			cameras.CameraStage.orthographic = true;
-			cameras.CameraStage.orthographicSize = 100;
-			cameras.CameraStageUI = Child(uiRoot, "CameraStageUI").AddComponent<Camera>();
-			cameras.CameraMain = Child(uiRoot, "CameraMain").AddComponent<Camera>();
-			cameras.UICameraStage = cameras.CameraStage.gameObject.AddComponent<UICamera>();
-			cameras.CameraStageUI.orthographic = true;
-			cameras.UICameraMain = cameras.CameraMain.gameObject.AddComponent<UICamera>();
-			uiRoot.AddComponent<DataLoadManager>();
-			uiRoot.SetActive(true);
+			Cameras cameras = null;
+			MainPanel panel = UiRoot(uiRoot =>
+			{
+				cameras = uiRoot.AddComponent<Cameras>();
+				cameras.CameraClear = Child(uiRoot, "CameraClear").gameObject.AddComponent<Camera>();
+				cameras.CameraStage = Child(uiRoot, "CameraStage").gameObject.AddComponent<Camera>();
+				cameras.CameraStage.orthographic = true;
+				cameras.CameraStage.orthographicSize = 100;
+				cameras.CameraStageUI = Child(uiRoot, "CameraStageUI").gameObject.AddComponent<Camera>();
+				cameras.CameraMain = Child(uiRoot, "CameraMain").gameObject.AddComponent<Camera>();
+				cameras.UICameraStage = cameras.CameraStage.gameObject.AddComponent<UICamera>();
+				cameras.CameraStageUI.orthographic = true;
+				cameras.UICameraMain = cameras.CameraMain.gameObject.AddComponent<UICamera>();
+			});
 
 			GameObject main = new GameObject("GameMainObject");
 			main.AddComponent<FunctionOption>();
@@ -69,37 +48,7 @@ namespace Tests.Stage
 			PlayerParams.Instance.m_lLoginID = Self;
 			PlayerParams.Instance.EquipManager.GetOrCreateEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET);
 			StageMenu.Create(panel.Main.gameObject);
-
-			m_Listener = new TcpListener(IPAddress.Loopback, 0);
-			m_Listener.Start();
-			var task = new GameObject("NetworkTask").AddComponent<NetworkTask>();
-			task.MapConnection = new ServerConnection("127.0.0.1", (ushort)((IPEndPoint)m_Listener.LocalEndpoint).Port, 3f);
-			task.Reconnect(task.MapConnection);
-			m_Server = new TcpEndPoint(m_Listener.AcceptTcpClient());
-			m_Server.BinaryReceived += (sender, e) => { lock (m_Sent) m_Sent.Add(ProtocolBase.ParseProtocolData(e.Data)); };
-			var watch = Stopwatch.StartNew();
-			while (task.ConnectStatus != ConnectStatus.Connected)
-			{
-				if (watch.ElapsedMilliseconds > 5000) throw new TimeoutException();
-				Thread.Sleep(2);
-			}
-		}
-
-		static GameObject Child(GameObject parent, string name)
-		{
-			GameObject child = new GameObject(name);
-			child.transform.parent = parent.transform;
-			return child;
-		}
-
-		void OnLog(string text, string stackTrace, LogType type)
-		{
-			if (type == LogType.Exception) Exceptions.Add(text + "\n" + stackTrace);
-		}
-
-		public void NoExceptions()
-		{
-			Xunit.Assert.True(Exceptions.Count == 0, string.Join("\n", Exceptions));
+			ConnectMapServer();
 		}
 
 		public static M2C_Player Player(long id, float x, float z, byte sex = 0)
@@ -128,32 +77,6 @@ namespace Tests.Stage
 				EngineLoop.Step();
 			Xunit.Assert.True(wnd.Ready, string.Join("\n", Exceptions));
 			return wnd;
-		}
-
-		public void Frames(int n = 1)
-		{
-			EngineLoop.Step(n);
-		}
-
-		/// <summary>The protocols of type T the client has sent so far.</summary>
-		public List<T> Sent<T>() where T : ProtocolBase
-		{
-			var watch = Stopwatch.StartNew();
-			while (watch.ElapsedMilliseconds < 200)
-			{
-				m_Server.Think();
-				Thread.Sleep(2);
-			}
-			lock (m_Sent) return m_Sent.OfType<T>().ToList();
-		}
-
-		public void Dispose()
-		{
-			Application.logMessageReceived -= OnLog;
-			m_Server.Disconnect();
-			m_Server.Think();
-			m_Listener.Stop();
-			EngineLoop.Reset();
 		}
 	}
 }
