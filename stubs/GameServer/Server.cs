@@ -89,6 +89,7 @@ namespace GameServer
 			StageAnswers();
 			CombatAnswers();
 			PetAnswers();
+			LinkAnswers();
 		}
 
 		/// <summary>The port it listens on (the one asked for, or the one given for port 0).</summary>
