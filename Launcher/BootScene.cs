@@ -6,8 +6,9 @@ public static class BootScene
 {
 	/// <summary>Makes "UI Root (2D)" (MainPanel, Cameras, DataLoadManager) and "GameMainObject" (the game and its option singletons).
 	/// The stage cameras are orthographic (Cameras sizes them by orthographicSize); the stage's touches come through the
-	/// stage camera, on the "Stage" layer the stage takes from it (MagicInfo masks UICameraStage's events by that layer).</summary>
-	public static void Build()
+	/// stage camera, on the "Stage" layer the stage takes from it (MagicInfo masks UICameraStage's events by that layer).
+	/// The Link switch (sign-in and billing through the Link SDK) is set as the scene's inspector would set it.</summary>
+	public static void Build(bool enableLink = false)
 	{
 		GameObject uiRoot = new GameObject("UI Root (2D)");
 		uiRoot.SetActive(false);
@@ -29,7 +30,7 @@ public static class BootScene
 
 		GameObject main = new GameObject("GameMainObject");
 		main.SetActive(false);
-		main.AddComponent<FunctionOption>();
+		main.AddComponent<FunctionOption>().EnableLink = enableLink;
 		main.AddComponent<TestOption>();
 		main.AddComponent<UrlOption>();
 		main.AddComponent<FpsCounter>();

@@ -1,6 +1,7 @@
 // The start: the Unity player's part. Points the engine stand-in at the Resources folder, makes the boot scene,
 // runs the player loop in real time (a frame every 1/30 s) and carries out the console's lines (ScreenConsole).
 //   Launcher [--resources=DIR]    (default: the Resources folder beside the program)
+//            [--link]             turns the Link switch on (sign-in and billing through the Link SDK's stand-in)
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -29,7 +30,7 @@ public static class Program
 
 		bool quitting = false;
 		Application.quitting += () => quitting = true;
-		BootScene.Build();
+		BootScene.Build(arguments.Has("link"));
 
 		Stopwatch clock = Stopwatch.StartNew();
 		double nextFrame = 0, resumeAt = 0;
