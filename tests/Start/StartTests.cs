@@ -57,10 +57,10 @@ namespace Tests.Start
 		}
 
 		/// <summary>Boots with the account, agrees to the end-user agreement (the login is not offered before) and taps to start.</summary>
-		void StartWithAccount(string account, Server server = null)
+		void StartWithAccount(string account, Server server = null, bool link = false)
 		{
 			PlayerPrefs.SetString("Account", account);
-			BootScene.Build();
+			BootScene.Build(link);
 
 			RunUntil(() => GameObject.Find("TitleWnd(Clone)/AgreeMenu") != null);
 			TitleControll.SelectedConnection.wPort = (ushort)(server ?? m_Server).Port;
@@ -247,6 +247,26 @@ namespace Tests.Start
 			UICamera.Notify(GameObject.Find("CreateCharacter(Clone)(Clone)/Name"), "OnInput", "Mika\n");
 			Click("CreateCharacter(Clone)(Clone)/OK");
 			AssertMainScreenShows("Mika", m_File.NewPlayer.SelfData.ResourcesData.money);
+		}
+
+		[Fact]
+		public void WithLinkAFreshInstallSignsInByItsLinkTokenAndTheNextStartLogsTheSameAccountIn()
+		{
+			StartWithAccount(string.Empty, link: true);
+			RunUntil(() => GameObject.Find("CreateCharacter(Clone)(Clone)/Name") != null);
+			UICamera.Notify(GameObject.Find("CreateCharacter(Clone)(Clone)/Name"), "OnInput", "Mika\n");
+			Click("CreateCharacter(Clone)(Clone)/OK");
+			AssertMainScreenShows("Mika", m_File.NewPlayer.SelfData.ResourcesData.money);
+			string account = GameMainObject.g_pAccount;
+			Assert.StartsWith("amg_", account);
+
+			EngineLoop.Reset();
+			BootScene.Build(true);
+			RunUntil(() => GameObject.Find("TitleWnd(Clone)/sys_op01(Clone)") != null);     // the logo: the server list is read
+			TitleControll.SelectedConnection.wPort = (ushort)m_Server.Port;
+			Click("TitleWnd(Clone)/LoginWnd");
+			AssertMainScreenShows("Mika", m_File.NewPlayer.SelfData.ResourcesData.money);
+			Assert.Equal(account, GameMainObject.g_pAccount);
 		}
 
 		/// <summary>Runs frames until the tutorial step has put its target on the object (and the target has started).</summary>
