@@ -32,7 +32,7 @@ namespace Tests.Social
 			PlayerParams.Reset();
 			using var scene = new StageScene();
 			string Stage(uint id, string name, StageType type) =>
-				"<row id=\"" + id + "\" name=\"" + name + "\" type=\"" + (byte)type + "\" model=\"Data/stage/stage0001\"/>";
+				"<row id=\"" + id + "\" name=\"" + name + "\" type=\"" + (byte)type + "\" model=\"Data/map/map01/map01\"/>";
 			SettingXml.Load(
 				("stage", "<stage>" + Stage(1, "Town", StageType.CITY) + Stage(2, "Field", StageType.FIELD) + Stage(5, "Trial", StageType.PERSONAL_STAGE) + "</stage>"),
 				("string", "<string><row id=\"3168\" text=\"Can't go there\"/></string>"),
@@ -79,7 +79,7 @@ namespace Tests.Social
 		{
 			PlayerParams.Reset();
 			using var scene = new StageScene();
-			SettingXml.Load(("stage", "<stage><row id=\"1\" name=\"Town\" type=\"0\" model=\"Data/stage/stage0001\"/></stage>"), ("job", "<job/>"), ("item", "<item/>"));
+			SettingXml.Load(("stage", "<stage><row id=\"1\" name=\"Town\" type=\"0\" model=\"Data/map/map01/map01\"/></stage>"), ("job", "<job/>"), ("item", "<item/>"));
 			var stage = scene.Enter(new M2C_StageData { players = new[] { StageScene.Player(StageScene.Self, 10, 20), StageScene.Player(2, 30, 20) } });
 			stage.PopupChat(2, " Hello ");
 			var bubble = stage.GetChar(2).GetComponentInChildren<PlayerChatBubble>();

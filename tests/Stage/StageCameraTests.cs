@@ -10,7 +10,7 @@ namespace Tests.Stage
 	{
 		static StageScene Scene()
 		{
-			return new StageScene(("stage", "<stage><row id=\"1\" name=\"Town\" type=\"0\" model=\"Data/stage/stage0001\" zoom_out_limit=\"300\" zoom_in_limit=\"30\"/></stage>"));
+			return new StageScene(("stage", "<stage><row id=\"1\" name=\"Town\" type=\"0\" model=\"Data/map/map01/map01\" zoom_out_limit=\"300\" zoom_in_limit=\"30\"/></stage>"));
 		}
 
 		[Fact]

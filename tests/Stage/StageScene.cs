@@ -20,7 +20,7 @@ namespace Tests.Stage
 
 		public StageScene(params (string file, string xml)[] settings) : base("stage")
 		{
-			SettingXml.Load(new[] { ("stage", "<stage><row id=\"1\" name=\"Town\" type=\"0\" model=\"Data/stage/stage0001\"/></stage>"),
+			SettingXml.Load(new[] { ("stage", "<stage><row id=\"1\" name=\"Town\" type=\"0\" model=\"Data/map/map01/map01\"/></stage>"),
 				("job", "<job><row id=\"1\" name=\"Novice\" default_weapon=\"" + (byte)TELRELIN.Game.ItemSystem.ItemType.Sword + "\"/></job>") }
 				.Where(d => settings.All(s => s.file != d.Item1)).Concat(settings).ToArray());
 

@@ -80,8 +80,8 @@ namespace Tests.Stage
 		[Fact]
 		public void AWarpReplacesTheStageAndEachStageKeepsItsCameraSize()
 		{
-			using (var scene = new StageScene(("stage", "<stage><row id=\"1\" name=\"Town\" type=\"0\" model=\"Data/stage/stage0001\"/>"
-				+ "<row id=\"2\" name=\"Field\" type=\"1\" model=\"Data/stage/stage0001\"/></stage>")))
+			using (var scene = new StageScene(("stage", "<stage><row id=\"1\" name=\"Town\" type=\"0\" model=\"Data/map/map01/map01\"/>"
+				+ "<row id=\"2\" name=\"Field\" type=\"1\" model=\"Data/map/map01/map01\"/></stage>")))
 			{
 				StageWnd town = scene.Enter(new M2C_StageData { players = new[] { StageScene.Player(StageScene.Self, 10, 20) } });
 				StageWnd Warp(uint stage)
