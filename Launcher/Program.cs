@@ -1,10 +1,13 @@
 // The start: the Unity player's part. Points the engine stand-in at the Resources folder, makes the boot scene,
 // runs the player loop in real time (a frame every 1/30 s) and carries out the console's lines (ScreenConsole).
 //   Launcher [--resources=DIR]    (default: the Resources folder beside the program)
+//            [--environment=NAME] the web hosts' environment (a ServerEnvironment, e.g. Develop) for every address of
+//                                 UrlOption, as its SetAllTo* switches set it (default: None, nothing is downloaded)
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Threading;
+using TELRELIN.Game;
 using TELRELIN.Utilities;
 using UnityEngine;
 
@@ -16,6 +19,12 @@ public static class Program
 		string resources = arguments.GetLastValue("resources");
 		if (!string.IsNullOrEmpty(resources))
 			EngineLoop.ResourcesRoot = System.IO.Path.GetFullPath(resources);
+		ServerEnvironment environment;
+		if (!Enum.TryParse(arguments.GetLastValue("environment") ?? "None", true, out environment))
+		{
+			Console.WriteLine("--environment=<" + string.Join("|", Enum.GetNames(typeof(ServerEnvironment))) + ">");
+			return;
+		}
 
 		BlockingCollection<string> lines = new BlockingCollection<string>();
 		Thread reader = new Thread(() =>
@@ -30,6 +39,8 @@ public static class Program
 		bool quitting = false;
 		Application.quitting += () => quitting = true;
 		BootScene.Build();
+		if (environment != ServerEnvironment.None)
+			UrlOption.Instance.All = environment;
 
 		Stopwatch clock = Stopwatch.StartNew();
 		double nextFrame = 0, resumeAt = 0;

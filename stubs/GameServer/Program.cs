@@ -2,7 +2,7 @@
 //   GameServer [--port=N] [--players=FILE] [--settings=DIR]
 // It serves until it is stopped (Ctrl+C). The port defaults to the first server of setting/connection.xml, the player
 // file to players.json beside it (the news are news.json beside the player file), the settings (read as the client
-// reads them) to the setting folder beside it.
+// reads them) to the setting folder beside it. At its start it writes the web hosts' files into "web" (WebHosts).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,6 +29,7 @@ namespace GameServer
 			}
 			Server server = new Server(players, int.Parse(port));
 			server.Start();
+			WebHosts.Write(Path.GetFullPath("web"), settings, server.Port);
 			Thread.Sleep(Timeout.Infinite);
 		}
 

@@ -21,9 +21,10 @@ namespace UnityEngine
 		static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
 		static int s_ScannedAssemblies;
 
-		internal static GameObject Build(string file, Action<GameObject> register)
+		/// <summary>The prefab of the file (or of the text given, the file naming it in messages).</summary>
+		internal static GameObject Build(string file, Action<GameObject> register, string text = null)
 		{
-			using JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file),
+			using JsonDocument doc = JsonDocument.Parse(text ?? File.ReadAllText(file),
 				new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true });
 			List<KeyValuePair<Component, JsonElement>> pending = new List<KeyValuePair<Component, JsonElement>>();
 			GameObject root = BuildNode(doc.RootElement, null, pending, file);

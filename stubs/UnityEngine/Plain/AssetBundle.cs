@@ -1,27 +1,69 @@
 // Stand-in for the Unity engine (not rebuilt): asset bundles are plain here. Unity's bundle files can't be read,
-// so a bundle opened from a local file holds no assets, and a manifest lists no bundles.
+// so a bundle opened from such a file holds no assets. A bundle file in the plain form holds the assets it names
+// (names ignore case, as Unity's):
+//   { "AssetBundleManifest": { "<bundle name>": "<hash, 32 hex digits>", ... },     a patch's manifest, listing its bundles
+//     "assets/resources/<path>.prefab": { <a prefab in the plain form of Resources> }, ... }
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Text.Json;
 
 namespace UnityEngine
 {
 	public class AssetBundle : Object
 	{
-		public bool Contains(string name) { return false; }
-		public string[] GetAllAssetNames() { return new string[0]; }
-		public Object LoadAsset(string name) { return null; }
-		public Object LoadAsset(string name, Type type) { return null; }
-		public T LoadAsset<T>(string name) where T : Object { return null; }
-		public AssetBundleRequest LoadAssetAsync(string name) { return new AssetBundleRequest(); }
-		public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest(); }
-		public AssetBundleRequest LoadAssetAsync<T>(string name) { return new AssetBundleRequest(); }
+		readonly Dictionary<string, string> m_Assets = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+		public bool Contains(string name) { return m_Assets.ContainsKey(name); }
+		public string[] GetAllAssetNames() { return new List<string>(m_Assets.Keys).ToArray(); }
+		public Object LoadAsset(string name) { return Load(name); }
+		public Object LoadAsset(string name, Type type) { return Load(name); }
+		public T LoadAsset<T>(string name) where T : Object { return Load(name) as T; }
+		public AssetBundleRequest LoadAssetAsync(string name) { return Request(Load(name)); }
+		public AssetBundleRequest LoadAssetAsync(string name, Type type) { return Request(Load(name)); }
+		public AssetBundleRequest LoadAssetAsync<T>(string name) { return Request(Load(name)); }
 		public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; }
+
+		static AssetBundleRequest Request(Object asset)
+		{
+			return new AssetBundleRequest { m_Assets = asset != null ? new[] { asset } : new Object[0] };
+		}
+
+		Object Load(string name)
+		{
+			if (!m_Assets.TryGetValue(name, out string json)) return null;
+			if (name == "AssetBundleManifest")
+			{
+				AssetBundleManifest manifest = new AssetBundleManifest { name = name };
+				using JsonDocument doc = JsonDocument.Parse(json);
+				foreach (JsonProperty b in doc.RootElement.EnumerateObject())
+					manifest.m_Bundles[b.Name] = Hash128.Parse(b.Value.GetString());
+				return manifest;
+			}
+			return PrefabLoader.Build(this.name + ":" + name, root => root.name = Path.GetFileNameWithoutExtension(name), json);
+		}
+
+		/// <summary>The bundle of a downloaded file: the assets of the plain form, or none.</summary>
+		internal static AssetBundle Read(string name, byte[] bytes)
+		{
+			AssetBundle bundle = new AssetBundle { name = name };
+			try
+			{
+				using JsonDocument doc = JsonDocument.Parse(bytes);
+				foreach (JsonProperty asset in doc.RootElement.EnumerateObject())
+					bundle.m_Assets[asset.Name] = asset.Value.GetRawText();
+			}
+			catch (JsonException) { }
+			return bundle;
+		}
 	}
 
 	public class AssetBundleManifest : Object
 	{
-		public string[] GetAllAssetBundles() { return new string[0]; }
-		public Hash128 GetAssetBundleHash(string assetBundleName) { return new Hash128(); }
+		internal readonly SortedDictionary<string, Hash128> m_Bundles = new SortedDictionary<string, Hash128>(StringComparer.Ordinal);
+
+		public string[] GetAllAssetBundles() { return new List<string>(m_Bundles.Keys).ToArray(); }
+		public Hash128 GetAssetBundleHash(string assetBundleName) { m_Bundles.TryGetValue(assetBundleName, out Hash128 hash); return hash; }
 	}
 
 	[Serializable]

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (not rebuilt): UnityEngine.WWW. A local file (file:// or a path) is read at once;
-// a remote host answers with an error, as when it can't be reached.
+// Stand-in for the Unity engine (not rebuilt): UnityEngine.WWW. A local file (file:// or a path, a relative one from the
+// current folder) is read at once; a remote host answers with an error, as when it can't be reached.
 using System;
 using System.IO;
 
@@ -42,7 +42,7 @@ namespace UnityEngine
 				return tex;
 			}
 		}
-		public AssetBundle assetBundle { get { return error == null ? new AssetBundle { name = Path.GetFileName(url) } : null; } }
+		public AssetBundle assetBundle { get { return error == null ? AssetBundle.Read(Path.GetFileName(url), m_Bytes) : null; } }
 		public override bool keepWaiting { get { return !isDone; } }
 		public void Dispose() { }
 	}
