@@ -1,10 +1,19 @@
 // Stand-in for the game's account and map servers (not rebuilt): fighting on the stage, as far as a request applies it.
-// There is no AI: the monsters stand where their spawn points place them and never strike back. An attack or a cast is
-// answered at once where the attacker stands: everyone on the stage sees it (M2C_NormalAttack, M2C_Cast), then the
-// rules of its _MAGIC_ row land on the targets (an attack with no magic row is a plain blow): damage (the attacker's
+// There is no AI: the monsters stand where their spawn points place them; one that is attacked strikes back at its
+// attacker (M2C_NormalAttack, a plain blow) every BlowMsec while he stands near it, alive, on its stage. A blow, the
+// monster's or a player's normal attack, may miss: the roll of the attacker's hit against the defender's dodge (M2C_Miss).
+// An attack or a cast is answered at once where the attacker stands (a cast with a wind-up, charge_time, after it:
+// M2C_Charge first): everyone on the stage sees it (M2C_NormalAttack, M2C_Cast, the first hit's voice), then the rules of
+// its _MAGIC_ row land on the targets (an attack with no magic row is a plain blow): damage (the attacker's
 // attack, magic attack for a magical skill, less the defender's defence, at least 1, by the element rule
 // ElementExtends.AttackDamageRate; the rule's second parameter the element), fixed damage, HP and MP healed (the first
-// parameter the amount) and buffs (the first parameter the buff, the second how long it lasts in ms, none for ever).
+// parameter the amount), buffs (the first parameter the buff, the second how long it lasts in ms, none for ever; a
+// RECOVER buff heals its first parameter's HP and second's MP each second, M2C_JumpMulti) and knock-backs (BUMP: the
+// first parameter how far, the second in how many ms, M2C_MobilityAcc). A magic's stun_defender stuns the monsters it
+// reaches (M2C_Stun: no blow till it ends), its cost_ocp is paid in SP and its add_ocp gained on a hit (M2C_UpdateOCP,
+// M2C_JumpOCP). A magic whose effect has a HitCircle row strikes the monsters within that circle (its second parameter
+// the centre: 1, 2 the caster, else the target; the third and fourth the radius; the first the effect each shows,
+// M2C_StageCharEffect).
 // A monster at 0 HP is removed and its kill is the attacker's: its money, experience and drops (_DROP_ rows), the
 // kill counted by his quests and his monster record. A killed monster stands again when a player enters its stage.
 using System;
@@ -12,6 +21,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TELRELIN.Game;
 using TELRELIN.Game.AttribSystem;
+using TELRELIN.Game.EffectSystem;
 using TELRELIN.Game.MagicSystem;
 using TELRELIN.Game.StageSyatem;
 using TELRELIN.GameData;
@@ -29,6 +39,11 @@ namespace GameServer
 			public _MONSTER_ Setting;
 			public int HP;
 			public List<DB_BUFF_DATA> Buffs = new List<DB_BUFF_DATA>();
+			/// <summary>Where it stands (where a knock-back threw it).</summary>
+			public Vector Pos;
+			/// <summary>The player it strikes back at (none: null), and when it strikes next (later while stunned).</summary>
+			public Session Foe;
+			public DateTime NextBlow;
 
 			public long ID { get { return (long)Spawn.uKey; } }
 
@@ -36,6 +51,14 @@ namespace GameServer
 		}
 
 		readonly Dictionary<long, Monster> m_Monsters = new Dictionary<long, Monster>();
+		/// <summary>What happens later (a cast at the end of its wind-up, a regeneration's heals), by its time.</summary>
+		readonly List<KeyValuePair<DateTime, Action>> m_Later = new List<KeyValuePair<DateTime, Action>>();
+
+		/// <summary>How near (beyond its size) a monster strikes back at its attacker, and how often.</summary>
+		const float StrikeReach = 30;
+		const int BlowMsec = 1500;
+		/// <summary>The SP (OCP) a player holds at most (the main screen shows "SP n/1000").</summary>
+		const int MaxOCP = 1000;
 
 		void CombatAnswers()
 		{
@@ -55,7 +78,7 @@ namespace GameServer
 				_MONSTER_ setting = _GAME_SETTING_<uint, _MONSTER_>.GetData((uint)spawn.nParam1);
 				if (setting == null)
 					continue;
-				Monster monster = new Monster { Spawn = spawn, Setting = setting };
+				Monster monster = new Monster { Spawn = spawn, Setting = setting, Pos = spawn.pos };
 				monster.HP = monster.MaxHP;
 				m_Monsters[monster.ID] = monster;
 				placed.Add(monster);
@@ -73,8 +96,8 @@ namespace GameServer
 		{
 			M2C_Monster monster = new M2C_Monster { monster = standing.Setting.id, flag = M2C_Char.FLAG_ENEMY, buffs = standing.Buffs.ToArray() };
 			monster.mobility.id = standing.ID;
-			monster.mobility.from = standing.Spawn.pos;
-			monster.mobility.to = standing.Spawn.pos;
+			monster.mobility.from = standing.Pos;
+			monster.mobility.to = standing.Pos;
 			return monster;
 		}
 
@@ -82,9 +105,24 @@ namespace GameServer
 		static M2C_Stop StopFacing(Player player, Vector to)
 		{
 			Vector at = player.PositionNow();
-			double degrees = (Math.Atan2(to.x - at.x, to.z - at.z) * 180 / Math.PI + 360) % 360;
 			player.Walk(at, at, 0);
-			return new M2C_Stop { id = player.LoginID, pos = at, dir_div_3 = (byte)(degrees / 3) };
+			return new M2C_Stop { id = player.LoginID, pos = at, dir_div_3 = (byte)(Degrees(at, to) / 3) };
+		}
+
+		/// <summary>The direction from the point to the other in degrees (0 up the z axis, 90 along x).</summary>
+		static double Degrees(Vector from, Vector to)
+		{
+			return (Math.Atan2(to.x - from.x, to.z - from.z) * 180 / Math.PI + 360) % 360;
+		}
+
+		static long IdOf(object target)
+		{
+			return target is Monster ? ((Monster)target).ID : ((Session)target).Player.LoginID;
+		}
+
+		static Vector PosOf(object target)
+		{
+			return target is Monster ? ((Monster)target).Pos : ((Session)target).Player.PositionNow();
 		}
 
 		/// <summary>An attack at a monster: the blow of the player's weapon (its normal attack magic where the settings
@@ -101,21 +139,25 @@ namespace GameServer
 			DB_ITEM_DATA weapon = player.EquipManager.GetActual(EquipSlot.WEAPON);
 			_MAGIC_ magic = weapon == null || weapon.ItemData == null ? null : _MAGIC_.GetNormalAttack(weapon.ItemData.type).FirstOrDefault();
 			SendStage(player.Stage, new M2C_NormalAttack {
-				stop = StopFacing(player, monster.Spawn.pos),
+				stop = StopFacing(player, monster.Pos),
 				magic = magic == null ? 0 : magic.id,
 				defender = monster.ID,
-				target = monster.Spawn.pos,
+				target = monster.Pos,
 				attack_speed = (short)player.Attribute[_ATTRIB_.Index.ATTACK_SPEED],
 			});
-			if (magic == null || magic.Rule.All(r => r == MagicRule.NONE))
+			Provoke(session, monster);
+			if (Missed(player.Attribute, monster.Setting.Attr))
+				SendStage(player.Stage, new M2C_Miss { target = monster.ID });
+			else if (magic == null || magic.Rule.All(r => r == MagicRule.NONE))
 				Hurt(session, monster, Damage(player.Attribute, monster.Setting.Attr, false, Element.None, monster.Setting.MainElement), Element.None);
 			else
 				ApplyRules(session, magic, new object[] { monster });
 		}
 
 		/// <summary>A skill cast at a character (the caster himself for none) or at a point of the ground: its MP is paid
-		/// and it cools down; a cast at a point reaches the monsters within the magic's range of it.</summary>
-		void Cast(Session session, uint magicId, long target, Vector pos)
+		/// and it cools down; a cast at a point reaches the monsters within the magic's range of it. A wind-up comes first
+		/// (the cast follows, charged); a hit area reaches the monsters within it.</summary>
+		void Cast(Session session, uint magicId, long target, Vector pos, bool charged = false)
 		{
 			Player player = session.Player;
 			_MAGIC_ magic = _GAME_SETTING_<uint, _MAGIC_>.GetData(magicId);
@@ -125,7 +167,7 @@ namespace GameServer
 			Monster monster;
 			Session other = m_Sessions.FirstOrDefault(s => s.Player != null && s.Player.LoginID == target && s.Player.Stage == player.Stage);
 			if (pos != null)
-				targets.AddRange(MonstersOn(player.Stage).Where(m => magic != null && magic.IsInEffectiveRange(pos, m.Spawn.pos, m.Setting.fRange)));
+				targets.AddRange(MonstersOn(player.Stage).Where(m => magic != null && magic.IsInEffectiveRange(pos, m.Pos, m.Setting.fRange)));
 			else if (target == 0)
 				targets.Add(session);
 			else if (other != null)
@@ -134,6 +176,7 @@ namespace GameServer
 				targets.Add(monster);
 			string refused = magic == null ? "no magic " + magicId
 				: player.State.MP < magic.nCostMP ? "the MP is short"
+				: player.State.OCP < magic.nCostOCP ? "the SP is short"
 				: player.MagicsBase.AtCooldown(magic.uGroup) ? "the skill cools down"
 				: pos == null && targets.Count == 0 ? "no target " + target
 				: magic.IsGuildSkill ? GuildSkillRefused(player, magic) : null;
@@ -142,11 +185,25 @@ namespace GameServer
 				Log("no answer for a cast of magic {0}: {1}", magicId, refused);
 				return;
 			}
-			Vector at = pos ?? (targets[0] is Monster ? ((Monster)targets[0]).Spawn.pos : ((Session)targets[0]).Player.PositionNow());
+			Vector at = pos ?? PosOf(targets[0]);
+			long defender = pos != null ? 0 : IdOf(targets[0]);
+			if (magic.nChargeTime > 0 && !charged)
+			{
+				// the wind-up, standing still: the cast follows at its end (if he is still there)
+				SendStage(player.Stage, new M2C_Charge { stop = StopFacing(player, at), magic = magic.id, defender = defender, target = at, stun = (short)magic.nChargeTime });
+				Later(magic.nChargeTime, () => { if (m_Sessions.Contains(session)) Cast(session, magicId, target, pos, true); });
+				return;
+			}
+			_EFFECT_ area = _EFFECT_.Range(magic.uEffect).FirstOrDefault(e => e.cType == EffectType.HitCircle);
+			if (area != null)
+			{
+				Vector centre = area.nParam[1] == 1 || area.nParam[1] == 2 ? player.PositionNow() : at;
+				targets = MonstersOn(player.Stage).Where(m => Vector.PointInCircle(centre, new Vector(area.nParam[2], area.nParam[3]), m.Setting.fRange, m.Pos)).ToList<object>();
+			}
 			SendStage(player.Stage, new M2C_Cast {
 				stop = StopFacing(player, at),
 				magic = magic.id,
-				defender = pos != null ? 0 : targets[0] is Monster ? ((Monster)targets[0]).ID : ((Session)targets[0]).Player.LoginID,
+				defender = defender,
 				target = at,
 				stun = (short)magic.nStunAttacker,
 			});
@@ -154,6 +211,11 @@ namespace GameServer
 			{
 				player.State.MP -= magic.nCostMP;
 				SendStage(player.Stage, new M2C_UpdateMP { target = player.LoginID, mp = player.State.MP });
+			}
+			if (magic.nCostOCP > 0)
+			{
+				player.State.OCP -= magic.nCostOCP;
+				SendStage(player.Stage, new M2C_UpdateOCP { target = player.LoginID, ocp = player.State.OCP });
 			}
 			if (magic.nCD > 0)
 			{
@@ -163,18 +225,36 @@ namespace GameServer
 			}
 			if (magic.IsGuildSkill)
 				GuildSkillUsed(session, magic);
+			if (area != null)
+				foreach (object struck in targets)
+					SendStage(player.Stage, new M2C_StageCharEffect { magic = magic.id, effect = (uint)area.nParam[0], attacker = player.LoginID,
+						defender = IdOf(struck), cast_pos = player.PositionNow(), target = PosOf(struck) });
 			ApplyRules(session, magic, targets);
 		}
 
-		/// <summary>The magic's rules on each target (a Monster, or the Session of a player).</summary>
+		/// <summary>The magic's rules on each target (a Monster, or the Session of a player), after the first hit's voice;
+		/// a monster reached turns on the caster and is stunned by the magic's stun; a hit gains the caster its SP.</summary>
 		void ApplyRules(Session session, _MAGIC_ magic, IEnumerable<object> targets)
 		{
 			Player player = session.Player;
+			object first = targets.FirstOrDefault();
+			if (first != null)
+				SendStage(player.Stage, new M2C_TriggerMagicFirstHitVoice { MagicId = magic.id, EffectId = magic.uEffect, AttackerId = player.LoginID,
+					DefenderId = IdOf(first), CastPos = player.PositionNow(), TargetPos = PosOf(first) });
 			foreach (object target in targets)
+			{
+				Monster monster = target as Monster;
+				Player friend = target is Session ? ((Session)target).Player : null;
+				if (monster != null)
+					Provoke(session, monster);
+				if (monster != null && magic.nStunDefender > 0)
+				{
+					DateTime end = DateTime.Now.AddMilliseconds(magic.nStunDefender);
+					monster.NextBlow = monster.NextBlow > end ? monster.NextBlow : end;
+					SendStage(player.Stage, new M2C_Stun { target = monster.ID, stun = (short)magic.nStunDefender });
+				}
 				for (int i = 0; i < magic.Rule.Length; i++)
 				{
-					Monster monster = target as Monster;
-					Player friend = target is Session ? ((Session)target).Player : null;
 					int amount = magic.nParam[i, 0];
 					Element element = (Element)(byte)magic.nParam[i, 1];
 					switch (magic.Rule[i])
@@ -215,13 +295,107 @@ namespace GameServer
 								buffs.RemoveAll(b => b.buff == buff.buff);
 								buffs.Add(buff);
 								SendStage(player.Stage, new M2C_UpdateBuffs { Targets = new[] { monster != null ? monster.ID : friend.LoginID }, Buffs = new[] { buff } });
+								BuffRuleArguments rules = buff.BuffData.RuleArgs;
+								int regen = Array.IndexOf(rules.Rules, BuffRuleArguments.Rule.RECOVER);
+								for (int msec = 1000; friend != null && regen >= 0 && msec < magic.nParam[i, 1]; msec += 1000)
+									Later(msec, () => Regen(friend, buff, rules.Params[regen, 0], rules.Params[regen, 1]));
+							}
+							break;
+						case MagicRule.BUMP:
+							if (monster != null && monster.HP > 0)
+							{
+								Vector from = monster.Pos, away = Vector.Unit((float)Degrees(player.PositionNow(), from));
+								monster.Pos = new Vector(from.x + away.x * amount, from.z + away.z * amount);
+								SendStage(player.Stage, new M2C_MobilityAcc { id = monster.ID, msec = (short)magic.nParam[i, 1], from = from, to = monster.Pos, power = 0.5f });
 							}
 							break;
 						default:
-							Log("no answer for rule {0} of magic {1}: the stand-in applies damage, heals and buffs", magic.Rule[i], magic.id);
+							Log("no answer for rule {0} of magic {1}: the stand-in applies damage, heals, buffs and knock-backs", magic.Rule[i], magic.id);
 							break;
 					}
 				}
+			}
+			if (magic.nAddOCP > 0 && first != null)
+			{
+				int before = player.State.OCP;
+				player.State.OCP = Math.Min(MaxOCP, player.State.OCP + magic.nAddOCP);
+				SendStage(player.Stage, new M2C_JumpOCP { target = player.LoginID, delta = player.State.OCP - before, ocp = player.State.OCP });
+			}
+		}
+
+		/// <summary>A second of a regeneration: while the buff is on the player and he lives, his HP and MP rise at once.</summary>
+		void Regen(Player player, DB_BUFF_DATA buff, int hp, int mp)
+		{
+			if (!player.Buffs.Contains(buff) || player.State.HP <= 0)
+				return;
+			int hpBefore = player.State.HP, mpBefore = player.State.MP;
+			player.Heal(hp, mp);
+			SendStage(player.Stage, new M2C_JumpMulti { target = player.LoginID, HPdelta = player.State.HP - hpBefore, hp = player.State.HP,
+				max_hp = player.Attribute[_ATTRIB_.Index.MAX_HP], MPdelta = player.State.MP - mpBefore, mp = player.State.MP, ocp = player.State.OCP });
+		}
+
+		/// <summary>The roll of a blow's hit against the defender's dodge: it misses in dodge of (hit + dodge).</summary>
+		static bool Missed(_ATTRIB_ attacker, _ATTRIB_ defender)
+		{
+			int hit = Math.Max(0, attacker[_ATTRIB_.Index.HIT]), dodge = Math.Max(0, defender[_ATTRIB_.Index.DODGE]);
+			return dodge > 0 && s_Random.Next(hit + dodge) < dodge;
+		}
+
+		/// <summary>The monster turns on the player who attacks it, unless it fights someone already.</summary>
+		void Provoke(Session session, Monster monster)
+		{
+			if (monster.Foe != null)
+				return;
+			monster.Foe = session;
+			monster.NextBlow = DateTime.Now.AddMilliseconds(BlowMsec);
+		}
+
+		/// <summary>The monsters strike back at their attackers who still stand near them, alive, on their stage (they forget
+		/// the others); what was put off till now happens.</summary>
+		void CombatTick()
+		{
+			DateTime now = DateTime.Now;
+			foreach (Monster monster in m_Monsters.Values.Where(m => m.Foe != null && m.NextBlow <= now).ToList())
+			{
+				Player foe = monster.Foe.Player;
+				if (!m_Sessions.Contains(monster.Foe) || foe.Stage != monster.Spawn.uStage || foe.State.HP <= 0
+					|| !Vector.PointInCircle(monster.Pos, new Vector(StrikeReach, StrikeReach), monster.Setting.fRange, foe.PositionNow()))
+					monster.Foe = null;
+				else
+					Blow(monster, foe);
+			}
+			foreach (KeyValuePair<DateTime, Action> later in m_Later.Where(l => l.Key <= now).ToList())
+			{
+				m_Later.Remove(later);
+				later.Value();
+			}
+		}
+
+		void Later(int msec, Action action)
+		{
+			m_Later.Add(new KeyValuePair<DateTime, Action>(DateTime.Now.AddMilliseconds(msec), action));
+		}
+
+		/// <summary>The monster's plain blow at the player: unless it misses, his HP falls by its attack less his defence; at
+		/// 0 HP he dies (his client asks for the revive).</summary>
+		void Blow(Monster monster, Player foe)
+		{
+			Vector at = foe.PositionNow();
+			monster.NextBlow = DateTime.Now.AddMilliseconds(BlowMsec);
+			SendStage(foe.Stage, new M2C_NormalAttack {
+				stop = new M2C_Stop { id = monster.ID, pos = monster.Pos, dir_div_3 = (byte)(Degrees(monster.Pos, at) / 3) },
+				defender = foe.LoginID,
+				target = at,
+			});
+			if (Missed(monster.Setting.Attr, foe.Attribute))
+			{
+				SendStage(foe.Stage, new M2C_Miss { target = foe.LoginID });
+				return;
+			}
+			int damage = Damage(monster.Setting.Attr, foe.Attribute, false, Element.None, Element.None);
+			foe.State.HP = Math.Max(0, foe.State.HP - damage);
+			SendStage(foe.Stage, new M2C_JumpHP { attacker = monster.ID, target = foe.LoginID, delta = -damage, hp = foe.State.HP,
+				max_hp = foe.Attribute[_ATTRIB_.Index.MAX_HP] });
 		}
 
 		/// <summary>The plainest damage: attack less defence (magic attack and defence for a magical blow), at least 1,

@@ -135,6 +135,7 @@ namespace GameServer
 						}
 					}
 				ExpireBuffs();
+				CombatTick();
 				Thread.Sleep(5);
 			}
 			foreach (Session session in m_Sessions)
