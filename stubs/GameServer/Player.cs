@@ -16,6 +16,9 @@ namespace GameServer
 	{
 		public string Account = string.Empty;
 		public uint Stage;
+		/// <summary>The channel (map server) he is on.</summary>
+		[JsonIgnore]
+		public uint MapServerID = 1;
 		public Vector Position = new Vector();
 		public M2C_Outlook Outlook = new M2C_Outlook();
 		public M2C_UpdateState State = new M2C_UpdateState();

@@ -322,14 +322,25 @@ namespace GameServer
 			Send(session, new M2C_OpenUI { cType = (byte)M2C_OpenUI.TYPE.REVIVE });
 		}
 
-		/// <summary>The free revive: full HP and MP at the stage's revive map (where he stands when it has none). The
-		/// revive paid with points is not sold (billing answers unpaid).</summary>
+		/// <summary>The free revive: full HP and MP at the stage's revive map (where he stands when it has none). The paid
+		/// revive is the revive shop item's (_SHOP_.GetReviveItem), paid with points the player holds: full HP and
+		/// MP where he fell.</summary>
 		void SelfRevive(Session session, C2M_SelfRevive revive)
 		{
 			Player player = session.Player;
-			if (revive.cType != C2M_SelfRevive.NORMAL_REVIVE || player.State.HP > 0)
+			_SHOP_ shop = _SHOP_.GetReviveItem();
+			long price = shop == null ? 0 : player.SumShopDiscountsPrice(DateTime.Now, shop, 1);
+			bool nonFreeOnly = shop != null && shop.Paid == ShopPaid.ShopPointNotFreeOnly;
+			if (player.State.HP > 0 || (revive.cType != C2M_SelfRevive.NORMAL_REVIVE && (revive.cType != C2M_SelfRevive.PAYPOINT_REVIVE || shop == null || !player.Points.IsPointsEnough(price, nonFreeOnly))))
 			{
-				Log("no answer for {0} of type {1}: only the free revive of a dead player is answered", revive.ID, revive.cType);
+				Log("no answer for {0} of type {1}: the player has HP left, or no revive of the type he can pay", revive.ID, revive.cType);
+				return;
+			}
+			if (revive.cType == C2M_SelfRevive.PAYPOINT_REVIVE)
+			{
+				player.Points.PointsUse(price, nonFreeOnly);
+				Send(session, new M2C_PointUpdate { points = player.Points.WalletClone() });
+				ReviveHere(session);
 				return;
 			}
 			player.Heal(int.MaxValue / 2, int.MaxValue / 2);
@@ -338,6 +349,15 @@ namespace GameServer
 				ChangeStage(session, stage.uReviveMap, 0);
 			else
 				SendStage(player.Stage, new M2C_UpdateHP { target = player.LoginID, hp = player.State.HP, max_hp = player.Attribute[_ATTRIB_.Index.MAX_HP] });
+			Send(session, player.State);
+		}
+
+		/// <summary>The dead player stands again where he fell, with full HP and MP; everyone on the stage sees it.</summary>
+		void ReviveHere(Session session)
+		{
+			Player player = session.Player;
+			player.Heal(int.MaxValue / 2, int.MaxValue / 2);
+			SendStage(player.Stage, new M2C_UpdateHP { target = player.LoginID, hp = player.State.HP, max_hp = player.Attribute[_ATTRIB_.Index.MAX_HP] });
 			Send(session, player.State);
 		}
 	}

@@ -28,8 +28,8 @@ namespace GameServer
 		}
 
 		/// <summary>Uses the item: an equipment is worn (in its slot of the actual set), a potion heals its first parameter of
-		/// HP, an experience item gives the chosen job its second parameter of experience, a pet card or pet food goes to the
-		/// pet (Server.Pets.cs).</summary>
+		/// HP, an experience item gives the chosen job its second parameter of experience, a revive item revives its dead holder
+		/// where he fell, a pet card or pet food goes to the pet (Server.Pets.cs).</summary>
 		void UseItem(Session session, C2M_UseItem use)
 		{
 			Player player = session.Player;
@@ -56,6 +56,15 @@ namespace GameServer
 				case ItemType.Exp:
 					Send(session, new M2C_Items { items = new[] { player.Items.Take(item, 1) } });
 					AddJobExp(session, (uint)use.Target, setting.uParam[1]);
+					break;
+				case ItemType.Reborn:
+					if (player.State.HP > 0)
+					{
+						Log("no answer for {0}: a revive item of a player who has HP left", use.ID);
+						break;
+					}
+					Send(session, new M2C_Items { items = new[] { player.Items.Take(item, 1) } });
+					ReviveHere(session);
 					break;
 				case ItemType.Pet:
 					UsePetCard(session, item);
@@ -171,8 +180,9 @@ namespace GameServer
 		}
 
 		/// <summary>Merges the sacrifices into the equipment: reinforcing feeds it their reinforce experience (half as much
-		/// again from a weapon of its element) up to its reinforce limit, for their reinforce cost; breaking through takes one
-		/// equipment of the same item and rank, for its break cost. Each sacrifice gives one of its stack.</summary>
+		/// again from a reinforce stone of its element, as ItemWndMergeMat previews it) up to its reinforce limit, for their
+		/// reinforce cost; breaking through takes one equipment of the same item and rank, for its break cost. Each sacrifice
+		/// gives one of its stack.</summary>
 		void ItemMerge(Session session, C2M_ItemMerge merge)
 		{
 			Player player = session.Player;
@@ -196,7 +206,7 @@ namespace GameServer
 				equip.BreakThru++;
 			else
 			{
-				equip.EXP += sacrifices.Sum(i => (long)(i.GetReinforceExpGain() * (i.ItemData.IsWeapon() && i.ItemData.cMainElement == target.ItemData.cMainElement ? 1.5f : 1f)));
+				equip.EXP += sacrifices.Sum(i => (long)(i.GetReinforceExpGain() * (i.ItemType == ItemType.Reinforce && i.ItemData.cMainElement == target.ItemData.cMainElement ? 1.5f : 1f)));
 				equip.reinforce = (byte)Math.Min(_EXP_.g_ItemExp.FindLevel(equip.EXP) - 1, equip.CalcMaxReinforceLevel(target) - 1);
 			}
 			target.pCustom = equip.ToString();

@@ -2,8 +2,9 @@
 // first parameter the _PET_ it holds) keeps its pet's level, revive time and AI in its custom text (DB_PET_ITEM_DATA);
 // the pet that is out is the player's Pet (its id the card's, with its HP, MP, experience and repletion), its attributes
 // the _ATTRIB_ row of its level within the pet's attrib range (the rule the pet window reads). Using a card calls its pet
-// out (the one out goes back), using the card of the pet that is out calls it back, pet food fills it, the AI buttons
-// set how it acts. There is no pet AI: the pet stands where it was called.
+// out (the one out goes back), using the card of the pet that is out calls it back, a dead pet's card is refused till
+// its revive time, pet food fills it, the AI buttons set how it acts. There is no pet AI: the pet stands where it was
+// called.
 using System;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
@@ -61,10 +62,18 @@ namespace GameServer
 			return player.Pet != null && player.Pet.hp > 0;
 		}
 
-		/// <summary>A pet card used: the pet that is out goes back; another card's pet comes out, whole and fed.</summary>
+		/// <summary>A pet card used: the pet that is out goes back; another card's pet comes out, whole and fed. A dead pet's
+		/// card is refused till its revive time: the player gets his dead pet as it lies, its revive time with it.</summary>
 		void UsePetCard(Session session, DB_ITEM_DATA card)
 		{
 			Player player = session.Player;
+			if (DB_PET_ITEM_DATA.Load(card).revive > DateTime.Now)
+			{
+				Log("refused a pet card: the pet of item {0} revives at {1}", card.UniqID, DB_PET_ITEM_DATA.Load(card).revive);
+				if (player.Pet != null && player.Pet.id == card.UniqID)
+					Send(session, PetAttribOf(player));
+				return;
+			}
 			bool same = PetOut(player) && player.Pet.id == card.UniqID;
 			if (!same && _GAME_SETTING_<uint, _PET_>.GetData((uint)card.ItemData.uParam[0]) == null)
 			{

@@ -31,7 +31,7 @@ namespace GameServer
 			On<C2M_ChangeStage>((session, change) => ChangeStage(session, change.stageId, change.tag));
 			On<C2M_ChangeMapToSelectPlayer>(ChangeMapToSelectPlayer);
 			On<C2M_RequestMapList>(RequestMapList);
-			On<C2M_ChangeMapServer>((session, change) => RequestStage(session, null));
+			On<C2M_ChangeMapServer>(ChangeMapServer);
 			On<C2M_RequestTalk>(RequestTalk);
 			On<C2M_Option>(Option);
 			On<C2M_Dialog>(Dialog);
@@ -68,6 +68,7 @@ namespace GameServer
 			List<Player> here = OnStage(player.Stage).Select(s => s.Player).Concat(new[] { player }).Distinct().ToList();
 			Send(session, new M2C_StageData {
 				stage = player.Stage,
+				MapServerID = player.MapServerID,
 				login_id = player.LoginID,
 				state = player.State,
 				pet_attrib = player.Pet == null ? new M2C_PetAttrib[0] : new[] { PetAttribOf(player) },
@@ -158,12 +159,27 @@ namespace GameServer
 			ChangeStage(session, target.Stage, 0);
 		}
 
-		/// <summary>The one map server the stand-in is, serving every subset of the stages.</summary>
+		/// <summary>The map servers (channels) the stand-in is at once, each serving every subset of the stages.</summary>
+		static readonly uint[] MapServers = { 1, 2 };
+
 		void RequestMapList(Session session, C2M_RequestMapList request)
 		{
 			Send(session, new M2C_RequestMapList {
-				MapServerList = new[] { new DB_MAP_SERVER { MapServerID = 0, cSubset = _GAME_SETTING_<uint, _STAGE_>.GetDataList().Select(s => s.cSubset).Distinct().ToArray() } },
+				MapServerList = MapServers.Select(id => new DB_MAP_SERVER { MapServerID = id, cSubset = _GAME_SETTING_<uint, _STAGE_>.GetDataList().Select(s => s.cSubset).Distinct().ToArray() }).ToArray(),
 			});
+		}
+
+		/// <summary>The player moves to the other channel: he is sent to its address (this one), logs in there and gets his
+		/// stage on it.</summary>
+		void ChangeMapServer(Session session, C2M_ChangeMapServer change)
+		{
+			if (!MapServers.Contains(change.MapServerID))
+			{
+				Log("no answer for {0}: no channel {1}", change.ID, change.MapServerID);
+				return;
+			}
+			session.Player.MapServerID = change.MapServerID;
+			Send(session, new M2C_EntryWorld { login_id = session.Player.LoginID, pIP = System.Net.IPAddress.Loopback.ToString(), wPort = (ushort)Port, server_time = DateTime.Now });
 		}
 
 		void RequestCharacterCover(Session session, C2M_RequestCharacterCover request)

@@ -103,8 +103,8 @@ namespace Tests.Start
 			Click("MainScreen(Clone)/MainMenu/Set");
 			RunUntil(() => SetWndNew.g_Instance != null && AttribWnd.g_Instance == null);
 			Click("SetWndNew(Clone)(Clone)/Grid/Channel");
-			RunUntil(() => GameObject.Find("ThreadWnd(Clone)(Clone)/Grid/0/Label") != null);
-			Assert.Equal("Channel#0", GameObject.Find("ThreadWnd(Clone)(Clone)/Grid/0/Label").GetComponent<UILabel>().text);
+			RunUntil(() => GameObject.Find("ThreadWnd(Clone)(Clone)/Grid/1/Label") != null);
+			Assert.Equal("Channel#1", GameObject.Find("ThreadWnd(Clone)(Clone)/Grid/1/Label").GetComponent<UILabel>().text);
 
 			Click("ThreadWnd(Clone)(Clone)/Exit");
 			RunUntil(() => ThreadWnd.g_Instance == null);
@@ -204,8 +204,9 @@ namespace Tests.Start
 				RunUntil(() => ReviveWnd.g_Instance != null && ReviveWnd.g_Instance.gameObject.activeInHierarchy);
 				int max = m_File.Players[0].State.AttribData.Values[0];
 				Assert.Equal("HP 0/" + max, MainScreenControll.g_Instance.m_HPText.text);
-				// the revive where he fell, priced by the shop's revive row, is offered beside the free one (he has points)
-				Assert.Equal(new[] { "RevivePointRevive", "PayToRevive" },
+				// the revive by his revive item and the one where he fell, priced by the shop's revive row, are offered beside
+				// the free one (he holds the item and points)
+				Assert.Equal(new[] { "RevivePointRevive", "ReviveByFeather", "PayToRevive" },
 					System.Linq.Enumerable.Select(ReviveWnd.g_Instance.GetComponentsInChildren<UIButtonMessage>(), b => b.functionName));
 
 				Click("ReviveWnd(Clone)(Clone)/Options/Option(Clone)/Button");
