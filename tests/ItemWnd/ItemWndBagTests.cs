@@ -66,6 +66,24 @@ namespace Tests.ItemWnd
 		}
 
 		[Fact]
+		public void AnItemTheServerTakesAwayLeavesTheOpenBag()
+		{
+			using var scene = new ItemWndScene();
+			Load(new[] { Item(3, ItemType.Water), Item(4, ItemType.Others) }, Strings);
+			Give(Have(1, 3), Have(2, 4));
+			var bag = ItemWndBag.Create();
+			bag.SetData();
+			scene.Frames(60);
+			Assert.Equal("[FFFFFF]2/300[-]", bag.m_TextItemCount.text);
+
+			// a time-limited item runs out: the bag drops it at its next refresh
+			scene.Receive(new M2C_ItemsRemoveUpdate { ItemsRemoved = new long[] { 2 } });
+			EngineLoop.Run(4f);
+			Assert.Equal("[FFFFFF]1/300[-]", bag.m_TextItemCount.text);
+			Assert.Equal(new long[] { 1 }, bag.m_ItemListBag.m_Grid.GetComponentsInChildren<DataItemPanel>(true).Select(d => d.m_DBItem.UniqID));
+		}
+
+		[Fact]
 		public void SelectAllPicksTheKindsAndRanksTickedAmongWhatCanBeSold()
 		{
 			using var scene = new ItemWndScene();

@@ -611,6 +611,12 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 		List<TELRELIN.Network.Protocols.Structure.DB_ITEM_DATA> itemList = (m_GetItemList == null)
 			? GetBagCategoryItemList()
 			: m_GetItemList();
+		// the panels kept (NoNeedDeleteAll) of items that have left the list go with them
+		foreach (DataItemPanel gone in m_ItemPanelList.Where(panel => !itemList.Any(i => i.UniqID == panel.m_DBItem.UniqID)).ToList())
+		{
+			m_ItemPanelList.Remove(gone);
+			Destroy(gone.gameObject);
+		}
 		for (int j = 0; j < itemList.Count; j++)
 		{
 			DB_ITEM_DATA itemData = itemList[j];
