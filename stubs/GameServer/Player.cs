@@ -15,6 +15,8 @@ namespace GameServer
 	public class Player : ICharacter
 	{
 		public string Account = string.Empty;
+		/// <summary>The note (a _STRING_ id) the account server refuses his login with; 0: it lets him in.</summary>
+		public uint Refused;
 		public uint Stage;
 		public Vector Position = new Vector();
 		public M2C_Outlook Outlook = new M2C_Outlook();

@@ -272,6 +272,8 @@ namespace GameServer
 			m_Monsters.Remove(monster.ID);
 			SendStage(player.Stage, new M2C_MoveSegment { stage = player.Stage, removed = new[] { monster.ID } });
 			Give(session, reward);
+			if (PetOut(player))
+				PetExp(session, setting.nExp);
 			foreach (DB_QUEST_DATA quest in player.Quests.Quests.Values.Where(q => q.QuestData != null && q.IsOnGoing()).ToList())
 				for (int i = 0; i < quest.param.Length; i++)
 				{

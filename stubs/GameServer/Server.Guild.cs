@@ -1,7 +1,7 @@
 // Stand-in for the game's account and map servers (not rebuilt): the guilds of the players in memory. A guild is made
 // by a player (its master), found by name and play style, joined on application (at once where its join rule is
 // automatic, else when the master agrees), left, and handed on; its chat room follows its members. Its log keeps who
-// founded, joined, left, was sent out, took the lead and changed the notice.
+// founded, joined, left, was sent out, took the lead and changed the notice. Its quests' guild experience raises its level.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -331,6 +331,21 @@ namespace GameServer
 			if (data.cJoinRule == (byte)DB_GUILD_DATA.JOIN_RULE.AUTO_JOIN)
 				guild.Applicants.Clear();
 			Send(session, new M2C_GuildUpdate { cResult = GuildChanged });
+		}
+
+		/// <summary>The player's guild gains the experience; its level is the one the guild experience column gives it
+		/// (_EXP_.g_GuildExp). Its members online are told.</summary>
+		void AddGuildExp(Session session, long exp)
+		{
+			Guild guild = GuildOf(session.Player);
+			if (guild == null)
+			{
+				Log("no guild experience: the player is in no guild");
+				return;
+			}
+			guild.Data.lExp += exp;
+			guild.Data.cLevel = _EXP_.g_GuildExp.FindLevel(guild.Data.lExp);
+			SendMembers(guild, new M2C_GuildExpUpdate { lGuildID = guild.Data.lUniqueID, lExpResult = guild.Data.lExp });
 		}
 
 		/// <summary>Why the player can't use the guild skill now (null when he can): he is in no guild, the guild's level is

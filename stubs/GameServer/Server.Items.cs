@@ -1,6 +1,6 @@
 // Stand-in for the game's account and map servers (not rebuilt): the item requests (use, sell, lock, storage,
 // merge, refine) and the equipment sets, applied to the player's items on the shared rules and answered with the
-// item updates the client's item windows wait for.
+// item updates the client's item windows wait for. A time-limited item (time_limit.xml) leaves its holder when its time is over.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -256,6 +256,35 @@ namespace GameServer
 		}
 
 		static readonly System.Random s_Random = new System.Random();
+
+		/// <summary>The time-limited items: each time_limit.xml row's duration by the item of its id, counted from the
+		/// holder's login.</summary>
+		Dictionary<uint, TimeSpan> m_TimeLimits = new Dictionary<uint, TimeSpan>();
+
+		void LoadTimeLimits()
+		{
+			string file = System.IO.Path.Combine(SettingFolder, "time_limit.xml");
+			m_TimeLimits = !System.IO.File.Exists(file) ? new Dictionary<uint, TimeSpan>()
+				: _GAME_SETTING_.ParseSettingFromXMLFile(file).Where(r => r.ContainsKey("id") && r.ContainsKey("duration"))
+					.ToDictionary(r => uint.Parse(r["id"]), r => TimeSpan.Parse(r["duration"]));
+		}
+
+		/// <summary>The time-limited items whose time is over leave the players online (M2C_ItemsRemoveUpdate).</summary>
+		void ExpireItems()
+		{
+			foreach (Session session in m_Sessions.Where(s => s.Player != null))
+			{
+				Player player = session.Player;
+				TimeSpan limit;
+				long[] over = player.Items.All.Where(i => m_TimeLimits.TryGetValue(i.ItemID, out limit) && DateTime.Now >= player.LastLoginTime + limit)
+					.Select(i => i.UniqID).ToArray();
+				if (over.Length == 0)
+					continue;
+				foreach (long id in over)
+					player.Items.Remove(id);
+				Send(session, new M2C_ItemsRemoveUpdate { ItemsRemoved = over });
+			}
+		}
 
 		void EqpsetSave(Session session, C2M_EqpsetSave save)
 		{

@@ -3,7 +3,8 @@
 // the pet that is out is the player's Pet (its id the card's, with its HP, MP, experience and repletion), its attributes
 // the _ATTRIB_ row of its level within the pet's attrib range (the rule the pet window reads). Using a card calls its pet
 // out (the one out goes back), using the card of the pet that is out calls it back, pet food fills it, the AI buttons
-// set how it acts. There is no pet AI: the pet stands where it was called.
+// set how it acts, a kill with the pet out gives it the monster's experience. There is no pet AI: the pet stands where
+// it was called.
 using System;
 using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
@@ -89,6 +90,24 @@ namespace GameServer
 				SendStage(player.Stage, new M2C_MoveSegment { stage = player.Stage, removed = new[] { back } });
 			if (!same)
 				SendStage(player.Stage, new M2C_MoveSegment { stage = player.Stage, pets = new[] { StagePetOf(player) } });
+		}
+
+		/// <summary>The pet that is out shares its player's kill: its experience up by the monster's, its level (kept on its
+		/// card) the one its experience column gives it; a new level brings its attributes again.</summary>
+		void PetExp(Session session, long exp)
+		{
+			Player player = session.Player;
+			M2C_PetAttrib pet = PetAttribOf(player);
+			_EXP_ column = _GAME_SETTING_<uint, _EXP_>.GetData(pet.PetData.uExp);
+			pet.exp += exp;
+			byte level = column == null ? pet.level : column.FindLevel(pet.exp);
+			Send(session, new M2C_UpdateEXP { target = pet.id, EXP = pet.exp, Lv = level });
+			if (level <= pet.level)
+				return;
+			DB_PET_ITEM_DATA data = DB_PET_ITEM_DATA.Load(pet.dbitem);
+			data.level = level;
+			pet.dbitem.pCustom = data.ToString();
+			Send(session, PetAttribOf(player));
 		}
 
 		/// <summary>Pet food used: the pet out eats one, its repletion up by the food's feed value (at most 100).</summary>

@@ -1,6 +1,7 @@
 // Stand-in for the game's account and map servers (not rebuilt): quests, feats, awards and gifts, news and the
 // ranking. Quests follow the shared quest rules (QuestManagerBase: who may catch a quest, when it is finished, what
-// it rewards), feats the shared feat records (FeatRecord, FeatTimeHelper). The news are the news file's; the
+// it rewards); a timed quest fails when its time is over, and a quest a partner reports is completed for the party's
+// others who hold it. Feats follow the shared feat records (FeatRecord, FeatTimeHelper). The news are the news file's; the
 // activities the servers would publish are none.
 using System;
 using System.Collections.Generic;
@@ -74,6 +75,8 @@ namespace GameServer
 			if (!player.Quests.Quests.TryGetValue(add.questId, out data))
 				data = player.Quests.Quests[add.questId] = new DB_QUEST_DATA { questId = add.questId };
 			data.Reset(DateTime.Now, new DB_ACTIVITY_DATA[0]);
+			if (quest.uTimeLimitSec > 0)
+				data.StartTime = DateTime.Now; // a timed quest's time runs from its catch
 			player.Quests.CurrentMainQuestAssign(data);
 			Send(session, new M2C_AddQuest { QuestDataDB = data });
 		}
@@ -112,6 +115,44 @@ namespace GameServer
 			if (!data.IsKeptInDB())
 				player.Quests.Quests.Remove(data.questId);
 			Send(session, new M2C_QuestReported { QuestDataDB = data, Player = player.State });
+			if (player.Group != null)
+				foreach (Player partner in Partners(player.Group).Where(p => p != player))
+					FinishByPartner(partner, data.questId);
+		}
+
+		/// <summary>A partner completed the quest the player holds too: its demands are met for him, and he is told.</summary>
+		void FinishByPartner(Player player, uint questId)
+		{
+			DB_QUEST_DATA data;
+			if (!player.Quests.Quests.TryGetValue(questId, out data) || data.QuestData == null || !data.IsOnGoing() || data.IsQuestEnd())
+				return;
+			List<M2C_UpdateQuestDemand> demands = new List<M2C_UpdateQuestDemand>();
+			for (int i = 0; i < data.param.Length; i++)
+			{
+				_QUESTDEMAND_ demand = data.QuestData.GetDemand(i);
+				if (demand == null || demand.type == QUEST.DemandType.None || data.param[i] >= demand.needAmount)
+					continue;
+				data.param[i] = (int)demand.needAmount;
+				demands.Add(new M2C_UpdateQuestDemand { questId = questId, paramId = (byte)i, paramValue = data.param[i] });
+			}
+			foreach (Session session in Online(player))
+			{
+				demands.ForEach(d => Send(session, d));
+				Send(session, new M2C_QuestFinishByParners { questID = questId });
+			}
+		}
+
+		/// <summary>The timed quests of the players online whose time is over (not done by then) fail.</summary>
+		void FailQuests()
+		{
+			foreach (Session session in m_Sessions.Where(s => s.Player != null))
+				foreach (DB_QUEST_DATA quest in session.Player.Quests.Quests.Values.Where(q => q.QuestData != null && q.QuestData.uTimeLimitSec > 0
+					&& q.lStartTime != 0 && q.IsOnGoing() && !q.IsQuestEnd() && DateTime.Now >= q.StartTime.AddSeconds(q.QuestData.uTimeLimitSec)
+					&& !session.Player.Quests.IsFinished(q)).ToList())
+				{
+					quest.state = DB_QUEST_DATA.STATE.FAILED;
+					Send(session, new M2C_QuestFail { questID = quest.questId });
+				}
 		}
 
 		/// <summary>Drops the quest (the current one when none is named).</summary>
@@ -174,7 +215,8 @@ namespace GameServer
 			Send(session, new M2C_AddQuestByPlayer { cResult = (byte)result, questId = add.questId });
 		}
 
-		/// <summary>Gives the reward: money, free points, job experience to the current job, items; the player gets each change.</summary>
+		/// <summary>Gives the reward: money, free points, job experience to the current job, guild experience to his guild,
+		/// items; the player gets each change.</summary>
 		void Give(Session session, Reward reward)
 		{
 			Player player = session.Player;
@@ -197,6 +239,8 @@ namespace GameServer
 			}
 			if (reward.JEXP() > 0)
 				AddJobExp(session, player.Jobs.CurrentType, reward.JEXP());
+			if (reward.GEXP() > 0)
+				AddGuildExp(session, reward.GEXP());
 		}
 
 		/// <summary>The act of a news entry (its pUrl): "MAP,stage[,tag]" takes the player there, "EVT,group" runs the event

@@ -1,7 +1,8 @@
 // Stand-in for the game's account and map servers (not rebuilt): chat and friends among the players of the player
 // file. Chat goes to those it is meant for that are logged in (everyone, the stage, the party, a chat room, the private partner), and the
 // world and stage chat is kept as the log a newly logged-in client asks for. Friends follow the shared friend lists
-// (FriendManagerBase: targets, the ones a player follows; trackers, the ones following him; black list).
+// (FriendManagerBase: targets, the ones a player follows; trackers, the ones following him; black list). Following a
+// player applies as his friend (his applications, M2C_GetCheckFriend), following him back answers it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -176,6 +177,22 @@ namespace GameServer
 			Send(session, new M2C_TrackFriend { cResult = (byte)result, Friend = ClientOf(target) });
 			foreach (Session other in Online(target))
 				Send(other, new M2C_TrackFriend { cResult = (byte)M2C_TrackFriend.RESULT.SUCCESS_UPDATE_TRAKCER, Friend = ClientOf(player) });
+			// following is applying as his friend; following one who applied answers his application
+			M2C_SelfData mine = player.SelfData, his = target.SelfData;
+			if (mine.CheckCFriendList.Any(c => c.InviteID == (his.pInviteId ?? string.Empty)))
+			{
+				mine.CheckCFriendList = mine.CheckCFriendList.Where(c => c.InviteID != (his.pInviteId ?? string.Empty)).ToArray();
+				Send(session, new M2C_GetCheckFriend { CheckFriends = mine.CheckCFriendList });
+			}
+			else if (!friends.TrackFriendIDs.Contains(target.LoginID))
+			{
+				his.CheckCFriendList = his.CheckCFriendList.Concat(new[] { new DB_CHECKFRIEND_DATA {
+					UniqID = Utility.BigTime(), InviteID = mine.pInviteId ?? string.Empty, InviteeID = his.pInviteId ?? string.Empty,
+					InviteName = mine.pName, InviteLevel = player.Jobs.CurrentJobLevel, InviteLoginTime = player.LastLoginTime,
+				} }).ToArray();
+				foreach (Session applied in Online(target))
+					Send(applied, new M2C_GetCheckFriend { CheckFriends = his.CheckCFriendList });
+			}
 		}
 
 		/// <summary>The player stops following the target (or takes him off his black list): he gets it as the tracker

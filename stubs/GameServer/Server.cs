@@ -2,8 +2,8 @@
 // A2C_EntryWorld carries the map server's address: the client logs in to the account server (C2A_Login), is sent
 // on to the map server at the same address (A2C_EntryWorld), logs in there (C2M_MapLogin) and gets its player
 // (M2C_MapLogin with M2C_SelfData and the file's function switches), then the stage it asks for (C2M_RequestStage ->
-// M2C_StageData). An unknown account gets A2C_NoAccount; C2A_CreateCharacter makes the account from the file's
-// "NewPlayer" (kept in memory).
+// M2C_StageData). An unknown account gets A2C_NoAccount, one the file marks refused its note (A2C_Note); C2A_CreateCharacter
+// makes the account from the file's "NewPlayer" (kept in memory). A player logging in again drops his other client.
 // The players come from a plain JSON player file, the news and pool draws from news.json beside it. Each request a
 // job sends is answered with the reply the client waits for, applied to the in-memory player (the partial files
 // Server.<Area>.cs, one per area); requests it has no answer for are logged, not answered.
@@ -99,6 +99,7 @@ namespace GameServer
 			m_Listener = new TcpListener(IPAddress.Loopback, m_RequestedPort);
 			m_Listener.Start();
 			Port = ((IPEndPoint)m_Listener.LocalEndpoint).Port;
+			LoadTimeLimits();
 			m_Running = true;
 			m_Thread = new Thread(Run) { IsBackground = true, Name = "GameServer" };
 			m_Thread.Start();
@@ -135,6 +136,9 @@ namespace GameServer
 						}
 					}
 				ExpireBuffs();
+				ExpireItems();
+				FailQuests();
+				RunOperatorLines();
 				Thread.Sleep(5);
 			}
 			foreach (Session session in m_Sessions)
@@ -195,6 +199,11 @@ namespace GameServer
 				Send(session, new A2C_NoAccount());
 				return;
 			}
+			if (player.Refused != 0)
+			{
+				Send(session, new A2C_Note { uNoteID = player.Refused, Params = new string[0] });
+				return;
+			}
 			Send(session, new A2C_EntryWorld {
 				login_id = player.LoginID,
 				pIP = IPAddress.Loopback.ToString(),
@@ -233,6 +242,12 @@ namespace GameServer
 			{
 				Send(session, new M2C_MapLogin { FunctionSwitch = new FunctionSwitch(), SelfData = new M2C_SelfData(), group = new DB_GROUP_DATA(), guild = new DB_GUILD_DATA() });
 				return;
+			}
+			// the player logged in on another client: that client is dropped (it goes back to the title)
+			foreach (Session other in m_Sessions.Where(s => s != session && s.Player == session.Player))
+			{
+				Send(other, new M2C_DisconnectClient());
+				other.Player = null;
 			}
 			// the day's first login has its login bonus to check (the attendance and news pop-ups)
 			if (session.Player.LastLoginTime.Date < DateTime.Today)
