@@ -44,7 +44,7 @@ namespace GameServer
 
 		IEnumerable<Session> OnStage(uint stage)
 		{
-			return m_Sessions.Where(s => s.Player != null && s.Player.Stage == stage);
+			return m_Sessions.Where(s => s.Staged && s.Player != null && s.Player.Stage == stage);
 		}
 
 		void SendStage(uint stage, ProtocolBase protocol)
@@ -64,6 +64,7 @@ namespace GameServer
 		void RequestStage(Session session, C2M_RequestStage request)
 		{
 			Player player = session.Player;
+			session.Staged = true;
 			List<Monster> placed = PlaceMonsters(player.Stage);
 			List<Player> here = OnStage(player.Stage).Select(s => s.Player).Concat(new[] { player }).Distinct().ToList();
 			Send(session, new M2C_StageData {

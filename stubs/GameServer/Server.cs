@@ -50,6 +50,8 @@ namespace GameServer
 			public OptionEventParams Option;
 			/// <summary>The rest of the event script, waiting till he has read the dialog shown (his C2M_Dialog).</summary>
 			public List<_EVENT_> Rest;
+			/// <summary>The client has asked for its stage (C2M_RequestStage): only then is it shown what happens there.</summary>
+			public bool Staged;
 		}
 
 		readonly string m_PlayerFileText;
