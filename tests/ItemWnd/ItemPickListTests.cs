@@ -1,6 +1,7 @@
 using System.Linq;
 using TELRELIN.Data;
 using TELRELIN.Game.ItemSystem;
+using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
 using Xunit;
 using static Tests.ItemWnd.ItemRows;
@@ -48,6 +49,7 @@ namespace Tests.ItemWnd
 			using var scene = new ItemWndScene();
 			Load(Items, (4111, "{0}/{1}"));
 			Give(Have(3, 3, 5), Equip(1, 1));
+			PlayerParams.Instance.EquipManager.SetEqpset(DB_EQPSET_DATA.NewEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET));
 			var wnd = ItemWndHotkey.Create();
 			scene.Frames(60);
 			Assert.Equal("[FFFFFF]2/300[-]", wnd.m_TextItemCount.text);
@@ -56,6 +58,19 @@ namespace Tests.ItemWnd
 			ItemWndScene.Tap(wnd.m_ItemListHotkey, 1);
 			Assert.Equal(1, wnd.m_ItemSelected.m_DBItem.UniqID);
 			Assert.Equal(new long[] { 1 }, wnd.m_ItemListHotkey.GetItemListSelected().Select(d => d.m_DBItem.UniqID));
+
+			// the window's hotkeys of the current set: a tap puts the selected item on one, a second tap takes it off
+			var key = wnd.GetComponentInChildren<NodeHotkeyPanel>().m_ButtonHotkeys[1];
+			ItemWndScene.Click(key);
+			Assert.Equal(1, key.GetComponentInChildren<NodeItem>().m_ItemDataDB.UniqID);
+			ItemWndScene.Click(key);
+			var sent = scene.Sent<C2M_SetHotkey>();
+			Assert.Equal(new long[] { 0, 1, 0, 0, 0 }, sent[0].Set1HotkeyList.Select(h => h.lId));
+			Assert.Equal(DB_HOTKEY_DATA.HOTKEY_TYPE.ITEM, sent[0].Set1HotkeyList[1].Type);
+			Assert.Equal(new long[] { 0, 0, 0, 0, 0 }, sent[1].Set1HotkeyList.Select(h => h.lId));
+			scene.Frames();
+			Assert.Null(key.GetComponentInChildren<NodeItem>());
+			scene.NoExceptions();
 		}
 
 		[Fact]

@@ -474,7 +474,10 @@ public class NodeEqpSlot : MonoBehaviour
             case SLOT_GROUP.ITEM_BAG:
                 break;
             case SLOT_GROUP.HOTKEY:
-                HotKeyClickActions();
+                if (ItemWndHotkey.g_Instance != null)
+                    ItemWndHotkey.g_Instance.SetHotkey(this);
+                else
+                    HotKeyClickActions();
                 break;
 
             case SLOT_GROUP.REFINE:

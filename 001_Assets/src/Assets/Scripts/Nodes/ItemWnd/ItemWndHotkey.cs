@@ -1,8 +1,11 @@
+using System.Linq;
 using TELRELIN;
 using UnityEngine;
 using static TELRELIN.Game.Client.ITEM;
 using TELRELIN.Game;
 using TELRELIN.GameData;
+using TELRELIN.Network.Protocols;
+using TELRELIN.Network.Protocols.Structure;
 
 
 public partial class ItemWndHotkey : BaseWnd
@@ -66,6 +69,30 @@ public partial class ItemWndHotkey : BaseWnd
         var strN = "[FFFFFF]" + n;
         var strM = string.Empty + m + "[-]";
         this.m_TextItemCount.text = string.Empty + _STRING_.Format(4111, strN, strM);
+    }
+
+    /// <summary>
+    /// 把选中的道具设到快捷键 (再设同一道具则清除), 如 SkillWnd 送出两组快捷键
+    /// </summary>
+    public void SetHotkey(NodeEqpSlot slot)
+    {
+        if (m_ItemSelected == null)
+            return;
+
+        NodeHotkeyPanel panel = NGUITools.FindInParents<NodeHotkeyPanel>(slot.gameObject);
+        slot.UpdateHotkeyValue((byte)(slot.Index - 1), (byte)DB_HOTKEY_DATA.HOTKEY_TYPE.ITEM,
+                               m_ItemSelected.m_DBItem.UniqID, panel.m_HotkeyDataNew);
+
+        var eqpset = TELRELIN.Data.PlayerParams.Instance.EquipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET);
+        eqpset.SetHotkeysInSet(eqpset.CurrentSwitchSet, Enumerable.Range(0, DB_HOTKEY_DATA.MAX_HOTKEY).Select(i =>
+            panel.m_HotkeyDataNew.ContainsKey((byte)i) ? panel.m_HotkeyDataNew[(byte)i] : new DB_HOTKEY_DATA() { cIndex = (byte)i }).ToArray());
+        panel.UpdateHotkeyDisplay();
+
+        TELRELIN.NetworkTasks.NetworkTask.PostPacket(new C2M_SetHotkey()
+        {
+            Set1HotkeyList = eqpset.GetHotkeysInSet((byte)EquipSwitchKey.One),
+            Set2HotkeyList = eqpset.GetHotkeysInSet((byte)EquipSwitchKey.Two),
+        });
     }
 
     void OnClose()
