@@ -63,6 +63,8 @@ namespace Tests.AttribSkillPet
 			Assert.Equal("50/200", rows[2].m_JobEXP.text);
 			Assert.Equal(0.25f, rows[2].m_JobSpriteEXP.fillAmount);
 
+			// the current job's row sends nothing, so it leaves the next pick free
+			ItemWndScene.Click(picker.m_CurrentJobRow);
 			ItemWndScene.Click(rows[2]);
 			ItemWndScene.Click(rows[1]);
 			Assert.Equal(1, picks);

@@ -186,7 +186,8 @@ public class NodeJobPanelOneRow : MonoBehaviour
     {
         if (m_isWaitingChangeJobAck == false)
         {
-            m_isWaitingChangeJobAck = true;
+            // 只有换成别的职业才送 C2M_ChangeJob, 等它的回应
+            m_isWaitingChangeJobAck = (m_JobDataDB.uType != PlayerParams.Instance.Jobs.CurrentType);
             // 有注册监听
             if (OnClick != null)
             {
