@@ -224,10 +224,17 @@ namespace Tests.Start
 			Player player = m_File.Players[0];
 			StartWithAccount(player.Account);
 			RunUntil(() => StageSelf.g_Instance != null && GameObject.Find("Stylist #1-8") != null);
+			RunUntil(() => Attendance.g_Instance != null); // the login's attendance card, which would close the stylist's window
 
 			Click("Stylist #1-8");
 			RunUntil(() => SetOutlookWnd.g_Instance != null);
 			Assert.Equal("Short Hair", SetOutlookWnd.g_Instance.m_HairStyleName.text);
+			// a voice sample plays its animation; after the model's default clip the model is back at its idle
+			Animation model = SetOutlookWnd.g_Instance.GetComponentInChildren<StagePlayer>().m_Model;
+			Click("SetOutlookWnd(Clone)(Clone)/02_SelectVoiceArea/Right");
+			Assert.False(model.IsPlaying("fp"));
+			EngineLoop.Run(1.5f);
+			Assert.True(model.IsPlaying("fp"));
 			Click("SetOutlookWnd(Clone)(Clone)/01_SelectHairArea/Right");
 			Assert.Equal("Long Hair", SetOutlookWnd.g_Instance.m_HairStyleName.text);
 
@@ -247,6 +254,26 @@ namespace Tests.Start
 			UICamera.Notify(GameObject.Find("CreateCharacter(Clone)(Clone)/Name"), "OnInput", "Mika\n");
 			Click("CreateCharacter(Clone)(Clone)/OK");
 			AssertMainScreenShows("Mika", m_File.NewPlayer.SelfData.ResourcesData.money);
+			// the look sent: the first hair of the settings' hairs for the default sex
+			RunUntil(() => StageSelf.g_Instance != null);
+			Assert.Equal(2002u, StageSelf.g_Instance.m_Outlook.hair);
+		}
+
+		[Fact]
+		public void AnUpgradeInTheOpenSkillWindowShowsTheSkillsNewLevel()
+		{
+			StartWithAccount(m_File.Players[0].Account);
+			RunUntil(() => Attendance.g_Instance != null);
+			SkillWnd.Create();
+			EngineLoop.Step(2);
+			const string row = "SkillWnd(Clone)(Clone)/SkillList/Grid/Job#1Lv1";
+			Click(row + "/Upgrade");
+			Click("SkillUpgradeInfo(Clone)(Clone)/Confirm");
+			RunUntil(() => SkillUpgradeInfo.g_Instance == null);
+			EngineLoop.Step(2);
+			// Slash at its top level: no upgrade left
+			Assert.Equal("2", GameObject.Find(row + "/SkillObj/Number").GetComponent<UILabel>().text);
+			Assert.Null(GameObject.Find(row + "/Upgrade"));
 		}
 
 		/// <summary>Runs frames until the tutorial step has put its target on the object (and the target has started).</summary>

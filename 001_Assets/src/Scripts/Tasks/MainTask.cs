@@ -487,6 +487,9 @@ namespace TELRELIN.Tasks {
             if (SkillUpgradeInfo.g_Instance != null) {
                 SkillUpgradeInfo.g_Instance.ClickExit(null);
             }
+            if (SkillWnd.g_Instance != null) {
+                SkillWnd.g_Instance.UpdateHotkey();
+            }
 
             VoiceManager.Stage.PlayStagePlayerSkillLevelUp(StageSelf.g_Instance);
         }

@@ -1,4 +1,6 @@
+using System.Linq;
 using TELRELIN.Client;
+using TELRELIN.GameData;
 using TELRELIN.Network.Protocols;
 using TELRELIN.NetworkTasks;
 using TELRELIN.Tasks;
@@ -32,6 +34,8 @@ public class CreateCharacterControll : MonoBehaviour {
         C2A_CreateCharacter send = new C2A_CreateCharacter();
         send.pName = m_NameInput.text;
         send.pAccount = GameMainObject.g_pAccount;
+        // 預設女性 (isFemale)：取設定裡第一個有女性外觀 (outlook_0) 的髮型
+        send.uHair = _GAME_SETTING_<uint, _ITEM_>.RangeData(2001, 2100).First(hair => !string.IsNullOrEmpty(hair.pOutlook0)).id;
         send.uVersion = 497452007u;
         send.ClientInfo = Native.Instance.ClientInfo;
         GameMainObject.Instance.StartCoroutine(NetworkTask.Instance.SendPacketC2A(send));
