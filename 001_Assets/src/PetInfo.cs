@@ -742,6 +742,8 @@ public class PetInfo : MonoBehaviour
     /// </summary>
     void Start()
     {
+        UIEventDispatcher.Get(m_OpenPageButton).onTap += (go) => OnTitle();
+        UIEventDispatcher.Get(m_OpenPageButton).onPressed += (go) => OnHold();
         StartCoroutine(WaitDBItemData());
     }
 }

@@ -76,10 +76,18 @@ namespace Tests.AttribSkillPet
 			Assert.False(wnd.m_AIAssist.enabled);
 			Assert.Equal(wnd.m_AIAssist.pressedSprite, wnd.m_AIAssist.target.spriteName);
 
+			// a long press on the pet button uses the pet's card, and opens no menu
+			UICamera.Notify(wnd.m_OpenPageButton, "OnPress", true);
+			scene.Frames(30);
+			UICamera.Notify(wnd.m_OpenPageButton, "OnPress", false);
+			Click(wnd.m_OpenPageButton);
+			Assert.Equal(PetUid, Assert.Single(scene.Sent<C2M_UseItem>()).item);
+			Assert.False(wnd.m_Menu.activeSelf);
+
 			Click(wnd.m_OpenPageButton);
 			Assert.True(wnd.m_Menu.activeSelf);
 			Click(wnd.m_FeedIcon.transform.parent.gameObject);
-			Assert.Equal(102, Assert.Single(scene.Sent<C2M_UseItem>()).item);
+			Assert.Equal(102, scene.Sent<C2M_UseItem>().Last().item);
 			scene.NoExceptions();
 		}
 
