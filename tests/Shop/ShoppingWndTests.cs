@@ -12,9 +12,9 @@ using Xunit;
 namespace Tests.Shop
 {
 	/// <summary>
-	/// The purchase dialog of shop items and NPC items: how many the slider reaches (the smallest of the
-	/// per-shop limit, what the player can pay, the free bag space and 99 a time), what it says when none
-	/// can be bought, and the request it sends.
+	/// The purchase dialog of shop items (an expansion one at a time) and NPC items: how many the slider reaches
+	/// (the smallest of what the player can pay, the free bag space and 99 a time), what it says when none
+	/// can be bought (the per-shop limit reached), and the request it sends.
 	/// </summary>
 	[Collection("GameSettings")]
 	public class ShoppingWndTests
@@ -32,7 +32,8 @@ namespace Tests.Shop
 					+ $"<item id=\"{Sword}\" name=\"Sword\" type=\"{(int)ItemType.Sword}\" buy=\"20\"/>"
 					+ $"<item id=\"{Potion}\" name=\"Potion\" type=\"{(int)ItemType.Water}\" buy=\"20\"/>"
 					+ "</item>"),
-				("string", "<string><row id=\"348\" text=\"limit reached\"/><row id=\"362\" text=\"bag full\"/><row id=\"306\" text=\"points short\"/></string>"));
+				("string", "<string><row id=\"348\" text=\"limit reached\"/><row id=\"362\" text=\"bag full\"/><row id=\"306\" text=\"points short\"/>"
+					+ "<row id=\"4825\" text=\"Buy {0} x {3} with {1} ({2} in all)?\"/><row id=\"4810\" text=\"Points\"/><row id=\"4836\" text=\"Box slots\"/><row id=\"394\" text=\"Crystals\"/></string>"));
 		}
 
 		static string Slide(ShoppingWnd wnd)
@@ -51,21 +52,19 @@ namespace Tests.Shop
 				LoadSettings();
 				var player = PlayerParams.Instance;
 				player.m_PointManager.AddFreePoints(35);
-				player.Items.Receive(new M2C_BuyShopItem { ShopRecord = new[] { new DB_SHOP_RECORD { uShopID = 1, TotalCounter = 3 } } });
 
-				ShoppingWnd.Create();
-				ShoppingWnd.g_Instance.SetData(_SHOP_.GetData(1));
-				Assert.Equal("2", Slide(ShoppingWnd.g_Instance));        // 5 a player, 3 bought
-
+				// an expansion is bought one at a time: the count controls are hidden with the item's part
 				ShoppingWnd.Create();
 				ShoppingWnd.g_Instance.SetData(_SHOP_.GetData(2));
-				Assert.Equal("3", Slide(ShoppingWnd.g_Instance));        // 35 points at 10
+				Assert.False(ShoppingWnd.g_Instance.m_Slider.gameObject.activeInHierarchy);
+				Assert.Equal("Buy 1 x Box slots with Points (10 in all)?", ShoppingWnd.g_Instance.m_MessageLabel.text);
 
 				UICamera.Notify(ShoppingWnd.g_Instance.transform.Find("Buy").gameObject, "OnClick", null);
+				Assert.Equal("Buy 1 x Box+10 with Points (10 in all)?", ShopScene.Asks().Last().m_ContentLabel.text);
 				ShopScene.Yes();
 				var buy = scene.Sent<C2M_BuyShopItem>().Single();
 				Assert.Equal(2u, buy.uShopID);
-				Assert.Equal(3u, buy.BuyCount);
+				Assert.Equal(1u, buy.BuyCount);
 
 				player.Items.Receive(new M2C_BuyShopItem { ShopRecord = new[] { new DB_SHOP_RECORD { uShopID = 1, TotalCounter = 5 } } });
 				ShoppingWnd.Create();
@@ -96,6 +95,7 @@ namespace Tests.Shop
 				Assert.Equal("99", Slide(ShoppingWnd.g_Instance));       // stacks, but 99 a time
 
 				UICamera.Notify(ShoppingWnd.g_Instance.transform.Find("Buy").gameObject, "OnClick", null);
+				Assert.Equal("Buy 99 x Potion with Crystals (1980 in all)?", ShopScene.Asks().Last().m_ContentLabel.text);
 				ShopScene.Yes();
 				var buy = scene.Sent<C2M_BuyNPCShopItem>().Single();
 				Assert.Equal(new object[] { Potion, 99, 7u }, new object[] { buy.uItemID, buy.nBuyCount, buy.uShopID });

@@ -363,7 +363,7 @@ public class ShoppingWnd : MonoBehaviour
         {
             string costName = _STRING_.GetString(394);
 
-            string Text = _STRING_.Format(4825, m_PurchaseCost.text, costName, m_PurchaseCount.text, m_BuyItem.pName);
+            string Text = _STRING_.Format(4825, m_PurchaseCount.text, costName, m_PurchaseCost.text, m_BuyItem.pName);
             TELRELIN.Logger.Instance.Warning("C2M_BuyNPCShopItem");
             CommonAskWnd.CreateCommonYesNoWnd(_STRING_.GetString(1017), Text, () =>
                 {
