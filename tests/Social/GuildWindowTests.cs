@@ -342,6 +342,7 @@ namespace Tests.Social
 			Assert.Equal((true, true, false), (me.m_IconGuildMaster.activeSelf, me.m_ButtonGuildQuit.activeSelf, me.m_ButtonGuildExpel.activeSelf));
 			Assert.Equal((false, false, true, true), (ann.m_IconGuildMaster.activeSelf, ann.m_ButtonGuildQuit.activeSelf, ann.m_ButtonGuildExpel.activeSelf, ann.m_InviteGroupButton.activeSelf));
 			SocialScene.Click(ann);
+			Assert.Equal("Change master", ann.m_ChangeGuildMasterButton.GetComponentInChildren<UILabel>().text);
 			SocialScene.Click(ann.m_ButtonGuildExpel);
 			Assert.Equal("Expel Ann?", SocialScene.Asked());
 			SocialScene.Click(SocialScene.LastAsk(), "Yes");

@@ -59,6 +59,7 @@ namespace Tests.Social
 			// not the leader: the menu offers only to leave
 			SocialScene.Click(party.m_PartnerObj[1]);
 			Assert.Equal(new[] { false, false, false }, new[] { party.m_MenuKick, party.m_MenuLeaderChange, party.m_MenuDisband }.Select(c => c.enabled));
+			Assert.Equal(new[] { "Kick", "Change leader", "Disband", "Leave", "Close" }, party.m_Menu.GetComponentsInChildren<UILabel>().Select(l => l.text));
 			SocialScene.Click(party, "Menu/Leave");
 			Assert.Single(scene.Sent<C2M_GroupLeave>());
 
