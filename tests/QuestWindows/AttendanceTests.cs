@@ -24,8 +24,8 @@ namespace Tests.QuestWindows
 			DateTime today = PlayerParams.ServerTime;
 			SettingXml.Load(
 				("string", "<string><string id=\"3227\" text=\"now {0}\"/><string id=\"3228\" text=\"next {0}\"/><string id=\"5517\" text=\"gold\"/></string>"),
-				("month", $"<month><month id=\"{today.Month * 100 + days + 1}\" money=\"100\"/></month>"),
-				("item", "<item/>"),
+				("month", $"<month><month id=\"{today.Month * 100 + days + 1}\" money=\"100\"/><month id=\"{today.Month * 100 + days + 2}\" item=\"1\"/></month>"),
+				("item", "<item><item id=\"1\" name=\"Potion\" atlas=\"Data/icon1/icon1\"/></item>"),
 				("award", "<award><award id=\"1030\" money=\"300\"/><award id=\"1060\" money=\"600\"/></award>"));
 			var scene = new WindowScene();
 			var options = SingletonMonoBehaviour<FunctionOption>.Instance.Attendances;
@@ -73,9 +73,15 @@ namespace Tests.QuestWindows
 				Attendance wnd = Attendance.g_Instance;
 
 				Assert.Equal(new[] { true, true, true, false, false }, Stamps(wnd));
+				Assert.Equal("Icon0074", wnd.m_DateList[0].m_SptLock.spriteName);
+				Assert.Equal((true, "Icon0074"), (wnd.m_AccumuLock.gameObject.activeSelf, wnd.m_AccumuLock.spriteName));
 				Assert.Equal(Color.gray, wnd.m_DateList[3].m_Icon.color);
 				Assert.Empty(scene.Sent<C2M_LoginGetItem>());
 				Assert.Equal(("now 30", "next 30 300 gold"), (wnd.m_CurrentInfoLabel.text, wnd.m_FutureInfoLabel.text));
+
+				// an item day not yet claimed shows its item as not got
+				WindowScene.Click(wnd.m_DateList[4].gameObject);
+				Assert.Equal("week0005", wnd.m_ItemExplanTitle.spriteName);
 			}
 		}
 

@@ -203,7 +203,7 @@ public class DateBox : MonoBehaviour
 				if (ItemSetting != null)
 				{
 					uint number = MonthData.Number == 0 ? 1 : MonthData.Number;
-					Attendance.g_Instance.ItemExplan(ItemSetting, MonthData.cRank, number, true);
+					Attendance.g_Instance.ItemExplan(ItemSetting, MonthData.cRank, number, countflag);
 				}
 				else if (MonthData.Point > 0)
 				{
