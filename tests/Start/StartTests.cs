@@ -278,6 +278,21 @@ namespace Tests.Start
 		}
 
 		[Fact]
+		public void AQuestAcceptedOnAnotherChannelIsTakenOnceThePlayerLandsThere()
+		{
+			StartWithAccount(m_File.Players[0].Account);
+			RunUntil(() => Attendance.g_Instance != null);
+			QuestCatch.Create(21);
+			EngineLoop.Step(2);
+			Click("QuestCatch(Clone)(Clone)/ButtonCatch/ChannelAccept");
+			RunUntil(() => GameObject.Find("ThreadWnd(Clone)(Clone)/Grid/2") != null);
+			Click("ThreadWnd(Clone)(Clone)/Grid/2");
+			Click("CommonYesNoWnd(Clone)(Clone)/Yes");
+			RunUntil(() => TELRELIN.Data.PlayerParams.Instance.QuestManager.CurrentMainQuest != null);
+			Assert.Equal(21u, TELRELIN.Data.PlayerParams.Instance.QuestManager.CurrentMainQuest.questId);
+		}
+
+		[Fact]
 		public void WithLinkAFreshInstallSignsInByItsLinkTokenAndTheNextStartLogsTheSameAccountIn()
 		{
 			StartWithAccount(string.Empty, link: true);

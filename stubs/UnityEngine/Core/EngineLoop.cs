@@ -39,6 +39,8 @@ namespace UnityEngine
 		/// <summary>One frame: time, FixedUpdate, Start of new scripts, Update, coroutines, LateUpdate, end of frame, pending Destroy.</summary>
 		public static void Step()
 		{
+			// what input between frames destroyed goes first: in Unity input runs in Update and its Destroy ends that frame
+			RunDestroys();
 			Time.Advance(FrameTime);
 			RunStarts();
 			CallAll("FixedUpdate");
