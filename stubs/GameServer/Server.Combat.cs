@@ -519,12 +519,14 @@ namespace GameServer
 				ReviveHere(session);
 				return;
 			}
-			player.Heal(int.MaxValue / 2, int.MaxValue / 2);
 			_STAGE_ stage = _GAME_SETTING_<uint, _STAGE_>.GetData(player.Stage);
-			if (stage != null && stage.uReviveMap != 0 && stage.uReviveMap != player.Stage)
-				ChangeStage(session, stage.uReviveMap, 0);
-			else
-				SendStage(player.Stage, new M2C_UpdateHP { target = player.LoginID, hp = player.State.HP, max_hp = player.Attribute[_ATTRIB_.Index.MAX_HP] });
+			if (stage == null || stage.uReviveMap == 0 || stage.uReviveMap == player.Stage)
+			{
+				ReviveHere(session);
+				return;
+			}
+			player.Heal(int.MaxValue / 2, int.MaxValue / 2);
+			ChangeStage(session, stage.uReviveMap, 0);
 			Send(session, player.State);
 		}
 

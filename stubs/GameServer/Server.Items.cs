@@ -267,27 +267,25 @@ namespace GameServer
 
 		static readonly System.Random s_Random = new System.Random();
 
-		/// <summary>The time-limited items: each time_limit.xml row's duration by the item of its id, counted from the
-		/// holder's login.</summary>
-		Dictionary<uint, TimeSpan> m_TimeLimits = new Dictionary<uint, TimeSpan>();
-
+		/// <summary>The time-limited items: time_limit.xml's rows (the project's TimeLimitSetting), each by the item of its id.</summary>
 		void LoadTimeLimits()
 		{
 			string file = System.IO.Path.Combine(SettingFolder, "time_limit.xml");
-			m_TimeLimits = !System.IO.File.Exists(file) ? new Dictionary<uint, TimeSpan>()
-				: _GAME_SETTING_.ParseSettingFromXMLFile(file).Where(r => r.ContainsKey("id") && r.ContainsKey("duration"))
-					.ToDictionary(r => uint.Parse(r["id"]), r => TimeSpan.Parse(r["duration"]));
+			Settings.TimeLimit.Clear();
+			if (System.IO.File.Exists(file))
+				using (System.IO.Stream stream = System.IO.File.OpenRead(file))
+					Settings.TimeLimit.Load(TELRELIN.Settings.Serialization.SettingIO.ReadXml<TimeLimitSetting>(stream, "time_limit"), true);
 		}
 
-		/// <summary>The time-limited items whose time is over leave the players online (M2C_ItemsRemoveUpdate).</summary>
+		/// <summary>The time-limited items whose time (TimeLimitSetting.GetRemainderTime, counted from the holder's login) is
+		/// over leave the players online (M2C_ItemsRemoveUpdate).</summary>
 		void ExpireItems()
 		{
 			foreach (Session session in m_Sessions.Where(s => s.Player != null))
 			{
 				Player player = session.Player;
-				TimeSpan limit;
-				long[] over = player.Items.All.Where(i => m_TimeLimits.TryGetValue(i.ItemID, out limit) && DateTime.Now >= player.LastLoginTime + limit)
-					.Select(i => i.UniqID).ToArray();
+				long[] over = player.Items.All.Where(i => Settings.TimeLimit.All.Any(l => l.id == i.ItemID
+					&& l.GetRemainderTime(DateTime.Now, DateTime.MinValue, player.LastLoginTime) <= TimeSpan.Zero)).Select(i => i.UniqID).ToArray();
 				if (over.Length == 0)
 					continue;
 				foreach (long id in over)

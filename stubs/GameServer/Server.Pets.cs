@@ -67,9 +67,10 @@ namespace GameServer
 		void UsePetCard(Session session, DB_ITEM_DATA card)
 		{
 			Player player = session.Player;
-			if (DB_PET_ITEM_DATA.Load(card).revive > DateTime.Now)
+			DateTime revive = DB_PET_ITEM_DATA.Load(card).revive;
+			if (revive > DateTime.Now)
 			{
-				Log("refused a pet card: the pet of item {0} revives at {1}", card.UniqID, DB_PET_ITEM_DATA.Load(card).revive);
+				Log("refused a pet card: the pet of item {0} revives at {1}", card.UniqID, revive);
 				if (player.Pet != null && player.Pet.id == card.UniqID)
 					Send(session, PetAttribOf(player));
 				return;

@@ -179,15 +179,16 @@ namespace GameServer
 				Send(other, new M2C_TrackFriend { cResult = (byte)M2C_TrackFriend.RESULT.SUCCESS_UPDATE_TRAKCER, Friend = ClientOf(player) });
 			// following is applying as his friend; following one who applied answers his application
 			M2C_SelfData mine = player.SelfData, his = target.SelfData;
-			if (mine.CheckCFriendList.Any(c => c.InviteID == (his.pInviteId ?? string.Empty)))
+			string hisInvite = his.pInviteId ?? string.Empty;
+			if (mine.CheckCFriendList.Any(c => c.InviteID == hisInvite))
 			{
-				mine.CheckCFriendList = mine.CheckCFriendList.Where(c => c.InviteID != (his.pInviteId ?? string.Empty)).ToArray();
+				mine.CheckCFriendList = mine.CheckCFriendList.Where(c => c.InviteID != hisInvite).ToArray();
 				Send(session, new M2C_GetCheckFriend { CheckFriends = mine.CheckCFriendList });
 			}
 			else if (!friends.TrackFriendIDs.Contains(target.LoginID))
 			{
 				his.CheckCFriendList = his.CheckCFriendList.Concat(new[] { new DB_CHECKFRIEND_DATA {
-					UniqID = Utility.BigTime(), InviteID = mine.pInviteId ?? string.Empty, InviteeID = his.pInviteId ?? string.Empty,
+					UniqID = Utility.BigTime(), InviteID = mine.pInviteId ?? string.Empty, InviteeID = hisInvite,
 					InviteName = mine.pName, InviteLevel = player.Jobs.CurrentJobLevel, InviteLoginTime = player.LastLoginTime,
 				} }).ToArray();
 				foreach (Session applied in Online(target))
