@@ -4,7 +4,6 @@ using UnityEngine;
 using static TELRELIN.Game.Client.ITEM;
 using TELRELIN.Game;
 using TELRELIN.GameData;
-using TELRELIN.Network.Protocols;
 using TELRELIN.Network.Protocols.Structure;
 
 
@@ -87,12 +86,7 @@ public partial class ItemWndHotkey : BaseWnd
         eqpset.SetHotkeysInSet(eqpset.CurrentSwitchSet, Enumerable.Range(0, DB_HOTKEY_DATA.MAX_HOTKEY).Select(i =>
             panel.m_HotkeyDataNew.ContainsKey((byte)i) ? panel.m_HotkeyDataNew[(byte)i] : new DB_HOTKEY_DATA() { cIndex = (byte)i }).ToArray());
         panel.UpdateHotkeyDisplay();
-
-        TELRELIN.NetworkTasks.NetworkTask.PostPacket(new C2M_SetHotkey()
-        {
-            Set1HotkeyList = eqpset.GetHotkeysInSet((byte)EquipSwitchKey.One),
-            Set2HotkeyList = eqpset.GetHotkeysInSet((byte)EquipSwitchKey.Two),
-        });
+        SkillWnd.SendHotkeyStateToServer();
     }
 
     void OnClose()

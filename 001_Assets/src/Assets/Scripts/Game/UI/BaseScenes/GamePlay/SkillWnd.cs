@@ -132,7 +132,7 @@ public class SkillWnd : BaseWnd
         m_SelDBJob = PlayerParams.Instance.Jobs.GetDataByType(m_SelJobData.id);
     }
 
-    public void SendHotkeyStateToServer()
+    public static void SendHotkeyStateToServer()
     {
         var eqpset = PlayerParams.Instance.EquipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET);
         TELRELIN.NetworkTasks.NetworkTask.PostPacket(
