@@ -1,8 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using GameServer;
 using TELRELIN.Data;
 using TELRELIN.Game.ItemSystem;
@@ -89,18 +87,6 @@ namespace Tests.Shop
 			}
 		}
 
-		/// <summary>Runs frames (the network answers on its own threads) until the condition holds.</summary>
-		static void RunUntil(Func<bool> condition)
-		{
-			var clock = Stopwatch.StartNew();
-			while (!condition())
-			{
-				Assert.True(clock.Elapsed < TimeSpan.FromSeconds(30), "timed out");
-				EngineLoop.Step();
-				Thread.Sleep(1);
-			}
-		}
-
 		static void Click(string path)
 		{
 			UICamera.Notify(GameObject.Find(path), "OnClick", null);
@@ -118,17 +104,17 @@ namespace Tests.Shop
 			{
 				PlayerPrefs.SetString("Account", "demo");
 				BootScene.Build();
-				RunUntil(() => GameObject.Find("TitleWnd(Clone)/AgreeMenu") != null);
+				Start.StartTests.RunUntil(() => GameObject.Find("TitleWnd(Clone)/AgreeMenu") != null);
 				TitleControll.SelectedConnection.wPort = (ushort)server.Port;
 				Click("TitleWnd(Clone)/AgreeMenu/CheckTickBackground");
 				Click("TitleWnd(Clone)/AgreeMenu/Enter");
 				Click("TitleWnd(Clone)/LoginWnd");
-				RunUntil(() => StageSelf.g_Instance != null && StageMenu.Instance != null && PlayerParams.Instance.PoolDraws.GetSetting(1) != null);
+				Start.StartTests.RunUntil(() => StageSelf.g_Instance != null && StageMenu.Instance != null && PlayerParams.Instance.PoolDraws.GetSetting(1) != null);
 				Assert.Equal(50, PlayerParams.Instance.m_PointManager.GetFreePoint());
 
 				Click("StageMenu(Clone)/Menu");
 				Click("MainScreen(Clone)/MainMenu/Shop");
-				RunUntil(() => ShopWnd.g_Instance != null && ShopWnd.g_Instance.m_LotteryObject.Any(o => o.GetComponent<PoolDrawWnd>() != null));
+				Start.StartTests.RunUntil(() => ShopWnd.g_Instance != null && ShopWnd.g_Instance.m_LotteryObject.Any(o => o.GetComponent<PoolDrawWnd>() != null));
 				var wnd = ShopWnd.g_Instance.m_LotteryObject.Select(o => o.GetComponent<PoolDrawWnd>()).Single(w => w != null);
 				Assert.Equal("Collected 1/6", wnd.m_TotalCount.text);
 				UICamera.Notify(ShopWnd.g_Instance.m_RightBtn, "OnClick", null);                   // the pool's page is the second
@@ -137,7 +123,7 @@ namespace Tests.Shop
 				ShopScene.Yes();
 
 				// 30 of the 50 points pay for an uncollected slot, whose item the draw animation shows
-				RunUntil(() => StoneDrawAnime.g_Instance != null);
+				Start.StartTests.RunUntil(() => StoneDrawAnime.g_Instance != null);
 				Assert.Equal(20, PlayerParams.Instance.m_PointManager.GetTotalPoint());
 				Assert.Equal("20", wnd.m_CostTypeRemainValueLabel.text);
 				Assert.Equal("Collected 2/6", wnd.m_TotalCount.text);

@@ -38,7 +38,7 @@ namespace Tests.Start
 		}
 
 		/// <summary>Runs frames (the network answers on its own threads) until the condition holds.</summary>
-		static void RunUntil(Func<bool> condition)
+		internal static void RunUntil(Func<bool> condition)
 		{
 			Stopwatch clock = Stopwatch.StartNew();
 			while (!condition())
