@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using TELRELIN.Data;
 using TELRELIN.Game.MagicSystem;
 using TELRELIN.GameData;
@@ -93,6 +94,14 @@ namespace Tests.AttribSkillPet
 			// moved to the first key: the key it held before is emptied, the other set keeps its keys
 			Assert.Equal(new long[] { Slash, 0, 0, 0, 0 }, sent[1].Set1HotkeyList.Select(h => h.lId));
 			Assert.All(sent[1].Set2HotkeyList, h => Assert.Equal(0, h.lId));
+
+			// the Novice (job 1) as a fresh start loads job_buff.xml, no earlier load's LastKey in the key rule: Slash at LV 1
+			typeof(_JOB_BUFF_).GetField("LastKey", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0u);
+			SettingXml.Load(("job_buff", Resources.Load<TextAsset>("setting/job_buff").text), ("magic", Resources.Load<TextAsset>("setting/magic").text));
+			ItemWndScene.Click(wnd.JobTab.gameObject);
+			scene.Frames(2);
+			var first = wnd.m_SkillListGrid.GetComponentsInChildren<SkillList>().First();
+			Assert.Equal(("LV. 1", "Slash"), (first.m_SkillLV.text, first.m_NameLable.text));
 		}
 
 		[Fact]
