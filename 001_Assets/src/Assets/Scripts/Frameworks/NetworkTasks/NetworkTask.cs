@@ -76,6 +76,7 @@ public class NetworkTask
         NowLoading.DestroyNowLoading();
         
 	TaskScheduler.Instance.ReleaseTask(TaskType.MAIN);
+        PlayerParams.Reset();
 
         if (needLoadSetting) {
             yield return GameMainObject.Instance.StartCoroutine(SettingLoadWnd.LoadSetting());
