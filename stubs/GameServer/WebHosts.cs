@@ -4,6 +4,7 @@
 // game is started from ("web/..."): start both from the same folder.
 //   connection.xml            the account-server list as the title parses it: setting/connection.xml's rows, at this server's port
 //   eula.txt                  the end-user agreement's text (eula.txt beside the server)
+//   service_end.txt           the service-end message the refund window shows
 //   setting.md5, setting.dat  the setting package: the setting folder's files through the project's own SettingEncryptor
 //   patch/patch               the patch manifest, listing the bundles below with their hashes (the MD5 of the file)
 //   patch/map/<map>           a stage's model bundle: the prefabs of Data/map/<map> beside the server (copied from Resources)
@@ -31,6 +32,7 @@ namespace GameServer
 				if (row.Attribute("port") != null) row.SetAttributeValue("port", port);
 			File.WriteAllText(Path.Combine(folder, "connection.xml"), connections.ToString());
 			File.Copy(Path.Combine(AppContext.BaseDirectory, "eula.txt"), Path.Combine(folder, "eula.txt"), true);
+			File.WriteAllText(Path.Combine(folder, "service_end.txt"), "The service has ended (the stand-in's text). Apply for the refund of your points below.");
 			SettingEncryptor.EncodeSetting(SettingPackageKey, settings, folder);
 			JObject manifest = new JObject();
 			foreach (string map in Directory.GetDirectories(Path.Combine(AppContext.BaseDirectory, "Data", "map")))

@@ -26,6 +26,7 @@ namespace Tests.Boot
 
 				Assert.Equal(File.ReadAllText(Path.Combine("web", "setting.md5")), _GAME_SETTING_.MD5);
 				Assert.Equal(7999, TitleControll.SelectedConnection.wPort);
+				Assert.All(new[] { UrlOption.Instance.OfficialUrl, UrlOption.Instance.BugReportUrl, UrlOption.Instance.ServiceEndMessageUrl, UrlOption.Instance.RequestRefundUrl }, url => Assert.NotNull(url));
 				scene.NoExceptions();
 			}
 		}
