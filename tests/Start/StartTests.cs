@@ -293,6 +293,23 @@ namespace Tests.Start
 		}
 
 		[Fact]
+		public void TheOperatorsReloadLogsInAgainAndTheMainScreenComesBackWithTheHeldQuestOnce()
+		{
+			StartWithAccount(m_File.Players[0].Account);
+			RunUntil(() => Attendance.g_Instance != null);
+			QuestCatch.Create(21);
+			EngineLoop.Step(2);
+			Click("QuestCatch(Clone)(Clone)/ButtonCatch/Accept");
+			RunUntil(() => TELRELIN.Data.PlayerParams.Instance.QuestManager.CurrentMainQuest != null);
+			MainScreenControll before = MainScreenControll.g_Instance;
+
+			m_Server.Operate("reload");
+			RunUntil(() => MainScreenControll.g_Instance != null && MainScreenControll.g_Instance != before);
+			AssertMainScreenShows(m_File.Players[0].SelfData.pName, m_File.Players[0].SelfData.ResourcesData.money);
+			Assert.Equal(21u, TELRELIN.Data.PlayerParams.Instance.QuestManager.CurrentMainQuest.questId);
+		}
+
+		[Fact]
 		public void WithLinkAFreshInstallSignsInByItsLinkTokenAndTheNextStartLogsTheSameAccountIn()
 		{
 			StartWithAccount(string.Empty, link: true);
