@@ -28,8 +28,8 @@ namespace GameServer
 		}
 
 		/// <summary>Uses the item: an equipment is worn (in its slot of the actual set), a potion heals its first parameter of
-		/// HP, an experience item gives the chosen job its second parameter of experience, a revive item revives its dead holder
-		/// where he fell, a pet card or pet food goes to the pet (Server.Pets.cs).</summary>
+		/// HP, an experience item gives the chosen job (one he holds) its second parameter of experience, a revive item
+		/// revives its dead holder where he fell, a pet card or pet food goes to the pet (Server.Pets.cs).</summary>
 		void UseItem(Session session, C2M_UseItem use)
 		{
 			Player player = session.Player;
@@ -54,6 +54,11 @@ namespace GameServer
 					Send(session, player.State);
 					break;
 				case ItemType.Exp:
+					if (player.Jobs.GetDataByType((uint)use.Target) == null)
+					{
+						Log("no answer for {0}: an experience item for job {1}, which the player doesn't hold", use.ID, use.Target);
+						break;
+					}
 					Send(session, new M2C_Items { items = new[] { player.Items.Take(item, 1) } });
 					AddJobExp(session, (uint)use.Target, setting.uParam[1]);
 					break;
@@ -211,9 +216,7 @@ namespace GameServer
 			}
 			target.pCustom = equip.ToString();
 			player.Money -= cost;
-			List<DB_ITEM_DATA> left = sacrifices.Select(i => player.Items.Take(i, 1)).Where(i => i.nCount > 0).ToList();
-			if (left.Count > 0)
-				Send(session, new M2C_Items { items = left.ToArray() });
+			Send(session, new M2C_Items { items = sacrifices.Select(i => player.Items.Take(i, 1)).ToArray() });
 			Send(session, player.SelfData.ResourcesData);
 			Send(session, new M2C_ItemMerge { isSuccess = true, pMessage = string.Empty, MergeItem = target, DeleterItems = sacrifices.Select(i => i.UniqID).ToArray() });
 		}
