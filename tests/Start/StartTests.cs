@@ -71,6 +71,16 @@ namespace Tests.Start
 			Click("TitleWnd(Clone)/LoginWnd");
 		}
 
+		/// <summary>Logs the first player in and, on the main screen, opens quest 21's catch window and clicks the button.</summary>
+		void StartAndCatchQuest21(string button)
+		{
+			StartWithAccount(m_File.Players[0].Account);
+			RunUntil(() => Attendance.g_Instance != null);
+			QuestCatch.Create(21);
+			EngineLoop.Step(2);
+			Click("QuestCatch(Clone)(Clone)/ButtonCatch/" + button);
+		}
+
 		static void AssertMainScreenShows(string name, long money)
 		{
 			RunUntil(() => MainScreenControll.g_Instance != null && MainScreenControll.g_Instance.m_MainName.text != "");
@@ -280,11 +290,7 @@ namespace Tests.Start
 		[Fact]
 		public void AQuestAcceptedOnAnotherChannelIsTakenOnceThePlayerLandsThere()
 		{
-			StartWithAccount(m_File.Players[0].Account);
-			RunUntil(() => Attendance.g_Instance != null);
-			QuestCatch.Create(21);
-			EngineLoop.Step(2);
-			Click("QuestCatch(Clone)(Clone)/ButtonCatch/ChannelAccept");
+			StartAndCatchQuest21("ChannelAccept");
 			RunUntil(() => GameObject.Find("ThreadWnd(Clone)(Clone)/Grid/2") != null);
 			Click("ThreadWnd(Clone)(Clone)/Grid/2");
 			Click("CommonYesNoWnd(Clone)(Clone)/Yes");
@@ -295,11 +301,7 @@ namespace Tests.Start
 		[Fact]
 		public void TheOperatorsReloadLogsInAgainAndTheMainScreenComesBackWithTheHeldQuestOnce()
 		{
-			StartWithAccount(m_File.Players[0].Account);
-			RunUntil(() => Attendance.g_Instance != null);
-			QuestCatch.Create(21);
-			EngineLoop.Step(2);
-			Click("QuestCatch(Clone)(Clone)/ButtonCatch/Accept");
+			StartAndCatchQuest21("Accept");
 			RunUntil(() => TELRELIN.Data.PlayerParams.Instance.QuestManager.CurrentMainQuest != null);
 			MainScreenControll before = MainScreenControll.g_Instance;
 
