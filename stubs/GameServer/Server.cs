@@ -251,6 +251,8 @@ namespace GameServer
 			foreach (Session other in m_Sessions.Where(s => s != session && s.Player == session.Player))
 			{
 				Send(other, new M2C_DisconnectClient());
+				if (other.Staged)
+					LeaveStage(other.Player);
 				other.Player = null;
 			}
 			// the day's first login has its login bonus to check (the attendance and news pop-ups)
