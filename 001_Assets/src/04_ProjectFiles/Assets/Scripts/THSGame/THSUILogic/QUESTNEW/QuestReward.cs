@@ -131,7 +131,7 @@ public class QuestReward
         NowLoading.CreateNowLoading(float.MaxValue, null);
 
 
-        for (int i = 0; i < m_GridRwdSlot.transform.childCount; i++) {
+        for (int i = m_GridRwdSlot.transform.childCount - 1; i >= 0; i--) {
             var cgo = m_GridRwdSlot.transform.GetChild(i).gameObject;
             TELRELIN.Logger.Instance.Notice(" QstRwd SetRewardSlot DelChild name="+cgo.name );
             Destroy(cgo);
@@ -189,7 +189,8 @@ public class QuestReward
         yield return new WaitForSeconds(1.2f );
         TestStampEffect();
         yield return new WaitForSeconds(0.3f);
-        m_NowRwdSlot.ShowStyleAs(true);
+        if( m_NowRwdSlot != null )
+            m_NowRwdSlot.ShowStyleAs(true);
         yield break;
     }
     public void TestStampEffect()
