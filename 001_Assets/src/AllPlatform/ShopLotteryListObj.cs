@@ -140,7 +140,7 @@ public class ShopLotteryListObj : BaseWnd
         {
             case ShopPaid.InGameMoney:
                 remain = param.m_lMoney;
-                count = remain / SummedShopPrice;
+                count = SummedShopPrice == 0 ? 1 : remain / SummedShopPrice;
                 m_CostNumLabel.transform.localPosition = new Vector3(-31f, -11f, -4f);
                 m_TenCostNumLabel.transform.localPosition = new Vector3(-31f,-11f,-4f);
                 break;
@@ -157,7 +157,7 @@ public class ShopLotteryListObj : BaseWnd
                 DB_ITEM_DATA item = param.Items.BagItems.FirstOrDefault(i => i.ItemData.id == m_ShopData.CostItemId);
                 int count2 = item == null ? 0 : item.nCount;
                 remain = count2;
-                count = count2 / SummedShopPrice;
+                count = SummedShopPrice == 0 ? 1 : count2 / SummedShopPrice;
                 break;
             default:
                 TELRELIN.Logger.Instance.Error("Unknow paid type {0} of UpdateRemain", m_ShopData.Paid);
