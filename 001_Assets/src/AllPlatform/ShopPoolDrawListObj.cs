@@ -24,13 +24,13 @@ public class ShopPoolDrawListObj : ShopDrawListObjBase
         m_NewsGacha = newsGacha;
 
 
-        m_TitleLabel.text = m_NewsGacha != null && string.IsNullOrEmpty(m_NewsGacha.title) ?
+        m_TitleLabel.text = m_NewsGacha == null || string.IsNullOrEmpty(m_NewsGacha.title) ?
                             _STRING_.GetString((uint)_STRING_Index.GACHA_TITLE) : m_NewsGacha.title;
 
         m_CoinSprite.atlas = DataLoadManager.Instance.LoadAtlas("Atlas/ui_main/ui_main");
         m_CoinSprite.spriteName = "Icon0072";
 
-        double days = ((newsGacha.lEndTime) - PlayerParams.ServerTime).TotalDays;
+        double days = newsGacha != null ? ((newsGacha.lEndTime) - PlayerParams.ServerTime).TotalDays : double.MaxValue;
         if (days <= 60)
         {
             m_SellTimeObj.SetActive(true);
