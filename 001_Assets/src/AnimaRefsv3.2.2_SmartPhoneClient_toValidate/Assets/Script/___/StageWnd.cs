@@ -310,9 +310,9 @@ public class StageWnd : MonoBehaviour
         Vector3 max = new Vector3(float.MinValue, float.MinValue, float.MinValue);
         Vector3 min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
         StringBuilder sb = new StringBuilder("Extend bounds:");
-        var cameraMatrix = Cameras.Instance.CameraStage.worldToCameraMatrix;
         // set camera to 0, for extend range option is too complicated
         Cameras.Instance.CameraStage.transform.position = Vector3.zero;
+        var cameraMatrix = Cameras.Instance.CameraStage.worldToCameraMatrix;
         // foreach render mesh
         foreach (Renderer r in m_Model.GetComponentsInChildren<Renderer>(true))
         {
@@ -699,7 +699,10 @@ public class StageWnd : MonoBehaviour
         StagePet r = StagePet.Create(gameObject, data);
 		if (r == null)
 		    return null;
-		m_Objs.Add(r.id, r);
+		StageObj exist;
+		if (m_Objs.TryGetValue(r.id, out exist) && exist != null)
+			Destroy(exist.gameObject);
+		m_Objs[r.id] = r;
 		return r;
 	}
 	
