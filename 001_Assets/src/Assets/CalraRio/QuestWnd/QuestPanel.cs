@@ -92,7 +92,7 @@ public class QuestPanel : MonoBehaviour
                 isNested = true;
             }
 
-            if (IsQuestCycle(qdNst))
+            if (qdNst != null && IsQuestCycle(qdNst))
             {
                 isCycleVarious = true;
 
