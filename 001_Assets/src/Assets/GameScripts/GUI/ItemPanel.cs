@@ -279,7 +279,7 @@ public class NodeItemPanel : BaseItemPanel<NodeItemPanel>, IItemPanelFacade
     {
         this.m_DBItem = ipdb;
         UpdatePanelDisplayVer2(ipdb, true);
-        if (m_EqpItem != null)
+        if (m_EqpItem != null && m_DBItem != null && _ITEM_EquipExpansion.IsEquipment(m_DBItem.ItemData))
         {
             m_EqpItem.SetActive(true);
         }
@@ -663,7 +663,7 @@ public class NodeItemPanel : BaseItemPanel<NodeItemPanel>, IItemPanelFacade
                 break;
             case ITEM.UI_GROUP.REFINE:
                 ItemWndRefine iwRef = ItemWndRefine.g_Instance;
-                if (iwRef != null)
+                if (iwRef != null && m_ItemPanelData != null && m_ItemPanelData.IsSelected)
                 {
                     if (iwRef.m_ItemSelected != null)
                     {
