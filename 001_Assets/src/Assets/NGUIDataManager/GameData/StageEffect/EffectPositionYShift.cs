@@ -24,8 +24,10 @@ public abstract class EffectPositionYShift : EffectBase
 
     protected override bool OnStart()
     {
+        if (!TargetAvailable)
+            return false;
         m_Origin = Position;
-        return TargetAvailable;
+        return true;
     }
 
     protected override void OnUpdate(float time)
