@@ -289,7 +289,7 @@ public class TitleControll : MonoBehaviour {
 
         IEnumerable<_CONNECTION_> allConnections = _CONNECTION_.GetDataListWithinXmlOrder().Where(c => c != null);
         int v = ClientVersion;
-        int maxVersion = allConnections.Where(c => c.AddressAvailable).Select(c => GetServerVersion(c)).Max();
+        int maxVersion = allConnections.Where(c => c.AddressAvailable).Select(c => GetServerVersion(c)).DefaultIfEmpty(v).Max();
         bool showRightsideAsMoreUpdated = v >= maxVersion;
         m_MaintenanceObj = allConnections.FirstOrDefault(c => c.IsMaintainEntry);
 
