@@ -86,10 +86,10 @@ namespace Tests.Stage
 				Assert.Equal(20 + (0 - 20) * t, moving.Position.z, 2);
 				Assert.Same(moving, StageCameraMoving.g_Instance);
 
-				scene.Frames(32);      // at the second node, then on to the third over an hour
-				Assert.Equal(200, moving.Position.x, 0);
+				scene.Frames(32);      // past the second node at once to the third, then back to the player over an hour
+				Assert.Equal(300, moving.Position.x, 0);
 				scene.Frames(60);
-				Assert.InRange(moving.Position.x, 200f, 200.1f);
+				Assert.InRange(moving.Position.x, 299.9f, 300f);
 
 				StageCameraMoving.FreeCamera();
 				scene.Frames();

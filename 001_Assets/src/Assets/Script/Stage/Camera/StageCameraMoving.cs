@@ -137,7 +137,11 @@ public class StageCameraMoving : MonoBehaviour, ICameraAdjustTarget
             if (m_CameraPosMoved >= 1.0f)
             {
                 m_CameraPosNow++;
-                CameraPositionSetup(m_CameraPositions[m_CameraPosNow]);
+                if (m_CameraPosNow < m_CameraPositions.Length - 1)
+                {
+                    CameraPositionSetup(m_CameraPositions[m_CameraPosNow + 1]);
+                    m_Delta = CameraLerpDelta(m_CameraPositions[m_CameraPosNow]);
+                }
             }
             m_TimerCameraPosition.NeedUpdate = true;
         }
