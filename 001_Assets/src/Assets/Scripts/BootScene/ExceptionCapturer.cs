@@ -60,6 +60,10 @@ public class ExceptionCapturer : MonoBehaviour
 			return;
 		}
 
+		if (OnSendReport == null) {
+			return;
+		}
+
 		UploadCoroutine = StartCoroutine(Upload());
 	}
 
@@ -104,6 +108,7 @@ public class ExceptionCapturer : MonoBehaviour
 			}
 
 			if (OnSendReport == null) {
+				UploadCoroutine = null;
 				yield break;
 			}
 			OnSendReport(content);
