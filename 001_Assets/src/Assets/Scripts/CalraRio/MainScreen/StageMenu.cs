@@ -181,7 +181,7 @@ public class StageMenu : MonoBehaviour
 				m_RecomEqpSprite.SetActive(PlayerParams.Instance.HasAnyRecommendEquip());
 			}
 
-			DB_ITEM_DATA[] array = PlayerParams.Instance.Items.BagItems.OrderByDescending(x => x.UniqID).ToArray();
+			DB_ITEM_DATA[] array = PlayerParams.Instance.Items.BagItems.Where(x => x.ItemData != null).OrderByDescending(x => x.UniqID).ToArray();
 
 			for (int i = 0; i < nNew; i++)
 			{
