@@ -91,7 +91,8 @@ public class QuestCatch : BaseWnd
     
         List<uint> JobIconList = new List<uint>();
         List<string> CommentList = new List<string>();
-        List<TELRELIN.GameData._QUEST_BUFF_> questBuffList = TELRELIN.GameData._QUEST_BUFF_.Range(TELRELIN.GameData._GAME_SETTING_<uint, TELRELIN.GameData._QUEST_>.GetData(questId).job_buff_group);
+        TELRELIN.GameData._QUEST_ questInfo = TELRELIN.GameData._GAME_SETTING_<uint, TELRELIN.GameData._QUEST_>.GetData(questId);
+        List<TELRELIN.GameData._QUEST_BUFF_> questBuffList = questInfo != null ? TELRELIN.GameData._QUEST_BUFF_.Range(questInfo.job_buff_group) : new List<TELRELIN.GameData._QUEST_BUFF_>();
 
         int num = 0;
         foreach (TELRELIN.GameData._QUEST_BUFF_ buff in questBuffList)
