@@ -112,7 +112,7 @@ public class CommonAskWnd : MonoBehaviour
             ()=>
         {
             _PUZZLE_SETTING_.IsTutorial = false;
-            NetworkTask.PostPacket(new C2M_BuyShopItem { BuyCount = 1, uShopID = shop.id });
+            NetworkTask.PostPacket(new C2M_BuyShopItem { BuyCount = buyCount, uShopID = shop.id });
             return true;
         }, null);
     }
