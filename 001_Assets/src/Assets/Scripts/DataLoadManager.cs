@@ -10,6 +10,7 @@ public class DataLoadManager : MonoBehaviour
 {
     public const string EffectTemplatePool = "EffectTemplatePool";
     private readonly IDictionary<string, WWW> DownloadingStageAssetBundles = new Dictionary<string, WWW>();
+    private readonly IDictionary<WWW, int> DownloadUsers = new Dictionary<WWW, int>();
     private readonly IDictionary<string, AssetBundle> CachedBundles = new SortedList<string, AssetBundle>();
 
     public AssetBundleManifest Manifest;
@@ -44,7 +45,6 @@ public class DataLoadManager : MonoBehaviour
         if (meta == null)
         {
             Logger.Instance.Error("Load stage model({0}) format fail", settingModelAssetPath);
-            Destroy(gameObject);
             callback(null);
             yield break;
         }
@@ -70,21 +70,36 @@ public class DataLoadManager : MonoBehaviour
             DownloadingStageAssetBundles[url] = download;
         }
 
+        int users;
+        DownloadUsers.TryGetValue(download, out users);
+        DownloadUsers[download] = users + 1;
+
         yield return download;
 
         DownloadingStageAssetBundles.Remove(url);
+        users = DownloadUsers[download] - 1;
+        if (users == 0)
+        {
+            DownloadUsers.Remove(download);
+        }
+        else
+        {
+            DownloadUsers[download] = users;
+        }
 
         if (!string.IsNullOrEmpty(download.error))
         {
             Logger.Instance.Error("Load stage model({0}) download asset bundle '{2}' fail: {1}",
                 settingModelAssetPath, download.error, download.url);
-            Destroy(gameObject);
             callback(null);
             yield break;
         }
 
         callback(download.assetBundle);
-        download.Dispose();
+        if (users == 0)
+        {
+            download.Dispose();
+        }
     }
 
     public static DataLoadManager Instance { get; private set; }
