@@ -62,8 +62,14 @@ public class DebugMessage : MonoBehaviour
 
     IEnumerator BuildDebugMessage()
     {
-        while (DrawFPS)
+        while (true)
         {
+            if (!DrawFPS)
+            {
+                yield return null;
+                continue;
+            }
+
             DebugMessageBuffer.Length = 0;
             DebugMessageBuffer.Append("FPS: ").Append(FpsCounter.Instance.FPS);
             if (DrawUsedMemorySize)
