@@ -124,19 +124,19 @@ public static class EffectSystemData
 			}
 		}
 		
-		g_ExcludeParticlesBasic .Add("Data/par0000/buff70069", _basic_buff70069);
+		g_ExcludeParticlesBasic ["Data/par0000/buff70069"] = _basic_buff70069;
 		
-		g_ExcludeParticlesBasic .Add("Data/par0002/sys_cash" , _basic_sys_cash );
-		g_ExcludeParticlesBasic .Add("Data/par0002/sys_cash1", _basic_sys_cash1);
-		g_ExcludeParticlesBasic .Add("Data/par0002/sys_cash2", _basic_sys_cash2);
-		g_ExcludeParticlesBasic .Add("Data/par0002/sys_box3" , _basic_sys_box3 );
-		g_ExcludeParticlesBasic .Add("Data/par0002/sys1005"  , _basic_sys1005  );
+		g_ExcludeParticlesBasic ["Data/par0002/sys_cash" ] = _basic_sys_cash ;
+		g_ExcludeParticlesBasic ["Data/par0002/sys_cash1"] = _basic_sys_cash1;
+		g_ExcludeParticlesBasic ["Data/par0002/sys_cash2"] = _basic_sys_cash2;
+		g_ExcludeParticlesBasic ["Data/par0002/sys_box3" ] = _basic_sys_box3 ;
+		g_ExcludeParticlesBasic ["Data/par0002/sys1005"  ] = _basic_sys1005  ;
 		
-		g_ExcludeParticlesMedium.Add("Data/par0002/sys_cash" , _medium_sys_cash );
-		g_ExcludeParticlesMedium.Add("Data/par0002/sys_cash1", _medium_sys_cash1);
-		g_ExcludeParticlesMedium.Add("Data/par0002/sys_cash2", _medium_sys_cash2);
-		g_ExcludeParticlesMedium.Add("Data/par0002/sys_box3" , _medium_sys_box3 );
-		g_ExcludeParticlesMedium.Add("Data/par0002/sys1005"  , _medium_sys1005  );
+		g_ExcludeParticlesMedium["Data/par0002/sys_cash" ] = _medium_sys_cash ;
+		g_ExcludeParticlesMedium["Data/par0002/sys_cash1"] = _medium_sys_cash1;
+		g_ExcludeParticlesMedium["Data/par0002/sys_cash2"] = _medium_sys_cash2;
+		g_ExcludeParticlesMedium["Data/par0002/sys_box3" ] = _medium_sys_box3 ;
+		g_ExcludeParticlesMedium["Data/par0002/sys1005"  ] = _medium_sys1005  ;
 	}
 	
 	static string[] SetExcludeParticles(_EFFECT_ e, string pEx, ref Dictionary<string, string[]> gEx)
