@@ -316,6 +316,11 @@ public class NetworkTask
 	{
 	    connectNeeded = true;
 	}
+        else if (ConnectStatus == ConnectStatus.Connecting)
+        {
+            SendList.Add(protocol);
+            return;
+        }
         else if (ConnectStatus != ConnectStatus.Connected)
         {
             connectNeeded = true;
