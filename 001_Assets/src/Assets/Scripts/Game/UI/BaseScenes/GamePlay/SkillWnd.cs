@@ -424,6 +424,7 @@ public class SkillWnd : BaseWnd
 
         for (int i = 0; i < currentHotkeys.Length; i++)
         {
+            currentHotkeys[i] = currentHotkeys[i] ?? new DB_HOTKEY_DATA { cIndex = (byte)i };
             if(i != index && currentHotkeys[i].Type == DB_HOTKEY_DATA.HOTKEY_TYPE.SKILL 
                 && currentHotkeys[i].lId == skill.uGroup)
             {
