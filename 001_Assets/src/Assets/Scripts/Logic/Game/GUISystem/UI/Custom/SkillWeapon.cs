@@ -84,6 +84,8 @@ public class SkillWeapon : MonoBehaviour
         var skillObjs = GetComponentsInChildren<SkillObj>(true);
         var p = PlayerParams.Instance;
         var eqpset = p.EquipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET);
+        if (eqpset == null)
+            return;
         var hks = eqpset.GetHotkeysInSet(this.SetId);
         // 顯示hotkey技能
         for (int i = 0, max = 5; i < max; i++)
@@ -135,10 +137,7 @@ public class SkillWeapon : MonoBehaviour
                     }
                 }
             }
-            if (hasSkill == false)
-            {
-                obj.m_Icon.gameObject.SetActive(false);
-            }
+            obj.m_Icon.gameObject.SetActive(hasSkill);
         }
     }
 }
