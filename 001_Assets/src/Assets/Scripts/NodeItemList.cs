@@ -2214,9 +2214,9 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 			if (cubeWnd != null
 				&& cubeWnd.IsProperMaterial(dbit)
 				&& isProper(dip)
+				&& cubeWnd.OnBtnMaterialAdd(dbit)
 				)
 			{
-				cubeWnd.OnBtnMaterialAdd(dbit);
 				dip.IsSelected = true;
 				++nowPick;
 			}
