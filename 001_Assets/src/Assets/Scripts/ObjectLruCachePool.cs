@@ -48,7 +48,8 @@ public class ObjectLruCachePool
             return null;
 
         GameObject loaded = m_LoadForCache(path);
-        Put(path, loaded);
+        if (loaded != null)
+            Put(path, loaded);
         return loaded;
     }
 
