@@ -98,7 +98,12 @@ public class SettingLoadWnd : MonoBehaviour
 			var requests = settingLoaderDatas.Requests;
 			foreach (var request in requests) {
 				yield return request.Request;
-				var b = (request.Request.asset as TextAsset).bytes;
+				var asset = request.Request.asset as TextAsset;
+				if (asset == null) {
+					CommonAskWnd.Alert(string.Format("Load setting fail: {0}", request.File), string.Empty);
+					yield break;
+				}
+				var b = asset.bytes;
 				var task = Task.Factory.StartNew(() => _GAME_SETTING_.ParseSettingFromXMLData(b));
 				yield return new WaitUntil(() => task.IsCompleted);
 				if (task.IsFaulted) {
