@@ -895,13 +895,15 @@ public class TutorialWnd : MonoBehaviour
         this.SetColliderFocal(rect.center.x, rect.center.y, rect.width, rect.height);
         this.GetComponent<Collider>().enabled = false;
         TutorialMark mark = this.CreateMark(rect.center.x, rect.center.y, rect.width, rect.height, true);
-        m_Garbages.Add(mark.gameObject);
         var commentWidget = this.CreateComment(0, 450, tutorialData.pParams[2]);
         while (!target.Triggered && mon)
         {
             TutorialTarget.GetColliderInMainCameraRange(mon, ref rect);
             this.SetColliderFocal(rect.center.x, rect.center.y, rect.width, rect.height);
-            mark.SetMarkPosition(gameObject, rect.center.x, rect.center.y, rect.width, rect.height, true);
+            if (mark)
+            {
+                mark.SetMarkPosition(gameObject, rect.center.x, rect.center.y, rect.width, rect.height, true);
+            }
             yield return new WaitForFixedUpdate();
         }
         this.GetComponent<Collider>().enabled = true;
@@ -1028,7 +1030,6 @@ public class TutorialWnd : MonoBehaviour
         this.SetColliderFocal(rect.center.x, rect.center.y, rect.width, rect.height);
         this.GetComponent<Collider>().enabled = false;
         TutorialMark mark = this.CreateMark(rect.center.x, rect.center.y, rect.width, rect.height, true);
-        m_Garbages.Add(mark.gameObject);
         UISprite comment = this.CreateComment(0, 450, tutorialData.pParams[2]);
         while (target && (!target.Triggered && tutorialData.MatchTargetStage(CurrentStageId)))
         {
@@ -1083,13 +1084,15 @@ public class TutorialWnd : MonoBehaviour
             collider.enabled = false;
         }
         TutorialMark mark = this.CreateMark(rect.center.x, rect.center.y, rect.width, rect.height, true);
-        m_Garbages.Add(mark.gameObject);
         var commentWidget = this.CreateComment(0, 450, tutorialData.pParams[2]);
         while (!target.Triggered && obj)
         {
             TutorialTarget.GetColliderInMainCameraRange(obj, ref rect);
             this.SetColliderFocal(rect.center.x, rect.center.y, rect.width, rect.height);
-            mark.SetMarkPosition(gameObject, rect.center.x, rect.center.y, rect.width, rect.height, true);
+            if (mark)
+            {
+                mark.SetMarkPosition(gameObject, rect.center.x, rect.center.y, rect.width, rect.height, true);
+            }
             yield return new WaitForFixedUpdate();
         }
 
