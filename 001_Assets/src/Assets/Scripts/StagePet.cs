@@ -83,6 +83,7 @@ public class StagePet : StageChar
 		{
 			ForeachRenderer(delegate(Renderer r)
 			{
+				int start = Materiallist.Count;
 				for (int i = 0; i < r.sharedMaterials.Length; i++)
 				{
 					if (r.sharedMaterials[i].shader.name == "FY/NpcGeometry")
@@ -95,7 +96,7 @@ public class StagePet : StageChar
 					}
 
 				}
-				r.sharedMaterials = Materiallist.ToArray();
+				r.sharedMaterials = Materiallist.GetRange(start, Materiallist.Count - start).ToArray();
 			});
 			StartCoroutine(PetInfo3DMaterial());
 		}
