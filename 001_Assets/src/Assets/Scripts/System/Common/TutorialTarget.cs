@@ -147,13 +147,13 @@ public class TutorialTarget : MonoBehaviour
 		}
 		else
 		{
-			foreach (var sprite in GetComponents<UISprite>().Concat(GetComponentsInChildren<UISprite>()))
+			foreach (var sprite in GetComponents<UISprite>().Concat(GetComponentsInChildren<UISprite>()).Distinct())
 			{
 				var path = NGUITools.GetHierarchy(sprite.gameObject);
 				ObjectPathToWidgetColor[path] = sprite.color;
 				sprite.color *= Color.gray;
 			}
-			foreach (var collider in GetComponents<BoxCollider>().Concat(GetComponentsInChildren<BoxCollider>()))
+			foreach (var collider in GetComponents<BoxCollider>().Concat(GetComponentsInChildren<BoxCollider>()).Distinct())
 			{
 				var path = NGUITools.GetHierarchy(collider.gameObject);
 				ObjectPathToColliderEnable[path] = collider.enabled;
