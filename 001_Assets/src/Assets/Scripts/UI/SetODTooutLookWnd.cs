@@ -118,6 +118,7 @@ public class SetOutlookWnd : BaseWnd
     }
     public void ResetModel()
     {
+        byte voice = m_Model != null ? m_Model.m_Outlook.voice : StageSelf.g_Instance.m_Outlook.voice;
         if (m_Model != null)
         {
             Destroy(m_Model.gameObject);
@@ -138,6 +139,7 @@ public class SetOutlookWnd : BaseWnd
         m_ModelPlayer.outlook.hair = hairStyle[nowHairStyle].id;
 
         m_ModelPlayer.outlook.hairColor = Colors.ToUInt32(hairColor);
+        m_ModelPlayer.outlook.voice = voice;
         
         m_HairStyleName.text = hairStyle[nowHairStyle].pName;
         if (bShowEquip == true)
