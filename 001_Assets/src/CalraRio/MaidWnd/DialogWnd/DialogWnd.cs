@@ -71,9 +71,12 @@ public class DialogWnd : MonoBehaviour
             {
                 var param = new DialogWndParam(protocol);
 
-                g_Instance.SetData(param);
-                g_Instance.ResetUI();
-                g_Instance.StartUI();
+                if (param.events.Length > 0)
+                {
+                    g_Instance.SetData(param);
+                    g_Instance.ResetUI();
+                    g_Instance.StartUI();
+                }
             }
             else
             {
@@ -514,6 +517,9 @@ public class DialogWnd : MonoBehaviour
             return lastStage;
         });
 
+        m_DiscardByDestroy = false;
+        if (g_Instance == this)
+            g_Instance = null;
         Destroy(this.gameObject);
     }
 
