@@ -180,6 +180,7 @@ public class ChatRoomWnd : BaseWnd
         if (PlayerParams.Instance.Chats.NowChatRoomCommonId <= 0)
         {
             FriendListWnd.Create(true);
+            return;
         }
 
         g_Instance = DataLoadManager.Instance.LoadUI<ChatRoomWnd>("CalraRio/FriendWnd/ChatRoomWnd", true);
