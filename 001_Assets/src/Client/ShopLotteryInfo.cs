@@ -91,6 +91,7 @@ public class ShopLotteryInfo : MonoBehaviour {
         {
             var rate = argument.GetRate(rank) * 100.0f;
             if (rate <= 0.001f) continue;
+            if (i >= m_RankIndex.Length) break;
             var name = GameData._STRING_.GetString( (UInt32)(4031 + (byte)rank) );
 
             RarityButtonLabel[i].text = string.Format("{0}:{1:00.00}%", name, rate);
@@ -150,6 +151,11 @@ public class ShopLotteryInfo : MonoBehaviour {
         {
             RarityButtonBG[2].spriteName = "k0035";
             index = m_RankIndex[2];
+        }
+        else if (obj == RarityButton[3])
+        {
+            RarityButtonBG[3].spriteName = "k0035";
+            index = m_RankIndex[3];
         }
 
         m_ShopItemList.SetFilter(index);
