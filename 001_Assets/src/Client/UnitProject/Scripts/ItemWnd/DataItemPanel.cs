@@ -138,6 +138,7 @@ public class DataItemPanel : MonoBehaviour, IItemPanel
                 {
                     GameObject.Destroy(m_ItemDummy.gameObject);
                 }
+                m_ItemDummy = null;
             }
 
             if (ItemPanel == null)
