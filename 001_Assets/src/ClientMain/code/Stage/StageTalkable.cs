@@ -65,6 +65,11 @@ public class StageTalkable : StageObj
         else
         {
             Logger.Instance.Error("Load talkable(stage{0}tag{1}) model fail: {2}", setting.uStage, setting.tag, setting.pPrefab);
+            m_GO = new GameObject(setting.pPrefab);
+            m_GO.layer = base.gameObject.layer;
+            m_GO.transform.parent = base.transform;
+            m_GO.transform.localPosition = Vector3.zero;
+            m_GO.transform.rotation = Quaternion.Euler(0, setting.nDirection, 0);
         }
 
         m_Shadow = DataLoadManager.Instance.LoadComponent<MeshRenderer>("Others/shadow/shadow");
@@ -119,6 +124,9 @@ public class StageTalkable : StageObj
             if (minY > smr.bounds.min.y)
                 minY = smr.bounds.min.y;
         }
+
+        if (minY > m_Height)
+            m_Height = minY = 0f;
 
         var col = gameObject.AddComponent<BoxCollider>();
         if (setting.ColliderModify)
