@@ -185,6 +185,7 @@ public class ShopWnd : BaseWnd
                 m_BigTabLabels[1].color = Color.white;
                 m_LotteryArea.SetActive(false);
                 m_ExtendArea.SetActive(true);
+                m_ShopExtendGrid.transform.DestroyChildrenObjects();
                 m_InTimeActiveExpandShops.Clear();
                 CollectShopList();
                 foreach (var shop in m_ExpandPageShops)
@@ -410,7 +411,7 @@ public class ShopWnd : BaseWnd
                     return true;
                 }
             }
-            else if (PlayerParams.ServerTime < gDta.lStartTime)
+            else if (gDta.IsInTime(PlayerParams.ServerTime))
             {
                 return true;
             }
