@@ -40,7 +40,8 @@ public class ItemMergeAnime : MonoBehaviour
 		
 		if(null == slots || slots.Length == 0)
 		{
-			GameObject.Destroy(gameObject);
+			CloseWnd();
+			yield break;
 		}
         
         UIGrid grid = null;
