@@ -159,6 +159,10 @@ public class GuildSkillPanel : MonoBehaviour
 
     void Update()
     {
+        if (m_MagicData == null)
+        {
+            return;
+        }
         DB_COOLDOWN_DATA cd = PlayerParams.Instance.Magics.GetCooldownByGroupID(m_MagicData.uGroup);
         if (DateTime.MinValue == m_SkillEndTime && cd != null)
         {
