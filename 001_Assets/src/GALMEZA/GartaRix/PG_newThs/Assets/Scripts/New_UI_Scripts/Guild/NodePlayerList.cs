@@ -191,6 +191,11 @@ public class NodePlayerList : MonoBehaviour
     {
         m_FriendObjList.Sort(delegate(FriendListObj x, FriendListObj y)
         {
+            int lenCmp = y.m_BattlePoint.text.Length.CompareTo(x.m_BattlePoint.text.Length);
+            if (lenCmp != 0)
+            {
+                return lenCmp;
+            }
             return String.Compare(y.m_BattlePoint.text, x.m_BattlePoint.text, StringComparison.Ordinal);
         });
         m_SortOrderLabel.text = fbt == null ? _STRING_.GetString(4476u) : fbt.m_BtnText.text;
