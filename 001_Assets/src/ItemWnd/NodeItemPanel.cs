@@ -61,7 +61,7 @@ public class NodeItemChosen : MonoBehaviour
 			LvNext = 0;
 		else {
 			eqpData					= DB_EQUIP_ITEM_DATA.Load(chosen.m_DBItem);
-			byte maxReinforceLevel	= (byte)(eqpData.CalcMaxReinforceLevel(chosen.m_DBItem) - 1);
+			byte maxReinforceLevel	= (null == eqpData) ? LvNext : (byte)(eqpData.CalcMaxReinforceLevel(chosen.m_DBItem) - 1);
 			if (LvNext > maxReinforceLevel)
 				LvNext = maxReinforceLevel;
 		}
@@ -79,7 +79,7 @@ public class NodeItemChosen : MonoBehaviour
 			}
 		}
 		// 经验
-		if (null != m_DataChosenRef.m_DBItem && m_DataChosenRef.m_EquipData.IsReinforceMax(m_DataChosenRef.m_DBItem))
+		if (null != m_DataChosenRef.m_DBItem && null != eqpData && m_DataChosenRef.m_EquipData.IsReinforceMax(m_DataChosenRef.m_DBItem))
 			m_LableExpNext.text = _STRING_.GetString(4216);
 		else if (null != m_DataChosenRef.m_DBItem && null != eqpData) {
 			long expMy = _EXP_.g_ItemExp.GetExp((byte)(m_DataChosenRef.m_LvNow + 1));
