@@ -8,7 +8,7 @@ public class IconAnime : MonoBehaviour
 	public GameObject m_Obj1;
 	public GameObject m_Obj2;
 
-	float m_fStartTime = Time.time;
+	float m_fStartTime;
 
 	Vector3 StartScale1;
 	Vector3 StartScale2;
