@@ -85,7 +85,7 @@ public class Dialog : MonoBehaviour {
                 this.SpackAndBG.SetActive(false);
             }else {
                 Message.transform.parent.gameObject.SetActive(false);
-                this.Indicator.gameObject.SetActive(true);
+                this.Indicator.gameObject.SetActive(!TutorialWnd.InTutorial() && !PlayerParams.QuestManager.QuestsPassedLeaf.Contains(128));
                 this.SpackAndBG.SetActive(true);
             }
             needUpdateText = false;
