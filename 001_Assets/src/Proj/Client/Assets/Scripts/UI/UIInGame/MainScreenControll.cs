@@ -551,6 +551,8 @@ public class MainScreenControll : MonoBehaviour
             m_ShopExpandButton.transform.position == obj.transform.position)
         {
             ClickShopButton();
+            if (ShopWnd.g_Instance == null)
+                return;
             ShopWnd.g_Instance.m_ShopPage = _SHOP_.Page.Expand;
             ShopWnd.g_Instance.SwapShopPage();
         }
@@ -561,6 +563,8 @@ public class MainScreenControll : MonoBehaviour
                 OpenMainFunctionButtons();
             }
             ClickShopButton();
+            if (ShopWnd.g_Instance == null)
+                return;
             ShopWnd.g_Instance.m_ShopPage = _SHOP_.Page.Lottery;
             ShopWnd.g_Instance.SwapShopPage();
         }
