@@ -425,10 +425,12 @@ namespace TELRELIN.Tasks {
         {
             if (protocol.stop.id == PlayerParams.m_lLoginID) {
                 PlayerParams.Jobs.Receive(protocol);
-            }
 
-            DB_EQPSET_DATA equipSet = PlayerParams.EquipManager.GetEqpset(192);
-            equipSet.uJob = protocol.outlook.job;
+                DB_EQPSET_DATA equipSet = PlayerParams.EquipManager.GetEqpset(192);
+                if (equipSet != null) {
+                    equipSet.uJob = protocol.outlook.job;
+                }
+            }
 
             if (StageWnd.Instance != null) {
                 StageWnd.Instance.HandleM2C_ChangeJob(protocol);
@@ -1253,7 +1255,9 @@ namespace TELRELIN.Tasks {
                     record.Content = recvparam.Params[0];
                     record.TalkerName = recvparam.pSender;
                     record.cIcon = recvparam.cIcon;
-                    chats.m_PrivateChatRecord.Add(record.lUniqueID, record);
+                    if (chats.m_PrivateChatRecord != null) {
+                        chats.m_PrivateChatRecord.Add(record.lUniqueID, record);
+                    }
 
                     if (record.lSenderID != PlayerParams.m_lLoginID) {
                         chats.m_ChatTarget.Add(record.lSenderID);
