@@ -72,8 +72,7 @@ public class ItemWndMerge : BaseWnd, IItemListUI, IItemMergeUI {
     public override void Resume()
     {
         base.Resume();
-        Create(true);
-        SetData();
+        Create(true).SetData();
     }
 
     public static ItemWndMerge Create(bool isIgnorePreviousWnd = false)
