@@ -79,7 +79,7 @@ public class SDWalk : MonoBehaviour
                 var RandomPosY = UnityEngine.Random.Range(m_DownLimit, m_UpLimit);
                 var basezs = RandomPosY - m_UpLimit;
                 var toPos = new Vector3(RandomPosX, RandomPosY, (basezs) + m_BaseZ);
-                m_SD.gameObject.transform.localRotation = new Quaternion(0f, orgPos.x < toPos.x ? 180 : 0, 0, 0);
+                m_SD.gameObject.transform.localRotation = Quaternion.Euler(0f, orgPos.x < toPos.x ? 180 : 0, 0);
                 m_SDMove.from = orgPos;
                 m_SDMove.to = toPos;
                 m_SDMove.duration = Vector3.Distance(orgPos, toPos) / m_MoveSpeed;
