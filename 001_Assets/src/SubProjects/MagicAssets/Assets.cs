@@ -10,6 +10,8 @@ public static class Assets
 
 	static readonly IDictionary<string, WWW> BundleDownloaders = new Dictionary<string, WWW>();
 
+	static readonly IDictionary<WWW, int> BundleWaiters = new Dictionary<WWW, int>();
+
 	static string GetManifestUrl()
 	{
 		var url = SingletonMonoBehaviour<UrlOption>.Instance.PatchManifestUrl;
@@ -207,6 +209,10 @@ public static class Assets
 			}
 		}
 
+		int waiters;
+		BundleWaiters.TryGetValue(www, out waiters);
+		BundleWaiters[www] = waiters + 1;
+
 		if (onProgress == null) {
 			yield return www;
 		}
@@ -220,6 +226,14 @@ public static class Assets
 			}
 		}
 
+		waiters = BundleWaiters[www] - 1;
+		if (waiters > 0) {
+			BundleWaiters[www] = waiters;
+		}
+		else {
+			BundleWaiters.Remove(www);
+		}
+
 		if (!string.IsNullOrEmpty(www.error)) {
 			Debug.LogWarningFormat("Download bundle fail {0}", url);
 			ShowFail(www.error);
@@ -227,7 +241,13 @@ public static class Assets
 		}
 
 		var bundle = www.assetBundle;
-		www.Dispose();
+		if (waiters == 0) {
+			WWW cached;
+			if (BundleDownloaders.TryGetValue(url, out cached) && cached == www) {
+				BundleDownloaders.Remove(url);
+			}
+			www.Dispose();
+		}
 
 		onLoad(bundle);
 	}
