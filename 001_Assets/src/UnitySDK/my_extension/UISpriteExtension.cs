@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public static class UISpriteExtension
@@ -63,6 +64,8 @@ public static class UISpriteExtension
     }
 
     private static AtlasCachePool _Global;
+
+    private static readonly ConditionalWeakTable<UISprite, Coroutine> SpriteLoadings = new ConditionalWeakTable<UISprite, Coroutine>();
 
     private static AtlasCachePool Global
     {
@@ -128,8 +131,13 @@ public static class UISpriteExtension
         if (!sprite.gameObject.activeSelf)
             sprite.SetActive(true);
 
-        sprite.StopCoroutine("LoadSprite");
-        return sprite.StartCoroutine(LoadSprite(sprite, atlasResourcePath, spriteName, onLoad));
+        Coroutine previous;
+        if (SpriteLoadings.TryGetValue(sprite, out previous) && previous != null)
+            sprite.StopCoroutine(previous);
+        var coroutine = sprite.StartCoroutine(LoadSprite(sprite, atlasResourcePath, spriteName, onLoad));
+        SpriteLoadings.Remove(sprite);
+        SpriteLoadings.Add(sprite, coroutine);
+        return coroutine;
     }
 
     private static void MakePixelPerfect(this UISprite s, Action<UISprite> onLoad)
