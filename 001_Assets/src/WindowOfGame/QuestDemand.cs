@@ -56,7 +56,7 @@ public class QuestDemand : MonoBehaviour
         bool IsFinished = false;
         uint requireEquipItemId = qdm.itemId;
         _ITEM_ item = _ITEM_.GetData(requireEquipItemId);
-        m_DemandCaption.text = item.pName;
+        m_DemandCaption.text = null != item ? item.pName : string.Empty;
 
         _QUEST_.ChangeEquipSlot cEquipSlot = (_QUEST_.ChangeEquipSlot)(qdm.ChangeEquipSlot);
         m_DemandResult.text = (cEquipSlot == _QUEST_.ChangeEquipSlot.None) ? string.Empty : (_STRING_.GetString(3876u + qdm.ChangeEquipSlot));
