@@ -54,13 +54,13 @@ public class EquipSkillComment : MonoBehaviour
 
             //加上el对应的buff
             GameObject nGObj = null;
-            if (j > 0)
+            if (m_CommentList.Count > 0)
             {
                 nGObj = m_SkillInfoObj.Duplicate();
                 nGObj.transform.parent = this.gameObject.transform;
                 nGObj.transform.localPosition = Vector3.zero;
 
-                SetNextInfoObjPos(m_CommentList[j - 1], nGObj);
+                SetNextInfoObjPos(m_CommentList[m_CommentList.Count - 1], nGObj);
             }
             else
             {
