@@ -50,6 +50,7 @@ namespace TELRELIN.Coroutines
 			var copy = new Dictionary<uint, Coroutine>(Coroutines);
 			foreach (var pair in copy)
 			{
+				if (!Coroutines.ContainsKey(pair.Key)) continue;
 				CurrentCoroutine = pair.Value;
 				FrameStopwatch.Reset();
 				FrameStopwatch.Start();
