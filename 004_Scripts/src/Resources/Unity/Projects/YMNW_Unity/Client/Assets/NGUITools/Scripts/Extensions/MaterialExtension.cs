@@ -3,6 +3,8 @@ using UnityEngine;
 public static class MaterialExtension
 {
     static Material g_OutlineMat = null;
+    static Material g_OutlineDiffuse3Mat = null;
+    static Material g_OutlineSimpleMat = null;
     static readonly string[] OutLineShaders = new[] {
         "TELRELIN/NpcOutline",
         "TELRELIN/NpcOutlineDiffuse3",
@@ -28,22 +30,22 @@ public static class MaterialExtension
     public static Material OutlineDiffuse3
     {
         get {
-            if (g_OutlineMat == null) {
-                g_OutlineMat = new Material(Shader.Find("TELRELIN/NpcOutlineDiffuse3"));
-                g_OutlineMat.SetFloat("_Outline", 1.7f);
+            if (g_OutlineDiffuse3Mat == null) {
+                g_OutlineDiffuse3Mat = new Material(Shader.Find("TELRELIN/NpcOutlineDiffuse3"));
+                g_OutlineDiffuse3Mat.SetFloat("_Outline", 1.7f);
             }
-            return g_OutlineMat;
+            return g_OutlineDiffuse3Mat;
         }
     }
     public static Material OutlineFySimple
     {
         get
         {
-            if (g_OutlineMat == null)
+            if (g_OutlineSimpleMat == null)
             {
-                g_OutlineMat = new Material(Shader.Find("TELRELIN/NpcOutlineSimple"));
+                g_OutlineSimpleMat = new Material(Shader.Find("TELRELIN/NpcOutlineSimple"));
             }
-            return g_OutlineMat;
+            return g_OutlineSimpleMat;
         }
     }
 
