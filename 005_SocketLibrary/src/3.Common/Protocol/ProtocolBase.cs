@@ -690,12 +690,12 @@ namespace TELRELIN.Network
 
         public static string ArrayToString(float[] values)
         {
-            return ArrayToString(values, (v) => v.ToString());
+            return ArrayToString(values, (v) => v.ToString(CultureInfo.InvariantCulture));
         }
 
         public static string ArrayToString(double[] values)
         {
-            return ArrayToString(values, (v) => v.ToString());
+            return ArrayToString(values, (v) => v.ToString(CultureInfo.InvariantCulture));
         }
 
         public static string ArrayToString(string[] values)
@@ -705,7 +705,7 @@ namespace TELRELIN.Network
 
         public static string ArrayToString(DateTime[] values)
         {
-            return ArrayToString(values, (v) => v.ToString("yyyy/MM/dd HH:mm:ss"));
+            return ArrayToString(values, (v) => v.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture));
         }
 
         public static string ArrayToString(ProtocolBase[] values)
@@ -756,7 +756,8 @@ namespace TELRELIN.Network
             if (string.IsNullOrEmpty(p) || p[0] == '}') return true;
             var idx = p.IndexOf(',');
             if (idx < 1) return false;
-            if (!float.TryParse(p.Substring(0, idx), out value)) return false;
+            if (!float.TryParse(p.Substring(0, idx), NumberStyles.Float | NumberStyles.AllowThousands,
+                CultureInfo.InvariantCulture, out value)) return false;
             p = p.Substring(idx + 1);
             return true;
         }
@@ -766,7 +767,8 @@ namespace TELRELIN.Network
             if (string.IsNullOrEmpty(p) || p[0] == '}') return true;
             var idx = p.IndexOf(',');
             if (idx < 1) return false;
-            if (!double.TryParse(p.Substring(0, idx), out value)) return false;
+            if (!double.TryParse(p.Substring(0, idx), NumberStyles.Float | NumberStyles.AllowThousands,
+                CultureInfo.InvariantCulture, out value)) return false;
             p = p.Substring(idx + 1);
             return true;
         }
@@ -902,7 +904,7 @@ namespace TELRELIN.Network
             if (p[0] != '[') return false;
             var lst = new List<bool>();
             p = p.Substring(1);
-            while (!string.IsNullOrEmpty(p) && p[0] != ']')
+            while (!string.IsNullOrEmpty(p) && p[0] != ']' && p[0] != '}')
             {
                 var v = 0L;
                 if (!ParseLong(ref p, ref v)) return false;
@@ -926,7 +928,7 @@ namespace TELRELIN.Network
             if (p[0] != '[') return false;
             var lst = new List<string>();
             p = p.Substring(1);
-            while (!string.IsNullOrEmpty(p) && p[0] != ']')
+            while (!string.IsNullOrEmpty(p) && p[0] != ']' && p[0] != '}')
             {
                 var v = "";
                 if (!ParseString(ref p, ref v)) return false;
@@ -950,7 +952,7 @@ namespace TELRELIN.Network
             if (p[0] != '[') return false;
             var lst = new List<float>();
             p = p.Substring(1);
-            while (!string.IsNullOrEmpty(p) && p[0] != ']')
+            while (!string.IsNullOrEmpty(p) && p[0] != ']' && p[0] != '}')
             {
                 var v = 0f;
                 if (!ParseFloat(ref p, ref v)) return false;
@@ -974,7 +976,7 @@ namespace TELRELIN.Network
             if (p[0] != '[') return false;
             var lst = new List<double>();
             p = p.Substring(1);
-            while (!string.IsNullOrEmpty(p) && p[0] != ']')
+            while (!string.IsNullOrEmpty(p) && p[0] != ']' && p[0] != '}')
             {
                 var v = 0.0;
                 if (!ParseDouble(ref p, ref v)) return false;
@@ -998,7 +1000,7 @@ namespace TELRELIN.Network
             if (p[0] != '[') return false;
             var lst = new List<byte>();
             p = p.Substring(1);
-            while (!string.IsNullOrEmpty(p) && p[0] != ']')
+            while (!string.IsNullOrEmpty(p) && p[0] != ']' && p[0] != '}')
             {
                 var v = 0L;
                 if (!ParseLong(ref p, ref v)) return false;
@@ -1022,7 +1024,7 @@ namespace TELRELIN.Network
             if (p[0] != '[') return false;
             var lst = new List<sbyte>();
             p = p.Substring(1);
-            while (!string.IsNullOrEmpty(p) && p[0] != ']')
+            while (!string.IsNullOrEmpty(p) && p[0] != ']' && p[0] != '}')
             {
                 var v = 0L;
                 if (!ParseLong(ref p, ref v)) return false;
@@ -1046,7 +1048,7 @@ namespace TELRELIN.Network
             if (p[0] != '[') return false;
             var lst = new List<ushort>();
             p = p.Substring(1);
-            while (!string.IsNullOrEmpty(p) && p[0] != ']')
+            while (!string.IsNullOrEmpty(p) && p[0] != ']' && p[0] != '}')
             {
                 var v = 0L;
                 if (!ParseLong(ref p, ref v)) return false;
@@ -1070,7 +1072,7 @@ namespace TELRELIN.Network
             if (p[0] != '[') return false;
             var lst = new List<short>();
             p = p.Substring(1);
-            while (!string.IsNullOrEmpty(p) && p[0] != ']')
+            while (!string.IsNullOrEmpty(p) && p[0] != ']' && p[0] != '}')
             {
                 var v = 0L;
                 if (!ParseLong(ref p, ref v)) return false;
@@ -1094,7 +1096,7 @@ namespace TELRELIN.Network
             if (p[0] != '[') return false;
             var lst = new List<uint>();
             p = p.Substring(1);
-            while (!string.IsNullOrEmpty(p) && p[0] != ']')
+            while (!string.IsNullOrEmpty(p) && p[0] != ']' && p[0] != '}')
             {
                 var v = 0L;
                 if (!ParseLong(ref p, ref v)) return false;
@@ -1118,7 +1120,7 @@ namespace TELRELIN.Network
             if (p[0] != '[') return false;
             var lst = new List<int>();
             p = p.Substring(1);
-            while (!string.IsNullOrEmpty(p) && p[0] != ']')
+            while (!string.IsNullOrEmpty(p) && p[0] != ']' && p[0] != '}')
             {
                 var v = 0L;
                 if (!ParseLong(ref p, ref v)) return false;
@@ -1142,7 +1144,7 @@ namespace TELRELIN.Network
             if (p[0] != '[') return false;
             var lst = new List<ulong>();
             p = p.Substring(1);
-            while (!string.IsNullOrEmpty(p) && p[0] != ']')
+            while (!string.IsNullOrEmpty(p) && p[0] != ']' && p[0] != '}')
             {
                 var v = 0ul;
                 if (!ParseULong(ref p, ref v)) return false;
@@ -1166,7 +1168,7 @@ namespace TELRELIN.Network
             if (p[0] != '[') return false;
             var lst = new List<long>();
             p = p.Substring(1);
-            while (!string.IsNullOrEmpty(p) && p[0] != ']')
+            while (!string.IsNullOrEmpty(p) && p[0] != ']' && p[0] != '}')
             {
                 var v = 0L;
                 if (!ParseLong(ref p, ref v)) return false;
@@ -1190,7 +1192,7 @@ namespace TELRELIN.Network
             if (p[0] != '[') return false;
             var lst = new List<DateTime>();
             p = p.Substring(1);
-            while (!string.IsNullOrEmpty(p) && p[0] != ']')
+            while (!string.IsNullOrEmpty(p) && p[0] != ']' && p[0] != '}')
             {
                 var v = DateTime.MinValue;
                 if (!ParseTime(ref p, ref v)) return false;
@@ -1214,7 +1216,7 @@ namespace TELRELIN.Network
             if (p[0] != '[') return false;
             var lst = new List<T>();
             p = p.Substring(1);
-            while (!string.IsNullOrEmpty(p) && p[0] != ']')
+            while (!string.IsNullOrEmpty(p) && p[0] != ']' && p[0] != '}')
             {
                 T v;
                 if (!ParseProtocol(ref p, out v)) return false;
