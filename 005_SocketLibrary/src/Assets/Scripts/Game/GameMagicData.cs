@@ -253,7 +253,7 @@ namespace TELRELIN.GameData
             do
             {
                 mic = _MAGIC_.GetMagicGroupLevel(group, lv);
-                lv--;
+                if (lv > 0) lv--;
             } while (mic == null && 0 < lv);
 
             return mic;
