@@ -112,7 +112,7 @@ namespace TELRELIN.Network.Protocols.Structure
             return true;
         }
 
-        public A_FEAT_COUNTER(uint groupID, long endTime, DB_FEAT_COUNTER c)
+        public A_FEAT_COUNTER(uint groupID, long endTime, DB_FEAT_COUNTER c) : this()
         {
             if (c == null)
             {
