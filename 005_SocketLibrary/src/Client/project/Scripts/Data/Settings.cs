@@ -503,7 +503,7 @@ namespace TELRELIN.Game
 		public static void PackSerializationFile(string xmlFolder, string filename)
 		{
 			LoadXmlFolder(xmlFolder);
-			using (var fstream = File.OpenWrite(filename))
+			using (var fstream = File.Create(filename))
 			using (var bstream = BinarySerializer.WarpWrite(fstream))
 			{
 				foreach (var writer in AllSerializationSettingWriter)
