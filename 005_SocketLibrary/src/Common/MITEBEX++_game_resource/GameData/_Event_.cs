@@ -296,7 +296,7 @@ namespace TELRELIN.GameData
     {
         public int EventEqual { get { return nParam[0]; } }
         public int EventNotEqual { get { return nParam[1]; } }
-        public uint Stage { get { return (uint)nParam[1]; } }
+        public uint Stage { get { return (uint)nParam[2]; } }
     }
 
     public class _EVENT_DebugLog : _EVENT_
