@@ -229,7 +229,7 @@ namespace TELRELIN.Game
                     long cD = (long)(DateTime.Now - StartTime).TotalDays;
 
                     long cT = counter.Counter.Value >> 16;
-                    if (cD != cT)
+                    if ((cD & 0xffff) != cT)
                     {
                         long cC = counter.Counter.Value & 0xffff;
                         long newTime = cD << 16;
@@ -276,7 +276,7 @@ namespace TELRELIN.Game
                                 notUpTime = false;
                         }
 
-                        min = notUpTime ? 0 : (cTT - sTT) / (10000000);
+                        min = notUpTime ? 0 : Math.Max(0, (cTT - sTT) / (10000000));
                         if (notUpTime == false)
                         {
                             if (cDT.Date == endDate.Date)
