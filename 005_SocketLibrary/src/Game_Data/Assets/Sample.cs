@@ -342,7 +342,7 @@ namespace TELRELIN.GameData
 		public int MdefGrowRate100	= _GAME_SETTING_<_JOB_>.GetInt("mdef_grow_rate100");
 		public int DodgGrowRate100	= _GAME_SETTING_<_JOB_>.GetInt("dodg_grow_rate100");
 		public int HitGrowRate100	= _GAME_SETTING_<_JOB_>.GetInt("hit_grow_rate100");
-        public string pComment = _GAME_SETTING_<_JOB_>.GetString("comment_rate100");
+        public string pComment = _GAME_SETTING_<_JOB_>.GetString("comment");
 
 		static _JOB_ Basic, Weight;
 		public static _JOB_ CharacterBasic
