@@ -41,7 +41,7 @@ namespace TELRELIN.GameData
             if (datas == null)
                 return;
 
-            _GAME_SETTING_<_FEAT_>.Load(datas);
+            _GAME_SETTING_<_ACHIEVE_STEP_>.Load(datas);
 
             foreach (var pair in m_datas.ToArray())
             {
