@@ -188,7 +188,7 @@ namespace Tests.Settings
 				("featstep",
 					"<featstep>" +
 					$"<featstep feat_id=\"1\" type=\"{(int)_FEAT_STEP_.TYPE.MOB_KILL}\" param1=\"20\" param2=\"300\" param3=\"4\"/>" +
-					$"<featstep feat_id=\"1\" type=\"{(int)_FEAT_STEP_.TYPE.QST_PASSED}\" param1=\"88\"/>" +
+					$"<featstep feat_id=\"1\" type=\"{(int)_FEAT_STEP_.TYPE.QST_PASSED}\" param1=\"1\" param2=\"88\"/>" +
 					$"<featstep feat_id=\"1\" type=\"{(int)_FEAT_STEP_.TYPE.LOGIN_SUM}\" param1=\"7\"/>" +
 					"</featstep>"));
 

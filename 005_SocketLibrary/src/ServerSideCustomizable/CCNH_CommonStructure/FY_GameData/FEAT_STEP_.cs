@@ -251,7 +251,7 @@ namespace TELRELIN.GameData
 
 				case TYPE.QST_PASSED:			// [1, qst_id, none, none, none]
 					needAmount = 1;
-					QuestId = (UInt32)param[0];
+					QuestId = (UInt32)param[1];
 					break;
 
 				case TYPE.FEAT_CLAIM_GROUP:		// [count, feat_group, none, none, none]
