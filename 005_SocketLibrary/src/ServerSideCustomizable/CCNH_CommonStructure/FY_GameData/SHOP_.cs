@@ -137,18 +137,12 @@ namespace TELRELIN.GameData
 		
 		public bool NeedDailyReset(DateTime environmentalTime, DateTime lastBuyTime)
 		{
-			var environmentalDate = environmentalTime.Date;
-			var lastBuyDate = lastBuyTime.Date;
-			
-			if (lastBuyDate > environmentalDate) {
-				return false;
-			}
-
-			if (lastBuyDate < environmentalDate) {
-				return true;
+			var resetMoment = environmentalTime.Date + this.DailyFirstTimesDiscountResetTimeOfDay;
+			if (environmentalTime < resetMoment) {
+				resetMoment = resetMoment.AddDays(-1);
 			}
 			
-			return lastBuyTime.TimeOfDay < this.DailyFirstTimesDiscountResetTimeOfDay;
+			return lastBuyTime < resetMoment;
 		}
 	}
 }
