@@ -120,6 +120,7 @@ namespace TELRELIN.GameData
 			case ItemType.Head:// 帽子
 			case ItemType.Face:// 眼鏡
 			case ItemType.Back:// マント
+			case ItemType.Hair:// ヘアアクセサリー
 			case ItemType.Armor:// 鎧
 			case ItemType.Boots:// ブーツ
 			case ItemType.Decoration:// デコレーション
