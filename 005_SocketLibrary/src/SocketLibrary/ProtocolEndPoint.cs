@@ -156,6 +156,10 @@ namespace TELRELIN.Network
                 {
                     this.Status = EndPointStatus.ReadLength;
                     var bytesRead = stream.EndRead(ar);
+                    if (bytesRead == 1)
+                    {
+                        bytesRead += stream.Read(this.ReadBuffer, 1, PayloadSizeDataLength - 1);
+                    }
                     if (bytesRead < PayloadSizeDataLength || bytesRead > PayloadSizeDataLength)
                     {
                         throw new EndPointStreamReadException("Read payload size fail");
@@ -179,7 +183,7 @@ namespace TELRELIN.Network
                         if (!stream.DataAvailable)
                         {
                             this.Status = EndPointStatus.ContinueWhileDataAvailable;
-                            while (!stream.DataAvailable)
+                            while (!stream.DataAvailable && !this.TcpClient.Client.Poll(0, SelectMode.SelectRead))
                             {
                                 Thread.Sleep(1);
                             }
@@ -369,6 +373,7 @@ namespace TELRELIN.Network
             {
                 // 전송 버퍼가 가득 차서 WriteTimeout 안에 쓰지 못함
                 Logger.Instance.Error(e);
+                this.Close();
                 return SendResult.BufferFull;
             }
             catch (Exception e)
