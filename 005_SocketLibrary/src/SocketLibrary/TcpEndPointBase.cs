@@ -221,6 +221,12 @@ namespace TELRELIN.Network
                 case SocketState.SOCKET_PRECONNECTING: // 1차 접속 
                     this.SocketStatus = SocketState.SOCKET_CONNECTING;
 
+                    if (this.m_socket == null)
+                    {
+                        this.m_socket = new TcpClient();
+                        this.m_socket.NoDelay = true;
+                    }
+
                     // 접속을 시작한다.
                     this.ClientConnectResult = this.m_socket.BeginConnect(this.m_RemoteConnectingIP, this.m_RemoteConnectingPort, null, this);
                     break;
@@ -228,6 +234,16 @@ namespace TELRELIN.Network
                 case SocketState.SOCKET_CONNECTING: // 2차 접속 중 (폴링)
                     if (!(this.ClientConnectResult == null || !this.ClientConnectResult.IsCompleted))
                     {
+                        try
+                        {
+                            this.m_socket.EndConnect(this.ClientConnectResult);
+                        }
+                        catch (Exception e)
+                        {
+                            Logger.Instance.Error("ConnectError | " + e);
+                        }
+                        this.ClientConnectResult = null;
+
                         if (this.m_socket.Connected)
                         {
                             this.SocketStatus = SocketState.SOCKET_CONNECT;
@@ -235,6 +251,9 @@ namespace TELRELIN.Network
                         }
                         else
                         {
+                            this.m_socket.Close();
+                            this.m_socket = null;
+
                             if ((DateTime.UtcNow - this.m_ConnectStartTime).TotalMilliseconds > this.m_ConnectTimeOutTime)
                             {
                                 // 상당히 오래전에 접속 시도를 했다면 실패다
@@ -246,6 +265,15 @@ namespace TELRELIN.Network
                             // 그게 아니면 여기서 다시 한번 스테이터스 지정해서 접속 시도한다.
                             this.SocketStatus = SocketState.SOCKET_PRECONNECTING;
                         }
+                    }
+                    else if (this.ClientConnectResult != null && (DateTime.UtcNow - this.m_ConnectStartTime).TotalMilliseconds > this.m_ConnectTimeOutTime)
+                    {
+                        this.m_socket.Close();
+                        this.m_socket = null;
+                        this.ClientConnectResult = null;
+                        this.SocketStatus = SocketState.SOCKET_NULL;
+                        this.VC_ConnectResult(ConnectedResult.TimeOut);
+                        return false;
                     }
                     break;
 
@@ -275,7 +303,7 @@ namespace TELRELIN.Network
 
                 // 접속 종료요청
                 case SocketState.SOCKET_CLOSING:
-                    if (this.m_socket.Connected)
+                    if (this.m_socket != null && this.m_socket.Connected)
                     {
                         this.m_socket.GetStream().Close();
                         this.m_socket.Close();
@@ -590,7 +618,16 @@ namespace TELRELIN.Network
         private bool ReadPacketSize(NetworkStream refstream)
         {
             // 지난번에 읽은 부분 이후부터 다시 읽는다
-            var ReadSize = refstream.Read(this.ReadPacketSizeBuffer, this.ReadPacketBufferPos, 3 - this.ReadPacketBufferPos); // 2바이트 사이즈, 1바이트 프로토콜 타입
+            int ReadSize = 0;
+            try
+            {
+                ReadSize = refstream.Read(this.ReadPacketSizeBuffer, this.ReadPacketBufferPos, 3 - this.ReadPacketBufferPos); // 2바이트 사이즈, 1바이트 프로토콜 타입
+            }
+            catch (Exception e)
+            {
+                this.SocketExceptionError(e);
+                return false;
+            }
 
             // 어..? 아무것도 안읽었네? 그럼 이거 끝내자
             if (ReadSize == 0)
@@ -624,7 +661,16 @@ namespace TELRELIN.Network
         private bool ReadPacketReading(NetworkStream refstream)
         {
             // 이전에 읽은 부분 이후부터 이어서 읽는다
-            var ReadSize = refstream.Read(this.ReadPacketBuffer, this.ReadPacketBufferPos, this.PacketSize - this.ReadPacketBufferPos);
+            int ReadSize = 0;
+            try
+            {
+                ReadSize = refstream.Read(this.ReadPacketBuffer, this.ReadPacketBufferPos, this.PacketSize - this.ReadPacketBufferPos);
+            }
+            catch (Exception e)
+            {
+                this.SocketExceptionError(e);
+                return false;
+            }
 
             // 어..? 아무것도 안읽었네? 그럼 이거 끝내자
             if (ReadSize == 0)
