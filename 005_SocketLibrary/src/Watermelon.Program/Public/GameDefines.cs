@@ -22,7 +22,7 @@ namespace TELRELIN.Game.AchieveSystem
         /// <summary>
         /// 在線時間
         /// </summary>
-        [XmlEnum("累積登入次數")]
+        [XmlEnum("累積在線時間")]
         OnlineTime = LoginUp + 1,
         /// <summary>
         /// 金幣轉蛋
