@@ -77,6 +77,7 @@ public static class ScreenConsole
 		for (int i = words.Length - 1; i >= 0 && words.Length - i <= count; i--)
 			if (float.TryParse(words[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float n)) first = i;
 			else break;
+		if (count == 3 && words.Length - first != 3) first = words.Length;
 		if (words.Length - first != count && (count != 3 || words.Length != first))
 		{
 			output.WriteLine(command + (count == 3 ? " <path> [x y z]" : count == 2 ? " <path> <dx> <dy>" : count == 1 ? " <path> <value>" : " <path>"));
