@@ -99,7 +99,7 @@ public class ShopLottery : BaseWnd
         {
             case (TELRELIN.GameData.ShopPaid.InGameMoney):
                 m_RemainCost = parameter.m_lMoney;
-                m_RemainCount = m_RemainCost / cost;
+                m_RemainCount = cost == 0 ? 1 : m_RemainCost / cost;
                 m_CostNumLabel.transform.localPosition = new Vector3(-29, -15, -4);
                 m_TenCostNumLabel.transform.localPosition = new Vector3(-29, -15, -4);
                 break;
@@ -115,7 +115,7 @@ public class ShopLottery : BaseWnd
                 var Item = parameter.Items.BagItems.FirstOrDefault(i => i.ItemData.id == m_ShopData.CostItemId);
                 var Count = Item == null ? 0 : Item.nCount;
                 m_RemainCost = Count;
-                m_RemainCount = Count / cost;
+                m_RemainCount = cost == 0 ? 1 : Count / cost;
                 break;
             default:
                 TELRELIN.Logger.Instance.Error("Unknow paid type {0} of UpdateRemain", m_ShopData.Paid);
