@@ -18,7 +18,8 @@ public abstract class ShopDrawListObjBase : MonoBehaviour
 
 	void Update()
 	{
-		Countdown (m_NewsGacha.lEndTime);
+		if (null != m_NewsGacha)
+			Countdown (m_NewsGacha.lEndTime);
 	}
 
 	void InitGachaBanner ()
