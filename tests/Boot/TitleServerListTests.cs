@@ -106,5 +106,18 @@ namespace Tests.Boot
 				Assert.Equal("Back at ten", title.m_MaintainDetail.text);
 			}
 		}
+
+		[Fact]
+		public void WhenTheListHoldsOnlyTheMaintenanceEntryTheTitleShowsIt()
+		{
+			using (var scene = new GameScene())
+			{
+				var title = Title(scene, Row(254, "Back at ten", 0, _CONNECTION_.State.None, ip: ""));
+
+				Assert.True(title.m_MaintainWnd.activeSelf);
+				Assert.False(title.m_Server.activeSelf);
+				Assert.Equal("Back at ten", title.m_MaintainDetail.text);
+			}
+		}
 	}
 }
