@@ -220,5 +220,30 @@ namespace Tests.Stage
 				scene.NoExceptions();
 			}
 		}
+
+		[Fact]
+		public void APetSentAgainReplacesTheOneOnTheStage()
+		{
+			using (var scene = new StageScene(("pet", "<pet><row id=\"1\" name=\"Pup\" model=\"Data/pet/pet0001/pet0001\"/></pet>")))
+			{
+				StageWnd wnd = scene.Enter(new M2C_StageData { players = new[] { StageScene.Player(StageScene.Self, 10, 20) } });
+				M2C_Pet Pup(long id, float x)
+				{
+					var pet = new M2C_Pet { pet = 1 };
+					pet.mobility.id = id;
+					pet.mobility.from = pet.mobility.to = new Vector(x, 40);
+					return pet;
+				}
+
+				scene.Receive(new M2C_MoveSegment { stage = StageScene.StageId, pets = new[] { Pup(500, 30) } });
+				scene.Receive(new M2C_MoveSegment { stage = StageScene.StageId, pets = new[] { Pup(500, 50), Pup(501, 70) } });
+				scene.Frames();
+
+				Assert.Equal(2, wnd.GetComponentsInChildren<StagePet>().Length);
+				Assert.Equal(new Vector3(50, 0, 40), wnd.GetChar(500).transform.position);
+				Assert.NotNull(wnd.GetChar(501));
+				scene.NoExceptions();
+			}
+		}
 	}
 }
