@@ -938,7 +938,10 @@ public class TutorialWnd : MonoBehaviour
             {
                 TutorialTarget.GetColliderInMainCameraRange(mon, ref rect);
                 this.SetColliderFocal(rect.center.x, rect.center.y, rect.width, rect.height);
-                mark.transform.localPosition = new Vector3(rect.center.x, rect.center.y, 0);
+                if (mark)
+                {
+                    mark.transform.localPosition = new Vector3(rect.center.x, rect.center.y, 0);
+                }
             }
             yield return new WaitForFixedUpdate();
         }
@@ -973,7 +976,10 @@ public class TutorialWnd : MonoBehaviour
             {
                 TutorialTarget.GetColliderInMainCameraRange(mon, ref rect);
                 this.SetColliderFocal(rect.center.x, rect.center.y, rect.width, rect.height);
-                mark.transform.localPosition = new Vector3(rect.center.x, rect.center.y, 0);
+                if (mark)
+                {
+                    mark.transform.localPosition = new Vector3(rect.center.x, rect.center.y, 0);
+                }
             }
             yield return new WaitForFixedUpdate();
         }
