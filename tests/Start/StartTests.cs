@@ -256,6 +256,23 @@ namespace Tests.Start
 		}
 
 		[Fact]
+		public void TheStylistsWindowKeepsThePickedVoiceWhenTheHairChanges()
+		{
+			StartWithAccount(m_File.Players[0].Account);
+			RunUntil(() => StageSelf.g_Instance != null && GameObject.Find("Stylist #1-8") != null);
+			RunUntil(() => Attendance.g_Instance != null);
+
+			Click("Stylist #1-8");
+			RunUntil(() => SetOutlookWnd.g_Instance != null);
+			Click("SetOutlookWnd(Clone)(Clone)/02_SelectVoiceArea/Right"); // from the first voice to the second
+			Click("SetOutlookWnd(Clone)(Clone)/01_SelectHairArea/Right");
+			Click("SetOutlookWnd(Clone)(Clone)/Confirm");
+			Click("CommonYesNoWnd(Clone)(Clone)/Yes");
+			RunUntil(() => StageSelf.g_Instance.m_Outlook.hair == 2003);
+			Assert.Equal(1, StageSelf.g_Instance.m_Outlook.voice);
+		}
+
+		[Fact]
 		public void AnUnknownAccountMakesACharacterThatThenLogsIn()
 		{
 			StartWithAccount("nobody");
