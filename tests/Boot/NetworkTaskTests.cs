@@ -46,6 +46,28 @@ namespace Tests.Boot
 		}
 
 		[Fact]
+		public void APacketPostedWhileTheReconnectIsAnsweredWaitsForItInsteadOfConnectingAgain()
+		{
+			using (var scene = new GameScene())
+			using (var server = new LoopbackServer())
+			{
+				scene.BuildToTitle();
+				GameScene.MapConnection(server, connected: false);
+
+				NetworkTask.PostPacket(new C2M_UseItem { item = 1 });
+				GameScene.RunUntil(() => server.Received.OfType<C2M_Reconnect>().Any(), server);
+				NetworkTask.PostPacket(new C2M_UseItem { item = 2 });
+				EngineLoop.Step(10);
+				server.Pump();
+
+				server.Send(new M2C_Reconnect { Success = true });
+				GameScene.RunUntil(() => server.Received.OfType<C2M_UseItem>().Count() == 2, server);
+				Assert.Single(server.Received.OfType<C2M_Reconnect>());
+				Assert.Equal(new long[] { 1, 2 }, server.Received.OfType<C2M_UseItem>().Select(u => u.item));
+			}
+		}
+
+		[Fact]
 		public void ACachedRequestIsAnsweredFromTheCacheUntilItsAnswerExpires()
 		{
 			using (var scene = new GameScene())
