@@ -1143,9 +1143,9 @@ public class StageEffectManager : MonoBehaviour{
                     Destroy(gameObject);
                     break;
                 }
-                else if (null != m_Defender.GetTagTransform(from_to[0]))
+                else if (null != m_Defender.GetTagTransform(from_to[0]) && null != m_Defender.GetTagTransform(from_to[1]))
                 {
-                    pos = m_Defender.GetTagTransform(from_to[1]).position;
+                    pos = m_Defender.GetTagTransform(from_to[0]).position;
                     r = m_Defender.GetTagTransform(from_to[1]).GetComponentInChildren<Renderer>();
                     if (null != r)
                     {
