@@ -148,5 +148,29 @@ namespace Tests.Shop
 				Assert.Equal(new[] { "SR:05.00%", "R:25.00%", "N:70.00%" }, ShopLotteryInfo.g_Instance.RarityButtonLabel.Take(3).Select(l => l.text));
 			}
 		}
+
+		[Fact]
+		public void LotteryOddsOfAllFiveRanksListTheBestFourEachOnItsTab()
+		{
+			using (new ShopScene())
+			{
+				SettingXml.Load(
+					("item", $"<item><item id=\"{Ticket}\" name=\"Ticket\" atlas=\"Data/icon1/icon1\" type=\"{(int)ItemType.Others}\"/></item>"),
+					("string", "<string><row id=\"4031\" text=\"N\"/><row id=\"4032\" text=\"R\"/><row id=\"4033\" text=\"SR\"/><row id=\"4034\" text=\"UR\"/><row id=\"4035\" text=\"GR\"/></string>"));
+
+				var info = ShopLotteryInfo.Create();
+				info.SetData(new TELRELIN.Network.Protocols.M2C_RequestLotteryInfo
+				{
+					NRate = 0.4f, RemainRate = 0.3f, SRRate = 0.15f, URRate = 0.1f, GRRate = 0.05f,
+					NItemID = new[] { Ticket }, RemainItemID = new[] { Ticket }, SRItemID = new[] { Ticket }, URItemID = new[] { Ticket }, GRItemID = new[] { Ticket },
+				});
+				EngineLoop.Step();
+				Assert.Equal(new[] { "GR:05.00%", "UR:10.00%", "SR:15.00%", "R:30.00%" }, info.RarityButtonLabel.Select(l => l.text));
+
+				UICamera.Notify(info.RarityButton[3], "OnClick", null);
+				Assert.Equal("k0035", info.RarityButtonBG[3].spriteName);
+				Assert.Equal(NodeItemList.ItemFilterType.RANK_R, info.m_ShopItemList.FilterType);
+			}
+		}
 	}
 }
