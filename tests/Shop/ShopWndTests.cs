@@ -129,6 +129,24 @@ namespace Tests.Shop
 		}
 
 		[Fact]
+		public void TheShopPageListsEachShopOnceHoweverOftenItIsTurnedTo()
+		{
+			using (new ShopScene())
+			{
+				SettingXml.Load(("shop", $"<shop><shop id=\"20\" atlas=\"Atlas/shop\" page=\"{(int)_SHOP_.Page.Expand}\" paid=\"{(int)ShopPaid.ShopPoint}\"/></shop>"));
+				MainScreenControll.Create().gameObject.SetActive(false);
+				OpenShop();
+				var wnd = ShopWnd.g_Instance;
+				foreach (var tab in new[] { 1, 0, 1 })
+				{
+					UICamera.Notify(wnd.m_BigTabs[tab], "OnClick", null);
+					EngineLoop.Step();
+				}
+				Assert.Single(wnd.m_ShopExtendGrid.GetComponentsInChildren<ShopListObj>());
+			}
+		}
+
+		[Fact]
 		public void LotteryOddsListEachRankThatCanBeDrawn()
 		{
 			using (new ShopScene())
