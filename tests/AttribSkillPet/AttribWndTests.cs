@@ -180,5 +180,26 @@ namespace Tests.AttribSkillPet
 			Assert.EndsWith(": \nStabs twice.", labels.Single(l => l.name == "SkilComment").text);
 			scene.NoExceptions();
 		}
+
+		[Fact]
+		public void AnEquipmentSkillWithNoBuffBetweenTwoListsTheOtherTwo()
+		{
+			const uint Dagger = 901;
+			using var scene = Scene();
+			SettingXml.Load(
+				("item", $"<item><item id=\"{Dagger}\" name=\"Dagger\" atlas=\"Atlas/ui_main/ui_main\" type=\"{(byte)TELRELIN.Game.ItemSystem.ItemType.Dagger}\" skill1=\"301\" skill2=\"302\" skill3=\"303\"/></item>"),
+				("buff", "<buff><buff id=\"301\" name=\"Quick Stab\"/><buff id=\"303\" name=\"Parry\"/></buff>"));
+			UnityEngine.GameObject.Find("GameMainObject").AddComponent<FpsCounter>();
+			var player = PlayerParams.Instance;
+			player.Items.LoadItem(new[] { new DB_ITEM_DATA { UniqID = 11, ItemID = Dagger, nCount = 1 } });
+			player.EquipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET)[EquipSlot.WEAPON] = 11;
+
+			EquipSkill.Create();
+			scene.Frames(2);
+
+			var comment = Assert.Single(EquipSkill.g_Instance.m_Table.GetComponentsInChildren<EquipSkillComment>(true));
+			Assert.Equal(new[] { "1. Quick Stab", "3. Parry" }, comment.GetComponentsInChildren<UILabel>(true).Where(l => l.name == "SkillName").Select(l => l.text));
+			scene.NoExceptions();
+		}
 	}
 }
