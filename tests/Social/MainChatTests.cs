@@ -184,6 +184,16 @@ namespace Tests.Social
 		}
 
 		[Fact]
+		public void APrivateLineComingBeforeThePrivateTalkIsLoadedMakesItsSenderATarget()
+		{
+			using var scene = new SocialScene();
+			OpenMainScreen(scene);
+			scene.Server.HandleM2C_Note(new M2C_Note { uNoteID = 99999, bType = (byte)CHAT.TYPE.PRIVATE, lSenderID = 3, extraID = 1, pSender = "Bob", Params = new[] { "psst" } });
+			Assert.Contains(3L, PlayerParams.Instance.Chats.m_ChatTarget);
+			scene.NoExceptions();
+		}
+
+		[Fact]
 		public void QuickPhrasesAreEditedInTheSettingsAndSentFromTheStageMenu()
 		{
 			using var scene = new SocialScene();
