@@ -52,5 +52,28 @@ namespace Tests.Shop
 			// made after the reset: used up
 			Assert.Equal(200, player.SumShopDiscountsPrice(_SHOP_.GetData(13), 2));
 		}
+
+		[Fact]
+		public void BeforeTheResetHourTheDaysDiscountedBuyStaysUsedUp()
+		{
+			SettingXml.Load(("shop", "<shop>"
+				+ Shop(12, ShopDiscount.DailyFirstTimes, 100, 500, 1, 500)
+				+ Shop(13, ShopDiscount.DailyFirstTimes, 100, 500, 1, 500) + "</shop>"));
+			var now = new DateTime(2026, 3, 2, 4, 0, 0);
+			PlayerParams.ServerTime = now;
+			var player = new PlayerParams();
+			player.Items.Receive(new M2C_BuyShopItem
+			{
+				ShopRecord = new[]
+				{
+					new DB_SHOP_RECORD { uShopID = 12, DailyCounter = 1, LastBuyTime = now.Date.AddHours(3).Ticks },
+					new DB_SHOP_RECORD { uShopID = 13, DailyCounter = 1, LastBuyTime = now.Date.AddHours(-1).Ticks },
+				}
+			});
+
+			// bought at 03:00 and at 23:00 yesterday, both after yesterday's 05:00 reset: the next comes at 05:00
+			Assert.Equal(200, player.SumShopDiscountsPrice(_SHOP_.GetData(12), 2));
+			Assert.Equal(200, player.SumShopDiscountsPrice(_SHOP_.GetData(13), 2));
+		}
 	}
 }
