@@ -73,5 +73,43 @@ namespace Tests.Protocols
 				listener.Stop();
 			}
 		}
+
+		[Fact]
+		public void ClientEndPointReadsAFrameWhoseLengthArrivesInTwoSegments()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			var client = new ProtocolEndPoint();
+			try
+			{
+				var connected = new ManualResetEventSlim();
+				var disconnected = false;
+				client.OnConnected += ep => connected.Set();
+				client.OnDisconnected += ep => disconnected = true;
+				client.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+				using (var server = listener.AcceptTcpClient())
+				{
+					Assert.True(connected.Wait(5000));
+					server.NoDelay = true;
+					var data = Ionic.Zlib.ZlibStream.CompressBuffer(new C2M_UseItem { item = 9 }.Pack());
+					var frame = new byte[data.Length + 3];
+					BitConverter.GetBytes((ushort)(data.Length + 1)).CopyTo(frame, 0);
+					data.CopyTo(frame, 3);
+					var stream = server.GetStream();
+					stream.Write(frame, 0, 1);
+					Thread.Sleep(100);
+					stream.Write(frame, 1, frame.Length - 1);
+
+					ProtocolBase received = null;
+					WaitUntil(() => disconnected || (received = client.DequeueProtocol()) != null);
+					Assert.Equal(9, Assert.IsType<C2M_UseItem>(received).item);
+				}
+			}
+			finally
+			{
+				client.Close();
+				listener.Stop();
+			}
+		}
 	}
 }
