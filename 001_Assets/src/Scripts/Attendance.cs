@@ -350,8 +350,8 @@ public class Attendance : BaseWnd
 		{
 			if (protocol.StringNum > 0)
 			{
-				string uaa = _STRING_.GetString(protocol.StringNum);
-				CommonAskWnd.CreateCommonAskWnd(_STRING_.GetString(3217), uaa);
+				string message = _STRING_.GetString(protocol.StringNum);
+				CommonAskWnd.CreateCommonAskWnd(_STRING_.GetString(3217), message);
 			}
 			WaitResponse = false;
 		}

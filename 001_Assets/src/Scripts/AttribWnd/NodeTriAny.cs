@@ -26,8 +26,8 @@ public class NodeTriAny : MonoBehaviour
         float topSide = 0f;
         float height = 0f;
         int isSwitch = 0;
-        float bia = 0f;
-        float biaa = 0f;
+        float shortSide = 0f;
+        float longSide = 0f;
         float changeDir = dir;
         Vector3 connPos = pos2;
 
@@ -36,22 +36,22 @@ public class NodeTriAny : MonoBehaviour
         if (disAC > disAB)
         {
             isSwitch = 0;
-            bia = disAB;
-            biaa = disAC;
+            shortSide = disAB;
+            longSide = disAC;
             changeDir = changeDir + 30f;
             connPos = pos2;
         } else
         {
             isSwitch = 1;
-            bia = disAC;
-            biaa = disAB;
+            shortSide = disAC;
+            longSide = disAB;
             changeDir = changeDir + 90f;
             connPos = pos3;
         }
 
-        bottomSide = 0.5f * bia;
-        topSide = biaa - bottomSide;
-        height = Mathf.Sin(1f * Mathf.PI / 3f) * bia;
+        bottomSide = 0.5f * shortSide;
+        topSide = longSide - bottomSide;
+        height = Mathf.Sin(1f * Mathf.PI / 3f) * shortSide;
 
         m_tri1.transform.localScale = new Vector3(topSide, height, 1f);
         m_tri2.transform.localScale = new Vector3(bottomSide, height, 1f);

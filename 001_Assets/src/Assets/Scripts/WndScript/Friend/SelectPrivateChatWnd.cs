@@ -16,26 +16,26 @@ public class SelectPrivateChatWnd : MonoBehaviour
 	
 	public void SetData()
 	{
-		CommonFilterObj okasu = m_SelectObjProto.Duplicate(false).GetComponent<CommonFilterObj>();
-		okasu.transform.parent = m_Grid.transform;
-		okasu.transform.localPosition = Vector3.zero;
-		okasu.SetData(_STRING_.GetString(3164), 0);
-		okasu.name = "All";
-		okasu.gameObject.SetActive(true);
+		CommonFilterObj allObj = m_SelectObjProto.Duplicate(false).GetComponent<CommonFilterObj>();
+		allObj.transform.parent = m_Grid.transform;
+		allObj.transform.localPosition = Vector3.zero;
+		allObj.SetData(_STRING_.GetString(3164), 0);
+		allObj.name = "All";
+		allObj.gameObject.SetActive(true);
 		
 		PlayerParams nParam = PlayerParams.Instance;
-		foreach(long type in nParam.Chats.m_ChatTarget)
+		foreach(long targetId in nParam.Chats.m_ChatTarget)
 		{
 			DB_CLIENT_DATA nData;
-			if(!nParam.Friends.TryGetFriendClient(type, out nData))
+			if(!nParam.Friends.TryGetFriendClient(targetId, out nData))
 				continue;
 			
-			CommonFilterObj okasu1 = m_SelectObjProto.Duplicate(false).GetComponent<CommonFilterObj>();
-			okasu1.transform.parent = m_Grid.transform;
-			okasu1.transform.localPosition = Vector3.zero;
-			okasu1.SetData(nData.name, nData.login_id);
-			okasu1.name = nData.name;
-			okasu1.gameObject.SetActive(true);
+			CommonFilterObj friendObj = m_SelectObjProto.Duplicate(false).GetComponent<CommonFilterObj>();
+			friendObj.transform.parent = m_Grid.transform;
+			friendObj.transform.localPosition = Vector3.zero;
+			friendObj.SetData(nData.name, nData.login_id);
+			friendObj.name = nData.name;
+			friendObj.gameObject.SetActive(true);
 		}
 		m_Grid.repositionNow = true;
 		m_Scroll.scrollValue = 0.0f;

@@ -48,10 +48,10 @@ public class DataGuildLogList : DataAnyList
 			return null;
 		}
 		
-		GuildLogPanel sdbsp = m_GuildLogPanel.gameObject.Duplicate(false).GetComponent<GuildLogPanel>();
-		if(sdbsp.SetData(dgd))
+		GuildLogPanel panel = m_GuildLogPanel.gameObject.Duplicate(false).GetComponent<GuildLogPanel>();
+		if(panel.SetData(dgd))
 		{
-			return sdbsp.gameObject;
+			return panel.gameObject;
 		}
 		return null;
 	}

@@ -105,15 +105,15 @@ public class EqpsetOneRow : MonoBehaviour
 
     private void SetEquipSprites(DB_EQPSET_DATA setData, byte set)
     {
-        Func<EquipSlot, DB_ITEM_DATA> foo = slot =>
+        Func<EquipSlot, DB_ITEM_DATA> itemAt = slot =>
             setData == null ? null : PlayerParams.Instance.Items.GetBagItemByUniqueID(setData.GetEquipAtSetSlot(set, slot));
 
         SetDataToSprite(
-            foo(EquipSlot.WEAPON),
+            itemAt(EquipSlot.WEAPON),
             m_WeaponIcon[set], m_WeaponRank[set], m_WeaponElement[set], "IconFrame0021");
 
         SetDataToSprite(
-            foo(EquipSlot.SUIT),
+            itemAt(EquipSlot.SUIT),
             m_SuitIcon[set], m_SuitRank[set], m_SuitElement[set], "IconFrame0028");
     }
 

@@ -525,9 +525,9 @@ namespace TELRELIN.Game
 
         private void SetupQuestsPassed(List<uint> initQuests)
         {
-            var t__t = new List<uint>();
+            var preQuests = new List<uint>();
             var q = initQuests;
-            t__t.Clear();
+            preQuests.Clear();
             do
             {
                 foreach (var x in q)
@@ -538,12 +538,12 @@ namespace TELRELIN.Game
                     else if (y.uPreQuest.Length != 0)
                         continue;
                     for (int i = 0; i < y.uPreQuest.Length; i++)
-                        if (!t__t.Contains(y.uPreQuest[i]))
-                            t__t.Add(y.uPreQuest[i]);
+                        if (!preQuests.Contains(y.uPreQuest[i]))
+                            preQuests.Add(y.uPreQuest[i]);
                 }
-                q = t__t;
-                t__t = new List<uint>();
-                t__t.Clear();
+                q = preQuests;
+                preQuests = new List<uint>();
+                preQuests.Clear();
             }
             while (q.Count > 0);
         }
