@@ -198,19 +198,19 @@ public class QuickChatMenu : MonoBehaviour
 	//强制切换页面
 	public void TurnToPageFirst()
 	{
-		m_PageIndex = 0;
+		m_PageIndex = FIRSTPAGE;
 		UpdateQuickChat(m_PageIndex);
 	}
 	
 	public void TurnToPageMid()
 	{
-		m_PageIndex = 4;
+		m_PageIndex = MIDPAGE;
 		UpdateQuickChat(m_PageIndex);
 	}
 	
 	public void TurnToPageLast()
 	{
-		m_PageIndex = 8;
+		m_PageIndex = LASTPAGE;
 		UpdateQuickChat(m_PageIndex);
 	}
 }
