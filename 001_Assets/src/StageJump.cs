@@ -274,7 +274,7 @@ public class StageJump : MonoBehaviour {
 
 		// 按已有跳字数量向上偏移，防止文字相互重叠
 		int count = gameObject.GetComponents<StageJump>().Length - 1;
-		m_Pos = c.transform.position + CalcStartPosition(c) + (float)count * Vector3.up * OverlapAddHeight;
+		m_Pos = c.transform.position + CalcStartPosition(c) + count * Vector3.up * OverlapAddHeight;
 		m_Start = DefaultStartTime;
 	}
 

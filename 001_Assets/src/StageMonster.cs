@@ -86,7 +86,7 @@ public class StageMonster : StageChar {
 		m_Model.transform.localPosition = Vector3.zero;
 		m_Model.SetActive(true);
 		ForeachRenderer(StageObj.AppendOutlineShader);
-		ModelScaleRate = (float)m_MonsterData.ModelScaleRate / 1000.0f;
+		ModelScaleRate = m_MonsterData.ModelScaleRate / 1000.0f;
 
 		base.SetData(data);
 		SetName();

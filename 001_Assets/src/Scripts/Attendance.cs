@@ -283,7 +283,7 @@ public class Attendance : BaseWnd
 		}
 
 		uint number = AwardData.ItemNum.ElementAtOrDefault(count);		
-		number = number == 0 ? (uint)1 : number;
+		number = number == 0 ? 1 : number;
 
 		m_GetSprite.atlas = m_AtlasWeek; 
 		m_GetSprite.spriteName = isLastCounter || ServerDate > KeepDate ? "week0001" : "week0005";

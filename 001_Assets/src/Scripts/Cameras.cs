@@ -248,7 +248,7 @@ public class Cameras : MonoBehaviour
 
         if (screenWidth > screenHeight * 0.5625f)
         {
-            var scale = screenHeight * 0.5625f / (float)screenWidth;            
+            var scale = screenHeight * 0.5625f / screenWidth;            
             Rect ViewportRect = new Rect(0.5f - scale / 2, 0, scale, 1);
             CameraMain.rect = ViewportRect;
             CameraStageUI.rect = ViewportRect;
@@ -256,7 +256,7 @@ public class Cameras : MonoBehaviour
         }
         else
         {
-            var scale = (float)(screenWidth) / (float)(9.0 / 16.0) / (float)screenHeight;               
+            var scale = screenWidth / (float)(9.0 / 16.0) / screenHeight;               
             Rect ViewportRect = new Rect(0f, 0.5f - scale / 2, 1, scale);
             CameraMain.rect = ViewportRect;
             CameraStageUI.rect = ViewportRect;

@@ -324,7 +324,7 @@ public class AutomaticEqpset : BaseWnd
         IOrderedEnumerable<ItemOrderMeta> order = source.Select(i => { return ItemOrderMeta.LoadItemOrderMeta(i); }).Where(m => m != null).OrderBy(m => 0);
         if (ReinforceFlag)
         {
-            order = order.ThenByDescending(m => ((DB_REINFORCE_ITEM_DATA)m.Equip).reinforce);// 根据强化等级 装备的
+            order = order.ThenByDescending(m => m.Equip.reinforce);// 根据强化等级 装备的
         }
         
         if (RankFlag)

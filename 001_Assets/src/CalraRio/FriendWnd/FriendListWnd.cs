@@ -209,7 +209,7 @@ public class FriendListWnd : BaseWnd
             m_ChatRoomGrid.DestroyChildrenObjects();
 
             ChatManager chat = TELRELIN.Data.PlayerParams.Instance.Chats;
-            if (((ICollection<KeyValuePair<long, DB_ChatRoom_Data>>)chat.m_MyChatRoomList).Count > 0)
+            if (chat.m_MyChatRoomList.Count > 0)
             {
                 m_SelectedChatRoomListObj = chat.NowChatRoomCommonId;
                 foreach (DB_ChatRoom_Data room in chat.m_MyChatRoomList.Values)

@@ -52,9 +52,9 @@ public class DataRewardSlotList : DataAnyList {
 		if (null != QuestReward.g_Instance && null != QuestReward.g_Instance.m_AllQuestRewards &&
 		    idx < QuestReward.g_Instance.m_AllQuestRewards.Count ) {
 			IUnitPool<RewardSlot>		pool = BaseWnd.NowPoolRewardSlot;
-			RewardSlot					rs = (RewardSlot)pool.Pop();
+			RewardSlot					rs = pool.Pop();
 			if (null == rs) {
-				rs = ((GameObject)m_UnitPrefab.gameObject.Duplicate(false)).GetComponent<RewardSlot> ();
+				rs = m_UnitPrefab.gameObject.Duplicate(false).GetComponent<RewardSlot> ();
 				rs.m_FromPool = false;
 			}
 			else
@@ -83,7 +83,7 @@ public class DataRewardSlotList : DataAnyList {
         _QUESTREWARD_ q_reward = QuestReward.g_Instance.m_AllQuestRewards[idx];
         IDictionary<TELRELIN.Game.ItemRankData, int> items = TELRELIN.Game.IRewardItemHelper.GetItems(q_reward);
 
-        if (((ICollection<KeyValuePair<ItemRankData, int>>)items).Count > 0)
+        if (items.Count > 0)
         {
             RewardSlotParam r = new RewardSlotParam((uint)idx, items.Keys.FirstOrDefault(), items.Values.FirstOrDefault());
             rs.SetData(r);

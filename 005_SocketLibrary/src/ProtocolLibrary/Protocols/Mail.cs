@@ -65,7 +65,7 @@ namespace TELRELIN.Network.Protocols
         public override void PackMembers(ref BinaryPacker p)
         {
             base.PackMembers(ref p);
-            p.PackProtocolBase((ProtocolBase)mailData, false);
+            p.PackProtocolBase(mailData, false);
 
         }
         #endregion

@@ -66,7 +66,7 @@ namespace TELRELIN.Network.Protocols
         public override void PackMembers(ref BinaryPacker p)
         {
             base.PackMembers(ref p);
-            p.PackProtocolBase((ProtocolBase)playerDBData, false);
+            p.PackProtocolBase(playerDBData, false);
             p.Pack_uint32(save_flag);
 
         }

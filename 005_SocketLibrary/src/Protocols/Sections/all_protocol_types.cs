@@ -380,13 +380,13 @@ namespace TELRELIN.Network.Protocols
             base.PackMembers(ref p);
 			p.Pack_string(setting_md5);
 			p.Pack_uint64(success1_crc63);
-			p.PackArray((ProtocolBase[])new_check_friends);
+			p.PackArray(new_check_friends);
 			p.PackArray(del_friends);
-			p.PackArray((ProtocolBase[])new_mails);
-			p.PackArray((ProtocolBase[])new_governments);
-			p.PackArray((ProtocolBase[])new_activities);
-			p.PackArray((ProtocolBase[])new_gifts);
-			p.PackArray((ProtocolBase[])newPoolDraw);
+			p.PackArray(new_mails);
+			p.PackArray(new_governments);
+			p.PackArray(new_activities);
+			p.PackArray(new_gifts);
+			p.PackArray(newPoolDraw);
 		}
 
         public override int DefaultUnpack(byte[] d, bool unpackID)
@@ -428,13 +428,13 @@ namespace TELRELIN.Network.Protocols
 
 			sb.Append(setting_md5).Append(',');
 			sb.AppendFormat("{0:x}", success1_crc63).Append(',');
-			sb.Append(ProtocolBase.ArrayToString((ProtocolBase[])new_check_friends)).Append(',');
+			sb.Append(ProtocolBase.ArrayToString(new_check_friends)).Append(',');
 			sb.Append(ProtocolBase.ArrayToString(del_friends)).Append(',');
-			sb.Append(ProtocolBase.ArrayToString((ProtocolBase[])new_mails)).Append(',');
-			sb.Append(ProtocolBase.ArrayToString((ProtocolBase[])new_governments)).Append(',');
-			sb.Append(ProtocolBase.ArrayToString((ProtocolBase[])new_activities)).Append(',');
-			sb.Append(ProtocolBase.ArrayToString((ProtocolBase[])new_gifts)).Append(',');
-			sb.Append(ProtocolBase.ArrayToString((ProtocolBase[])newPoolDraw)).Append(',');
+			sb.Append(ProtocolBase.ArrayToString(new_mails)).Append(',');
+			sb.Append(ProtocolBase.ArrayToString(new_governments)).Append(',');
+			sb.Append(ProtocolBase.ArrayToString(new_activities)).Append(',');
+			sb.Append(ProtocolBase.ArrayToString(new_gifts)).Append(',');
+			sb.Append(ProtocolBase.ArrayToString(newPoolDraw)).Append(',');
 			return ProtocolStringBuilderCache.GetStringAndRelease(sb);
         }
 

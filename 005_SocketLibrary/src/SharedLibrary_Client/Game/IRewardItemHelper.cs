@@ -66,7 +66,7 @@ namespace TELRELIN.Game
             reward.Slots[3] += (uint)rewardItemValue.Value;
             break;
           case QUEST.SP_RWD_ITEM_ID.MONEY:
-            reward.Money += (int)rewardItemValue.Value;
+            reward.Money += rewardItemValue.Value;
             break;
           default:
             reward.RewardItems.Add(rewardItemValue.Key, rewardItemValue.Value);

@@ -42,7 +42,7 @@ namespace TELRELIN.Network.Protocols.Structure
         {
             BinaryUnpacker binaryUnpacker = new BinaryUnpacker(d);
             if (unpackID)
-                this.ID = (ProtocolID)((uint)binaryUnpacker.GetU32());
+                this.ID = (ProtocolID)binaryUnpacker.GetU32();
             this.UnpackMembers(ref binaryUnpacker);
             return binaryUnpacker.Index;
         }

@@ -30,8 +30,8 @@ public class EffectDefenderAnimation : EffectBase
         m_AnimName = args.Setting.pParam;
         m_FrameBegin = args.Setting.nParam[0];
         m_FrameEnd = args.Setting.nParam[1];
-        m_Speed = (float)args.Setting.nParam[2] / 100f;
-        m_Blend = (float)args.Setting.nParam[3] / 1000f;
+        m_Speed = args.Setting.nParam[2] / 100f;
+        m_Blend = args.Setting.nParam[3] / 1000f;
         m_Loop = args.Setting.nParam[4];
     }
 
@@ -55,7 +55,7 @@ public class EffectDefenderAnimation : EffectBase
             m_Defender.m_Model.Stop(m_AnimName);
         m_Defender.CrossFade(m_AnimName, m_Blend);
         state.speed = m_Speed * TimeScale;
-        state.normalizedTime = ((float)m_FrameBegin) / 30f / state.length;
+        state.normalizedTime = m_FrameBegin / 30f / state.length;
         if (m_FrameEnd == 0)
             m_FrameEnd = (int)(30f * state.length);
         if (m_FrameEnd <= m_FrameBegin)
@@ -79,10 +79,10 @@ public class EffectDefenderAnimation : EffectBase
             return;
 
         if ((--m_Loop) > 0)
-            state.normalizedTime = ((float)m_FrameBegin) / 30f / state.length;
+            state.normalizedTime = m_FrameBegin / 30f / state.length;
         else
         {
-            state.normalizedTime = ((float)m_FrameEnd) / 30f / state.length;
+            state.normalizedTime = m_FrameEnd / 30f / state.length;
             m_Defender.m_Model.Stop(m_AnimName);
             Destroy(this);
         }

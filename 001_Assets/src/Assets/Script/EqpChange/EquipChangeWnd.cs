@@ -190,9 +190,9 @@ public class EquipChangeWnd : BaseWnd
     public void UpdateNowEquip()
     {
         var ins = PlayerParams.Instance;
-        var eqps = (EquipManager)(ins.EquipManager);
+        var eqps = ins.EquipManager;
 
-        var dat = (DB_ITEM_DATA)eqps.GetActual(m_EquipChangeType);
+        var dat = eqps.GetActual(m_EquipChangeType);
 
         m_NowEquipObj.SetData(dat);
     }
@@ -253,7 +253,7 @@ public class EquipChangeWnd : BaseWnd
         Func<ItemType, DB_ITEM_DATA[]> carry2List = type => filterCarry2List(i => i.ItemType == type);
 
         //获取与本装备类型相匹配的ItemType列表
-        DB_ITEM_DATA item = (DB_ITEM_DATA)PlayerParams.Instance.EquipManager.GetActual(g_ChangeType);
+        DB_ITEM_DATA item = PlayerParams.Instance.EquipManager.GetActual(g_ChangeType);
 
         if (item != null)
         {

@@ -123,7 +123,7 @@ public static class GamePrefs
     {
         string ticks = PlayerPrefs.GetString("PopHideEndTime" + loginId, string.Empty);
         long value;
-        return long.TryParse(ticks, out value) ? new DateTime(value) : (DateTime?)null;
+        return long.TryParse(ticks, out value) ? new DateTime(value) : null;
     }
 
     public static void SetPopHideEndTime(long loginId, DateTime time)

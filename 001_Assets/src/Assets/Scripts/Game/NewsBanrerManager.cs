@@ -18,7 +18,7 @@ public class NewsBannerManager : MonoBehaviour
     {
         get
         {
-            return SingletonMonoBehaviour<GameMainObject>.Instance.gameObject.GetOrAddComponent<NewsBannerManager>() as NewsBannerManager;
+            return SingletonMonoBehaviour<GameMainObject>.Instance.gameObject.GetOrAddComponent<NewsBannerManager>();
         }
     }
 

@@ -160,7 +160,7 @@ public class FeatPanel : MonoBehaviour
         {
             m_FeatCount.text += ";" + m_FeatUnit.StartTime + "~" + m_FeatUnit.EndTime;
         }
-        m_ProcessBar.fillAmount = (float)intValue / (float)needAmount;
+        m_ProcessBar.fillAmount = intValue / (float)needAmount;
         var lt = m_FeatUnit.EndTime - PlayerParams.ServerTime;
         m_RemainTime.text = UtilityUI.TimeSpanToMessage(lt);
     }

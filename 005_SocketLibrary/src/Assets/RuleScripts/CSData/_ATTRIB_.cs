@@ -66,7 +66,7 @@ namespace TELRELIN.GameData
 				m_Table = row;
 				var id = GetUInt("id");
 				if(id == 0)continue;
-				var data = LoadAttribData((IDictionary<string, string>)m_Table);
+				var data = LoadAttribData(m_Table);
 				Data.Add(id, data);
 				data.id = id;
 			}

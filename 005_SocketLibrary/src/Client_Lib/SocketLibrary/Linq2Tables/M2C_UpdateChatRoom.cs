@@ -10,13 +10,13 @@ namespace TELRELIN.Network.Protocols
         // Structure.DB_ChatRoom_Data
         public DB_ChatRoom_Data ChatRoomData = new DB_ChatRoom_Data();
 
-        public const byte RESULT_DATA_ERROR = (byte)0;
-        public const byte RESULT_SUCCESS_CREATE = (byte)1;
-        public const byte RESULT_SUCCESS_UPDATE_MEMBER = (byte)2;
-        public const byte RESULT_FAIL_MAX_COUNT = (byte)255;
-        public const byte RESULT_FAIL_REACH_MAX_MEMBER = (byte)254;
-        public const byte RESULT_FAIL_NO_CHATROOM = (byte)253;
-        public const byte RESULT_FAIL_CREATE_NAME_DENIED = (byte)252;
+        public const byte RESULT_DATA_ERROR = 0;
+        public const byte RESULT_SUCCESS_CREATE = 1;
+        public const byte RESULT_SUCCESS_UPDATE_MEMBER = 2;
+        public const byte RESULT_FAIL_MAX_COUNT = 255;
+        public const byte RESULT_FAIL_REACH_MAX_MEMBER = 254;
+        public const byte RESULT_FAIL_NO_CHATROOM = 253;
+        public const byte RESULT_FAIL_CREATE_NAME_DENIED = 252;
         public byte cResult;
 
         public M2C_UpdateChatRoom()

@@ -28,7 +28,7 @@ namespace TELRELIN.GameData
         public uint uGroup = GetUInt("group");
         public byte cLevel = GetByte("level");
         public uint uEffect = GetUInt("effect");
-        public byte _DuplicateHandle = GetByte("duplicate_handle", (byte)4);
+        public byte _DuplicateHandle = GetByte("duplicate_handle", 4);
         public bool bAttack = (GetByte("attack") != 0);
         public bool bHitDiscard = (GetByte("hit_discard") != 0);
         public bool bDeadKeep = (GetByte("dead_keep") != 0);

@@ -368,7 +368,7 @@ namespace TELRELIN.GameData
             }
             else
             {
-                return (float)(exp - cExp) / (float)(nExp - cExp);
+                return (exp - cExp) / (float)(nExp - cExp);
             }
         }
 

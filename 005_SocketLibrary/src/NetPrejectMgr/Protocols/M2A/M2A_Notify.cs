@@ -33,7 +33,7 @@ namespace TELRELIN.Network.Protocols
 		public override void PackMembers(ref BinaryPacker p)
 		{
 			base.PackMembers(ref p);
-			p.PackArray((ProtocolBase[])Notifys);
+			p.PackArray(Notifys);
 		}
 		/// <summary>创建方便服务器保存协议的方法</summary>
 		public override int DefaultUnpack(byte[] d, bool unpackID)
@@ -56,7 +56,7 @@ namespace TELRELIN.Network.Protocols
 			StringBuilder sb = ProtocolStringBuilderCache.Acquire(128);
 			sb.Append(base.DefaultToString());
 			if (sb.Length > 0) { sb.Insert(0, '{').Append("},"); }
-			sb.Append(ArrayToString((ProtocolBase[])Notifys)).Append(',');
+			sb.Append(ArrayToString(Notifys)).Append(',');
 			return ProtocolStringBuilderCache.GetStringAndRelease(sb);
 		}
 

@@ -59,8 +59,8 @@ namespace TELRELIN.Network.Protocols
 			{
 				sb.Insert(0, '{').Append("},");
 			}
-			sb.AppendFormat("{0:x}", (object)MonsterId).Append(',');
-			sb.AppendFormat("{0:x}", (object)Money).Append(',');
+			sb.AppendFormat("{0:x}", MonsterId).Append(',');
+			sb.AppendFormat("{0:x}", Money).Append(',');
 			return ProtocolStringBuilderCache.GetStringAndRelease(sb);
 		}
 		public override bool DefaultParse(ref string p)
@@ -148,7 +148,7 @@ namespace TELRELIN.Network.Protocols
 			{
 				sb.Insert(0, '{').Append("},");
 			}
-			sb.AppendFormat("{0:x}", (object)login_id).Append(',');
+			sb.AppendFormat("{0:x}", login_id).Append(',');
 			return ProtocolStringBuilderCache.GetStringAndRelease(sb);
 		}
 		public override bool DefaultParse(ref string p)
@@ -235,8 +235,8 @@ namespace TELRELIN.Network.Protocols
 			{
 				sb.Insert(0, '{').Append("},");
 			}
-			sb.AppendFormat("{0:x}", (object)group_id).Append(',');
-			sb.AppendFormat("{0:x}", (object)login_id).Append(',');
+			sb.AppendFormat("{0:x}", group_id).Append(',');
+			sb.AppendFormat("{0:x}", login_id).Append(',');
 			return ProtocolStringBuilderCache.GetStringAndRelease(sb);
 		}
 		public override bool DefaultParse(ref string p)
@@ -472,7 +472,7 @@ namespace TELRELIN.Network.Protocols
 			base.PackMembers(ref p);
 			p.Pack_string(sProductID);
 			p.Pack_string(sOrderID);
-			p.PackArray((ProtocolBase[])points);
+			p.PackArray(points);
 		}
 		public override int DefaultUnpack(byte[] d, bool unpackID)
 		{
@@ -500,7 +500,7 @@ namespace TELRELIN.Network.Protocols
 			}
 			sb.Append(sProductID).Append(',');
 			sb.Append(sOrderID).Append(',');
-			sb.Append(ProtocolBase.ArrayToString((ProtocolBase[])points)).Append(',');
+			sb.Append(ProtocolBase.ArrayToString(points)).Append(',');
 			return ProtocolStringBuilderCache.GetStringAndRelease(sb);
 		}
 		public override bool DefaultParse(ref string p)
@@ -720,7 +720,7 @@ namespace TELRELIN.Network.Protocols
 		public override void PackMembers(ref BinaryPacker p)
 		{
 			base.PackMembers(ref p);
-			p.PackArray((ProtocolBase[])Datas);
+			p.PackArray(Datas);
 		}
 		public override int DefaultUnpack(byte[] d, bool unpackID)
 		{
@@ -744,7 +744,7 @@ namespace TELRELIN.Network.Protocols
 			{
 				sb.Insert(0, '{').Append("},");
 			}
-			sb.Append(ProtocolBase.ArrayToString((ProtocolBase[])Datas)).Append(',');
+			sb.Append(ProtocolBase.ArrayToString(Datas)).Append(',');
 			return ProtocolStringBuilderCache.GetStringAndRelease(sb);
 		}
 		public override bool DefaultParse(ref string p)
@@ -828,7 +828,7 @@ namespace TELRELIN.Network.Protocols
 			{
 				sb.Insert(0, '{').Append("},");
 			}
-			sb.AppendFormat("{0:x}", (object)lLogin_id).Append(',');
+			sb.AppendFormat("{0:x}", lLogin_id).Append(',');
 			return ProtocolStringBuilderCache.GetStringAndRelease(sb);
 		}
 		public override bool DefaultParse(ref string p)
@@ -888,7 +888,7 @@ namespace TELRELIN.Network.Protocols
 		public override void PackMembers(ref BinaryPacker p)
 		{
 			base.PackMembers(ref p);
-			p.PackArray((ProtocolBase[])logs);
+			p.PackArray(logs);
 		}
 		public override int DefaultUnpack(byte[] d, bool unpackID)
 		{
@@ -912,7 +912,7 @@ namespace TELRELIN.Network.Protocols
 			{
 				sb.Insert(0, '{').Append("},");
 			}
-			sb.Append(ProtocolBase.ArrayToString((ProtocolBase[])logs)).Append(',');
+			sb.Append(ProtocolBase.ArrayToString(logs)).Append(',');
 			return ProtocolStringBuilderCache.GetStringAndRelease(sb);
 		}
 		public override bool DefaultParse(ref string p)
@@ -996,7 +996,7 @@ namespace TELRELIN.Network.Protocols
 			{
 				sb.Insert(0, '{').Append("},");
 			}
-			sb.AppendFormat("{0:x}", (object)lLogin_id).Append(',');
+			sb.AppendFormat("{0:x}", lLogin_id).Append(',');
 			return ProtocolStringBuilderCache.GetStringAndRelease(sb);
 		}
 		public override bool DefaultParse(ref string p)
@@ -1056,7 +1056,7 @@ namespace TELRELIN.Network.Protocols
 		public override void PackMembers(ref BinaryPacker p)
 		{
 			base.PackMembers(ref p);
-			p.PackArray((ProtocolBase[])awards);
+			p.PackArray(awards);
 		}
 		public override int DefaultUnpack(byte[] d, bool unpackID)
 		{
@@ -1080,7 +1080,7 @@ namespace TELRELIN.Network.Protocols
 			{
 				sb.Insert(0, '{').Append("},");
 			}
-			sb.Append(ProtocolBase.ArrayToString((ProtocolBase[])awards)).Append(',');
+			sb.Append(ProtocolBase.ArrayToString(awards)).Append(',');
 			return ProtocolStringBuilderCache.GetStringAndRelease(sb);
 		}
 		public override bool DefaultParse(ref string p)

@@ -46,7 +46,7 @@ namespace TELRELIN.Network.Protocols.Structure
             {
                 var addValue = (Int64)value << 32;
                 var count = this.attrib[(int)ATTRIB_TYPE.REPORT_COUNT];
-                count &= (Int64)uint.MaxValue;
+                count &= uint.MaxValue;
                 count |= addValue;
                 this.attrib[(int)ATTRIB_TYPE.REPORT_COUNT] = count;
             }

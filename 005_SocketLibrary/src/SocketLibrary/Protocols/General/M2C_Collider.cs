@@ -110,6 +110,6 @@ namespace TELRELIN.Network.Protocols
         }
 
         protected _OBJECT_ m_ObjectData;
-        public _OBJECT_ ObjectData { get { return Verification.EnsureAvailable<ulong, _OBJECT_>(m_ObjectData, (ulong)object_key, ref m_ObjectData); } }
+        public _OBJECT_ ObjectData { get { return Verification.EnsureAvailable<ulong, _OBJECT_>(m_ObjectData, object_key, ref m_ObjectData); } }
     }
 }

@@ -91,7 +91,7 @@ public class GuildOptionWnd : MonoBehaviour
         }
         if (null != onClickOption)
         {
-            onClickOption((byte) 0);
+            onClickOption(0);
             OnBtnBack();
         }
     }
@@ -100,7 +100,7 @@ public class GuildOptionWnd : MonoBehaviour
     {
         if (null != onClickOption)
         {
-            onClickOption((byte) 1);
+            onClickOption(1);
             OnBtnBack();
         }
     }
@@ -109,7 +109,7 @@ public class GuildOptionWnd : MonoBehaviour
     {
         if (null != onClickOption)
         {
-            onClickOption((byte) 2);
+            onClickOption(2);
             OnBtnBack();
         }
     }
@@ -118,7 +118,7 @@ public class GuildOptionWnd : MonoBehaviour
     {
         if (null != onClickOption)
         {
-            onClickOption((byte) 3);
+            onClickOption(3);
             OnBtnBack();
         }
     }

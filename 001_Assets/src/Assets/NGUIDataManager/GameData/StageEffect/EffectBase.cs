@@ -32,7 +32,7 @@ public abstract class EffectBase : MonoBehaviour
 		Setting = args.Setting;
 		StageChar = args.Attacker;
         WaitEventName = args.Setting.pWaitEvent;
-        StartTime = (float)(args.Setting.nStartTime) / 1000f;
+        StartTime = args.Setting.nStartTime / 1000f;
 
 		int paramFixed = args.Setting.nParam[0];
 

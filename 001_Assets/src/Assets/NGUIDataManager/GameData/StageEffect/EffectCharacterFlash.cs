@@ -19,7 +19,7 @@ public abstract class EffectCharacterFlash : EffectBase
     {
         base.SetData(args);
         m_AddColor = (uint)args.Setting.nParam[0];
-        m_Cycle = (float)args.Setting.nParam[1] / 1000f;
+        m_Cycle = args.Setting.nParam[1] / 1000f;
         m_Count = args.Setting.nParam[2];
         m_Power = _EFFECT_.GetPower(args.Setting.nParam[3]);
         m_MulColor = (uint)args.Setting.nParam[4];

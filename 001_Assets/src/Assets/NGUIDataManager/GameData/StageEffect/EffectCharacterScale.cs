@@ -13,13 +13,13 @@ public abstract class EffectCharacterScale : EffectBase
     public override void SetData(Arguments args)
     {
         base.SetData(args);
-        m_Time = (float)args.Setting.nParam[0] / 1000f;
-        m_Begin = new Vector3((float)args.Setting.nParam[1] / 100f,
-                                 (float)args.Setting.nParam[2] / 100f,
-                                 (float)args.Setting.nParam[3] / 100f);
-        m_End = new Vector3((float)args.Setting.nParam[4] / 100f,
-                               (float)args.Setting.nParam[5] / 100f,
-                               (float)args.Setting.nParam[6] / 100f);
+        m_Time = args.Setting.nParam[0] / 1000f;
+        m_Begin = new Vector3(args.Setting.nParam[1] / 100f,
+                                 args.Setting.nParam[2] / 100f,
+                                 args.Setting.nParam[3] / 100f);
+        m_End = new Vector3(args.Setting.nParam[4] / 100f,
+                               args.Setting.nParam[5] / 100f,
+                               args.Setting.nParam[6] / 100f);
     }
 
     protected override bool OnStart()

@@ -16,10 +16,10 @@ public class EffectDefenderShake : EffectBase
     {
         base.SetData(args);
         m_Defender = args.Defender;
-        m_Cycle = (float)args.Setting.nParam[0] / 1000f;
+        m_Cycle = args.Setting.nParam[0] / 1000f;
         m_Count = args.Setting.nParam[1];
-        m_AmplitudeX = (float)args.Setting.nParam[2];
-        m_AmplitudeY = (float)args.Setting.nParam[3];
+        m_AmplitudeX = args.Setting.nParam[2];
+        m_AmplitudeY = args.Setting.nParam[3];
     }
 
     protected override bool OnStart() { return m_Defender; }

@@ -43,7 +43,7 @@ public class EffectHitCircle : EffectBase
 		Vector3 last = m_Center + new Vector3(m_A * Mathf.Cos(0f), 0f, m_B * Mathf.Sin(0f));
 		for (int i = 1; i <= 36; i++)
 		{
-			float radius = (float)i / 36f * 2f * Mathf.PI;
+			float radius = i / 36f * 2f * Mathf.PI;
 			Vector3 current = m_Center + new Vector3(m_A * Mathf.Cos(radius), 0f, m_B * Mathf.Sin(radius));
 			Debug.DrawLine(last, current, Color.red);
 			last = current;

@@ -21,7 +21,7 @@ public class EffectHitCircleWave : EffectBase
 						: args.Setting.nParam[1] == 3 && args.Defender != null ? args.Defender.transform.position
 						: args.Setting.nParam[1] == 4 ? args.TargetPosition
 						: Vector3.zero;
-        m_Time = (float)args.Setting.nParam[2] / 1000f;
+        m_Time = args.Setting.nParam[2] / 1000f;
         m_FromA = args.Setting.nParam[3];
         m_FromB = args.Setting.nParam[4];
         m_ToA = args.Setting.nParam[5];
@@ -46,7 +46,7 @@ public class EffectHitCircleWave : EffectBase
         Vector3 last = m_Center + new Vector3(a * Mathf.Cos(0f), 0f, b * Mathf.Sin(0f));
         for (int i = 1; i <= 36; i++)
         {
-            float radius = (float)i / 36f * 2f * Mathf.PI;
+            float radius = i / 36f * 2f * Mathf.PI;
             Vector3 current = m_Center + new Vector3(a * Mathf.Cos(radius), 0f, b * Mathf.Sin(radius));
             Debug.DrawLine(last, current, Color.red);
             last = current;

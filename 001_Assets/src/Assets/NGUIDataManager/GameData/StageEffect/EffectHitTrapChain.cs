@@ -23,7 +23,7 @@ public class EffectHitTrapChain : EffectBase
         m_Center = EffectHitTrap.GetCenter(args);
         m_Direction = EffectHitTrap.GetDirection(args);
         m_Count = args.Setting.nParam[2];
-        m_Interval = (float)args.Setting.nParam[3] / 1000f;
+        m_Interval = args.Setting.nParam[3] / 1000f;
         m_Near = args.Setting.nParam[4];
         m_Far = args.Setting.nParam[5];
         m_Length = args.Setting.nParam[6];

@@ -22,7 +22,7 @@ public class EffectHitTrapWave : EffectBase
         base.SetData(args);
         m_Center = EffectHitTrap.GetCenter(args);
         m_Direction = EffectHitTrap.GetDirection(args);
-        m_Time = (float)args.Setting.nParam[2] / 1000f;
+        m_Time = args.Setting.nParam[2] / 1000f;
         m_Near = args.Setting.nParam[3];
         m_Far = args.Setting.nParam[4];
         m_FromLength = args.Setting.nParam[5];

@@ -320,9 +320,9 @@ public class ItemWndBreakThru : BaseWnd, IItemListUI, IItemBreakUI
 
         _ITEM_ itemData = dbItem.ItemData;
         OldTopLV = itemData.GetMaxReinforceLevel(dbEquipData.BreakThru);
-        NewTopLV = (byte)(dbEquipData.IsBreakMax(dbItem) ?
+        NewTopLV = dbEquipData.IsBreakMax(dbItem) ?
                                         OldTopLV :
-                                        itemData.GetMaxReinforceLevel(dbEquipData.BreakThru + 1));
+                                        itemData.GetMaxReinforceLevel(dbEquipData.BreakThru + 1);
 
         _ATTRIB_ addAttrBase = _ITEM_EquipExpansion.GetRankAttrInReinforce(itemData, dbItem.Rank, OldTopLV - 1);
         _ATTRIB_ addAttrNext = _ITEM_EquipExpansion.GetRankAttrInReinforce(itemData, dbItem.Rank, NewTopLV - 1);

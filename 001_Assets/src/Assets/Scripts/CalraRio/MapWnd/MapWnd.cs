@@ -54,7 +54,7 @@ public class MapWnd : BaseWnd
 	{
 		Vector3 prevPos = go.transform.localPosition;
 
-		var slip = new Vector3((float)delta.x, 0, 0);
+		var slip = new Vector3(delta.x, 0, 0);
 		go.transform.localPosition += slip;
 
 		// 横方向の限界

@@ -101,7 +101,7 @@ public class DataItemChosen
     {
         long expRankNowBegin = _EXP_.g_ItemExp.GetExp((byte)(m_LvNow + 1));
 
-        return (float)(m_expNow - expRankNowBegin) /
+        return (m_expNow - expRankNowBegin) /
             (float)(m_expTotal - expRankNowBegin);
     }
 
@@ -109,7 +109,7 @@ public class DataItemChosen
     {
         long expRankNowBegin = _EXP_.g_ItemExp.GetExp((byte)(m_LvNow + 1));
 
-        float floatExp = (float)(m_expNow + m_expGet - expRankNowBegin)
+        float floatExp = (m_expNow + m_expGet - expRankNowBegin)
             / (float)(m_expTotal - expRankNowBegin);
 
         if (floatExp > 1)

@@ -123,7 +123,7 @@ public class RankingPanel : MonoBehaviour
 	/// </summary>
 	public uint RankingOrder
 	{
-		get { return (uint)(m_RankingPlayer == null ? 0 : m_RankingPlayer.uOrder); }
+		get { return m_RankingPlayer == null ? 0 : m_RankingPlayer.uOrder; }
 	}
 	
 	/// <summary>

@@ -90,7 +90,7 @@ public class CommonChatObj : IBaseUI<CommonChatObj>
 		if (m_ChatIcon == null)
 		{
 			m_ChatIcon = GuildIcon.Create(m_AnchorChatIcon, GuildIcon.Style.Px48, GuildIcon.TYPE.Player);
-			m_ChatIcon.SetPlayerIcon((uint)m_ChatUnit.icon, m_ChatUnit.login_id);
+			m_ChatIcon.SetPlayerIcon(m_ChatUnit.icon, m_ChatUnit.login_id);
 		}
 
 		//parent
@@ -192,7 +192,7 @@ public class CommonChatObj : IBaseUI<CommonChatObj>
 	{
 		if (m_ChatIcon != null)
 		{
-			m_ChatIcon.SetPlayerIcon((uint)m_ChatUnit.icon, m_ChatUnit.login_id);
+			m_ChatIcon.SetPlayerIcon(m_ChatUnit.icon, m_ChatUnit.login_id);
 		}
 	}
 

@@ -109,8 +109,8 @@ public class QuestInfo : MonoBehaviour {
     }
 
     public static EFFECT_STATE g_EffectState {
-        get { return (EFFECT_STATE)(byte)PlayerPrefs.GetInt(KeyQstEffect, (int)(byte)EFFECT_STATE.INIT); }
-        set { PlayerPrefs.SetInt(KeyQstEffect, (int)(byte)value); }
+        get { return (EFFECT_STATE)(byte)PlayerPrefs.GetInt(KeyQstEffect, (byte)EFFECT_STATE.INIT); }
+        set { PlayerPrefs.SetInt(KeyQstEffect, (byte)value); }
     }
 
     public static bool LockMoving { get; set; }

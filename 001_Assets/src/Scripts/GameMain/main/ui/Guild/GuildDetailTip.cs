@@ -78,8 +78,8 @@ public class GuildDetailTip : MonoBehaviour
                     var objObj = Manager.m_Guild.uRoom == 0
                         ? 61
                         : Manager.m_Guild.uRoom;
-                    var objId = (uint)nextGF.uId;
-                    var obj_data = _OBJECT_.GetData((uint)objObj, (byte)objId);
+                    var objId = nextGF.uId;
+                    var obj_data = _OBJECT_.GetData(objObj, (byte)objId);
                     m_TextNext.text = _STRING_.Format(4968, nextGLv, _STRING_.Format(5102, obj_data.pName));
                     break;
                 default:

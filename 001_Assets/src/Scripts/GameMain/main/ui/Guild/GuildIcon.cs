@@ -97,11 +97,11 @@ public class GuildIcon : MonoBehaviour
 
     public void SetPlayerIcon(DB_CLIENT_DATA dbc)
     {
-        SetPlayerIcon((uint)dbc.cPlayerIcon, dbc.login_id);
+        SetPlayerIcon(dbc.cPlayerIcon, dbc.login_id);
     }
     public void SetPlayerIcon(M2C_RankingPlayer rp)
     {
-        SetPlayerIcon((uint)rp.cPlayerIcon, rp.login_id);
+        SetPlayerIcon(rp.cPlayerIcon, rp.login_id);
     }
     public void SetPlayerIcon(PlayerIconInitParam p)
     {

@@ -104,7 +104,7 @@ public class PanelMob3D : MonoBehaviour {
         // 參考值
         float minMod = 7.5f;    // 最小怪  上層的放大模數
         float maxMod = 14.5f;   // 最大王  上層的放大模數
-        float modelScale = (minMod + (maxMod - minMod) * ((float)(md.ModelScaleRate - _MONSTER_.ModelScaleRateMin) / (float)(_MONSTER_.ModelScaleRateMax - _MONSTER_.ModelScaleRateMin)));
+        float modelScale = (minMod + (maxMod - minMod) * ((md.ModelScaleRate - _MONSTER_.ModelScaleRateMin) / (float)(_MONSTER_.ModelScaleRateMax - _MONSTER_.ModelScaleRateMin)));
         scale = scale * modelScale;
         scale = ScaleModelExtra(scale);
         scale *= md.fAlbumScale;

@@ -36,7 +36,7 @@ namespace TELRELIN.Network.Protocols.Structure
             p.Pack_int32(mp_rate);
             p.Pack_boolean(bAutoGroup);
 
-            p.PackProtocolBase((ProtocolBase)vPos);
+            p.PackProtocolBase(vPos);
 
             p.Pack_byte(GroupDropPriority);
 
@@ -123,7 +123,7 @@ namespace TELRELIN.Network.Protocols.Structure
             sb.AppendFormat("{0:x}", hp_rate).Append(',');
             sb.AppendFormat("{0:x}", mp_rate).Append(',');
             sb.Append(bAutoGroup ? "1," : "0,");
-            sb.Append('{').Append((object)vPos).Append("},");
+            sb.Append('{').Append(vPos).Append("},");
 
             sb.AppendFormat("{0:x}", GroupDropPriority).Append(',');
             sb.Append(ArrayToString(ChatRoomMemberData)).Append(',');

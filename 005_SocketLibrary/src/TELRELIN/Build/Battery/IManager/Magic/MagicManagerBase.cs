@@ -47,7 +47,7 @@ namespace TELRELIN.Game
         {
             byte MagicGroupID;
             MagicGroup2UpgradeTimes.TryGetValue(magicGroupID, out MagicGroupID);
-            return MagicGroupID = (byte)(MagicGroupID + (byte)1);
+            return MagicGroupID = (byte)(MagicGroupID + 1);
         }
 
         public bool AtCooldown(uint group)

@@ -136,7 +136,7 @@ namespace TELRELIN.Game
             int i = 0;
             for (; i < dqd.param.Length; i++)
             {
-                if ((int)dqd.QuestData.QuestDemands[i].type == 0) // select Demand
+                if (dqd.QuestData.QuestDemands[i].type == 0) // select Demand
                 {
                     CheckIfSelectDemand = i;
                     break;
@@ -212,32 +212,32 @@ namespace TELRELIN.Game
                 if (!IsQuestPassed(qd.uPreQuest[i]))
                 {
                     pdata.nParam = qd.uPreQuest[i];
-                    pdata.cResult = (byte)252;
+                    pdata.cResult = 252;
                     return pdata;
                 }
             }
             if (qd.cAlign != 0 && qd.cAlign != m_Character.Align)
             {
-                pdata.cResult = (byte)253;
+                pdata.cResult = 253;
                 return pdata;
             }
             if (qd.uReqBatPwr != 0 && qd.uReqBatPwr > m_Character.Attribute.Power)
             {
                 pdata.nParam = qd.uReqBatPwr;
-                pdata.cResult = (byte)247;
+                pdata.cResult = 247;
                 return pdata;
             }
             if (_QUEST_.ResetType.Never == qd.resetType && IsQuestPassed(qd.id))
             {
-                pdata.cResult = (byte)250;
+                pdata.cResult = 250;
                 return pdata;
             }
             if (IsQuestCD(qd.id))
             {
-                pdata.cResult = (byte)249;
+                pdata.cResult = 249;
                 return pdata;
             }
-            pdata.cResult = (byte)1;
+            pdata.cResult = 1;
             return pdata;
         }
 

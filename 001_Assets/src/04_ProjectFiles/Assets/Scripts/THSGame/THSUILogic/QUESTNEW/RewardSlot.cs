@@ -107,7 +107,7 @@ public class RewardSlot :  IBaseUI<RewardSlot>
 
         DB_ITEM_DATA item;
         var rank = m_ItemArgs.Rank;
-        item = DB_ITEM_DATA.CreateItem(m_ItemArgs.ItemID, 0, (TELRELIN.Game.ItemSystem.ItemRank)rank);
+        item = DB_ITEM_DATA.CreateItem(m_ItemArgs.ItemID, 0, rank);
         item.nCount = m_Amount;
         NodeItemInitParams param = new NodeItemInitParams();
         param.m_Anchor = m_NodeUI.gameObject;

@@ -317,7 +317,7 @@ public class ItemWndDetail : BaseWnd
             () =>
             {
                 Destroy(view.gameObject);
-                TELRELIN.NetworkTasks.NetworkTask.PostPacket(new C2M_UseItem() { item = itemData.UniqID, Target = (uint)jobId });
+                TELRELIN.NetworkTasks.NetworkTask.PostPacket(new C2M_UseItem() { item = itemData.UniqID, Target = jobId });
                 return true;
             },
             () =>
@@ -443,15 +443,15 @@ public class ItemWndDetail : BaseWnd
         {
             switch (idx)
             {
-                case _ATTRIB_.Index.MAX_HP: return (uint)3701;
-                case _ATTRIB_.Index.MAX_MP: return (uint)3702;
-                case _ATTRIB_.Index.ATTACK: return (uint)3547;
-                case _ATTRIB_.Index.DEFEND: return (uint)3549;
-                case _ATTRIB_.Index.MAGIC_ATTACK: return (uint)3548;
-                case _ATTRIB_.Index.MAGIC_DEFEND: return (uint)3550;
-                case _ATTRIB_.Index.HIT: return (uint)3707;
-                case _ATTRIB_.Index.DODGE: return (uint)3708;
-                case _ATTRIB_.Index.CRITICAL: return (uint)3709;
+                case _ATTRIB_.Index.MAX_HP: return 3701;
+                case _ATTRIB_.Index.MAX_MP: return 3702;
+                case _ATTRIB_.Index.ATTACK: return 3547;
+                case _ATTRIB_.Index.DEFEND: return 3549;
+                case _ATTRIB_.Index.MAGIC_ATTACK: return 3548;
+                case _ATTRIB_.Index.MAGIC_DEFEND: return 3550;
+                case _ATTRIB_.Index.HIT: return 3707;
+                case _ATTRIB_.Index.DODGE: return 3708;
+                case _ATTRIB_.Index.CRITICAL: return 3709;
                 default: return 0;
             }
         };
@@ -511,7 +511,7 @@ public class ItemWndDetail : BaseWnd
                 }
                 if (m_EnableJobIconList.Count - 1 < cnt)
                 {
-                    var copy = Instantiate(m_EnableJobIcon.gameObject) as GameObject;
+                    var copy = Instantiate(m_EnableJobIcon.gameObject);
                     var p = copy.transform.localPosition;
                     NGUITools.SetLayer(copy, m_EnableJobTable.gameObject.layer);
                     copy.transform.parent = m_EnableJobTable.transform;

@@ -45,7 +45,7 @@ namespace TELRELIN.Network.Protocols
 		public override void PackMembers(ref BinaryPacker p)
 		{
 			base.PackMembers(ref p);
-			p.PackArray((Network.ProtocolBase[])Friends);
+			p.PackArray(Friends);
 			p.PackArray(TrackID);
 			p.PackArray(TargetID);
 			p.PackArray(BlackListID);
@@ -80,7 +80,7 @@ namespace TELRELIN.Network.Protocols
 			{
 				sb.Insert(0, '{').Append("},");
 			}
-			sb.Append(ArrayToString((Network.ProtocolBase[])Friends)).Append(',');
+			sb.Append(ArrayToString(Friends)).Append(',');
 			sb.Append(ArrayToString(TrackID)).Append(',');
 			sb.Append(ArrayToString(TargetID)).Append(',');
 			sb.Append(ArrayToString(BlackListID)).Append(',');

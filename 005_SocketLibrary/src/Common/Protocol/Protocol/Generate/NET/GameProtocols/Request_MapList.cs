@@ -42,7 +42,7 @@ namespace TELRELIN.Network.Protocols
 		public override void PackMembers(ref BinaryPacker p)
 		{
 			base.PackMembers(ref p);
-			p.PackArray((Network.ProtocolBase[])MapServerList);
+			p.PackArray(MapServerList);
 		}
 
 		public override int DefaultUnpack(byte[] d, bool unpackID)
@@ -71,7 +71,7 @@ namespace TELRELIN.Network.Protocols
 			{
 				sb.Insert(0, '{').Append("},");
 			}
-			sb.Append(ArrayToString((Network.ProtocolBase[])MapServerList)).Append(',');
+			sb.Append(ArrayToString(MapServerList)).Append(',');
 			return ProtocolStringBuilderCache.GetStringAndRelease(sb);
 		}
 

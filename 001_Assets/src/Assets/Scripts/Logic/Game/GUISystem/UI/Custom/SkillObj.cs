@@ -74,8 +74,8 @@ public class SkillObj : MonoBehaviour
         var gid = m_Skill.uGroup;
         var p = PlayerParams.Instance;
         var unlocked = p.Jobs.UnlockedMagicGroupIDs.Contains(gid);
-        unlocked = unlocked | TELRELIN.Game.CharacterBase.GetEquipUnlockMagicGroupIds(p, TELRELIN.Network.Protocols.Structure.DB_EQPSET_DATA.ACTUAL_EQPSET, (byte)0).Contains(gid);
-        unlocked = unlocked | TELRELIN.Game.CharacterBase.GetEquipUnlockMagicGroupIds(p, TELRELIN.Network.Protocols.Structure.DB_EQPSET_DATA.ACTUAL_EQPSET, (byte)1).Contains(gid);
+        unlocked = unlocked | TELRELIN.Game.CharacterBase.GetEquipUnlockMagicGroupIds(p, TELRELIN.Network.Protocols.Structure.DB_EQPSET_DATA.ACTUAL_EQPSET, 0).Contains(gid);
+        unlocked = unlocked | TELRELIN.Game.CharacterBase.GetEquipUnlockMagicGroupIds(p, TELRELIN.Network.Protocols.Structure.DB_EQPSET_DATA.ACTUAL_EQPSET, 1).Contains(gid);
         if (!unlocked)
             unlocked = p.EquipManager.EquipSkillReplaceData.IsTargetGroup(gid);
 

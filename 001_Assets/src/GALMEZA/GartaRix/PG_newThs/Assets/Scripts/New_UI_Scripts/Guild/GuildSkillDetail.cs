@@ -24,7 +24,7 @@ public class GuildSkillDetail : MonoBehaviour
     DB_GUILD_DATA m_GuildRef;
     GuildSkillPanel m_GuildSkillPanelRef;
     _MAGIC_ m_MagicData { get { return m_GuildSkillPanelRef.MagicData; } }
-    UInt32 m_SkillGroup { get { return (UInt32)(m_MagicData == null ? 0 : m_MagicData.uGroup); } }
+    UInt32 m_SkillGroup { get { return m_MagicData == null ? 0 : m_MagicData.uGroup; } }
 
     NodeItem m_NodeItem;
     Vector3 m_GridPos = Vector3.zero;
@@ -71,7 +71,7 @@ public class GuildSkillDetail : MonoBehaviour
         {
             case GuildSkillDetail.STYLE.INTRO:
                 m_ButtonSwitchStyleText.text = _STRING_.GetString(5001u);
-                Single TimeCD = (Single)m_MagicData.nCD / 3600000.0f;
+                Single TimeCD = m_MagicData.nCD / 3600000.0f;
                 Int32 guildLimit = 3;
                 DB_GUILDSKILL_DATA gsd = PlayerParams.Instance.Magics.GetGuildSkillByGroupID(m_MagicData.uGroup);
                 if (gsd != null)
@@ -111,7 +111,7 @@ public class GuildSkillDetail : MonoBehaviour
 
     public void OnBtnSwitchStyle()
     {
-        g_NowStyle = (GuildSkillDetail.STYLE)g_NowStyle == GuildSkillDetail.STYLE.INTRO ? GuildSkillDetail.STYLE.EFFECT : GuildSkillDetail.STYLE.INTRO;
+        g_NowStyle = g_NowStyle == GuildSkillDetail.STYLE.INTRO ? GuildSkillDetail.STYLE.EFFECT : GuildSkillDetail.STYLE.INTRO;
         UpdateDisplay();
     }
 

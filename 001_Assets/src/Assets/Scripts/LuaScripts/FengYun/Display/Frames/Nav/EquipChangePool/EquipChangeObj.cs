@@ -140,7 +140,7 @@ public partial class EquipChangeObj : MonoBehaviour
         m_Frame.spriteName = ITEM.GetItemRankFrame(m_DBItem.cRank, breakThru);
         if (_ITEM_EquipExpansion.IsEquipment(m_DBItem.ItemData))
         {
-            byte reinforce = equipData == null ? (byte)0 : ((DB_REINFORCE_ITEM_DATA)equipData).reinforce;
+            byte reinforce = equipData == null ? (byte)0 : equipData.reinforce;
             m_EquipLevel.text = "LV." + (reinforce + 1);
         }
     }
