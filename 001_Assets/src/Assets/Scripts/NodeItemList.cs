@@ -1764,7 +1764,7 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 			return;
 		}
 		int	sdel = GamePrefs.ShowItemInfo ? -5 : -25;
-		int	emke = GamePrefs.ShowItemInfo ? 7 : 30;
+		int	endOffset = GamePrefs.ShowItemInfo ? 7 : 30;
 
 		DataItemPanel	pHead = m_ItemPanelList[0];
 		pHead.ItemPanelMake(false);
@@ -1800,7 +1800,7 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 		for (int i = 0; i < m_UpdateSectionParam.toDel.Count; ++i)
 		{
 			DataItemPanel	dip = m_UpdateSectionParam.toDel[i];
-			if (front + sdel < dip.Index && dip.Index < front + emke)
+			if (front + sdel < dip.Index && dip.Index < front + endOffset)
 			{
 				continue;
 			}
@@ -1813,7 +1813,7 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 
 		m_UsePanelFactory = GamePrefs.ShowItemInfo;
 
-		int	ix_end = front + emke;
+		int	ix_end = front + endOffset;
 		if (ix_end > m_ItemPanelList.Count)
 		{
 			ix_end = m_ItemPanelList.Count;

@@ -163,32 +163,32 @@ public class NodeItemPanel : BaseItemPanel<NodeItemPanel>, IItemPanelFacade
 
     public static NodeItemPanel Pop(DataItemPanel dip, IUnitPool<NodeItemPanel> pool)
     {
-        NodeItemPanel iips = null;
+        NodeItemPanel panel = null;
 
         if (dip.m_ItemList.panelDepot != null)
         {
-            iips = dip.m_ItemList.panelDepot.Pop();
-            if (iips != null)
+            panel = dip.m_ItemList.panelDepot.Pop();
+            if (panel != null)
             {
-                InitData(dip, iips);
+                InitData(dip, panel);
 
-                iips.SetExtraStyle();
+                panel.SetExtraStyle();
 
-                return iips;
+                return panel;
             }
         }
 
-        if (iips == null)
+        if (panel == null)
         {
-            iips = pool.Pop();
-            InitData(dip, iips);
+            panel = pool.Pop();
+            InitData(dip, panel);
 
-            iips.SetDragPanel(dip);
+            panel.SetDragPanel(dip);
 
-            iips.SetExtraStyle();
+            panel.SetExtraStyle();
         }
 
-        return iips;
+        return panel;
     }
 
     public static NodeItemPanel LoadPrefabBody()

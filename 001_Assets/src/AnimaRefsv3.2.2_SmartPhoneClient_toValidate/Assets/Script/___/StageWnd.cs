@@ -204,11 +204,11 @@ public class StageWnd : MonoBehaviour
     
     IEnumerator PreloadCharacterModel()
     {
-        var moi = _GAME_SETTING_<ulong, _OBJECT_>.GetDataList();
+        var objects = _GAME_SETTING_<ulong, _OBJECT_>.GetDataList();
         var mids = new List<uint>();
-        for (int i = 0; i < moi.Count; ++i)
+        for (int i = 0; i < objects.Count; ++i)
         {
-            var o = moi[i];
+            var o = objects[i];
             if (o.uStage != m_StageData.id || o.cType != ObjectType.MONSTER || o.nParam1 <= 0)
                 continue;
             var m = _GAME_SETTING_<uint, _MONSTER_>.GetData((uint)o.nParam1);
@@ -1518,8 +1518,8 @@ public class StageWnd : MonoBehaviour
         }
         Element element = (Element)(byte)protocol.attackerElement;
         uint effectId;
-        ElementRelation mextip = ElementExtends.HurtFrom(defender.m_MonsterData.MainElement, element);
-        switch (mextip)
+        ElementRelation relation = ElementExtends.HurtFrom(defender.m_MonsterData.MainElement, element);
+        switch (relation)
         {
             case ElementRelation.Weak:
                 effectId = 351;

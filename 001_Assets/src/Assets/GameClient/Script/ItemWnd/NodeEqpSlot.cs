@@ -890,10 +890,10 @@ public class NodeEqpSlot : MonoBehaviour
 
                     if (eqInSet != null && Index < eqInSet.Length)
                     {
-                        Int64 idepqp = eqInSet[Index];
+                        Int64 equipId = eqInSet[Index];
 
                         DB_ITEM_DATA itemDataAtsetSlot =
-                            PlayerParams.Instance.Items.GetItemByUniqueID(idepqp);
+                            PlayerParams.Instance.Items.GetItemByUniqueID(equipId);
 
                         var disprop = new NodeItemDispParams(110u);
                         disprop.showItemEquipped = false;

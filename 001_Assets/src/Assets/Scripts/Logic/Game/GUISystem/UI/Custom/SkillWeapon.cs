@@ -126,8 +126,8 @@ public class SkillWeapon : MonoBehaviour
                     string reason;
                     var wpnid = eqpset.GetEquipAtSetSlot(SetId, EquipSlot.WEAPON);
                     var wpn = p.Items.GetBagItemByUniqueID(wpnid);
-                    var jok = p.EquipManager.GetActual(EquipSlot.SHIELD);
-                    if (!mdata.CheckLimitWeaponMatch(wpn, jok, out reason)
+                    var shield = p.EquipManager.GetActual(EquipSlot.SHIELD);
+                    if (!mdata.CheckLimitWeaponMatch(wpn, shield, out reason)
                         &&
                         // 有限制武器才顯示禁止, 不然會在某些武器顯示禁止
                         mdata.WeaponLimit != TELRELIN.Game.ItemSystem.ItemType.None)
