@@ -394,12 +394,12 @@ public class ShopLotteryListObj : BaseWnd
             m_NodeGachaImagesNew.SetActive(false);
         }
     }
-    void InitGachaBannerOne(ref NewsBanner bnr, GameObject papa, NewsBanner.STYLE style)
+    void InitGachaBannerOne(ref NewsBanner bnr, GameObject parent, NewsBanner.STYLE style)
     {
         if (bnr != null)
             Object.Destroy(bnr.gameObject);
         bnr = m_NewsBannerPrefab.Duplicate(false).GetComponent<NewsBanner>();
-        bnr.transform.parent = papa.transform;
+        bnr.transform.parent = parent.transform;
         bnr.transform.localPosition = Vector3.zero;
         bnr.m_Style = style;
     }

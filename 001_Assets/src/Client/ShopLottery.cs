@@ -393,14 +393,14 @@ public class ShopLottery : BaseWnd
         }
     }
 
-    private void InitGachaBannerOne(ref NewsBanner bnr, GameObject papa, NewsBanner.STYLE style)
+    private void InitGachaBannerOne(ref NewsBanner bnr, GameObject parent, NewsBanner.STYLE style)
     {
         if (null != bnr)
         {
             Destroy(bnr.gameObject);
         }
         bnr = m_NewsBannerPrefab.Duplicate().GetComponent<NewsBanner>();
-        bnr.transform.parent = papa.transform;
+        bnr.transform.parent = parent.transform;
         bnr.transform.localPosition = Vector3.zero;
         bnr.m_Style = style;
     }

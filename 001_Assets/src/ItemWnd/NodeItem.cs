@@ -210,15 +210,15 @@ public class NodeItem : IBaseUI<NodeItem>
 	}
     public void SetSpriteAsSkill(uint skillGroup) {
 		byte currentMagicLevel = PlayerParams.Instance.Magics.GetMagicCurrentLevel(skillGroup);
-        _MAGIC_ szm = _MAGIC_.GetMagicGroupLevel(skillGroup, currentMagicLevel < 1 ? (byte)1 : currentMagicLevel);
-		if (null == szm)
+        _MAGIC_ magic = _MAGIC_.GetMagicGroupLevel(skillGroup, currentMagicLevel < 1 ? (byte)1 : currentMagicLevel);
+		if (null == magic)
 			return;
-		string	atlasName	= string.IsNullOrEmpty(szm.pAtlas) ? szm.GetTestAtlas() : szm.pAtlas;
+		string	atlasName	= string.IsNullOrEmpty(magic.pAtlas) ? magic.GetTestAtlas() : magic.pAtlas;
 		m_ItemIcon.atlas	= DataLoadManager.Instance.LoadAtlas(atlasName);
-		if (string.IsNullOrEmpty(szm.pSprite))
-			m_ItemIcon.spriteName = szm.GetTestSprite();
+		if (string.IsNullOrEmpty(magic.pSprite))
+			m_ItemIcon.spriteName = magic.GetTestSprite();
 		else {
-			m_ItemIcon.spriteName = szm.pSprite;
+			m_ItemIcon.spriteName = magic.pSprite;
 			UISpriteAnimation spriteAni = m_ItemIcon.gameObject.GetComponent<UISpriteAnimation>();
 			if (spriteAni != null)
 				Destroy(spriteAni);

@@ -120,13 +120,13 @@ public class UpdateItemPanelSectionInnerParam
 	public DataItemPanel			pTail;
 	public float					vUP;
 	public float					vDN;
-	public float					ggy; // Grid Current地方的Y坐标
+	public float					gridY; // Grid Current地方的Y坐标
 	public List<DataItemPanel>		toDel;
 	public List<DataItemPanel>		toMake;
 	public UpdateItemPanelSectionInnerParam() {
 		bFindHead		= false;
 		pTail			= null;
-		ggy				= 0;
+		gridY				= 0;
 		toDel			= new List<DataItemPanel>();
 		toMake			= new List<DataItemPanel>();
 	}

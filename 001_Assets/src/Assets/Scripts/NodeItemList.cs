@@ -226,14 +226,14 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 	}
 	
 	public UIGrid Grid { get { return m_Grid; } }
-	public int GridIndex(float ggy = -100)
+	public int GridIndex(float gridY = -100)
 	{
-		if (ggy < 0)
+		if (gridY < 0)
 		{
-			ggy = m_Grid.transform.position.y;
+			gridY = m_Grid.transform.position.y;
 		}
 		int cnt = GamePrefs.ShowItemInfo ? 1 : 5;
-		return (int)Math.Floor(ggy / m_Grid.cellHeight) * cnt;
+		return (int)Math.Floor(gridY / m_Grid.cellHeight) * cnt;
 	}
 
 	public bool NoNeedDeleteAll { get; set; }
@@ -1847,7 +1847,7 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 		m_UpdateSectionParam.Reset(false);
 		m_UpdateSectionParam.isHeadTailOnly = isHeadTailOnly;
 
-		m_UpdateSectionParam.ggy = m_Grid.transform.position.y;
+		m_UpdateSectionParam.gridY = m_Grid.transform.position.y;
 
 		// set vUP, vDN
 		UpdateItemPanelSectionScope(m_UpdateSectionParam);
@@ -1968,8 +1968,8 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 			vUPmargin =  700f;
 			vDNmargin =  960f;
 		}
-		p.vUP = -p.ggy + vUPmargin;
-		p.vDN = -p.ggy - vDNmargin;
+		p.vUP = -p.gridY + vUPmargin;
+		p.vDN = -p.gridY - vDNmargin;
 	}
 
 	public void OnItemDragFinished()

@@ -435,9 +435,9 @@ public class FriendListWnd : BaseWnd
     {
         if ((string.IsNullOrEmpty(m_ChatRoomNameInput.text) == false) && (m_ChatRoomNameInput.label.color == Color.black))
         {
-            C2M_CreateChatRoom poc = new C2M_CreateChatRoom();
-            poc.pName = m_ChatRoomNameInput.text;
-            NetworkTask.PostPacket(poc);
+            C2M_CreateChatRoom packet = new C2M_CreateChatRoom();
+            packet.pName = m_ChatRoomNameInput.text;
+            NetworkTask.PostPacket(packet);
         }
         else
         {
@@ -463,18 +463,18 @@ public class FriendListWnd : BaseWnd
             return;
         }
 
-        C2M_ChatRoomSearch poc = new C2M_ChatRoomSearch();
-        poc.Keyword = m_ChatRoomSearchInput.text;
-        NetworkTask.PostPacket(poc);
+        C2M_ChatRoomSearch packet = new C2M_ChatRoomSearch();
+        packet.Keyword = m_ChatRoomSearchInput.text;
+        NetworkTask.PostPacket(packet);
     }
     /// <summary>
     /// UI:' 推薦頻道' 按鈕-被按下
     /// </summary>
     public void ClickSuggestRoomButton()
     {
-        C2M_ChatRoomSearch poc = new C2M_ChatRoomSearch();
-        poc.Keyword = string.Empty;
-        NetworkTask.PostPacket(poc);
+        C2M_ChatRoomSearch packet = new C2M_ChatRoomSearch();
+        packet.Keyword = string.Empty;
+        NetworkTask.PostPacket(packet);
 
         m_ChatRoomSearchInput.text = string.Empty;
     }
@@ -525,9 +525,9 @@ public class FriendListWnd : BaseWnd
 
         Func<bool> okDelegate = delegate()
         {
-            C2M_ChatRoomApply poc = new C2M_ChatRoomApply();
-            poc.RoomID = Room.lUniqueID;
-            NetworkTask.PostPacket(poc);
+            C2M_ChatRoomApply packet = new C2M_ChatRoomApply();
+            packet.RoomID = Room.lUniqueID;
+            NetworkTask.PostPacket(packet);
 
             WaitForApplyResult = true;
             return true;

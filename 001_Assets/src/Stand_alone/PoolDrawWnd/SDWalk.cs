@@ -77,8 +77,8 @@ public class SDWalk : MonoBehaviour
                 var orgPos = gameObject.transform.localPosition;
                 var RandomPosX = UnityEngine.Random.Range(m_LeftLimit, m_RightLimit);
                 var RandomPosY = UnityEngine.Random.Range(m_DownLimit, m_UpLimit);
-                var basezs = RandomPosY - m_UpLimit;
-                var toPos = new Vector3(RandomPosX, RandomPosY, (basezs) + m_BaseZ);
+                var zOffset = RandomPosY - m_UpLimit;
+                var toPos = new Vector3(RandomPosX, RandomPosY, (zOffset) + m_BaseZ);
                 m_SD.gameObject.transform.localRotation = Quaternion.Euler(0f, orgPos.x < toPos.x ? 180 : 0, 0);
                 m_SDMove.from = orgPos;
                 m_SDMove.to = toPos;

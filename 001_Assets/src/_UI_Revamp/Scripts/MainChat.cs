@@ -474,7 +474,7 @@ public class MainChat : MonoBehaviour
             ShowChannelTabTip(
                 Array.Find(ChatChannelTabs, t => t.ChatChannel == type));
 
-        int overpass = 0;
+        int overCount = 0;
 
         List<string> msgs = Utility.SeparateStringByWidth(text, 999);
 
@@ -508,7 +508,7 @@ public class MainChat : MonoBehaviour
 
                 if (m_TableChatLog.transform.childCount > 100)
                 {
-                    overpass++;
+                    overCount++;
                 }
             }
         }
@@ -518,7 +518,7 @@ public class MainChat : MonoBehaviour
         {
             if (SingletonMonoBehaviour<FunctionOption>.Instance.m_bEnableChatLogLimit == true)
             {
-                CleanOverLogs(m_TableChatLog.gameObject, overpass);
+                CleanOverLogs(m_TableChatLog.gameObject, overCount);
             }
 
             NeedTableRearrange();
@@ -527,7 +527,7 @@ public class MainChat : MonoBehaviour
         {
             if (SingletonMonoBehaviour<FunctionOption>.Instance.m_bEnableChatLogLimit == true)
             {
-                CleanOverLogs(m_TableChatLog.gameObject, overpass);
+                CleanOverLogs(m_TableChatLog.gameObject, overCount);
             }
             NeedTableRearrange();
         }

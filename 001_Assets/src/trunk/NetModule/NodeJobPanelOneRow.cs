@@ -140,10 +140,10 @@ public class NodeJobPanelOneRow : MonoBehaviour
         long nextxp = exp.GetExp((byte)(db.cLevel + 1));
         float dif_accoutexp = db.lExp - lastexp;
         float dif_exp = nextxp - lastexp;
-        float prosent = dif_accoutexp / dif_exp;
+        float ratio = dif_accoutexp / dif_exp;
 
         m_JobEXP.text = dif_accoutexp + "/" + dif_exp;
-        m_JobSpriteEXP.fillAmount = prosent;
+        m_JobSpriteEXP.fillAmount = ratio;
     }
 
     public void SetSprite(_JOB_ jd)

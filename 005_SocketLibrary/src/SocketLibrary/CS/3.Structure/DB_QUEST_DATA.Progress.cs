@@ -198,12 +198,12 @@ namespace TELRELIN.Network.Protocols.Structure
                 break;
             case _QUEST_.ResetReportCount.Date:
 
-                var activitya = this.QuestData.FindActivity(activities, dtNow);
-                if (activitya != null && activitya.IsActive(dtNow))
+                var activity = this.QuestData.FindActivity(activities, dtNow);
+                if (activity != null && activity.IsActive(dtNow))
                 {
                     var lastTime = this.ReportCountUpdateTime.Date;
                     //this.ReportCountUpdateTime.Date beyond the span of date_start - date_end
-                    if (!(activitya.date_start <= lastTime && lastTime <= activitya.date_end))
+                    if (!(activity.date_start <= lastTime && lastTime <= activity.date_end))
                     {
                         this.ReportCountResetCore(dtNow);
                     }

@@ -84,18 +84,18 @@ public class DataGuildList : DataAnyList
 		
 	public GameObject CallBackCreateGuildOneRow(int idx)
 	{
-		NodeGuildPanel togo = m_GuildListObj.gameObject.Duplicate(false).GetComponent<NodeGuildPanel>();
+		NodeGuildPanel panel = m_GuildListObj.gameObject.Duplicate(false).GetComponent<NodeGuildPanel>();
 		
 		if( idx < PlayerParams.Instance.Guilds.m_GuildList.Count )
 		{
-			togo.SetData(PlayerParams.Instance.Guilds.m_GuildList.Values[idx]);
+			panel.SetData(PlayerParams.Instance.Guilds.m_GuildList.Values[idx]);
 		}
 		else
 		{
-			togo.SetData(null);
+			panel.SetData(null);
 		}
 		
-		return togo.gameObject;
+		return panel.gameObject;
 	}
 	
 	public void CallBackOpenFilterWnd(GameObject obj)

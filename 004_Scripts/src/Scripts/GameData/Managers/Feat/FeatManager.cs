@@ -148,9 +148,9 @@ namespace TELRELIN.Game.Client
 			}
 			
 			// 過期的活動還有完成項目的一一重新加入
-			List<FeatRecord> newzFinish = m_PlayerParams.FeatManager.FindExpiredAll();
+			List<FeatRecord> expired = m_PlayerParams.FeatManager.FindExpiredAll();
 			List<long> invalids = new List<long>();
-			foreach (FeatRecord fr in newzFinish)
+			foreach (FeatRecord fr in expired)
 			{
 				if (fr.EndTime.AddDays(3d) < DateTime.Now)
 				{

@@ -134,8 +134,8 @@ public class RankingList : BaseWnd
     public void ReflashPlayerCover(Int64 playerId)
     {
         // 画面に表示されていれば、画像を変更する
-        RankingPanel[] hydpIndex = this.GetComponentsInChildren<RankingPanel>(true);
-        foreach (var panel in hydpIndex) {
+        RankingPanel[] panels = this.GetComponentsInChildren<RankingPanel>(true);
+        foreach (var panel in panels) {
             if (panel.PlayerID == playerId) {
                 panel.SetDisplay();
             }

@@ -159,28 +159,28 @@ public class NodePlayerList : MonoBehaviour
         {
             case FriendListObj.STYLE.MEMBER:
                 {
-                    List<FilterBtnParam> filler = new List<FilterBtnParam>();
-                    filler.Add(new FilterBtnParam(0, 4476u, SortByBattlePoint,  -86.0f));
-                    filler.Add(new FilterBtnParam(1, 5024u, SortByGuildJoinTime,-86.0f));
-                    filler.Add(new FilterBtnParam(2, 4475u, SortByLogOutTime,   -86.0f));
+                    List<FilterBtnParam> filters = new List<FilterBtnParam>();
+                    filters.Add(new FilterBtnParam(0, 4476u, SortByBattlePoint,  -86.0f));
+                    filters.Add(new FilterBtnParam(1, 5024u, SortByGuildJoinTime,-86.0f));
+                    filters.Add(new FilterBtnParam(2, 4475u, SortByLogOutTime,   -86.0f));
                      ItemWndFilter.Create(4473u);	// 정렬순서
                     if (ItemWndFilter.g_Instance != null)
                     {
                         ItemWndFilter.g_Instance.SetWindowStyle(ItemWndFilter.ITM_WND_STYLE);
-                        ItemWndFilter.g_Instance.SetButtons(filler);
+                        ItemWndFilter.g_Instance.SetButtons(filters);
                     }
                     break;
                 }
             case FriendListObj.STYLE.APPLY:
                 {
-                    List<FilterBtnParam> filler = new List<FilterBtnParam>();
-                    filler.Add(new FilterBtnParam(0, 4476u, SortByBattlePoint,-86.0f));
-                    filler.Add(new FilterBtnParam(1, 5025u, SortByGuildApplyTime,  -86.0f));
+                    List<FilterBtnParam> filters = new List<FilterBtnParam>();
+                    filters.Add(new FilterBtnParam(0, 4476u, SortByBattlePoint,-86.0f));
+                    filters.Add(new FilterBtnParam(1, 5025u, SortByGuildApplyTime,  -86.0f));
                     ItemWndFilter.Create(4473u);	// 정렬순서
                     if (ItemWndFilter.g_Instance != null)
                     {
                         ItemWndFilter.g_Instance.SetWindowStyle(ItemWndFilter.ITM_WND_STYLE);
-                        ItemWndFilter.g_Instance.SetButtons(filler);
+                        ItemWndFilter.g_Instance.SetButtons(filters);
                     }
                     break;
                 }

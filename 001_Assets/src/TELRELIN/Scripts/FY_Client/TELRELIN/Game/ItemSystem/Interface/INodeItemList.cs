@@ -12,7 +12,7 @@ namespace TELRELIN.Game.Client
     {
         GameObject gameObject { get; }
         UIGrid Grid { get; }
-        int GridIndex(float ggy = -100);
+        int GridIndex(float gridY = -100);
         bool UseDummy { get; }
         float ScrollSpeed { get; }
         IUnitDepot<NodeItemPanel> panelDepot { get; }

@@ -251,11 +251,11 @@ namespace TELRELIN.Tasks
                                   .Aggregate("FunctionSwitch ", (s, x) => { return s + "[" + x.i + "]=" + x.f + ","; });
             Logger.Instance.Debug(text);
 
-            var hideby = TestOption.Instance;
-            hideby.m_HideQstCatchMob3D = (1 == protocol[FunctionSwitch.FLAG.HIDE_QSTCATCH_MOB3D]);
-            hideby.m_HideQstCatchRwdList = (1 == protocol[FunctionSwitch.FLAG.HIDE_QSTCATCH_RWDLIST]);
-            hideby.m_HideQstCatchAll = (1 == protocol[FunctionSwitch.FLAG.HIDE_QSTCATCH_ALL]);
-            hideby.m_QstInfoDetailAsItemRoot = (1 == protocol[FunctionSwitch.FLAG.TEST_QSTCATCH_AS_ITEMROOT]);
+            var testOption = TestOption.Instance;
+            testOption.m_HideQstCatchMob3D = (1 == protocol[FunctionSwitch.FLAG.HIDE_QSTCATCH_MOB3D]);
+            testOption.m_HideQstCatchRwdList = (1 == protocol[FunctionSwitch.FLAG.HIDE_QSTCATCH_RWDLIST]);
+            testOption.m_HideQstCatchAll = (1 == protocol[FunctionSwitch.FLAG.HIDE_QSTCATCH_ALL]);
+            testOption.m_QstInfoDetailAsItemRoot = (1 == protocol[FunctionSwitch.FLAG.TEST_QSTCATCH_AS_ITEMROOT]);
 
             var atd = FunctionOption.Instance.Attendances;
             atd.Monthly25DRewards = protocol[FunctionSwitch.FunctionFlag.MonthlyLogin25DayRewards];
@@ -363,14 +363,14 @@ namespace TELRELIN.Tasks
                 NowLoading.g_Instance.m_TimeoutMsg = TELRELIN.GameData._STRING_.GetString(252u);
             }
 
-            var typon = new ServerConnection(
+            var connection = new ServerConnection(
                 TitleControll.SelectedConnection.pIP,
                 TitleControll.SelectedConnection.wPort
                 , 3f
             );
 
             NetworkTask nettask = TELRELIN.NetworkTasks.NetworkTask.Instance;
-            nettask.Reconnect(typon);
+            nettask.Reconnect(connection);
 
             yield return new WaitWhile(() => nettask.ConnectStatus.IsIdelOrConnecting());
 
@@ -491,13 +491,13 @@ namespace TELRELIN.Tasks
                 {
                     NowLoading.g_Instance.m_TimeoutMsg = TELRELIN.GameData._STRING_.GetString(252u);
                 }
-                var typon = new ServerConnection(
+                var connection = new ServerConnection(
                     TitleControll.SelectedConnection.pIP,
                     TitleControll.SelectedConnection.wPort
                     , 3f
                 );
                 NetworkTask nettask = TELRELIN.NetworkTasks.NetworkTask.Instance;
-                nettask.Reconnect(typon);
+                nettask.Reconnect(connection);
 
                 yield return new WaitWhile(() => nettask.ConnectStatus.IsIdelOrConnecting());
 
@@ -535,13 +535,13 @@ namespace TELRELIN.Tasks
             {
                 NowLoading.g_Instance.m_TimeoutMsg = TELRELIN.GameData._STRING_.GetString(252u);
             }
-            var typon = new ServerConnection(
+            var connection = new ServerConnection(
                 TitleControll.SelectedConnection.pIP,
                 TitleControll.SelectedConnection.wPort
                 , 3f
             );
             NetworkTask nettask = TELRELIN.NetworkTasks.NetworkTask.Instance;
-            nettask.Reconnect(typon);
+            nettask.Reconnect(connection);
 
             yield return new WaitWhile(() => nettask.ConnectStatus.IsIdelOrConnecting());
             if (nettask.ConnectStatus.IsDisconnected())
