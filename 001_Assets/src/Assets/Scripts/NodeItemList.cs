@@ -1051,7 +1051,7 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 	private void FilterByItemType()
 	{
 		TELRELIN.Game.ItemSystem.ItemType itemtype =
-			(TELRELIN.Game.ItemSystem.ItemType)(byte)(FilterType - ItemFilterType.ITEM_TYPE_S);
+			(TELRELIN.Game.ItemSystem.ItemType)(FilterType - ItemFilterType.ITEM_TYPE_S);
 		
 		foreach (var dataItemPanel in m_ItemPanelList)
 		{
@@ -1122,7 +1122,7 @@ public class NodeItemList : MonoBehaviour, TELRELIN.Game.Client.INodeItemList
 		m_ItemCountActiveOnly = 0;
 
 		TELRELIN.Game.AttribSystem.Element element =
-			(TELRELIN.Game.AttribSystem.Element)(byte)(FilterType - ItemFilterType.ELEMENT_S);
+			(TELRELIN.Game.AttribSystem.Element)(FilterType - ItemFilterType.ELEMENT_S);
 			
 		for (int i = 0; i < m_ItemPanelList.Count; i++)
 		{

@@ -163,7 +163,7 @@ public class StagePet : StageChar
 		}
 		if (m_Info != null)
 		{
-			m_Info.SetHP((float)hp / (float)max_hp);
+			m_Info.SetHP(hp / (float)max_hp);
 		}
 		if (hp == 0) m_Model.SetActive(false);
 		if (TELRELIN.Data.PlayerParams.Instance.m_PetAttrib != null && TELRELIN.Data.PlayerParams.Instance.m_PetAttrib.id == id)

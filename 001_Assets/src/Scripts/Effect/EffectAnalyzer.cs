@@ -83,15 +83,15 @@ public class EffectChildAnalyzerData:EffectBaseAnalyzerData {
     private void AddEffectChildUpdate(EffectBase eb,System.Diagnostics.Stopwatch wt) {
         this.count++;
         this.SumUpdateTick+=wt.ElapsedTicks;
-        this.AverageUpdateTick=(float)this.SumUpdateTick/(float)this.count;
+        this.AverageUpdateTick=this.SumUpdateTick/(float)this.count;
         this.SumUpdateTime+=wt.ElapsedMilliseconds;
-        this.AverageUpdateTime=(float)this.SumUpdateTime/(float)this.count;
+        this.AverageUpdateTime=this.SumUpdateTime/(float)this.count;
     }
     private void AddEffectChildStart(EffectBase eb,System.Diagnostics.Stopwatch wt) {
         this.countStart++;
         this.SumStartTick+=wt.ElapsedTicks;
-        this.AverageStartTick=(float)this.SumStartTick/(float)this.countStart;
+        this.AverageStartTick=this.SumStartTick/(float)this.countStart;
         this.SumStartTime+=wt.ElapsedMilliseconds;
-        this.AverageStartTime=(float)this.SumStartTime/(float)this.countStart;
+        this.AverageStartTime=this.SumStartTime/(float)this.countStart;
     }
 }

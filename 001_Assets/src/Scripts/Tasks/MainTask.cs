@@ -730,7 +730,7 @@ namespace TELRELIN.Tasks {
             PlayerParams.QuestManager.bGetNewQuestDemandUpdate = true;
 
             DB_QUEST_DATA dqd = PlayerParams.QuestManager.UpdateQuestDemand(
-                protocol.questId, (int)protocol.paramId, protocol.paramValue);
+                protocol.questId, protocol.paramId, protocol.paramValue);
 
             // 只有更新目前在追的才通知畫面刷新(包含QuestInfo, GuildListWnd)
             if (null != QuestInfo.g_Instance && dqd != null && !dqd.QuestData.IsGuildQuest()) {

@@ -10,7 +10,7 @@ namespace TELRELIN.Network.Protocols
 {
     public class C2M_ClearTeam : ProtocolBase
     {
-        public byte team=(byte)0;
+        public byte team=0;
 
         public C2M_ClearTeam()
         {

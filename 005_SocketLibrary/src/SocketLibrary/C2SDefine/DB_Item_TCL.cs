@@ -49,7 +49,7 @@ namespace TELRELIN.Network.Protocols.Structure
         {
             BinaryUnpacker binaryUnpacker = new BinaryUnpacker(d);
             if (unpackID)
-                this.ID = (ProtocolID)((uint)binaryUnpacker.GetU32());
+                this.ID = (ProtocolID)(binaryUnpacker.GetU32());
             this.UnpackMembers(ref binaryUnpacker);
             return binaryUnpacker.Index;
         }
@@ -258,7 +258,7 @@ namespace TELRELIN.Network.Protocols.Structure
 
         public long GetBreakMoneyCost()
         {
-            return (long)((int)((float)_EXP_.EquipStateRankupGainRate100[(ItemRank)this.cRank] / 100f * (float)this.ItemData.BreakCostBase));
+            return (int)(_EXP_.EquipStateRankupGainRate100[(ItemRank)this.cRank] / 100f * this.ItemData.BreakCostBase);
         }
 
         public static DB_ITEM_DATA CreateItem(uint item, long loginID, ItemRank rank = ItemRank.N)

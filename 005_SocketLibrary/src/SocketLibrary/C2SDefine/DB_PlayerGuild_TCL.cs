@@ -33,15 +33,15 @@ namespace TELRELIN.Network.Protocols.Structure
         public override void PackMembers(ref BinaryPacker p)
         {
             base.PackMembers(ref p);
-            p.Pack_uint32((uint)this.uGroup);
-            p.Pack_int32((int)this.iCounter);
+            p.Pack_uint32(this.uGroup);
+            p.Pack_int32(this.iCounter);
         }
 
         public override int DefaultUnpack(byte[] d, bool unpackID)
         {
             BinaryUnpacker binaryUnpacker = new BinaryUnpacker(d);
             if (unpackID)
-                this.ID = (ProtocolID)((uint)binaryUnpacker.GetU32());
+                this.ID = (ProtocolID)(binaryUnpacker.GetU32());
             this.UnpackMembers(ref binaryUnpacker);
             return binaryUnpacker.Index;
         }

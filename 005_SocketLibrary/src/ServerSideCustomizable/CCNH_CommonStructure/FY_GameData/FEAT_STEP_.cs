@@ -278,7 +278,7 @@ namespace TELRELIN.GameData
 
 		public UInt64 CounterKey()
 		{
-			return Game.FEAT.CounterKey(this as IFeatCounterKeyParam);
+			return Game.FEAT.CounterKey(this);
 		}
 		#endregion
 	}

@@ -132,7 +132,7 @@ public class StageWnd : MonoBehaviour
 
     public bool Ready { get; private set; }
 
-    public uint StageID { get { return (uint)(m_StageData == null ? 0 : m_StageData.id); } }
+    public uint StageID { get { return m_StageData == null ? 0 : m_StageData.id; } }
 
     public static _STAGE_ NowStageData { get { return Instance == null ? null : Instance.m_StageData; } }
 
@@ -1174,11 +1174,11 @@ public class StageWnd : MonoBehaviour
         if (GamePrefs.ShowJump)
         {
             if (protocol.HPdelta != 0)
-                chari.gameObject.AddComponent<StageJump>().SetData(protocol, (byte)0);
+                chari.gameObject.AddComponent<StageJump>().SetData(protocol, 0);
             if (protocol.MPdelta != 0)
-                chari.gameObject.AddComponent<StageJump>().SetData(protocol, (byte)1);
+                chari.gameObject.AddComponent<StageJump>().SetData(protocol, 1);
             if (protocol.OCPdelta != 0)
-                chari.gameObject.AddComponent<StageJump>().SetData(protocol, (byte)2);
+                chari.gameObject.AddComponent<StageJump>().SetData(protocol, 2);
         }
         if (protocol.buffEffect > 0)
             new GameObject().AddComponent<StageEffectManager>().SetData(protocol, chari);

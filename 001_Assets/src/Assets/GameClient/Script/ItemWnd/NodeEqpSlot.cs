@@ -1119,7 +1119,7 @@ public class NodeEqpSlot : MonoBehaviour
             UnityEngineExtension.SetActive(
                 AttribWnd.g_Instance.m_EqpRecommendSprite[i], false);
 
-            StageMenu.Instance.m_EqpSlotFlag[(int)i] = false;
+            StageMenu.Instance.m_EqpSlotFlag[i] = false;
             UnityEngineExtension.SetActive(StageMenu.Instance.m_RecomEqpSprite, false);
             return;
         }

@@ -17,8 +17,8 @@ public abstract class EffectPositionYShift : EffectBase
     {
         base.SetData(args);
         m_TriggerEvent = args.Setting.pParam;
-        m_Time = (float)(args.Setting.nParam[0]) / 1000f;
-        m_TargetPosition = new Vector3(0f, (float)(args.Setting.nParam[1]), 0f);
+        m_Time = args.Setting.nParam[0] / 1000f;
+        m_TargetPosition = new Vector3(0f, args.Setting.nParam[1], 0f);
         m_Power = _EFFECT_.GetPower(args.Setting.nParam[2]);
     }
 

@@ -16,9 +16,9 @@ public class EffectStageShock : EffectBase
         base.SetData(args);
         int[] tmp = args.Setting.nParam;
 
-        m_ShockTime = (float)tmp[0]/1000f;
-        m_ShockX = (float)tmp[1] / 2f;
-        m_ShockY = (float)tmp[2] / 2f;
+        m_ShockTime = tmp[0]/1000f;
+        m_ShockX = tmp[1] / 2f;
+        m_ShockY = tmp[2] / 2f;
     }
 
     protected override bool OnStart()

@@ -62,7 +62,7 @@ public class TutorialWnd : MonoBehaviour
 
     private static uint CurrentStageId
     {
-        get { return (uint)(StageWnd.NowStageData == null ? 0 : StageWnd.NowStageData.id); }
+        get { return StageWnd.NowStageData == null ? 0 : StageWnd.NowStageData.id; }
     }
 
     public static void LockComponentIfNeed(uint stageId)
@@ -424,7 +424,7 @@ public class TutorialWnd : MonoBehaviour
     private IEnumerator SelectCoroutine(_TUTORIAL_ tutorialData)
     {
         Logger.Instance.Debug("Select tutorial coroutine for function: {0}", tutorialData.Function); 
-        switch ((TutorialFunction)tutorialData.Function)
+        switch (tutorialData.Function)
         {
             case TutorialFunction.PlayerVoice:
                 return this.UpdateStepPlayerVoice(tutorialData);

@@ -32,6 +32,6 @@ public class DataGuildExpPanel : MonoBehaviour
 		
 		m_GuildLV.text = _STRING_.Format(4901, thisLevel);
 		m_GuildExp.text = string.Empty + GuildExp + "/" + (NextLevelExp - ThisLevelExp);
-		m_GuildExpBar.fillAmount = (float)GuildExp/(float)(NextLevelExp - ThisLevelExp);
+		m_GuildExpBar.fillAmount = GuildExp/(float)(NextLevelExp - ThisLevelExp);
 	}
 }

@@ -381,7 +381,7 @@ namespace TELRELIN.GameData
 			for (int i = 0; i < array.Length; i++)
 			{
 				DB_ACTIVITY_DATA activity = array[i];
-				if ((int)activity.type == 10 && (0L == activity.param0 || (long)this.id == activity.param0) && (activity.param0 != 0L || (long)this.uGroup == (long)((ulong)activity.target)))
+				if (activity.type == 10 && (0L == activity.param0 || this.id == activity.param0) && (activity.param0 != 0L || this.uGroup == (long)((ulong)activity.target)))
 				{
 					if (activity.IsActive(now))
 					{

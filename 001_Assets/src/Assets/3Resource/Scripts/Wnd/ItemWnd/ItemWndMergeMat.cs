@@ -61,7 +61,7 @@ public class ItemWndMergeMat : BaseWnd, TELRELIN.Game.Client.IItemListUI, TELREL
 	{
 		if (ItemWndMergeMat.g_Instance != null)
 		{
-			UnityEngine.Object.Destroy(ItemWndMergeMat.g_Instance.gameObject as UnityEngine.Object);
+			UnityEngine.Object.Destroy(ItemWndMergeMat.g_Instance.gameObject);
 		}
 		ItemWndMergeMat.g_Instance = DataLoadManager.Instance.LoadUI<ItemWndMergeMat>("CalraRio/ItemWnd/ItemWndMergeMat", true);
 		ItemWndMergeMat.g_Instance.transform.parent = MainPanel.Instance.Main;
@@ -94,7 +94,7 @@ public class ItemWndMergeMat : BaseWnd, TELRELIN.Game.Client.IItemListUI, TELREL
 		{
 			num += 0.5f;
 		}
-		long delta = (long)((float)itdb.GetReinforceExpGain() * num);
+		long delta = (long)(itdb.GetReinforceExpGain() * num);
 		long reinforceMoneyCost = itdb.GetReinforceMoneyCost();
 		this.m_DataChosen.UpdateExpGet(-delta);
 		this.m_DataChosen.UpdateMoneyCost(-reinforceMoneyCost);
@@ -125,7 +125,7 @@ public class ItemWndMergeMat : BaseWnd, TELRELIN.Game.Client.IItemListUI, TELREL
 		{
 			num += 0.5f;
 		}
-		return (long)((float)itdb.GetReinforceExpGain() * num);
+		return (long)(itdb.GetReinforceExpGain() * num);
 	}
 	public bool OnBtnMaterialAdd(DB_ITEM_DATA itdb)
 	{

@@ -151,7 +151,7 @@ namespace TELRELIN.GameData
         public static IList<V> GetDataList()
         {
             var datas = m_datas;
-            return datas != null ? datas.Values : (IList<V>)new V[0];
+            return datas != null ? datas.Values : new V[0];
         }
 
         /// <summary>鍵在 [from, to] 之內的資料, 以鍵排序</summary>

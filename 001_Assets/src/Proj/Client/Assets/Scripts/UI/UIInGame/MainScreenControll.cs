@@ -343,7 +343,7 @@ public class MainScreenControll : MonoBehaviour
         var hp = param.m_HP;
         var max_hp = param.Attribute[_ATTRIB_.Index.MAX_HP];
 
-        m_HPBar.fillAmount = (float)hp / (float)max_hp;
+        m_HPBar.fillAmount = hp / (float)max_hp;
         m_HPText.text = "HP " + hp + "/" + max_hp;
 
         // ここで来たら復活成功、復活リザルト破棄
@@ -360,7 +360,7 @@ public class MainScreenControll : MonoBehaviour
         var mp = param.m_MP;
         var max_mp = param.Attribute[_ATTRIB_.Index.MAX_MP];
 
-        m_MPBar.fillAmount = (float)mp / (float)max_mp;
+        m_MPBar.fillAmount = mp / (float)max_mp;
         m_MPText.text = "MP " + mp + "/" + max_mp;
     }
 

@@ -24,7 +24,7 @@ public class GuildSkillPanel : MonoBehaviour
     _MAGIC_ m_MagicData;
     public _MAGIC_ MagicData { get { return m_MagicData; } }
 
-    UInt32 m_SkillGroup { get { return (UInt32)(m_MagicData == null ? 0 : m_MagicData.uGroup); } }
+    UInt32 m_SkillGroup { get { return m_MagicData == null ? 0 : m_MagicData.uGroup; } }
     public UInt32 SkillGroup { get {return m_SkillGroup;} }
 
     DB_GUILDSKILL_DATA m_GuildSkill;
@@ -111,7 +111,7 @@ public class GuildSkillPanel : MonoBehaviour
         {
             return;
         }
-        uint myGroup = (UInt32)m_SkillGroup;
+        uint myGroup = m_SkillGroup;
         byte myLv = m_GuildRef.GetGuildSkillLevel();
         if (myLv <= 0)
         {
@@ -119,13 +119,13 @@ public class GuildSkillPanel : MonoBehaviour
         }
 
         _MAGIC_ myMagic = _MAGIC_.GetMagicGroupLevel(myGroup, myLv);
-        if (myMagic == null || (TELRELIN.Game.MagicSystem.MagicTarget)(myMagic.target) == TELRELIN.Game.MagicSystem.MagicTarget.PASSIVE)
+        if (myMagic == null || myMagic.target == TELRELIN.Game.MagicSystem.MagicTarget.PASSIVE)
         {
             return;
         }
 
-        if ((TELRELIN.Game.MagicSystem.MagicTarget)(myMagic.target) == TELRELIN.Game.MagicSystem.MagicTarget.SELF ||
-            (TELRELIN.Game.MagicSystem.MagicTarget)(myMagic.target) == TELRELIN.Game.MagicSystem.MagicTarget.PARTNER )
+        if (myMagic.target == TELRELIN.Game.MagicSystem.MagicTarget.SELF ||
+            myMagic.target == TELRELIN.Game.MagicSystem.MagicTarget.PARTNER )
         {
             TELRELIN.Network.Protocols.C2M_CastTarget castInfo = new TELRELIN.Network.Protocols.C2M_CastTarget();
             castInfo.magic = myMagic.id;

@@ -268,7 +268,7 @@ namespace TELRELIN.Tasks
         {
             if (UnityEngine.Debug.isDebugBuild)
             {
-                var pack = ((TELRELIN.Network.ProtocolBase)protocol).Pack();
+                var pack = protocol.Pack();
                 Logger.Instance.Debug("HandleM2C_MapLogin {0} bytes", pack.Length);
             }
 
