@@ -117,8 +117,7 @@ namespace TELRELIN.Game
         public static System.DateTime TimeWithoutSec(System.DateTime dt)
         {
             long newTicks = dt.Ticks / TimeSpan.TicksPerMinute * TimeSpan.TicksPerMinute;
-            System.DateTime idt = new System.DateTime(newTicks);
-            return idt;
+            return new System.DateTime(newTicks);
         }
     }
 }

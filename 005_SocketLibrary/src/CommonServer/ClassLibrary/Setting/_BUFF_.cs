@@ -129,8 +129,7 @@ namespace TELRELIN.GameData
             if (group <= 0 || !GroupIds.TryGetValue(group, out ids))
                 return Enumerable.Empty<uint>();
 
-            IEnumerable<uint> result = ids.ToArray();
-            return result;
+            return ids.ToArray();
         }
 
         public class GroupComparer : IComparer<_BUFF_>

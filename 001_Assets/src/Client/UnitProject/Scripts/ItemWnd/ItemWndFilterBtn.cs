@@ -21,8 +21,7 @@ public class ItemWndFilterBtn : MonoBehaviour, IFilterBtn
 
     public static ItemWndFilterBtn Create()
     {
-        var itemWndFilterBtn = DataLoadManager.Instance.LoadUI<ItemWndFilterBtn>("CalraRio/ItemWnd/Components/ItemWndFilterBtn", true);
-        return itemWndFilterBtn;
+        return DataLoadManager.Instance.LoadUI<ItemWndFilterBtn>("CalraRio/ItemWnd/Components/ItemWndFilterBtn", true);
     }
 	
     void Awake()

@@ -283,8 +283,7 @@ namespace TELRELIN.Network
 		public byte[] GetArray_byte()
 		{
 			var len = GetU16();
-			var buf = GetData(len);
-			return buf;
+			return GetData(len);
 		}
 
 		// ushort

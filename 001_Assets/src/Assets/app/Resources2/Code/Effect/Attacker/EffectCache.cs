@@ -83,8 +83,7 @@ public abstract class EffectCacheBase
 
     public static ulong GetDataKeyByTime(EffectBase effectBase)
     {
-        uint index = effectBase.GetTimeIndex();
-        return index;
+        return effectBase.GetTimeIndex();
     }
 
     public static ulong GetDataKeyByModel(EffectBase effectBase)
