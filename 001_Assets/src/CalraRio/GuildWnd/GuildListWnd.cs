@@ -666,9 +666,9 @@ public class GuildListWnd : BaseWnd
 		}
 		else
 		{
-			old = _STRING_.GetString(56);
+			old = _STRING_.GetString(GUILD_NOTICE_INPUT_INI);
 		}
-		CommonInputWnd temp = CommonInputWnd.CreateCommonInputWnd(_STRING_.GetString(51), old, InputGuildNoticeOK, () => true);
+		CommonInputWnd temp = CommonInputWnd.CreateCommonInputWnd(_STRING_.GetString(GUILD_NOTICE_INPUT_TTL), old, InputGuildNoticeOK, () => true);
 		temp.SetTemplate(140);
 		temp.name = NAME_INPUT_NOTICE_WND;
 	}
@@ -679,7 +679,7 @@ public class GuildListWnd : BaseWnd
 		if (inputWnd == null)
 			return false;
 
-		Manager.GuildNoticeBackup = inputWnd.m_ContentLabel.text == _STRING_.GetString(56) ? String.Empty : inputWnd.m_ContentLabel.text;
+		Manager.GuildNoticeBackup = inputWnd.m_ContentLabel.text == _STRING_.GetString(GUILD_NOTICE_INPUT_INI) ? String.Empty : inputWnd.m_ContentLabel.text;
 		C2M_GuildSetNotice setTemp = new C2M_GuildSetNotice { notice = Manager.GuildNoticeBackup };
 		NetworkTask.PostPacket(setTemp);
 

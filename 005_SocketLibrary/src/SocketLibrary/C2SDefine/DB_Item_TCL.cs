@@ -193,11 +193,11 @@ namespace TELRELIN.Network.Protocols.Structure
         {
             get
             {
-                return Utility.IsFlagSet(this.nFlag, 1);
+                return Utility.IsFlagSet(this.nFlag, FLAG_LOCK);
             }
             set
             {
-                Utility.SetFlag(ref this.nFlag, 1, value);
+                Utility.SetFlag(ref this.nFlag, FLAG_LOCK, value);
             }
         }
 
@@ -205,11 +205,11 @@ namespace TELRELIN.Network.Protocols.Structure
         {
             get
             {
-                return Utility.IsFlagSet(this.nFlag, 64);
+                return Utility.IsFlagSet(this.nFlag, FLAG_IN_BOX);
             }
             set
             {
-                Utility.SetFlag(ref this.nFlag, 64, value);
+                Utility.SetFlag(ref this.nFlag, FLAG_IN_BOX, value);
             }
         }
 

@@ -161,11 +161,11 @@ namespace TELRELIN.Network.Protocols.Structure
         {
             get
             {
-                return Utilities.Utility.IsFlagSet(this.flag, 2147483648u);
+                return Utilities.Utility.IsFlagSet(this.flag, FLAG_LOCK);
             }
             set
             {
-                Utilities.Utility.SetFlag(ref this.flag, 2147483648u, value);
+                Utilities.Utility.SetFlag(ref this.flag, FLAG_LOCK, value);
             }
         }
 
@@ -173,11 +173,11 @@ namespace TELRELIN.Network.Protocols.Structure
         {
             get
             {
-                return Utilities.Utility.IsFlagSet(this.flag, 1073741824u);
+                return Utilities.Utility.IsFlagSet(this.flag, FLAG_READ);
             }
             set
             {
-                Utilities.Utility.SetFlag(ref this.flag, 1073741824u, value);
+                Utilities.Utility.SetFlag(ref this.flag, FLAG_READ, value);
             }
         }
 

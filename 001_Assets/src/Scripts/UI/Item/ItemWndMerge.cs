@@ -562,10 +562,10 @@ public class ItemWndMerge : BaseWnd, IItemListUI, IItemMergeUI {
     void Start()
     {
         m_posEqp = m_WndRoot.transform.position;
-        m_posMat = m_posEqp + new Vector3(-720f, 0f, 0f);
+        m_posMat = m_posEqp + new Vector3(-MAX_WIDTH_GAME_FIELD, 0f, 0f);
          // 界面移动参数记录
         m_posMcfm = m_WndMergeResultRoot.transform.position;
-        m_posMani = m_posMcfm + new Vector3(-720f, 0f, 0f);
+        m_posMani = m_posMcfm + new Vector3(-MAX_WIDTH_GAME_FIELD, 0f, 0f);
         m_posMres = m_posMcfm + new Vector3(-1440f, 0f, 0f);
         // 主ui
         m_WndNow = SUB_WND.EQUIP;

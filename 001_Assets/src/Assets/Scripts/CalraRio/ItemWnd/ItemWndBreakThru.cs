@@ -372,7 +372,7 @@ public class ItemWndBreakThru : BaseWnd, IItemListUI, IItemBreakUI
     void Start()
     {
         m_posEqp = m_WndRoot.transform.position;
-        m_posMat = m_posEqp + new Vector3(-720f, 0f, 0f);
+        m_posMat = m_posEqp + new Vector3(-MAX_WIDTH_GAME_FIELD, 0f, 0f);
         m_posConf = m_posEqp + new Vector3(-1440f, 0f, 0f);
         m_posInfo = m_posEqp + new Vector3(-2160f, 0f, 0f);
     }

@@ -85,7 +85,7 @@ public class CommonChatObj : IBaseUI<CommonChatObj>
 		//set chat content
 		m_ChatLabel.text = content;
 		m_ChatCaption.text = caption;
-		m_ChatContent.text = 5 >content.Length? content+ CHAT_PADDING_STR : content;
+		m_ChatContent.text = CHAT_PADDING_SIZE >content.Length? content+ CHAT_PADDING_STR : content;
 
 		if (m_ChatIcon == null)
 		{

@@ -420,9 +420,9 @@ public class ItemWndMergeMat : BaseWnd, TELRELIN.Game.Client.IItemListUI, TELREL
 	private void Start()
 	{
 		this.m_posEqp = this.m_WndRoot.transform.position;
-		this.m_posMat = this.m_posEqp + new Vector3(-720f, 0f, 0f);
+		this.m_posMat = this.m_posEqp + new Vector3(-MAX_WIDTH_GAME_FIELD, 0f, 0f);
 		this.m_posMcfm = this.m_WndMergeResultRoot.transform.position;
-		this.m_posMani = this.m_posMcfm + new Vector3(-720f, 0f, 0f);
+		this.m_posMani = this.m_posMcfm + new Vector3(-MAX_WIDTH_GAME_FIELD, 0f, 0f);
 		this.m_posMres = this.m_posMcfm + new Vector3(-1440f, 0f, 0f);
 		this.StartJumpToMat();
 	}
