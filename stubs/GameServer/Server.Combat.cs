@@ -358,7 +358,7 @@ namespace GameServer
 			foreach (Monster monster in m_Monsters.Values.Where(m => m.Foe != null && m.NextBlow <= now).ToList())
 			{
 				Player foe = monster.Foe.Player;
-				if (!m_Sessions.Contains(monster.Foe) || foe.Stage != monster.Spawn.uStage || foe.State.HP <= 0
+				if (foe == null || !m_Sessions.Contains(monster.Foe) || foe.Stage != monster.Spawn.uStage || foe.State.HP <= 0
 					|| !Vector.PointInCircle(monster.Pos, new Vector(StrikeReach, StrikeReach), monster.Setting.fRange, foe.PositionNow()))
 					monster.Foe = null;
 				else
