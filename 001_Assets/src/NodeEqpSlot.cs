@@ -289,7 +289,7 @@ public class NodeEqpSlot : MonoBehaviour
         }
         else if (magicdata.target == MagicTarget.FRIEND)
         {
-            magicCtrl.ClickStageChar(stage.FindClosingChar(enemy: true));
+            magicCtrl.ClickStageChar(stage.FindClosingChar(enemy: false));
         }
         else if (magicdata.target == MagicTarget.PARTNER)
         {

@@ -78,6 +78,30 @@ namespace Tests.Stage
 		}
 
 		[Fact]
+		public void AFriendSkillHotkeyCastsItsSkillOnItsOwnSideNotOnTheEnemy()
+		{
+			const uint Heal = 8;
+			using (var scene = new StageScene(
+				("magic", "<magic><row id=\"1002\" group=\"" + Heal + "\" level=\"1\" name=\"Heal\" target=\"" + (byte)TELRELIN.Game.MagicSystem.MagicTarget.FRIEND
+					+ "\" atlas=\"Data/icon1/icon1\" sprite=\"m8\"/></magic>")))
+			{
+				var foe = StageScene.Player(3, 11, 20);
+				foe.flag = M2C_Char.FLAG_ENEMY;
+				scene.Enter(new M2C_StageData { players = new[] { StageScene.Player(StageScene.Self, 10, 20), foe } });
+				PlayerParams.Instance.EquipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET).SetHotkeysInSet(0, new[] {
+					new DB_HOTKEY_DATA { cIndex = 0, Type = DB_HOTKEY_DATA.HOTKEY_TYPE.SKILL, lId = Heal } });
+				StageMenu.Instance.m_PanelHotkey.UpdateHotkeyDisplay();
+				scene.Frames();
+
+				UICamera.Notify(StageMenu.Instance.m_PanelHotkey.m_ButtonHotkeys[0].gameObject, "OnClick", null);
+				C2M_CastTarget cast = scene.Sent<C2M_CastTarget>().Single();
+				Assert.Equal(1002u, cast.magic);
+				Assert.Equal(StageScene.Self, cast.target);    // the player himself is the closest of his side
+				scene.NoExceptions();
+			}
+		}
+
+		[Fact]
 		public void TheHealHotkeyUsesTheBestPotionAndTheSetButtonSwitchesEquipmentSets()
 		{
 			using (var scene = new StageScene(
