@@ -883,6 +883,7 @@ public class TutorialWnd : MonoBehaviour
 
         if (mon == null)
         {
+            this.FinishStep();
             yield break;
         }
 
@@ -920,6 +921,7 @@ public class TutorialWnd : MonoBehaviour
 
         if (mon == null)
         {
+            this.FinishStep();
             yield break;
         }
 
@@ -960,6 +962,7 @@ public class TutorialWnd : MonoBehaviour
 
         if (mon == null)
         {
+            this.FinishStep();
             yield break;
         }
 

@@ -383,5 +383,18 @@ namespace Tests.Start
 			EngineLoop.Step(30);
 			Assert.True(TutorialWnd.Instance == null);
 		}
+
+		[Fact]
+		public void AStepOnAMonsterNotOnTheStageIsDoneAndTheTutorialMovesOn()
+		{
+			StartWithAccount(m_File.Players[0].Account);
+			RunUntil(() => MainScreenControll.g_Instance != null && StageWnd.Instance != null && StageWnd.Instance.Ready);
+			// click, kill and clear monster 999 (none on the stage), then a summary
+			Tests.Settings.SettingXml.Load(("tutorial", "<tutorial><row id=\"9\" function=\"7\" param1=\"999\"/><row id=\"9\" function=\"8\" param1=\"999\"/>"
+				+ "<row id=\"9\" function=\"9\" param1=\"999\"/><row id=\"9\" function=\"1\" param3=\"Done\"/></tutorial>"));
+			TutorialWnd.CreateTutorialWnd(9);
+			EngineLoop.Step(5);
+			Assert.Equal(3, TutorialWnd.Instance.m_Index);
+		}
 	}
 }
