@@ -226,7 +226,14 @@ public class UrlOption : SingletonMonoBehaviour<UrlOption>,_URL_ParamProvider
         case RuntimePlatform.WebGLPlayer:
             return "WebGL";
         case RuntimePlatform.WindowsPlayer:
+        case RuntimePlatform.WindowsEditor:
             return "StandaloneWindows";
+        case RuntimePlatform.OSXPlayer:
+        case RuntimePlatform.OSXEditor:
+            return "StandaloneOSX";
+        case RuntimePlatform.LinuxPlayer:
+        case RuntimePlatform.LinuxEditor:
+            return "StandaloneLinux64";
         default:
             throw new System.PlatformNotSupportedException();
         }

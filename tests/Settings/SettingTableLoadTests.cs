@@ -5,6 +5,7 @@ using TELRELIN.Game;
 using TELRELIN.Game.ItemSystem;
 using TELRELIN.Game.StageSyatem;
 using TELRELIN.GameData;
+using UnityEngine;
 using Xunit;
 
 namespace Tests.Settings
@@ -220,6 +221,16 @@ namespace Tests.Settings
 			Assert.Equal("http://127.0.0.1/Android/setting?v=7", _URL_.First(provider, ServerEnvironment.Develop, _URL_Function.SettingBase));
 			Assert.Null(_URL_.FirstOrDefault(provider, ServerEnvironment.Product, _URL_Function.SettingBase));
 			Assert.Throws<KeyNotFoundException>(() => _URL_.First(provider, ServerEnvironment.Develop, _URL_Function.Eula));
+		}
+
+		[Fact]
+		public void UrlOptionInjectsTheDesktopPlayersBuildTargetAsTheClientPlatform()
+		{
+			SettingXml.Load(("url",
+				"<url><url id=\"1\" environment=\"10\" function=\"5\" url_pattern=\"http://127.0.0.1/{0}/setting\" inject_param1=\"1\"/></url>"));
+
+			var option = new GameObject("GameMainObject").AddComponent<UrlOption>();
+			Assert.StartsWith("http://127.0.0.1/Standalone", _URL_.First(option, ServerEnvironment.Develop, _URL_Function.SettingBase));
 		}
 
 		[Fact]
