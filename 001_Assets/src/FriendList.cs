@@ -40,9 +40,9 @@ public class ChatRoomInviteWnd : BaseWnd
 
 	public void InitData()
 	{
+		SetData();
 		StartFilter(null);
 		SortByLogOutTime();
-		SetData();
 	}
 
 	public void SetData()

@@ -184,6 +184,30 @@ namespace Tests.Social
 		}
 
 		[Fact]
+		public void TheInvitableFriendsOpenInTheLogoutOrderTheirSortGives()
+		{
+			using var scene = new SocialScene();
+			LoadStrings();
+			scene.Server.HandleM2C_RequestFriend(new M2C_RequestFriend { Friends = new[] { Guy(2, "Ann", 1), Guy(3, "Bob", 1) }, TargetID = new long[] { 2, 3 } });
+			scene.Server.HandleM2C_UpdateChatRoom(new M2C_UpdateChatRoom
+			{
+				cResult = 1, ChatRoomData = new DB_ChatRoom_Data { lUniqueID = 10, pName = "Cats", MemberList = new[] { Guy(1, "Me", 1) } },
+			});
+			ChatRoomInviteWnd.Create();
+			scene.Frames(1);
+			var wnd = ChatRoomInviteWnd.g_Instance;
+			string[] Shown() => wnd.m_FriendObjList.OrderBy(r => r.name).Select(r => r.m_FriendName.text).ToArray();
+			// both online: each counts as logged out a second after its entry is made, so the later one (Bob) comes first
+			Assert.Equal(new[] { "Bob", "Ann" }, Shown());
+
+			SocialScene.Click(wnd, "BtnSort");
+			SocialScene.Click(wnd, "FilterArea/SortArea/BtnLogout");
+			scene.Frames(1);
+			Assert.Equal(new[] { "Bob", "Ann" }, Shown());
+			scene.NoExceptions();
+		}
+
+		[Fact]
 		public void ARoomIsCreatedWithANameOpenedAndLeft()
 		{
 			using var scene = new SocialScene();
