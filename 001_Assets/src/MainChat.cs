@@ -254,11 +254,11 @@ public class MainChat : MonoBehaviour
 
     void OnClickChannelTab(ChatChannelTab tab)
     {
-        Array.ForEach(ChatChannelTabs,
-            t => t.Selected = (t == tab));
-
         if (m_IsChatTypeChanging)
             return;
+
+        Array.ForEach(ChatChannelTabs,
+            t => t.Selected = (t == tab));
 
         m_IsChatTypeChanging = true;
 

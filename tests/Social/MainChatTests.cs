@@ -254,6 +254,21 @@ namespace Tests.Social
 		}
 
 		[Fact]
+		public void ATabClickedWhileTheGuildChannelWaitsForItsRoomIsNotSelected()
+		{
+			using var scene = new SocialScene();
+			var chat = OpenMainScreen(scene);
+			PlayerParams.Instance.Guilds.GuildSetup(new DB_GUILD_DATA { lUniqueID = 50, pName = "Cats" });
+			Tab(chat, CHAT.TYPE.UNION);
+			Assert.Single(scene.Sent<C2M_RequestChatRoomData>());
+
+			Tab(chat, CHAT.TYPE.REGION);
+			Assert.Equal(CHAT.TYPE.UNION, chat.ChatTypeNow);
+			Assert.Equal(new[] { CHAT.TYPE.UNION }, chat.ChatChannelTabs.Where(t => t.Selected).Select(t => t.ChatChannel));
+			scene.NoExceptions();
+		}
+
+		[Fact]
 		public void TheLoggedTalkSkipsBlockedPlayersAndTheChatAreaKeepsItsDraggedHeight()
 		{
 			using var scene = new SocialScene();
