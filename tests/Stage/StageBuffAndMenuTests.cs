@@ -50,19 +50,21 @@ namespace Tests.Stage
 		}
 
 		[Fact]
-		public void ASkillHotkeyCastsItsSkillOnTheMonsterAttackedLast()
+		public void ASkillHotkeyCastsAnEnemySkillOnTheMonsterAttackedLastAndAFriendSkillOnItsOwnSide()
 		{
-			const uint Slash = 7;
+			const uint Slash = 7, Heal = 8;
 			using (var scene = new StageScene(
 				("monster", "<monster><row id=\"11\" name=\"Slime\" model=\"Data/monster/mon0001\" range=\"10\"/></monster>"),
 				("magic", "<magic><row id=\"1001\" group=\"" + Slash + "\" level=\"1\" name=\"Slash\" target=\"" + (byte)TELRELIN.Game.MagicSystem.MagicTarget.ENEMY
-					+ "\" atlas=\"Data/icon1/icon1\" sprite=\"m7\"/></magic>")))
+					+ "\" atlas=\"Data/icon1/icon1\" sprite=\"m7\"/><row id=\"1002\" group=\"" + Heal + "\" level=\"1\" name=\"Heal\" target=\""
+					+ (byte)TELRELIN.Game.MagicSystem.MagicTarget.FRIEND + "\" atlas=\"Data/icon1/icon1\" sprite=\"m8\"/></magic>")))
 			{
 				var mob = StageScene.Monster(100, 11, 50, 60);
 				mob.flag = M2C_Char.FLAG_ENEMY;
 				StageWnd wnd = scene.Enter(new M2C_StageData { players = new[] { StageScene.Player(StageScene.Self, 10, 20) }, monsters = new[] { mob } });
 				PlayerParams.Instance.EquipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET).SetHotkeysInSet(0, new[] {
-					new DB_HOTKEY_DATA { cIndex = 0, Type = DB_HOTKEY_DATA.HOTKEY_TYPE.SKILL, lId = Slash } });
+					new DB_HOTKEY_DATA { cIndex = 0, Type = DB_HOTKEY_DATA.HOTKEY_TYPE.SKILL, lId = Slash },
+					new DB_HOTKEY_DATA { cIndex = 1, Type = DB_HOTKEY_DATA.HOTKEY_TYPE.SKILL, lId = Heal } });
 				StageMenu.Instance.m_PanelHotkey.UpdateHotkeyDisplay();
 				scene.Frames();
 				GameObject key = StageMenu.Instance.m_PanelHotkey.m_ButtonHotkeys[0].gameObject;
@@ -73,30 +75,13 @@ namespace Tests.Stage
 				C2M_CastTarget cast = scene.Sent<C2M_CastTarget>().Single();
 				Assert.Equal(1001u, cast.magic);
 				Assert.Equal(100, cast.target);
-				scene.NoExceptions();
-			}
-		}
 
-		[Fact]
-		public void AFriendSkillHotkeyCastsItsSkillOnItsOwnSideNotOnTheEnemy()
-		{
-			const uint Heal = 8;
-			using (var scene = new StageScene(
-				("magic", "<magic><row id=\"1002\" group=\"" + Heal + "\" level=\"1\" name=\"Heal\" target=\"" + (byte)TELRELIN.Game.MagicSystem.MagicTarget.FRIEND
-					+ "\" atlas=\"Data/icon1/icon1\" sprite=\"m8\"/></magic>")))
-			{
-				var foe = StageScene.Player(3, 11, 20);
-				foe.flag = M2C_Char.FLAG_ENEMY;
-				scene.Enter(new M2C_StageData { players = new[] { StageScene.Player(StageScene.Self, 10, 20), foe } });
-				PlayerParams.Instance.EquipManager.GetEqpset(DB_EQPSET_DATA.ACTUAL_EQPSET).SetHotkeysInSet(0, new[] {
-					new DB_HOTKEY_DATA { cIndex = 0, Type = DB_HOTKEY_DATA.HOTKEY_TYPE.SKILL, lId = Heal } });
-				StageMenu.Instance.m_PanelHotkey.UpdateHotkeyDisplay();
+				// a friend skill goes to the closest of the player's own side, not to the enemy: the player himself
 				scene.Frames();
-
-				UICamera.Notify(StageMenu.Instance.m_PanelHotkey.m_ButtonHotkeys[0].gameObject, "OnClick", null);
-				C2M_CastTarget cast = scene.Sent<C2M_CastTarget>().Single();
+				UICamera.Notify(StageMenu.Instance.m_PanelHotkey.m_ButtonHotkeys[1].gameObject, "OnClick", null);
+				cast = scene.Sent<C2M_CastTarget>().Last();
 				Assert.Equal(1002u, cast.magic);
-				Assert.Equal(StageScene.Self, cast.target);    // the player himself is the closest of his side
+				Assert.Equal(StageScene.Self, cast.target);
 				scene.NoExceptions();
 			}
 		}
